@@ -1,0 +1,336 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// A JSON array node. Items are held by position and have no keys, so key-based members either
+/// throw or report nothing.
+/// </summary>
+internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
+{
+    #region Fields
+
+    private readonly string key;
+    private readonly List<IJsonNode> items;
+
+    #endregion
+
+    #region Constructors
+
+    public ArrayValueNode(string key)
+    {
+        this.key = key;
+        this.items = new List<IJsonNode>();
+    }
+
+    #endregion
+
+    #region Properties
+
+    string IJsonNode.Key
+    {
+        get { return this.key; }
+    }
+
+    bool IJsonNode.IsEnumerable
+    {
+        get { return true; }
+    }
+
+    /// <summary>
+    /// This always reports true, even when items are present.
+    /// </summary>
+    public bool IsNull
+    {
+        get { return true; }
+    }
+
+    /// <summary>
+    /// Scalar getters always throw. Read contents through the indexer or ArrayItems.
+    /// </summary>
+    int IJsonNode.Int32Value
+    {
+        get { throw new InvalidOperationException(); }
+    }
+
+    string IJsonNode.StringValue
+    {
+        get { throw new InvalidOperationException(); }
+    }
+
+    double IJsonNode.DoubleValue
+    {
+        get { throw new InvalidOperationException(); }
+    }
+
+    byte[] IJsonNode.BinaryValue
+    {
+        get { throw new InvalidOperationException(); }
+    }
+
+    DateTime IJsonNode.DateTimeValue
+    {
+        get { throw new InvalidOperationException(); }
+    }
+
+    bool IJsonNode.BooleanValue
+    {
+        get { throw new InvalidOperationException(); }
+    }
+
+    JsonType IJsonNode.Type
+    {
+        get { return JsonType.Array; }
+    }
+
+    int IJsonNode.Length
+    {
+        get { return this.items.Count; }
+    }
+
+    IJsonNode IJsonNode.this[int index]
+    {
+        // There is no bounds check here, so a bad index throws from the list, unlike RemoveAt.
+        get { return this.items[index]; }
+    }
+
+    IEnumerable<IJsonNode> IJsonNode.ArrayItems
+    {
+        // This returns the live list, so callers see later adds, removals and clears.
+        get { return this.items; }
+    }
+
+    #endregion
+
+    #region Accessor
+
+    int IJsonAccessor.GetCount()
+    {
+        return this.items.Count;
+    }
+
+    IJsonNode IJsonAccessor.GetNode(string key)
+    {
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Set(string key, int value)
+    {
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Set(string key, string value)
+    {
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Set(string key, double value)
+    {
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Set(string key, byte[] value)
+    {
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Set(string key, DateTime value)
+    {
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Set(string key, bool value)
+    {
+        throw new InvalidOperationException();
+    }
+
+    /// <summary>
+    /// Key queries report nothing. GetKeys and GetEntries return null, not empty collections, and
+    /// ContainsKey is always false.
+    /// </summary>
+    ICollection<string> IJsonAccessor.GetKeys()
+    {
+        return null;
+    }
+
+    bool IJsonAccessor.ContainsKey(string key)
+    {
+        return false;
+    }
+
+    IEnumerable<KeyValuePair<string, IJsonNode>> IJsonAccessor.GetEntries()
+    {
+        return null;
+    }
+
+    /// <summary>
+    /// A keyed Get appends when the key is null or empty, since array items carry no key, and
+    /// returns the new node. Any other key throws.
+    /// </summary>
+    IJsonNode IJsonAccessor.Get(string key, int value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).Add(value);
+        }
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Get(string key, string value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).Add(value);
+        }
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Get(string key, double value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).Add(value);
+        }
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Get(string key, byte[] value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).Add(value);
+        }
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Get(string key, DateTime value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).Add(value);
+        }
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.Get(string key, bool value)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).Add(value);
+        }
+        throw new InvalidOperationException();
+    }
+
+    /// <summary>
+    /// With no key, Get appends a new dictionary and GetObject appends a new array.
+    /// </summary>
+    IJsonNode IJsonAccessor.Get(string key)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).AddNewDictionary();
+        }
+        throw new InvalidOperationException();
+    }
+
+    IJsonNode IJsonAccessor.GetObject(string key)
+    {
+        if (string.IsNullOrEmpty(key))
+        {
+            return ((IJsonNode)this).AddNewArray();
+        }
+        throw new InvalidOperationException();
+    }
+
+    /// <summary>
+    /// This always returns null, even for an empty key.
+    /// </summary>
+    IJsonNode IJsonAccessor.GetArray(string key)
+    {
+        return null;
+    }
+
+    void IJsonAccessor.Clear()
+    {
+        this.items.Clear();
+    }
+
+    #endregion
+
+    #region Items
+
+    /// <summary>
+    /// Appends at the end and returns the same node, so a caller can fill a container it just
+    /// added.
+    /// </summary>
+    private IJsonNode AddItem(IJsonNode node)
+    {
+        this.items.Add(node);
+        return node;
+    }
+
+    IJsonNode IJsonNode.Add(int value)
+    {
+        // Items are made with a null key, because only their position identifies them.
+        IntegerValue node = new IntegerValue(null, value);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.Add(string value)
+    {
+        TextValue node = new TextValue(null, value);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.Add(double value)
+    {
+        FloatValue node = new FloatValue(null, value);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.Add(byte[] value)
+    {
+        BinaryDataValue node = new BinaryDataValue(null, value);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.Add(DateTime value)
+    {
+        DateValue node = new DateValue(null, value);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.Add(bool value)
+    {
+        PropertyListBoolean node = new PropertyListBoolean(null, value);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.AddNewDictionary()
+    {
+        PropertyListContainer node = new PropertyListContainer(null);
+        return this.AddItem(node);
+    }
+
+    IJsonNode IJsonNode.AddNewArray()
+    {
+        ArrayValueNode node = new ArrayValueNode(null);
+        return this.AddItem(node);
+    }
+
+    /// <summary>
+    /// An out-of-range index, negative included, returns null instead of throwing. Otherwise the
+    /// removed node is returned and later items shift down by one.
+    /// </summary>
+    IJsonNode IJsonNode.RemoveAt(int index)
+    {
+        if (index >= 0 && index < this.items.Count)
+        {
+            IJsonNode node = this.items[index];
+            this.items.RemoveAt(index);
+            return node;
+        }
+        return null;
+    }
+
+    #endregion
+}

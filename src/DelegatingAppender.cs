@@ -1,0 +1,37 @@
+#region Using directives
+
+using System;
+using System.Text;
+using Pridavex.GarneMex.API.Model;
+
+#endregion
+
+internal sealed class DelegatingAppender : IScoreFormatter
+{
+    /// <summary>
+    /// Only Level and Mode are accepted; any other token throws here rather than at format time.
+    /// </summary>
+    internal DelegatingAppender(FormatToken token)
+    {
+        if(token != FormatToken.Level && token != FormatToken.Mode)
+            throw new ArgumentOutOfRangeException("invalid token");
+
+        _token = token;
+    }
+
+    readonly FormatToken _token;
+
+    #region Public and Internal Methods
+
+    /// <summary>
+    /// Writes nothing when the configuration is null or has no formatter for this token.
+    /// </summary>
+    public void Format(IScoreDefinitions configuration, Score score, StringBuilder builder)
+    {
+        var token =configuration != null ? configuration.GetToken(_token) : null;
+        if(token != null)
+            token.Format(configuration, score, builder);
+    }
+
+    #endregion
+}

@@ -1,0 +1,33 @@
+using Pridavex.GarneMex.API;
+
+/// <summary>
+/// Checks that the response holds the purchased game item.
+/// </summary>
+internal sealed partial class GameItemDetailRequest : OperationRequest
+{
+    /// <summary>
+    /// Succeeds only when the nested item's ID matches the target item. A missing level or a
+    /// different ID fails with GameItemNotPurchased.
+    /// </summary>
+    protected override void HandleResponse(IResponse response)
+    {
+        if (response.GetBody().Contains(StringTable.Get(-1558460654)))
+        {
+            IJsonValue body = response.GetBody()[StringTable.Get(-1558460654)];
+            if (body != null && body.Contains(StringTable.Get(-1558467286)))
+            {
+                IJsonValue item = body[StringTable.Get(-1558467286)];
+                if (item != null && GetTargetItem().HasIdenticalID(item[StringTable.Get(-1558472257)].StringValue))
+                {
+                    SetState(RequestState.FinishedWithSuccess);
+                    return;
+                }
+            }
+        }
+
+        Log.WriteError(StringTable.Get(-1558460568));
+
+        SetError(new PridavexError(StringTable.Get(-1558460499), StatusCode.InvalidProductType, ErrorCode.GameItemNotPurchased));
+        SetState(RequestState.FinishedWithFailure);
+    }
+}

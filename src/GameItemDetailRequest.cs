@@ -1,0 +1,28 @@
+using Pridavex.GarneMex.API;
+using Pridavex.GarneMex.API.Model;
+
+internal sealed class GameItemDetailRequest : GameItemRequest
+{
+    #region Constructors
+
+    internal GameItemDetailRequest(GameItem objGameItem, User objUser, IGameConnection objRequestController)
+        : base(objGameItem, objUser, null, null, objRequestController)
+    {
+        // Currency comes from the string table, not the fixed code item lists use.
+        this.SetLocalCurrency(StringTable.Get(-1558461590));
+    }
+
+    #endregion
+
+    #region Overridden Methods
+
+    /// <summary>
+    /// The path combines the owning game's ID with the item's ID.
+    /// </summary>
+    protected override void BuildPath()
+    {
+        this.SetContext(StringTable.Get(-1558461868) + this.GetOwnerGame().ID + StringTable.Get(-1558460634) + this.GetGameItem().ID + StringTable.Get(-1558460668));
+    }
+
+    #endregion
+}

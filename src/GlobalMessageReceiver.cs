@@ -1,0 +1,52 @@
+#pragma warning disable 1591
+
+/// <summary>
+/// Process-wide receiver with a fixed ID. It always reports connected and refuses to be saved or
+/// loaded.
+/// </summary>
+internal sealed class GlobalMessageReceiver : global::Pridavex.GarneMex.API.Model.Entity, global::Pridavex.GarneMex.API.Model.IMessageReceiver
+{
+	private static global::GlobalMessageReceiver instance;
+	
+	private GlobalMessageReceiver() : base(global::StringTable.acw(-1558469192))
+	{
+
+	}
+	
+	/// <summary>
+	/// Lazy creation without a lock, so concurrent first calls can each build an instance. Only one
+	/// stays stored.
+	/// </summary>
+	public static global::Pridavex.GarneMex.API.Model.IMessageReceiver GetInstance()
+	{
+		if (global::GlobalMessageReceiver.instance == null)
+		{
+
+			global::GlobalMessageReceiver.instance = new global::GlobalMessageReceiver();
+
+		}
+		return global::GlobalMessageReceiver.instance;
+
+	}
+	
+	public bool IsConnected
+	{
+		get
+		{
+			return true;
+		}
+	}
+	
+	internal override void SaveTo(global::IJsonWriter a)
+	{
+		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+	}
+
+	internal override void LoadFrom(global::IJsonValue a)
+	{
+		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+	}
+	
+
+}
+#pragma warning restore 1591

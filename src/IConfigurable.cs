@@ -1,0 +1,6 @@
+/// <summary>
+/// Applies settings read from a JSON value to the implementing object.
+/// </summary>
+internal interface IConfigurable {
+	void Configure(IJsonValue configuration);
+}

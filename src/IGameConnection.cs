@@ -1,0 +1,26 @@
+using System;
+using Pridavex.GarneMex.API.Model;
+
+/// <summary>
+/// Connection events report through ConnectionArgs; dispose to release the connection.
+/// </summary>
+internal interface IGameConnection: IDisposable {
+	event EventHandler<ConnectionArgs> Connected;
+	event EventHandler<ConnectionArgs> ConnectionFailed;
+	event EventHandler<ConnectionArgs> Disconnected;
+	event EventHandler<ConnectionArgs> DataFailed;
+	/// <summary>
+	/// Every Send overload takes a force flag.
+	/// </summary>
+	void Send(Game game, bool force);
+	void Send(bool force);
+	void Send(RequestBase request, bool force);
+	void Send(RequestBase request, string data, bool force);
+	void Cancel();
+	void AbandonConnection();
+	string ClientID { get; }
+	/// <summary>
+	/// Timeout is read and written by callers.
+	/// </summary>
+	int Timeout { get; set; }
+}

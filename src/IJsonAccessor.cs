@@ -1,0 +1,27 @@
+using System;
+
+/// <summary>
+/// DefaultMemberAttribute names "Item" as the default member, although this interface declares no
+/// indexer itself.
+/// </summary>
+[System.Reflection.DefaultMemberAttribute("Item")]
+internal interface IJsonAccessor {
+	IJsonNode Set(string key, int value);
+	IJsonNode Set(string key, string value);
+	IJsonNode Set(string key, double value);
+	IJsonNode Set(string key, byte[] value);
+	IJsonNode Set(string key, DateTime value);
+	IJsonNode Set(string key, bool value);
+	/// <summary>
+	/// Get overloads take a fallback value, so a missing key need not be an error.
+	/// </summary>
+	IJsonNode Get(string key, int defaultValue);
+	IJsonNode Get(string key, string defaultValue);
+	IJsonNode Get(string key, double defaultValue);
+	IJsonNode Get(string key, byte[] defaultValue);
+	IJsonNode Get(string key, DateTime defaultValue);
+	IJsonNode Get(string key, bool defaultValue);
+	IJsonNode Get(string key);
+	IJsonNode GetObject(string key);
+	IJsonNode GetArray(string key);
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Read-only JSON view with typed conversions, array access and named lookups.
+/// </summary>
+internal interface IJsonValue {
+	string StringValue { get; }
+	int Int32Value { get; }
+	uint UInt32Value { get; }
+	long Int64Value { get; }
+	ulong UInt64Value { get; }
+	float SingleValue { get; }
+	double DoubleValue { get; }
+	DateTime DateTimeValue { get; }
+	TimeSpan TimeSpanValue { get; }
+	bool BooleanValue { get; }
+	Guid GuidValue { get; }
+	bool IsNull { get; }
+	bool IsTrue { get; }
+	bool IsFalse { get; }
+	bool IsEnumerable { get; }
+	bool IsObject();
+	object ObjectValue { get; }
+	object ToValue(Type type);
+	int Length { get; }
+	IJsonValue this[int index] { get; }
+	IEnumerable<IJsonValue> ArrayItems { get; }
+	int Count { get; }
+	/// <summary>
+	/// Named lookups take a default for absent members, one overload per supported type.
+	/// </summary>
+	IJsonValue this[string name, IJsonValue defaultValue] { get; }
+	IJsonValue this[string name, string defaultValue] { get; }
+	/// <summary>
+	/// The extra bool flag changes lookup behaviour in a way this interface leaves unspecified.
+	/// </summary>
+	IJsonValue this[string name, string defaultValue, bool flag] { get; }
+	IJsonValue this[string name, int defaultValue] { get; }
+	IJsonValue this[string name, uint defaultValue] { get; }
+	IJsonValue this[string name, long defaultValue] { get; }
+	IJsonValue this[string name, ulong defaultValue] { get; }
+	IJsonValue this[string name, float defaultValue] { get; }
+	IJsonValue this[string name, double defaultValue] { get; }
+	IJsonValue this[string name, DateTime defaultValue] { get; }
+	IJsonValue this[string name, TimeSpan defaultValue] { get; }
+	IJsonValue this[string name, Guid defaultValue] { get; }
+	IJsonValue this[string name, bool defaultValue] { get; }
+	/// <summary>
+	/// Names and ObjectItems expose object members; Length and ArrayItems expose array items.
+	/// </summary>
+	ICollection<string> Names { get; }
+	IEnumerable<KeyValuePair<string, IJsonValue>> ObjectItems { get; }
+	/// <summary>
+	/// AsMutable gives a writable view, while the clone methods produce separate copies with the
+	/// chosen mutability.
+	/// </summary>
+	bool IsMutable { get; }
+	IMutableJsonValue AsMutable { get; }
+	IMutableJsonValue CreateMutableClone();
+	IJsonValue CreateImmutableClone();
+	string GetStringOrDefault(string name);
+}

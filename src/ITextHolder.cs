@@ -1,0 +1,7 @@
+/// <summary>
+/// Getter and setter share the name Text, distinguished only by parameters.
+/// </summary>
+internal interface ITextHolder {
+	string Text();
+	void Text(TextContent content);
+}

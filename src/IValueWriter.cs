@@ -1,0 +1,13 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Generic writer accepting sequences, dictionaries, writable objects or any object.
+/// </summary>
+internal interface IValueWriter: IDisposable {
+	void WriteValue(IEnumerable values);
+	void WriteValue(IDictionary values);
+	void WriteValue(IWritable value);
+	void WriteValue(object value);
+}

@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Xml;
+
+/// <summary>
+/// Reads property-list XML into a tree of values.
+/// </summary>
+internal sealed partial class JsonDocument : IJsonAccessor
+{
+    /// <summary>
+    /// Single pass over the XML, with a stack of open containers. key holds the pending dictionary
+    /// key until the next value or container takes it. Any exception is logged and rethrown.
+    /// </summary>
+    public static JsonDocument ParseDocument(TextReader reader)
+    {
+        try
+        {
+            XmlReaderSettings settings = new XmlReaderSettings();
+            // Property-list files usually carry a DOCTYPE, and the default Prohibit setting would
+            // throw on it.
+            settings.DtdProcessing = DtdProcessing.Ignore;
+            settings.IgnoreComments = true;
+            settings.IgnoreProcessingInstructions = true;
+            // Whitespace-only text is skipped, so a Read after a start tag lands on its text
+            // content.
+            settings.IgnoreWhitespace = true;
+            Version version = null;
+            IJsonNode rootValue = null;
+            int intValue;
+            double doubleValue;
+            string key = null;
+
+            Stack<IJsonNode> stack = new Stack<IJsonNode>();
+
+            using (XmlReader xmlReader = XmlReader.Create(reader, settings))
+            {
+                while (xmlReader.Read())
+                {
+                    switch (xmlReader.NodeType) {
+                        case XmlNodeType.Element:
+                            // This element may appear only once; a second one throws. An
+                            // unparseable version attribute makes System.Version throw, and a
+                            // missing attribute leaves version null.
+                            if (xmlReader.Name == StringTable.Get(-1558473812))
+                            {
+                                if (version != null)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558473808));
+                                }
+                                if (xmlReader.MoveToAttribute(StringTable.Get(-1558471610)) && xmlReader.ReadAttributeValue())
+                                {
+                                    version = new Version(xmlReader.Value);
+                                }
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558473918))
+                            {
+                                // Two keys in a row with no value between them throw.
+                                if (key != null)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558473758));
+                                }
+                                if (xmlReader.Read())
+                                {
+                                    key = xmlReader.Value;
+                                }
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558473781))
+                            {
+                                // With no pending key, the first container becomes the root. Any
+                                // later unkeyed container is allowed only inside an array.
+                                if (key == null)
+                                {
+                                    if (rootValue == null)
+                                    {
+                                        rootValue = new PropertyListContainer(null);
+                                        // An empty root is not pushed, because no end tag will
+                                        // come to pop it.
+                                        if (xmlReader.IsEmptyElement)
+                                        {
+                                            break;
+                                        }
+                                        stack.Push(rootValue);
+                                        break;
+                                    }
+                                    if (stack.Peek().Type != JsonType.Array)
+                                    {
+                                        throw new FormatException(StringTable.Get(-1558473762));
+                                    }
+                                }
+                                // The child is taken from the parent through the pending key,
+                                // which is null inside an array. It is pushed only when it has
+                                // content, since XmlReader reports no end tag for an empty
+                                // element.
+                                IJsonNode dictionary = ((IJsonAccessor)stack.Peek()).Get(key);
+                                if (!xmlReader.IsEmptyElement)
+                                {
+                                    stack.Push(dictionary);
+                                }
+                                // Clearing the key here lets the next key element pass the
+                                // duplicate check.
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474739)) 
+                            {
+                                if (key == null)
+                                {
+                                    if (rootValue == null)
+                                    {
+                                        rootValue = new ArrayValueNode(null);
+                                        if (xmlReader.IsEmptyElement)
+                                        {
+                                            break;
+                                        }
+                                        stack.Push(rootValue);
+                                        break;
+                                    }
+                                    if (stack.Peek().Type != JsonType.Array)
+                                    {
+                                        throw new FormatException(StringTable.Get(-1558474735));
+                                    }
+                                }
+                                // Same rules as the dictionary branch: keyed from the parent, and
+                                // pushed only when it has content.
+                                IJsonNode array = stack.Peek().GetObject(key);
+                                if (!xmlReader.IsEmptyElement)
+                                {
+                                    stack.Push(array);
+                                }
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474685))
+                            {
+                                // Inside a dictionary a value needs a pending key; inside an array
+                                // key is null. The same check guards every scalar below.
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474668));
+                                }
+                                // The value is the text node that follows the start tag.
+                                if (xmlReader.Read())
+                                {
+                                    ((IJsonAccessor)stack.Peek()).Get(key, xmlReader.Value);
+                                }
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474617))
+                            {
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474615));
+                                }
+                                if (xmlReader.Read())
+                                {
+                                   // Text that is not an Int32 throws FormatException quoting the
+                                   // text.
+                                   if (TypeUtils.TryParseInt32(xmlReader.Value, out intValue))
+                                   {
+                                       ((IJsonAccessor)stack.Peek()).Get(key, intValue); 
+                                   }
+                                   else
+                                   {
+                                       throw new FormatException(StringTable.Get(-1558474503) + xmlReader.Value + StringTable.Get(-1558474533));
+                                   }                                   
+                                }
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474461))
+                            {
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474442));
+                                }
+                                if (xmlReader.Read())
+                                {
+                                    // NumberStyles.Float allows a sign, a decimal point and an
+                                    // exponent, so "-1.5e3" gives -1500.
+                                    if (TypeUtils.TryParseDouble(xmlReader.Value, NumberStyles.Float, out doubleValue))
+                                    {
+                                        ((IJsonAccessor)stack.Peek()).Get(key, doubleValue);
+                                    }
+                                    else
+                                    {
+                                        throw new FormatException(StringTable.Get(-1558474503) + xmlReader.Value + StringTable.Get(-1558474533));
+                                    }
+                                }
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474469))
+                            {
+                                // Boolean elements carry no text; the element name alone is the
+                                // value, so nothing is read.
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474386));
+                                }
+                                ((IJsonAccessor)stack.Peek()).Get(key, true);
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474402))
+                            {
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474386));
+                                }
+                                ((IJsonAccessor)stack.Peek()).Get(key, false);
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558474334))
+                            {
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474327));
+                                }
+                                // The invariant culture keeps date parsing independent of the
+                                // device locale. Unparseable text throws FormatException.
+                                if (xmlReader.Read())
+                                {
+                                    ((IJsonAccessor)stack.Peek()).Get(key, DateTime.Parse(xmlReader.Value, CultureInfo.InvariantCulture));
+                                }
+                                key = null;
+                            }
+                            else if (xmlReader.Name == StringTable.Get(-1558472158))
+                            {
+                                if (key == null && stack.Peek().Type == JsonType.Dictionary)
+                                {
+                                    throw new FormatException(StringTable.Get(-1558474342));
+                                }
+                                // Invalid base64 throws FormatException.
+                                if (xmlReader.Read())
+                                {
+                                    ((IJsonAccessor)stack.Peek()).Get(key, Convert.FromBase64String(xmlReader.Value));
+                                }
+                                key = null;
+                            }
+                            break;
+                        // An end tag is offered first for the dictionary element and then, if that
+                        // does not match, for the array element.
+                        case XmlNodeType.EndElement:
+                            if (!PopMatchingElement(stack, xmlReader.Name, StringTable.Get(-1558473781), JsonType.Dictionary))
+                            {
+                                PopMatchingElement(stack, xmlReader.Name, StringTable.Get(-1558474739), JsonType.Array);
+                            }
+                            break;
+                    }
+                }
+            }
+
+            // Containers still open when the input ends mean the document was cut short.
+            if (stack.Count > 0)
+            {
+                throw new FormatException(StringTable.Get(-1558474289));
+            }
+
+            // Input with no container gives a null root, and version may be null.
+            return new JsonDocument(rootValue, version);
+        }
+        catch (Exception x)
+        {
+            Log.WriteFailure(x);
+            // A bare throw keeps the original stack trace.
+            throw;
+        }
+    }
+}

@@ -1,0 +1,387 @@
+using System;
+using System.Text;
+using System.IO;
+using System.Collections.Generic;
+
+//
+// INTERNAL
+//    
+internal static class JsonText
+{
+    /// <summary>
+    /// Wraps a string as a CharSource for the read helpers below.
+    /// </summary>
+    public static CharSource CreateStringReader(string text)
+    {
+        return new StringCharSource(text);
+    }
+
+    public static CharSource CreateTextReader(TextReader input)
+    {
+        // A null reader is rejected here, before any read is attempted.
+        if (input == null)
+        {
+            throw new ArgumentNullException("input");
+        }
+        return new TextReaderCharSource(input);
+    }
+    
+    /// <summary>
+    /// The characters Escape and WriteEscaped rewrite. Input is scanned for these first, so text
+    /// that has none of them needs no per-character pass.
+    /// </summary>
+    private static readonly char[] EscapeFindArray = "\"\\\b\t\r\n\f".ToCharArray();
+    
+    /// <summary>
+    /// Null or empty input is returned as is. When none of the escape characters occur, the same
+    /// instance is returned without a copy. Example: the 3-character a"b becomes the 4-character
+    /// a\"b.
+    /// </summary>
+    public static string Escape(string str)
+    {
+        if (String.IsNullOrEmpty(str))
+        {
+            return str;
+        }
+        
+        if(str.IndexOfAny(EscapeFindArray) < 0)
+        {
+            return str;
+        }
+
+        StringBuilder builder = new StringBuilder();
+        for(int i = 0; i < str.Length; i++)
+        {
+            char ch = str[i];
+            switch(ch)
+            {
+                case '"' : { builder.Append("\\\""); break; }
+                case '\b' : { builder.Append("\\b"); break; }
+                case '\t' : { builder.Append("\\t"); break; }
+                case '\r' : { builder.Append("\\r"); break; }
+                case '\n' : { builder.Append("\\n"); break; }
+                case '\f' : { builder.Append("\\f"); break; }
+                case '\\' : { builder.Append("\\\\"); break; }
+                // Any other character, including other control characters and '/', is copied
+                // unchanged.
+                default : { builder.Append(ch); break; }
+            }
+        }
+        return builder.ToString();
+    }
+    
+    /// <summary>
+    /// Same mapping as Escape, but written straight to outTW. Null or empty text writes nothing,
+    /// and outTW is only touched when text is non-empty.
+    /// </summary>
+    public static void WriteEscaped(TextWriter outTW, string str)
+    {
+        if (String.IsNullOrEmpty(str))
+        {
+            return;
+        } 
+
+        if(str.IndexOfAny(EscapeFindArray) < 0) 
+        {
+            outTW.Write(str);
+            return;
+        }
+    
+        for(int i = 0; i < str.Length; i++)
+        {
+            char ch = str[i];                        
+            switch(ch)
+            {
+                case '"' : { outTW.Write("\\\""); break; }
+                case '\b' : { outTW.Write("\\b"); break; }
+                case '\t' : { outTW.Write("\\t"); break; }
+                case '\r' : { outTW.Write("\\r"); break; }
+                case '\n' : { outTW.Write("\\n"); break; }
+                case '\f' : { outTW.Write("\\f"); break; }
+                case '\\' : { outTW.Write("\\\\"); break; }
+                default : { outTW.Write(ch); break; }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Same as SkipWhitespaceCounted, with the count thrown away.
+    /// </summary>
+    public static ParseResult SkipWhitespace(CharSource input)
+    {
+        int linesSkipped;
+        return SkipWhitespaceCounted(input, out linesSkipped);
+    }
+
+    /// <summary>
+    /// The count goes up for every whitespace character read, not just line breaks. EOT is checked
+    /// after each Read, so the value read at end of text is never taken as whitespace.
+    /// </summary>
+    public static ParseResult SkipWhitespaceCounted(CharSource input, out int linesSkipped)
+    {
+        linesSkipped = 0;
+
+        for(; ;)
+        {
+            char next = input.Read();
+            if (input.EOT)
+            {
+                return ParseResult.EOF;
+            }
+
+            if(Char.IsWhiteSpace(next))
+            {
+                ++linesSkipped;
+                continue;
+            }
+            break;
+        }
+        return ParseResult.None;
+    }
+
+    /// <summary>
+    /// Sign, dot and exponent letters are accepted at any position without checking the form. For
+    /// example, "1-2e" is collected as is. Stops at the first other character and always returns
+    /// None.
+    /// </summary>
+    public static ParseResult ReadNumber(CharSource input, StringBuilder builder)
+    {
+        for(; ;)
+        {
+            char next = input.Read();
+            if(!Char.IsDigit(next) && next != '-' && next != '+' && next != '.' && next != 'e' && next != 'E')
+            {
+                break;
+            }
+            builder.Append(next);
+        }
+        return ParseResult.None;
+    }
+
+    /// <summary>
+    /// Like ReadNumber without '.' or exponent letters, so "12.5" collects only "12".
+    /// </summary>
+    public static ParseResult ReadInteger(CharSource input, StringBuilder builder)
+    {
+        for(; ;)
+        {
+            char next = input.Read();
+            if(!Char.IsDigit(next) && next != '-' && next != '+')
+            {
+                break;
+            }
+            builder.Append(next);
+        }
+        return ParseResult.None;
+    }
+ 
+    /// <summary>
+    /// Requires exactly four hex digits. Example: "00e9" appends the single character with value
+    /// 0xE9. The digit buffer is cleared only when forceProcessing is true.
+    /// </summary>
+    private static ParseResult Unescape(StringBuilder unescape, StringBuilder unicode, bool forceProcessing)
+    {
+        if (unicode.Length < 4)
+        {
+            return ParseResult.UnicodeSequenceTooShort;
+        }
+        else if (unicode.Length > 4)
+        {
+            return ParseResult.UnicodeSequenceTooLong;
+        }
+        
+        int value;
+        if (!HexConverter.TryParse(unicode.ToString(), out value))
+        {
+            return ParseResult.InvalidEscapeSequence;
+        }
+
+        unescape.Append(Convert.ToChar(value));
+        
+        if (forceProcessing)
+        {
+            unicode.Remove(0, unicode.Length);
+        }
+
+        return ParseResult.None;            
+    }
+
+    /// <summary>
+    /// Collects hex digits one at a time. The fourth digit decodes the sequence and sets
+    /// forceProcessing to false, which ends unicode mode for the caller. A non-hex character ends
+    /// the sequence early and is not appended. With fewer than four digits that gives
+    /// UnicodeSequenceTooShort.
+    /// </summary>
+    private static ParseResult ProcessEscapedMatching(char nextChar, StringBuilder unescape, StringBuilder unicode, out bool forceProcessing)
+    {
+        if ("0123456789ABCDEFabcdef".IndexOf(nextChar) >= 0)
+        {
+            unicode.Append(nextChar);
+            
+            if (unicode.Length == 4)
+            {
+                forceProcessing = false;
+                return Unescape(unescape, unicode, true);
+            }
+
+            forceProcessing = true;     // keep collecting in unicode
+            return ParseResult.None;
+        }
+
+        forceProcessing = false;
+        return Unescape(unescape, unicode, true); 
+    }
+    
+    public static ParseResult ReadStringBody(CharSource input, StringBuilder builder, StringBuilder unescape, bool expectQuotationMark)
+    {
+        bool escaped = false;
+        bool processUnicode = false;
+        
+        if (unescape == null)
+        {
+            unescape = new StringBuilder();
+        }
+        for(; ;)
+        {
+            char next = input.Read();
+            if(input.EOT)
+            {
+                return ParseResult.EOF;
+            }
+            if(expectQuotationMark)
+            {
+                if(next == '\r' || next == '\n')
+                {
+                    return ParseResult.UnexpectedCharacterFound;
+                }
+            }
+            
+            if (processUnicode)
+            {
+                ParseResult tok = ProcessEscapedMatching(next, builder, unescape, out processUnicode);
+                if (tok == ParseResult.None)
+                {
+                    continue;
+                }
+                return tok;
+            }
+            
+            if(next == '\\' && !escaped)
+            {
+                escaped = true;
+            }
+            else if(escaped)
+            {
+                switch (next)
+                {
+                    case 'n' : 
+                        builder.Append('\n');
+                        break;
+                    case 'r' :
+                        builder.Append('\r');
+                        break;
+                    case 't' :
+                        builder.Append('\t');
+                        break;
+                    case '/' : 
+                        builder.Append('/');
+                        break;
+                    case '\\' : 
+                        builder.Append('\\');
+                        break;
+                    case 'f' :
+                        builder.Append('\f');
+                        break;
+                    case 'b' :
+                        builder.Append('\b');
+                        break;
+                    // Upper-case U is accepted too. The four hex digits come next.
+                    case 'U' :
+                    case 'u' :
+                        processUnicode = true;
+                        break;
+                    case '"' :  
+                        builder.Append('"');
+                        break;
+                    // An escaped single quote is accepted on top of the standard JSON escapes.
+                    case '\'' : 
+                        builder.Append('\'');
+                        break;
+                    default :
+                        return ParseResult.InvalidEscapeSequence;
+                }
+                escaped = false;
+            }
+            else 
+            {
+                if (next == '"')
+                {
+                    break; // while
+                }
+                builder.Append(next);
+            }
+        }
+        
+        if(processUnicode)
+        {
+            return Unescape(builder, unescape, false);
+        }
+        
+        return ParseResult.None;
+    }    
+    
+    public static ParseResult ReadLetters(CharSource input, StringBuilder builder)
+    {
+        for(; ;)
+        {
+            char next = input.Read();
+            if(!Char.IsLetter(next))
+            {
+                break;
+            }
+            
+            builder.Append(next);
+        }
+        return ParseResult.None;
+    }
+    
+    /// <summary>
+    /// Called after the comment opener has been read. Both forms return EOF if text ends before the
+    /// terminator, including a line comment on the last line.
+    /// </summary>
+    public static ParseResult SkipComment(CharSource input, bool isMultiLine)
+    {
+        if(isMultiLine)
+        {
+            // skip all the way until ending star slash
+            char current = '\0';
+            char previous;
+            do
+            {
+                previous = current;
+                current = input.Read();
+                if(input.EOT)
+                {
+                    return ParseResult.EOF;
+                }
+            } 
+            while(previous != '*' || current != '/');
+            
+            return ParseResult.None;
+        }
+        
+        // just the rest of one line
+        char lastRead;
+        // A line comment ends at the first CR or LF, which is consumed here.
+        do
+        {
+            lastRead = input.Read();
+            if(input.EOT)
+            {
+                return ParseResult.EOF;
+            }
+        }
+        while(lastRead != '\r' && lastRead != '\n');
+        return ParseResult.None;
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using Pridavex.GarneMex.API;
+
+internal sealed partial class LogProvider : ILogProvider
+{
+   public void WriteLine(string message)
+   {
+      Log.Write(category, message);
+   }
+
+   public void WriteLine(Exception exception)
+   {
+      Log.Write(category, exception);
+   }
+}

@@ -1,0 +1,21 @@
+#pragma warning disable 1591
+
+/// <summary>
+/// Payment provider that has no controller. Callers of CreateController must handle null.
+/// </summary>
+internal sealed class NullPaymentProvider : global::Pridavex.GarneMex.API.Model.PaymentProvider
+{
+
+	public NullPaymentProvider(global::IJsonValue a, global::PaymentProviderFactory b) : base(a, b)
+	{
+
+	}
+	
+	internal override global::Pridavex.GarneMex.API.IPaymentProviderController CreateController(global::Pridavex.GarneMex.API.PridavexClient a, global::Pridavex.GarneMex.API.Model.PaymentMethod b)
+	{
+		return null;
+	}
+	
+
+}
+#pragma warning restore 1591

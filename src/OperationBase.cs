@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+//
+// INTERNAL - Flow
+//
+internal abstract class OperationBase : ICollectionNode
+{
+    private RequestState _state;
+    private IList<ICollectionNode> _children;
+    private ICollectionNode _parent;
+    private object _tag;
+
+    public event EventHandler<CollectionEventArgs> StateChanged;
+
+    public abstract void Add(IObservableSource source);
+
+    /// <summary>
+    /// Every operation starts out in Waiting.
+    /// </summary>
+    public OperationBase()
+    {
+        _state = RequestState.Waiting;
+    }
+
+    /// <summary>
+    /// Always reports sequential, never parallel.
+    /// </summary>
+    public bool IsParallel
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public RequestState State
+    {
+        get
+        {
+            return _state;
+        }
+    }
+
+    /// <summary>
+    /// StateChanged fires only on a real change, after _state is set, so handlers see the new
+    /// state. The handler is snapshotted through Interlocked.CompareExchange, so an unsubscribe on
+    /// another thread cannot leave a null delegate between the check and the call.
+    /// </summary>
+    private void SetState(RequestState value)
+    {
+        if(_state != value)
+        {
+            EventHandler<CollectionEventArgs> handler = Interlocked.CompareExchange(ref StateChanged, null, null);
+            _state = value;
+            if(handler != null)
+            {
+                handler(this, new CollectionEventArgs(this));
+            }
+        }
+    }
+
+    public string StateName
+    {
+        get
+        {
+            return State.ToString();
+        }
+    }
+
+    public ICollectionNode Parent
+    {
+        get
+        {
+            return _parent;
+        }
+        set
+        {
+            _parent = value;
+        }
+    }
+
+    public string Name
+    {
+        get
+        {
+            return GetType().Name;
+        }
+    }
+
+    public object Tag
+    {
+        get
+        {
+            return _tag;
+        }
+        set
+        {
+            _tag = value;
+        }
+    }
+
+    /// <summary>
+    /// Null until the first child is attached.
+    /// </summary>
+    public IEnumerable<ICollectionNode> Children
+    {
+        get
+        {
+            return _children;
+        }
+    }
+
+    /// <summary>
+    /// Attaches child and makes this its Parent. A child already in the list is ignored, and the
+    /// list is created on first use.
+    /// </summary>
+    public void Remove(ICollectionNode child)
+    {
+        if(child == null)
+        {
+            throw new ArgumentNullException("child");
+        }
+        if(_children == null)
+        {
+            _children = new List<ICollectionNode>();
+        }
+        if(!_children.Contains(child))
+        {
+            child.Parent = this;
+            _children.Add(child);
+        }
+    }
+
+    /// <summary>
+    /// Detaches child from the list; its Parent is left unchanged.
+    /// </summary>
+    public void MoveTo(ICollectionNode child)
+    {
+        if(child == null)
+        {
+            throw new ArgumentNullException("child");
+        }
+        if(_children != null)
+        {
+            _children.Remove(child);
+        }
+    }
+
+    /// <summary>
+    /// Moves to FinishedWithCancel; sender is not used.
+    /// </summary>
+    public void Remove(object sender)
+    {
+        SetState(RequestState.FinishedWithCancel);
+    }
+}

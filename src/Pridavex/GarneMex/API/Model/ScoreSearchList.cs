@@ -1,0 +1,202 @@
+using System;
+
+namespace Pridavex.GarneMex.API.Model
+{
+	/// <summary>
+	/// A leaderboard search defined by time, social and country scope; it can only be written as a
+	/// request body, never saved or loaded.
+	/// </summary>
+	public sealed class ScoreSearchList : SearchList, IEquatable<ScoreSearchList>
+	{
+		private ScoreSearchListTimeScope _timeScope;
+
+		private ScoreSearchListSocialScope _socialScope;
+
+		private ScoreSearchListCountryScope _countryScope;
+
+		public ScoreSearchListTimeScope TimeScope
+		{
+			get
+			{
+				return _timeScope;
+			}
+		}
+
+		private void SetTimeScope(ScoreSearchListTimeScope value)
+		{
+			_timeScope = value;
+		}
+
+		public ScoreSearchListSocialScope SocialScope
+		{
+			get
+			{
+				return _socialScope;
+			}
+		}
+
+		private void SetSocialScope(ScoreSearchListSocialScope value)
+		{
+			_socialScope = value;
+		}
+
+		public ScoreSearchListCountryScope CountryScope
+		{
+			get
+			{
+				return _countryScope;
+			}
+		}
+
+		private void SetCountryScope(ScoreSearchListCountryScope value)
+		{
+			_countryScope = value;
+		}
+
+		internal ScoreSearchList(string name, ScoreSearchListTimeScope timeScope, ScoreSearchListCountryScope countryScope, ScoreSearchListSocialScope socialScope)
+			: base(name, name)
+		{
+			SetTimeScope(timeScope);
+			SetSocialScope(socialScope);
+			SetCountryScope(countryScope);
+		}
+
+		/// <summary>
+		/// True only when no time, social or country filter is set.
+		/// </summary>
+		internal bool IsDefaultScope()
+		{
+			if (TimeScope == 0 && SocialScope == 0)
+			{
+				if (CountryScope == ScoreSearchListCountryScope.None)
+				{
+					return true;
+				}
+				return false;
+			}
+			return false;
+		}
+
+		internal override void SaveTo(IStorageTarget target)
+		{
+			// Saving as a plain entity is refused; requests must go through WriteBody, which needs
+			// a session for the user-dependent filters.
+			throw new InvalidOperationException(StringTable.acw(-1558470528));
+		}
+
+		internal override void WriteBody(IStorageTarget target, Session session)
+		{
+			if (session == null)
+			{
+				throw new ArgumentNullException(StringTable.acw(-1558468273));
+			}
+			using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+			{
+				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558473998), Name);
+				((IStorageWriter)target).__n681efee7e2a8dedbfbd32497(StringTable.acw(-1558465332));
+				// The nested contexts must be opened in this order so that the scope entries are
+				// written at the innermost level of the request.
+				using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+				{
+					((IStorageWriter)target).__n681efee7e2a8dedbfbd32497(StringTable.acw(-1558470425));
+					using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+					{
+						((IStorageWriter)target).__n681efee7e2a8dedbfbd32497(StringTable.acw(-1558470424));
+						using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+						{
+							WriteScopes(target, session);
+						}
+					}
+				}
+			}
+		}
+
+		private void WriteScopes(IStorageTarget target, Session session)
+		{
+			switch (TimeScope)
+			{
+			case ScoreSearchListTimeScope.Days7:
+				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470443));
+				break;
+			case ScoreSearchListTimeScope.Days30:
+				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470363));
+				break;
+			case ScoreSearchListTimeScope.Hours24:
+				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470350));
+				break;
+			case ScoreSearchListTimeScope.Global:
+				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470388));
+				break;
+			case ScoreSearchListTimeScope.None:
+				break;
+			default:
+				// Any scope value without a branch here throws, so a new enum value needs its own
+				// case before it can be sent.
+				throw new InvalidOperationException(StringTable.acw(-1558470383));
+			}
+			switch (SocialScope)
+			{
+			case ScoreSearchListSocialScope.Friends:
+				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470336), session.User.ID);
+				break;
+			case ScoreSearchListSocialScope.None:
+				break;
+			default:
+				throw new InvalidOperationException(StringTable.acw(-1558470305));
+			}
+			switch (CountryScope)
+			{
+			case ScoreSearchListCountryScope.Region:
+				using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3(StringTable.acw(-1558470260)))
+				{
+					((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470253), StringTable.acw(-1558470171));
+				}
+				break;
+			case ScoreSearchListCountryScope.Nationality:
+				using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3(StringTable.acw(-1558470260)))
+				{
+					((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470253), session.User.Nationality);
+				}
+				break;
+			case ScoreSearchListCountryScope.None:
+				break;
+			default:
+				throw new InvalidOperationException(StringTable.acw(-1558470200));
+			}
+		}
+
+		public override bool Equals(object obj)
+		{
+			ScoreSearchList scoreSearchList = obj as ScoreSearchList;
+			if (scoreSearchList == null)
+			{
+				return false;
+			}
+			return Equals(scoreSearchList);
+		}
+
+		/// <summary>
+		/// The hash comes from the base entity while equality compares only the three scopes, so
+		/// two equal lists may hash differently when used as dictionary keys.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
+		}
+
+		public bool Equals(ScoreSearchList other)
+		{
+			if (other == null)
+			{
+				return false;
+			}
+			// The name is not compared: lists with different names but the same scopes count as
+			// equal.
+			if (TimeScope == other.TimeScope && SocialScope == other.SocialScope)
+			{
+				return CountryScope == other.CountryScope;
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Pridavex.GarneMex.API.Model
+{
+    public enum SocialNetworkBrowserStatus
+    {
+        ShouldAppear,
+        ShouldDisappear
+    }
+}

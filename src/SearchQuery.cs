@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using Pridavex.GarneMex.API.Model;
+
+//
+// INTERNAL - Search
+//
+internal sealed class SearchQuery : SearchList
+{
+    /// <summary>
+    /// _mode is the name filter text and _modeValue how it applies. _features holds single-valued
+    /// parameters, _league multi-valued ones, and _userFeature top-level extras. _current is the
+    /// limit.
+    /// </summary>
+    private string _mode;
+    private SearchQuery.QueryValue _modeValue;
+    
+    private IDictionary<string, string> _features;
+    private IDictionary<string, IEnumerable<string>> _league;
+    
+    private IDictionary<string, string> _userFeature;
+    
+    private long _current;
+    
+    public SearchQuery(string searchType) : base (searchType) 
+    {
+        _modeValue = QueryValue.None;
+    }
+    
+    public SearchQuery(string searchType, string sorting) : base (searchType, sorting)
+    {
+        _modeValue = QueryValue.None;
+    }
+    
+    /// <summary>
+    /// Null or empty text is rejected. The mode is written only when modeValue is not None.
+    /// </summary>
+    public SearchQuery WithNameFilter(string value, QueryValue modeValue)
+    {
+        if(String.IsNullOrEmpty(value))
+        {
+            throw new ArgumentNullException("value");
+        }
+        
+        _mode = value;
+        _modeValue = modeValue;
+        return this;
+    }
+    
+    /// <summary>
+    /// Zero or a negative value means no "current" member is written.
+    /// </summary>
+    public long Limit()
+    {
+        return _current;
+    }
+    
+    public void SetLimit(long value)
+    {
+        _current = value;
+    }
+    
+    private bool IsModifiedByMode()
+    {
+        return !String.IsNullOrEmpty(_mode);
+    }
+    
+    private bool IsModifiedByFeature()
+    {
+        return _features != null || _league != null;
+    }
+    
+    private bool IsModifiedByUserFeature()
+    {
+        return _userFeature != null;
+    }
+    
+    public SearchQuery WithLimit(long value)
+    {
+        SetLimit(value);
+        return this;
+    }
+
+    /// <summary>
+    /// A later call with the same key replaces the earlier value. A null key throws from the
+    /// dictionary.
+    /// </summary>
+    public SearchQuery WithParameter(string key, string val)
+    {
+        if(_features == null)
+        {
+            _features = new Dictionary<String, String>();
+        }
+        
+        if(_features.ContainsKey(key))
+        {
+            _features[key] = val;
+        }
+        else
+        {
+            _features.Add(key, val);
+        }
+        return this;
+    }
+    
+    /// <summary>
+    /// Same replace rule as WithParameter. The values are enumerated only when the query is saved.
+    /// </summary>
+    public SearchQuery WithParameterValues(string key, IEnumerable<string> val)
+    {
+        if(_league == null)
+        {
+            _league = new Dictionary<String, IEnumerable<String>>();
+        }
+        
+        if(_league.ContainsKey(key))
+        {
+            _league[key] = val;
+        }
+        else
+        {
+            _league.Add(key, val);
+        }
+        return this;
+    }
+    
+    /// <summary>
+    /// Extras are written at the top level, next to id and name, not under "search".
+    /// </summary>
+    public SearchQuery WithExtra(string key, string value)
+    {
+        if(_userFeature == null)
+        {
+            _userFeature = new Dictionary<String, String>();
+        }
+        
+        if(_userFeature.ContainsKey(key))
+        {
+            _userFeature[key] = value;
+        }
+        else
+        {
+            _userFeature.Add(key, value);
+        }
+        return this;
+    }
+    
+    /// <summary>
+    /// Shape: {id, name, extras..., search:{query:{current, mode, value, feature:{params...,
+    /// key:[values]}}}}. Every scope is disposed in finally, innermost first, so the scopes close
+    /// in order even if a write throws.
+    /// </summary>
+    internal override void SaveTo(IJsonWriter writer)
+    {       
+       IObjectWriter root = writer.BeginScope();
+        try
+        {
+            if(HasId())
+            {
+                writer.WriteMember("id", ID);
+            }
+            if(HasValidName)
+            {
+                writer.WriteMember("name", Name);
+            }
+            if(IsModifiedByUserFeature())
+            {
+                foreach(KeyValuePair<String, String> pair in _userFeature)
+                {
+                    writer.WriteMember(pair.Key, pair.Value);    
+                }
+            }
+            // search and query are opened only when there is a limit, name filter or feature. A
+            // query with none of these writes no "search" member.
+            if(Limit() > 0 || IsModifiedByMode() || IsModifiedByFeature())
+            {
+                IObjectWriter search = writer.BeginScope("search");
+                try
+                {
+                    IObjectWriter query = writer.BeginScope("query");
+                    try
+                    {
+                        if(Limit() > 0)
+                        {
+                            writer.WriteMember("current", Limit()); 
+                        }
+                        
+                        if(IsModifiedByMode() && _modeValue != QueryValue.None)
+                        {
+                            writer.WriteMember("mode", _mode);
+                            // "value" follows "mode" and holds active or events.
+                            writer.WriteAttributeStart("value");
+                            switch(_modeValue)
+                            {
+                                case QueryValue.Active : { writer.WriteValue("active"); break; }
+                                case QueryValue.Events : { writer.WriteValue("events"); break; }
+                            }
+                        }
+                        
+                        if(IsModifiedByFeature())
+                        {
+                            IObjectWriter feature = writer.BeginScope("feature");
+                            try
+                            {
+                                if(_features != null)
+                                {
+                                    foreach(KeyValuePair<String, String> pair in _features)
+                                    {
+                                        writer.WriteMember(pair.Key, pair.Value);    
+                                    }
+                                }
+                                
+                                if(_league != null)
+                                {
+                                    foreach(KeyValuePair<String, IEnumerable<String>> pair in _league)
+                                    {
+                                        // Each multi-valued entry becomes a scope named by its
+                                        // key, holding bare values.
+                                        IObjectWriter array = writer.BeginScope(pair.Key);
+                                        try
+                                        {
+                                            foreach(String value in pair.Value)
+                                            {
+                                                writer.WriteValue(value);
+                                            }
+                                        }
+                                        finally
+                                        {
+                                            if (array != null)
+                                            {
+                                                array.Dispose();
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            finally
+                            {
+                                if (feature != null)
+                                {
+                                    feature.Dispose();
+                                }
+                            }
+                        }
+                    }
+                    finally
+                    {
+                        if (query != null)
+                        {
+                            query.Dispose();
+                        }
+                    }
+                }
+                finally
+                {
+                    if (search != null)
+                    {
+                        search.Dispose();
+                    }
+                }
+            }
+        }
+        finally
+        {
+            if (root != null)
+            {
+                root.Dispose();
+            }
+        }
+    }
+    
+    /// <summary>
+    /// None suppresses the mode members even when a name filter is set.
+    /// </summary>
+    public enum QueryValue
+    {
+        None,
+        Active,
+        Events
+    }
+}

@@ -1,0 +1,47 @@
+#region Using directives
+
+using System;
+using Pridavex.GarneMex.API.Model;
+
+#endregion
+
+/// <summary>
+/// Placeholder session entity; it always reports connected and is never saved or loaded.
+/// </summary>
+internal sealed class Sessions : Entity, IMessageReceiver
+{
+    private static Sessions _sharedToken;
+
+    Sessions()
+        : base(StringTable.GetString(-1558462114))
+    {
+    }
+
+    /// <summary>
+    /// Returns one shared instance, created on the first call.
+    /// </summary>
+    static public IMessageReceiver GetInstance()
+    {
+        if (_sharedToken == null)
+            _sharedToken = new Sessions();
+        return _sharedToken;
+    }
+
+    public bool IsConnected
+    {
+        get { return true; }
+    }
+
+    /// <summary>
+    /// Both serialization directions throw, so this entity must stay out of stored data.
+    /// </summary>
+    override internal void SaveTo(IJsonWriter writer)
+    {
+        throw new InvalidOperationException("UNEXPECTED");
+    }
+
+    override internal void LoadFrom(IJsonValue value)
+    {
+        throw new InvalidOperationException("UNEXPECTED");
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using Pridavex.GarneMex.API.Model;
+
+//
+// INTERNAL - User && SocialNetwork
+//
+internal sealed class SocialConnectRequest : RequestWriterBase
+{
+    private SocialNetwork _type;
+    
+    private string _token;
+    private string _secret;
+    private string _identifier;
+
+    /// <summary>
+    /// Always a POST. Network, token, secret and identifier are stored as given and only checked
+    /// when the parameters are written.
+    /// </summary>
+    public SocialConnectRequest(Game game, Device device, User user, SocialNetwork type, string token, string secret, string identifier, IGameConnection connection) : base(game, user, connection) 
+    {
+        Method = "POST";
+        SetNetwork(type);
+        SetToken(token);
+        SetTokenSecret(secret);
+        SetUserIdentifier(identifier);
+        BodyDevice = device;
+    }
+    
+    public SocialNetwork Network()
+    {
+        return _type;
+    }
+    
+    private void SetNetwork(SocialNetwork value)
+    {
+        _type = value;
+    }
+    
+    public string Token()
+    {
+        return _token;
+    }
+    
+    private void SetToken(string value)
+    {
+        _token = value;
+    }
+    
+    public string TokenSecret()
+    {
+        return _secret;
+    }
+    
+    private void SetTokenSecret(string value)
+    {
+        _secret = value;
+    }
+
+    public string UserIdentifier()
+    {
+        return _identifier;
+    }
+    
+    private void SetUserIdentifier(string value)
+    {
+        _identifier = value;
+    }
+    
+    /// <summary>
+    /// The network scope is named from the session's identifier for Network(), so BodyDevice and
+    /// its session must be set before writing.
+    /// </summary>
+    protected override void WriteParameters(IJsonWriter writer)
+    {
+        using(IObjectWriter root = writer.BeginScope())
+        {               
+            using(IObjectWriter login = root.BeginScope("login"))
+            {
+                login.WriteMember("id", User.ID);
+                writer.WriteMember("game_id", Game.ID);
+                using(IObjectWriter network = login.BeginScope(BodyDevice.GetSession().GetSocialNetworkIdentifier(Network())))
+                {
+                    // Empty values use the name-only WriteMember overload instead of being
+                    // skipped.
+                    if(String.IsNullOrEmpty(Token()))
+                    {
+                        network.WriteMember("access_token");
+                    }
+                    else
+                    {
+                        network.WriteMember("access_token", Token());
+                    }
+                    if(String.IsNullOrEmpty(TokenSecret()))
+                    {
+                        network.WriteMember("secret");
+                    }
+                    else
+                    {
+                        network.WriteMember("secret", TokenSecret());
+                    }
+                    if(String.IsNullOrEmpty(UserIdentifier()))
+                    {
+                        network.WriteMember("identifier");
+                    }
+                    else
+                    {
+                        network.WriteMember("identifier", UserIdentifier());
+                    }
+                }
+            }
+        }
+    }
+}

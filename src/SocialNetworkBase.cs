@@ -1,0 +1,179 @@
+#pragma warning disable 1591
+
+using System;
+
+/// <summary>
+/// Base for a social network bound to one session. Its values are fixed at construction and it is
+/// never serialized.
+/// </summary>
+internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.Entity, global::Pridavex.GarneMex.API.Model.IMessageReceiver, global::Pridavex.GarneMex.API.Model.ISocialNetwork
+{
+	private readonly global::Pridavex.GarneMex.API.Model.Session session;
+	
+	private readonly global::Pridavex.GarneMex.API.Model.SocialNetwork type;
+	
+	private readonly global::Pridavex.GarneMex.API.Model.UserImageSource imageSource;
+	
+	private readonly string name;
+	
+	private readonly string displayName;
+	
+	private readonly string url;
+	
+	private readonly global::System.Version version;
+	
+	internal abstract global::NetworkRequest CreateRequest();
+
+	/// <summary>
+	/// Rejects a null session or version, and null or empty name, e or id. The enum values c and d
+	/// are not checked. The id argument is stored as URL.
+	/// </summary>
+	protected SocialNetworkBase(string a, global::Pridavex.GarneMex.API.Model.Session b, global::Pridavex.GarneMex.API.Model.SocialNetwork c, global::Pridavex.GarneMex.API.Model.UserImageSource d, string name, string e, global::System.Version f, string id) : base(a)
+	{
+		if (b == null)
+		{
+
+			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558468273));
+
+		}
+		if (global::System.String.IsNullOrEmpty(name))
+		{
+
+			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558473998));
+
+		}
+		if (global::System.String.IsNullOrEmpty(e))
+		{
+
+			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558473918));
+
+		}
+		if (f == null)
+		{
+
+			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558471610));
+
+		}
+		if (global::System.String.IsNullOrEmpty(id))
+		{
+
+			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558449852));
+
+		}
+		this.session = b;
+
+		this.type = c;
+
+		this.imageSource = d;
+
+		this.name = name;
+
+		this.displayName = e;
+
+		this.version = f;
+
+		this.url = id;
+
+	}
+	
+	public string Name
+	{
+		get
+		{
+
+			return this.name;
+
+		}
+	}
+	
+	/// <summary>
+	/// Returns the value passed as e, which is the field named displayName.
+	/// </summary>
+	public string GetApiSecret()
+	{
+		
+		return this.displayName;
+
+	}
+	
+	public global::Pridavex.GarneMex.API.Model.SocialNetwork Type
+	{
+		get
+		{
+			return this.type;
+		}
+	}
+	
+	public global::Pridavex.GarneMex.API.Model.UserImageSource ImageSource
+	{
+		get
+		{
+			return this.imageSource;
+		}
+	}
+	
+	public string URL
+	{
+		get
+		{
+
+			return this.url;
+
+		}
+	}
+	
+	public global::System.Version Version
+	{
+		get
+		{
+
+			return this.version;
+
+		}
+	}
+	
+	/// <summary>
+	/// Connected only when the session holds a connection for this network type and buj() on it is
+	/// true. If there is no connection it is false.
+	/// </summary>
+	public bool IsConnected
+	{
+		get
+		{
+
+			global::SocialNetworkConnection a = this.session.FindSocialNetworkInfo(this.Type);
+
+			return a != null && a.buj();
+
+		}
+	}
+	
+	/// <summary>
+	/// Despite its name, this returns the session's fallback HTTP configuration and creates
+	/// nothing.
+	/// </summary>
+	protected global::IHttpConfiguration CreateController()
+	{
+		return this.session.GetFallbackEndpoint();
+	}
+	
+	internal override void SaveTo(global::IJsonWriter a)
+	{
+		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+	}
+
+	internal override void LoadFrom(global::IJsonValue a)
+	{
+		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+	}
+	
+	public override string ToString()
+	{
+
+		return this.Name;
+
+	}
+	
+
+}
+#pragma warning restore 1591

@@ -1,0 +1,30 @@
+using Pridavex.GarneMex.API.Model;
+using System;
+
+/// <summary>
+/// Appends the display symbol for one fixed format token, looked up per call from the score
+/// definitions.
+/// </summary>
+internal sealed class SymbolAppender : IScoreFormatter
+{
+	private readonly FormatToken _type;
+	internal SymbolAppender(FormatToken type)
+	{
+		// Only these five tokens have symbols; any other token fails here rather than at format
+		// time.
+		if (type != FormatToken.Space && type != FormatToken.DecimalSeparator && type != FormatToken.Separator && type != FormatToken.Prefix && type != FormatToken.Suffix)
+		{
+			throw new ArgumentOutOfRangeException("type");
+		}
+		this._type = type;
+	}
+	public void Format(IScoreDefinitions valueCode, Score score, System.Text.StringBuilder stringBuilder)
+	{
+		// Null definitions, or a token with no symbol, append nothing instead of failing.
+		string @string = (valueCode != null) ? valueCode.GetSymbol(this._type) : null;
+		if (@string != null)
+		{
+			stringBuilder.Append(@string);
+		}
+	}
+}
