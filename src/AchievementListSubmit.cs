@@ -1,8 +1,13 @@
 using System;
+using System.Collections;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
 internal sealed partial class AchievementListSubmit : ControllerRequest
 {
+	private AchievementList mAchievementList;
+	private AwardList mAwardList;
+
 	public AchievementListSubmit(Game game, User user, AchievementList achievementList, IGameConnection connection)
 		: base(game, user, connection)
 	{
@@ -43,5 +48,43 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 			Log.WriteInfo(StringTable.Get(-1558461664));
 			SetAwardList(awardAction.GetAwardList());
 		}
+	}
+
+	public AchievementList GetAchievementList()
+	{
+		return mAchievementList;
+	}
+
+	private void SetAchievementList(AchievementList value)
+	{
+		mAchievementList = value;
+	}
+
+	/// <summary>
+	/// The award list read back after the submit, or null while none has been read.
+	/// </summary>
+	public AwardList GetAwardList()
+	{
+		return mAwardList;
+	}
+
+	private void SetAwardList(AwardList value)
+	{
+		mAwardList = value;
+	}
+
+	/// <summary>
+	/// The work is done by the child actions, so once they have run the request finishes here
+	/// without a call of its own, listing the achievements it submitted.
+	/// </summary>
+	protected override RequestStepResult TryFinishEmptyRange()
+	{
+		SetItems(CreateItemList(null));
+		return RequestStepResult.FinishWithSuccess;
+	}
+
+	protected override IList CreateItemList(IResponse response)
+	{
+		return new ArrayList(GetAchievementList().Achievements);
 	}
 }

@@ -44,6 +44,11 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         get { return true; }
     }
 
+    bool IJsonNode.IsNull()
+    {
+        return this.IsNull;
+    }
+
     /// <summary>
     /// Scalar getters always throw. Read contents through the indexer or ArrayItems.
     /// </summary>

@@ -10,7 +10,7 @@ internal sealed class AwardListLoader : AwardListAction
 			throw new ArgumentNullException("game");
 		}
 
-		if (!game.IsNew)
+		if (!game.IsValid)
 		{
 			throw new ArgumentOutOfRangeException("game");
 		}
@@ -57,6 +57,6 @@ internal sealed class AwardListLoader : AwardListAction
 	{
 		// The request body is always an empty JSON object.
 		writer.BeginObject();
-		writer.EndObject();
+		writer.WriteEndObject();
 	}
 }

@@ -2,9 +2,39 @@ using Pridavex.GarneMex.API.Model;
 
 internal sealed class ChallengeAcceptAction : RequestBase
 {
+	private Game mGame;
+	private Challenge mChallenge;
+
+	/// <summary>
+	/// The session user (with its device) accepts the challenge in the game.
+	/// </summary>
+	public ChallengeAcceptAction(Game game, User user, Device device, Challenge challenge, IGameConnection connection) : base(user, device, connection)
+	{
+		if (game == null)
+		{
+			throw new System.ArgumentNullException("game");
+		}
+		mGame = game;
+		SetChallenge(challenge);
+		SetHttpMethod(StringTable.Get(-1558458748));
+	}
+
+	/// <summary>
+	/// The challenge to accept; after success, the accepted challenge.
+	/// </summary>
+	public Challenge GetChallenge()
+	{
+		return mChallenge;
+	}
+
+	private void SetChallenge(Challenge value)
+	{
+		mChallenge = value;
+	}
+
 	protected override RequestStepResult ExecuteChallengeAccept()
 	{
-		if (GetDevice() == null || !GetDevice().IsPersisted())
+		if (GetDevice() == null || !GetDevice().HasId())
 		{
 			return RequestStepResult.FinishWithFailure;
 		}
@@ -15,7 +45,7 @@ internal sealed class ChallengeAcceptAction : RequestBase
 
 		// A challenge that exists only locally (not persisted, Created, with no contender score)
 		// is accepted on the client without a server call, and only by its own contender.
-		if (!GetChallenge().IsPersisted() && GetChallenge().State == ChallengeState.Created && GetChallenge().ContenderScore == null)
+		if (!GetChallenge().HasId() && GetChallenge().State == ChallengeState.Created && GetChallenge().ContenderScore == null)
 		{
 			if (GetChallenge().Contender != null && GetChallenge().Contender.OwnsCurrentSession)
 			{
@@ -28,5 +58,35 @@ internal sealed class ChallengeAcceptAction : RequestBase
 		}
 
 		return base.ExecuteChallengeAccept();
+	}
+
+	protected override void Prepare()
+	{
+		SetPath(StringTable.Get(-1558461868) + mGame.ID + "/challenges/" + GetChallenge().ID + "/accept");
+	}
+
+	/// <summary>
+	/// { challenge: the challenge with the session user (and device) as contestant }
+	/// </summary>
+	protected override void WriteBody(IJsonWriter writer)
+	{
+		using (writer.BeginObject())
+		{
+			writer.WritePropertyName(StringTable.Get(-1558465903));
+			GetChallenge().WriteDetails(writer, GetChallenge().Contender, null, GetUser(), GetDevice());
+		}
+	}
+
+	/// <summary>
+	/// The reply's challenge, when it carries one, replaces the one sent.
+	/// </summary>
+	protected override void HandleResponse(IResponse response)
+	{
+		IJsonValue body = response.GetBody();
+		if (body != null && body.Contains(StringTable.Get(-1558465903)))
+		{
+			SetChallenge(new Challenge(body[StringTable.Get(-1558465903)], mGame, null));
+		}
+		SetState(RequestState.FinishedWithSuccess);
 	}
 }

@@ -1,11 +1,70 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 using Pridavex.GarneMex.API.Model;
 
 internal static partial class CollectionHelper
 {
+	/// <summary>
+	/// Reads users from JSON text: either a bare array of users or an object that holds the array
+	/// under key. Empty content gives an empty list; anything else throws FormatException.
+	/// </summary>
+	public static IList FromJson(string content, string key)
+	{
+		List<User> users = new List<User>();
+		if (string.IsNullOrEmpty(content))
+		{
+			return users;
+		}
+		IJsonValue body = JsonText.Parse(content);
+		IJsonValue list = body.IsArray() ? body : body[key, (IJsonValue)null];
+		if (list == null || !list.IsArray())
+		{
+			throw new FormatException(key);
+		}
+		foreach (IJsonValue item in list.ArrayItems)
+		{
+			users.Add(new User(item, false));
+		}
+		return users;
+	}
+
+	/// <summary>
+	/// Returns the text of the element the reader is on and leaves the reader on that text, so the
+	/// element's end tag is still read by the caller's loop. An empty element gives "".
+	/// </summary>
+	private static string ReadString(XmlReader xml)
+	{
+		if (xml.IsEmptyElement)
+		{
+			return string.Empty;
+		}
+		// An element with no text leaves the reader on its end tag, which the caller's loop skips.
+		if (xml.Read() && (xml.NodeType == XmlNodeType.Text || xml.NodeType == XmlNodeType.CDATA))
+		{
+			return xml.Value.Trim();
+		}
+		return string.Empty;
+	}
+
+	/// <summary>
+	/// Reads the element's text as a date (RFC 822 as in RSS, or ISO 8601), converted to UTC;
+	/// text that is not a date gives defaultValue.
+	/// </summary>
+	private static DateTime ReadDateTime(XmlReader xml, DateTime defaultValue)
+	{
+		string text = ReadString(xml);
+		DateTimeOffset date;
+		if (!string.IsNullOrEmpty(text) && DateTimeOffset.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal, out date))
+		{
+			return date.UtcDateTime;
+		}
+		return defaultValue;
+	}
+
 	/// <summary>
 	/// Reads feed items from XML. Only items with both a title and a link are kept, sorted by
 	/// NewsFeedItem's own ordering. A null key leaves every item unflagged.
@@ -101,7 +160,7 @@ internal static partial class CollectionHelper
 					{
 						if (!string.IsNullOrEmpty(title) && !string.IsNullOrEmpty(link))
 						{
-							items.Add(new NewsFeedItem(title, link, description, enclosureUrl, enclosureType, guid, publishDate, isFlagged));
+							items.Add(new NewsFeedItem(guid, title, description, enclosureUrl, enclosureType, link, publishDate, isFlagged));
 						}
 						// Every field is reset so no value carries over into the next item. A
 						// missing date stays DateTime.MinValue.

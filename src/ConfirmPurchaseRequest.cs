@@ -20,6 +20,6 @@ sealed class ConfirmPurchaseRequest : PaymentRequest
 	{
 		// An empty JSON object is sent because the request data is in the path.
 		writer.BeginObject();
-		writer.EndObject();
+		writer.WriteEndObject();
 	}
 }

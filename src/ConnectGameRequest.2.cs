@@ -24,9 +24,9 @@ internal sealed partial class ConnectGameRequest : RequestBase
                 SetState(RequestState.Executing);
                 GetConnection().Connected += OnConnected;
                 GetConnection().ConnectionFailed += OnConnectionFailed;
-                if (game != null)
+                if (mGame != null)
                 {
-                    GetConnection().Connect(game, GetState());
+                    GetConnection().Connect(mGame, GetState());
                 }
                 else
                 {

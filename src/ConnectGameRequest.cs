@@ -5,7 +5,7 @@ using Pridavex.GarneMex.API.Model;
 /// <summary>
 /// Runs without a user or device; when built without a game, GetGameId returns null.
 /// </summary>
-sealed class ConnectGameRequest : RequestBase
+sealed partial class ConnectGameRequest : RequestBase
 {
 	private Game mGame;
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
@@ -32,5 +33,136 @@ internal abstract partial class ControllerRequest : RequestBase
 
         Log.WriteInfo(StringTable.Get(-1558461931) + (GetItems() != null ? GetItems().Count : 0) + StringTable.Get(-1558472917));
         SetState(RequestState.FinishedWithSuccess);
+    }
+
+    private Game game;
+    private Range range = Range.Zero;
+    private IList items;
+    private bool hasMoreItems;
+    private SearchList searchList;
+
+    protected ControllerRequest(Game game, User user, IGameConnection connection) : this(game, user, (Device)null, connection)
+    {
+    }
+
+    protected ControllerRequest(Game game, User user, Device device, IGameConnection connection) : base(user, device, connection)
+    {
+        this.game = game;
+    }
+
+    public Game GetGame()
+    {
+        return game;
+    }
+
+    /// <summary>
+    /// The part of the list asked for; Range.Zero asks for all of it.
+    /// </summary>
+    public Range GetRange()
+    {
+        return range;
+    }
+
+    public void SetRange(Range value)
+    {
+        range = value ?? Range.Zero;
+    }
+
+    public IList GetItems()
+    {
+        return items;
+    }
+
+    protected void SetItems(IList value)
+    {
+        items = value;
+    }
+
+    public bool HasMoreItems()
+    {
+        return hasMoreItems;
+    }
+
+    protected void SetHasMoreItems(bool value)
+    {
+        hasMoreItems = value;
+    }
+
+    protected void SetHasNextPage(bool value)
+    {
+        SetHasMoreItems(value);
+    }
+
+    public SearchList GetSearchList()
+    {
+        return searchList;
+    }
+
+    public void SetSearchListQuery(SearchList value)
+    {
+        searchList = value;
+    }
+
+    /// <summary>
+    /// Writes the range asked for: "offset" (its location) and "length". Range.Zero writes nothing.
+    /// </summary>
+    protected void WriteRange(IJsonWriter writer, Range value)
+    {
+        if (value == null || value == Range.Zero)
+        {
+            return;
+        }
+        writer.WriteProperty("offset", value.Location);
+        writer.WriteProperty("length", value.Length);
+    }
+
+    /// <summary>
+    /// Writes the range still wanted: with items already held, it starts after them.
+    /// </summary>
+    protected void WriteItems(IJsonWriter writer, IList held)
+    {
+        if (held == null || held.Count == 0 || GetRange() == Range.Zero)
+        {
+            WriteRange(writer, GetRange());
+            return;
+        }
+        WriteRange(writer, new Range(GetRange().Location + held.Count, GetRange().Length));
+    }
+
+    /// <summary>
+    /// The list hooks chain: a request overrides the one it uses. With none, the reply's payload
+    /// array is the list.
+    /// </summary>
+    protected virtual IList CreateItemList(IResponse response)
+    {
+        return ParseList(response);
+    }
+
+    protected virtual IList ParseList(IResponse response)
+    {
+        return ParseGames(response);
+    }
+
+    protected virtual IList ParseGames(IResponse response)
+    {
+        return ParseUserList(response);
+    }
+
+    protected virtual IList ParseUserList(IResponse response)
+    {
+        List<IJsonValue> list = new List<IJsonValue>();
+        if (response.GetBody() != null && response.GetBody().IsEnumerable)
+        {
+            list.AddRange(response.GetBody().ArrayItems);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Called with the trimmed list in place, before the request succeeds.
+    /// </summary>
+    protected virtual void OnItemsProcessed(IResponse response)
+    {
+        Log.WriteDebug(Remove() + (HasMoreItems() ? " has more items" : " has all items"));
     }
 }

@@ -7,7 +7,7 @@ internal sealed class DefaultMessageTarget : global::Pridavex.GarneMex.API.Model
 {
 	private static global::DefaultMessageTarget instance;
 	
-	private DefaultMessageTarget() : base(global::StringTable.acw(-1558465823))
+	private DefaultMessageTarget() : base(global::StringTable.Get(-1558465823))
 	{
 
 	}
@@ -40,12 +40,12 @@ internal sealed class DefaultMessageTarget : global::Pridavex.GarneMex.API.Model
 	
 	internal override void SaveTo(global::IJsonWriter a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
 	internal override void LoadFrom(global::IJsonValue a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 	
 

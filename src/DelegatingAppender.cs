@@ -9,11 +9,11 @@ using Pridavex.GarneMex.API.Model;
 internal sealed class DelegatingAppender : IScoreFormatter
 {
     /// <summary>
-    /// Only Level and Mode are accepted; any other token throws here rather than at format time.
+    /// Only Time and TimeSpan are accepted; any other token throws here rather than at format time.
     /// </summary>
     internal DelegatingAppender(FormatToken token)
     {
-        if(token != FormatToken.Level && token != FormatToken.Mode)
+        if(token != FormatToken.Time && token != FormatToken.TimeSpan)
             throw new ArgumentOutOfRangeException("invalid token");
 
         _token = token;

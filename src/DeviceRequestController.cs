@@ -108,7 +108,7 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	}
 	
 	/// <summary>
-	/// On failure the record falls back to bpk(), then to bqm(). The session device is touched only
+	/// Called with the finished request on success: the record takes GetDevice(), falling back to GetRequestDevice(). The session device is touched only
 	/// when the returned device has the session's unique ID.
 	/// </summary>
 	protected override void HandleRequestFailure(global::RequestBase a, global::Pridavex.GarneMex.API.PridavexError b)
@@ -118,22 +118,22 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 		if (c != null)
 		{
 
-			this.SetDevice(c.bpk() ?? c.bqm());
+			this.SetDevice(c.GetDevice() ?? c.GetRequestDevice());
 
-			if (c.bpk() != null && this.Client.Session.Device.HasIdenticalUniqueID(c.bpk().GetUniqueId()))
+			if (c.GetDevice() != null && this.Client.Session.Device.HasIdenticalUniqueID(c.GetDevice().GetUniqueId()))
 			{
-				// A freed device for this session goes to Client.bzv() rather than being stored in
+				// A freed device for this session goes to Client.OnAppStatusOff() rather than being stored in
 				// the session.
-				if (c.bpk().GetState() == global::Pridavex.GarneMex.API.Model.DeviceState.Freed)
+				if (c.GetDevice().GetState() == global::Pridavex.GarneMex.API.Model.DeviceState.Freed)
 				{
 
-					this.Client.bzv();
+					this.Client.OnAppStatusOff();
 
 				}
 				else
 				{
 
-					this.Client.Session.SetDevice(c.bpk());
+					this.Client.Session.SetDevice(c.GetDevice());
 
 				}
 
@@ -153,19 +153,23 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	
 	public void Start()
 	{
-		global::DeviceFetchRequest a = new global::DeviceFetchRequest(this.Client.Game, this.Client.Session.Device, this.Client.bzt());
+		global::DeviceFetchRequest a = new global::DeviceFetchRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
 
-		a.aaw(new global::System.EventHandler<global::CollectionEventArgs>(this.OnFetchRequestCompleted));
+		a.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnFetchRequestCompleted));
 
-		this.ato(a);
+		this.StartRequest(a);
 
 	}
 	
 	private void OnFetchRequestCompleted(object a, global::CollectionEventArgs b)
 	{
+		// Completion handlers see every state change; the event is raised once, at the end.
+		if (b.IsFinished())
+		{
 
-		this.atn(this.requested);
+			this.RaiseEvent(this.requested);
 
+		}
 	}
 	
 	/// <summary>
@@ -193,35 +197,39 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 		if (!a.HasUniqueId())
 		{
 
-			throw new global::System.ArgumentException(global::StringTable.acw(-1558459479));
+			throw new global::System.ArgumentException(global::StringTable.Get(-1558459479));
 
 		}
 		if (!this.Client.Session.Device.HasIdenticalUniqueID(a.GetUniqueId()))
 		{
 
-			throw new global::System.ArgumentOutOfRangeException(global::StringTable.acw(-1558467606));
+			throw new global::System.ArgumentOutOfRangeException(global::StringTable.Get(-1558467606));
 
 		}
-		global::DeviceRequest b = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.bzt());
+		global::DeviceRequest b = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
 
-		global::DeviceUpdateRequest c = new global::DeviceUpdateRequest(this.Client.Game, this.Client.Session.Device, a, this.Client.bzt());
+		global::DeviceUpdateRequest c = new global::DeviceUpdateRequest(this.Client.Game, this.Client.Session.Device, a, this.Client.GameConnection);
 
-		b.aaw(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
+		b.AddStateChanged(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
 
 		// The child DeviceRequest is attached to the update request here. Its handler is
 		// registered first so it sees the child's result.
 		c.Remove((global::ICollectionNode) b);
-		c.aaw(new global::System.EventHandler<global::CollectionEventArgs>(this.OnUpdateRequestCompleted));
+		c.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnUpdateRequestCompleted));
 
-		this.ato(c);
+		this.StartRequest(c);
 
 	}
 	
 	private void OnUpdateRequestCompleted(object a, global::CollectionEventArgs b)
 	{
+		// Completion handlers see every state change; the event is raised once, at the end.
+		if (b.IsFinished())
+		{
 
-		this.atn(this.deviceLocked);
+			this.RaiseEvent(this.deviceLocked);
 
+		}
 	}
 	
 	/// <summary>
@@ -230,40 +238,44 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	/// </summary>
 	private void OnChildDeviceRequestCompleted(object a, global::CollectionEventArgs b)
 	{
-		if (b.bvo())
+		if (b.IsFinished())
 		{
-			global::DeviceRequest c = (global::DeviceRequest) b.asm();
+			global::DeviceRequest c = (global::DeviceRequest) b.GetRequest();
 
-			c.aax(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
+			c.RemoveStateChanged(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
 
 			// The session is updated only for a device with a matching ID, but the record is
 			// always set, even to null.
-			if (c.bpk() != null && this.Client.Session.Device.HasIdenticalUniqueID(c.bpk().GetUniqueId()))
+			if (c.GetDevice() != null && this.Client.Session.Device.HasIdenticalUniqueID(c.GetDevice().GetUniqueId()))
 			{
 
-				this.Client.Session.SetDevice(c.bpk());
+				this.Client.Session.SetDevice(c.GetDevice());
 
 			}
-			this.SetDevice(c.bpk());
+			this.SetDevice(c.GetDevice());
 
 		}
 	}
 	
 	public void Abort()
 	{
-		global::DeviceRequest a = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.bzt());
+		global::DeviceRequest a = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
 
-		a.aaw(new global::System.EventHandler<global::CollectionEventArgs>(this.OnDeviceRequestCompleted));
+		a.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnDeviceRequestCompleted));
 
-		this.ato(a);
+		this.StartRequest(a);
 
 	}
 	
 	private void OnDeviceRequestCompleted(object a, global::CollectionEventArgs b)
 	{
+		// Completion handlers see every state change; the event is raised once, at the end.
+		if (b.IsFinished())
+		{
 
-		this.atn(this.deviceFetched);
+			this.RaiseEvent(this.deviceFetched);
 
+		}
 	}
 	
 

@@ -22,7 +22,7 @@ sealed class DictionaryWriter : IDisposable, IValueWriter, IObjectWriter
 	/// </summary>
 	internal DictionaryWriter BeginScope()
 	{
-		mKernel.BeginObject();
+		mKernel.WriteStartObject();
 		return this;
 	}
 
@@ -33,7 +33,7 @@ sealed class DictionaryWriter : IDisposable, IValueWriter, IObjectWriter
 	/// </summary>
 	public void Dispose()
 	{
-		mKernel.EndObject();
+		mKernel.WriteEndObject();
 	}
 
 	#endregion
@@ -128,6 +128,16 @@ sealed class DictionaryWriter : IDisposable, IValueWriter, IObjectWriter
 	public IPrimitiveWriter WriteArray(string key)
 	{
 		return ((IValueWriter)mKernel).WriteArray(key);
+	}
+
+	public IDisposable BeginObject()
+	{
+		return ((IValueWriter)mKernel).BeginObject();
+	}
+
+	public IDisposable BeginArray(string key)
+	{
+		return ((IValueWriter)mKernel).BeginArray(key);
 	}
 
 	public void WriteValue(IEnumerable value)

@@ -2,49 +2,50 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
 internal static partial class EncryptedFileStore
 {
    public static void SaveUserData()
    {
-      Log.Info(StringTable.Get(-1558454888));
+      Log.WriteInfo(StringTable.Get(-1558454888));
       Save(userData);
    }
 
    public static void SaveGameData()
    {
-      Log.Info(StringTable.Get(-1558454842));
+      Log.WriteInfo(StringTable.Get(-1558454842));
       Save(gameData);
    }
 
    public static void SaveScoreData()
    {
-      Log.Info(StringTable.Get(-1558457823));
+      Log.WriteInfo(StringTable.Get(-1558457823));
       Save(scoreData);
    }
 
    public static void SaveAchievementData()
    {
-      Log.Info(StringTable.Get(-1558457846));
+      Log.WriteInfo(StringTable.Get(-1558457846));
       Save(achievementData);
    }
 
    public static void SaveBalanceData()
    {
-      Log.Info(StringTable.Get(-1558457751));
+      Log.WriteInfo(StringTable.Get(-1558457751));
       Save(balanceData);
    }
 
    public static void SaveProfileData()
    {
-      Log.Info(StringTable.Get(-1558457784));
+      Log.WriteInfo(StringTable.Get(-1558457784));
       Save(profileData);
    }
 
    public static void SaveSession(Session session)
    {
-      Log.Info(StringTable.Get(-1558457628));
+      Log.WriteInfo(StringTable.Get(-1558457628));
       SaveObject(session, StringTable.Get(-1558457715), session.GetGame());
    }
 
@@ -68,8 +69,8 @@ internal static partial class EncryptedFileStore
                }
                catch (CryptographicException exception)
                {
-                  Log.Info(StringTable.Get(-1558457486) + fileName + StringTable.Get(-1558474533));
-                  Log.Info(exception);
+                  Log.WriteInfo(StringTable.Get(-1558457486) + fileName + StringTable.Get(-1558474533));
+                  Log.WriteInfo(exception);
                }
             }
          }
@@ -107,8 +108,8 @@ internal static partial class EncryptedFileStore
                }
                catch (Exception exception)
                {
-                  Log.Info(StringTable.Get(-1558457486) + fileName + StringTable.Get(-1558474533));
-                  Log.Info(exception);
+                  Log.WriteInfo(StringTable.Get(-1558457486) + fileName + StringTable.Get(-1558474533));
+                  Log.WriteInfo(exception);
                   return false;
                }
             }
@@ -125,19 +126,19 @@ internal static partial class EncryptedFileStore
 
    public static void SaveAchievements(AchievementList achievements, GameDescriptor game)
    {
-      Log.Info(StringTable.Get(-1558457419));
+      Log.WriteInfo(StringTable.Get(-1558457419));
       SaveObject(achievements, StringTable.Get(-1558457354), game);
    }
 
    public static void SaveGameItems(GameItemList gameItems, GameDescriptor game)
    {
-      Log.Info(StringTable.Get(-1558457398));
+      Log.WriteInfo(StringTable.Get(-1558457398));
       SaveObject(gameItems, StringTable.Get(-1558458367), game);
    }
 
    public static void SavePayments(PaymentList payments, GameDescriptor game)
    {
-      Log.Info(StringTable.Get(-1558458266));
+      Log.WriteInfo(StringTable.Get(-1558458266));
       SaveObject(payments, StringTable.Get(-1558458273), game);
    }
 
@@ -147,7 +148,7 @@ internal static partial class EncryptedFileStore
       {
          throw new ArgumentNullException(StringTable.Get(-1558463415));
       }
-      Log.Info(StringTable.Get(-1558458266));
+      Log.WriteInfo(StringTable.Get(-1558458266));
       WriteEncrypted(BuildFileName(game.ID, StringTable.Get(-1558458185)), game, new WriteCallback(record.Write));
    }
 
@@ -161,7 +162,303 @@ internal static partial class EncryptedFileStore
       {
          throw new ArgumentNullException(StringTable.Get(-1558458237));
       }
-      Log.Info(StringTable.Get(-1558458221) + record.GetCount() + StringTable.Get(-1558458115));
+      Log.WriteInfo(StringTable.Get(-1558458221) + record.GetCount() + StringTable.Get(-1558458115));
       SaveObject(record, StringTable.Get(-1558458150), game);
+   }
+
+   // The files each Clear*Storage call of ConfigurationBuilder (and Session.ClearPersistedState)
+   // empties, named after the Save*Data method that clears them: the session with its
+   // credentials, the achievements, the game items, the payments, the stored record and the
+   // failed scores.
+   private static readonly object fileLock = new object();
+   private static readonly string[] userData = new string[] { StringTable.Get(-1558457715), StringTable.Get(-1558457715) + CredentialsSuffix };
+   private static readonly string gameData = StringTable.Get(-1558457354);
+   private static readonly string scoreData = StringTable.Get(-1558458367);
+   private static readonly string achievementData = StringTable.Get(-1558458273);
+   private static readonly string balanceData = StringTable.Get(-1558458185);
+   private static readonly string profileData = StringTable.Get(-1558458150);
+
+   /// <summary>
+   /// The credentials of a session (SaveUserData(Session)) are kept beside its file.
+   /// </summary>
+   private const string CredentialsSuffix = ".credentials";
+
+   private static readonly byte[] KeySalt = Encoding.UTF8.GetBytes("Pridavex.GarneMex.EncryptedFileStore");
+
+   /// <summary>
+   /// Clears stored data: the file is deleted from the folders of all games.
+   /// </summary>
+   private static void Save(string fileName)
+   {
+      lock (fileLock)
+      {
+         StorageFactory.DeleteFromAllGames(fileName);
+      }
+   }
+
+   private static void Save(string[] fileNames)
+   {
+      foreach (string fileName in fileNames)
+      {
+         Save(fileName);
+      }
+   }
+
+   /// <summary>
+   /// Stores the session's credentials (authentication name and secret) for its game, so the
+   /// next start can restore them together with the session.
+   /// </summary>
+   public static void SaveUserData(Session session)
+   {
+      if (session == null)
+      {
+         throw new ArgumentNullException("session");
+      }
+      GameDescriptor game = session.GetGame();
+      string name = session.GetAuthenticationName();
+      string secret = session.GetAuthenticationSecret();
+      Log.WriteInfo("saving session credentials");
+      WriteEncrypted(BuildFileName(game.ID, userData[1]), game, delegate(TextWriter writer)
+      {
+         using (DocumentWriter json = new DocumentWriter(false))
+         {
+            using (json.BeginObject())
+            {
+               json.WriteProperty("name", name);
+               json.WriteProperty("secret", secret);
+            }
+            writer.Write(json.ToString());
+         }
+      });
+   }
+
+   /// <summary>
+   /// Writes the object as JSON into the game's file of the given name.
+   /// </summary>
+   private static void SaveObject(IJsonSerializable value, string name, GameDescriptor game)
+   {
+      if (game == null)
+      {
+         throw new ArgumentNullException(StringTable.Get(-1558463415));
+      }
+      WriteEncrypted(BuildFileName(game.ID, name), game, delegate(TextWriter writer)
+      {
+         using (DocumentWriter json = new DocumentWriter(false))
+         {
+            value.Serialize(json);
+            writer.Write(json.ToString());
+         }
+      });
+   }
+
+   /// <summary>
+   /// The path of a game's file in the store: the game's folder, then the name.
+   /// </summary>
+   private static string BuildFileName(string gameId, string name)
+   {
+      return Path.Combine(StorageFactory.GetGameFolder(gameId), name);
+   }
+
+   /// <summary>
+   /// Files are encrypted with AES. Key and IV are derived (PBKDF2, SHA-256) from the game id, so
+   /// each game reads only its own files, and a file can be read knowing only the id of its game
+   /// (LoadScoreFormatter).
+   /// </summary>
+   private static Aes CreateAlgorithm(GameDescriptor game)
+   {
+      byte[] password = Encoding.UTF8.GetBytes(game != null && game.ID != null ? game.ID : string.Empty);
+      byte[] material = Rfc2898DeriveBytes.Pbkdf2(password, KeySalt, 1000, HashAlgorithmName.SHA256, 48);
+      Aes algorithm = Aes.Create();
+      byte[] key = new byte[32];
+      byte[] iv = new byte[16];
+      Array.Copy(material, 0, key, 0, 32);
+      Array.Copy(material, 32, iv, 0, 16);
+      algorithm.Key = key;
+      algorithm.IV = iv;
+      return algorithm;
+   }
+
+   private static ICryptoTransform CreateEncryptor(GameDescriptor game)
+   {
+      using (Aes algorithm = CreateAlgorithm(game))
+      {
+         return algorithm.CreateEncryptor();
+      }
+   }
+
+   private static ICryptoTransform CreateDecryptor(GameDescriptor game)
+   {
+      using (Aes algorithm = CreateAlgorithm(game))
+      {
+         return algorithm.CreateDecryptor();
+      }
+   }
+
+   /// <summary>
+   /// The JSON of a stored file, or null when the file is empty.
+   /// </summary>
+   private static IJsonValue Parse(TextReader reader)
+   {
+      string text = reader.ReadToEnd();
+      if (string.IsNullOrEmpty(text) || text.Trim().Length == 0)
+      {
+         return null;
+      }
+      return new JsonParser().Read(text);
+   }
+
+   /// <summary>
+   /// Fills target from the game's file of the given name; false when there is no such file or it
+   /// cannot be read.
+   /// </summary>
+   private static bool LoadObject(IPersistentState target, string name, GameDescriptor game)
+   {
+      if (target == null || game == null)
+      {
+         return false;
+      }
+      return ReadEncrypted(BuildFileName(game.ID, name), game, delegate(TextReader reader)
+      {
+         IJsonValue json = Parse(reader);
+         if (json == null)
+         {
+            return false;
+         }
+         target.UpdateFromPersistentStorage(json);
+         return true;
+      });
+   }
+
+   /// <summary>
+   /// No award list is stored apart from the games' files, and without a game there is none to
+   /// read: the configured award list is used.
+   /// </summary>
+   public static AwardList LoadAwardList()
+   {
+      return null;
+   }
+
+   /// <summary>
+   /// Restores the stored session of the game with its credentials, or null when none is stored,
+   /// it cannot be read, or it was saved in the future.
+   /// </summary>
+   public static Session LoadSession(PridavexClient client, IHttpConfiguration mainEndpoint, IHttpConfiguration fallbackEndpoint, IHttpConfiguration statsEndpoint, IHttpConfiguration requestEndpoint, GameDescriptor game)
+   {
+      if (game == null)
+      {
+         return null;
+      }
+      string name = null;
+      string secret = null;
+      ReadEncrypted(BuildFileName(game.ID, userData[1]), game, delegate(TextReader reader)
+      {
+         IJsonValue json = Parse(reader);
+         if (json == null)
+         {
+            return false;
+         }
+         name = json["name", (string)null].StringValue;
+         secret = json["secret", (string)null].StringValue;
+         return true;
+      });
+
+      Session session = null;
+      ReadEncrypted(BuildFileName(game.ID, userData[0]), game, delegate(TextReader reader)
+      {
+         IJsonValue json = Parse(reader);
+         if (json == null)
+         {
+            return false;
+         }
+         // A stored time later than now discards the stored state.
+         if (DateTime.Now < json["time", DateTime.MaxValue].DateTimeValue)
+         {
+            return false;
+         }
+         Session restored = new Session(client, mainEndpoint, fallbackEndpoint, statsEndpoint, requestEndpoint, game);
+         restored.RestoreState(json, name, secret);
+         session = restored;
+         return true;
+      });
+      Log.WriteInfo(session != null ? "session restored" : "no stored session");
+      return session;
+   }
+
+   /// <summary>
+   /// The user a session starts with: a new anonymous user that owns the session.
+   /// </summary>
+   public static User LoadUser()
+   {
+      return new User((string)null, true);
+   }
+
+   /// <summary>
+   /// The device a session starts with: this machine, not yet registered.
+   /// </summary>
+   public static Device LoadDevice()
+   {
+      return Device.CreateLocal();
+   }
+
+   public static AchievementList LoadAchievements(AwardList awardList, GameDescriptor game)
+   {
+      AchievementList achievements = new AchievementList(awardList);
+      return LoadObject(achievements, gameData, game) ? achievements : null;
+   }
+
+   public static GameItemList LoadGameItems(GameDescriptor game)
+   {
+      GameItemList gameItems = new GameItemList(game);
+      return LoadObject(gameItems, scoreData, game) ? gameItems : null;
+   }
+
+   public static PaymentList LoadPayments(GameDescriptor game, PaymentMethodFactory paymentMethods)
+   {
+      PaymentList payments = new PaymentList(game, paymentMethods);
+      return LoadObject(payments, achievementData, game) ? payments : null;
+   }
+
+   /// <summary>
+   /// The queue is read from the game's stored-record file (SaveRecord).
+   /// </summary>
+   public static ScoreSubmitQueue LoadScoreSubmitQueue(GameDescriptor game)
+   {
+      ScoreSubmitQueue queue = new ScoreSubmitQueue(game);
+      return LoadObject(queue, balanceData, game) ? queue : null;
+   }
+
+   public static ScoreList LoadScoreList(Session session)
+   {
+      if (session == null)
+      {
+         return null;
+      }
+      ScoreList scores = new ScoreList(session);
+      return LoadObject(scores, profileData, session.GetGame()) ? scores : null;
+   }
+
+   /// <summary>
+   /// The score-formatter text stored with the session of the game with the given id, or null.
+   /// </summary>
+   public static string LoadScoreFormatter(string gameId)
+   {
+      GameDescriptor game = new GameDescriptor(gameId, null);
+      string formatter = null;
+      ReadEncrypted(BuildFileName(gameId, userData[0]), game, delegate(TextReader reader)
+      {
+         IJsonValue json = Parse(reader);
+         if (json == null)
+         {
+            return false;
+         }
+         IJsonValue gameJson = json["game", (IJsonValue)null];
+         if (gameJson == null || gameJson.IsNull)
+         {
+            return false;
+         }
+         formatter = gameJson[StringTable.Get(-1558468565), (string)null].StringValue;
+         return formatter != null;
+      });
+      return formatter;
    }
 }

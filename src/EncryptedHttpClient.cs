@@ -5,6 +5,24 @@ using System.Text;
 
 internal sealed partial class EncryptedHttpClient : HttpRequestClient
 {
+  private readonly SymmetricAlgorithm algorithm;
+  private readonly byte[] key;
+
+  /// <summary>
+  /// A client whose replies come encrypted with AES under key, the key serving as the IV too.
+  /// A reply that does not decrypt is read as plain text.
+  /// </summary>
+  public EncryptedHttpClient(string url, Encoding encoding, string contentType, GameDescriptor game, byte[] key)
+    : base(url, encoding, contentType, game)
+  {
+    if (key == null)
+    {
+      throw new ArgumentNullException("key");
+    }
+    this.algorithm = Aes.Create();
+    this.key = key;
+  }
+
   protected override byte[] ReadBody(Stream stream, int length)
   {
     try
@@ -27,7 +45,7 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
     }
     catch (CryptographicException exception)
     {
-      Log.Error(exception);
+      Log.WriteError(exception);
       if ((stream != null) && stream.CanSeek)
       {
         stream.Position = 0L;
@@ -59,7 +77,7 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
     }
     catch (CryptographicException exception)
     {
-      Log.Error(exception);
+      Log.WriteError(exception);
       if ((stream != null) && stream.CanSeek)
       {
         stream.Position = 0L;
@@ -69,7 +87,7 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
     }
     catch (Exception exception2)
     {
-      Log.Error(exception2);
+      Log.WriteError(exception2);
       return null;
     }
   }

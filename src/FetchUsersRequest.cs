@@ -3,6 +3,7 @@ using System.Collections;
 using System.Text;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
 /// <summary>
 /// Fetches users through an uploader instead of the normal request path.
@@ -33,7 +34,7 @@ sealed class FetchUsersRequest : ControllerRequest
 	{
 		// The uploader is built from the session's current user id and credentials, so a session
 		// user must exist before Start.
-		IImageUploader uploader = GetConnection().GetSession().GetUploaderFactory().CreateUploader(GetConnection().GetSession().User.ID, (Encoding)null, (string)null, GetConnection().GetSession().GetCredentials());
+		IImageUploader uploader = GetConnection().GetSession().GetRequestEndpoint().CreateUploader(GetConnection().GetSession().User.ID, (Encoding)null, (string)null, GetConnection().GetSession().GetGame());
 		// Handlers are attached before the transfer begins so a fast reply is not missed.
 		uploader.Upload(new EventHandler<HttpResponse>(OnRequestCompleted));
 		uploader.Caption(new EventHandler<HttpResponse>(OnRequestFailed));

@@ -4,6 +4,114 @@ using System.Collections.Generic;
 internal static partial class FormatHandlerFactory
 {
 	/// <summary>
+	/// Builds the formatter for a result time pattern (%h %m %s %q, each optionally as %0h ...), written
+	/// between the Prefix and Suffix texts. option asks for the verbose form (every part two digits).
+	/// </summary>
+	internal static IScoreFormatter Create(string text, IScoreDefinitions definitions, bool option)
+	{
+		return Build(text, definitions, option, true);
+	}
+
+	/// <summary>
+	/// Builds the formatter for a score pattern (%r %R %q %Q %l %L %m %M %S %t %T).
+	/// </summary>
+	internal static IScoreFormatter Create(string text, IScoreDefinitions definitions)
+	{
+		return Build(text, definitions, false, false);
+	}
+
+	/// <summary>
+	/// A pattern is literal text with directives: '%' followed by a letter, the rest of the text up to the
+	/// next '%' being literal again. "%%" writes one '%'.
+	/// </summary>
+	private static IScoreFormatter Build(string text, IScoreDefinitions definitions, bool option, bool time)
+	{
+		List<IScoreFormatter> formatters = new List<IScoreFormatter>();
+		if (time)
+		{
+			formatters.Add(new SymbolAppender(FormatToken.Prefix));
+		}
+		if (!string.IsNullOrEmpty(text))
+		{
+			string[] parts = text.Split('%');
+			AddFormatters(parts[0], 0, formatters);
+			for (int i = 1; i < parts.Length; i++)
+			{
+				if (parts[i].Length == 0)
+				{
+					formatters.Add(new UnknownFormatItem("%"));
+					if (i + 1 < parts.Length)
+					{
+						i++;
+						AddFormatters(parts[i], 0, formatters);
+					}
+					continue;
+				}
+				if (time)
+				{
+					AddTimeFormatter(parts[i], definitions, option, formatters);
+				}
+				else
+				{
+					AddScoreFormatter(parts[i], definitions, option, formatters);
+				}
+			}
+		}
+		if (time)
+		{
+			formatters.Add(new SymbolAppender(FormatToken.Suffix));
+			TimeFormatItem largest = null;
+			foreach (IScoreFormatter formatter in formatters)
+			{
+				TimeFormatItem item = formatter as TimeFormatItem;
+				if (item != null && (largest == null || item.UnitLength > largest.UnitLength))
+				{
+					largest = item;
+				}
+			}
+			foreach (IScoreFormatter formatter in formatters)
+			{
+				TimeFormatItem item = formatter as TimeFormatItem;
+				if (item != null && item.UnitLength == largest.UnitLength)
+				{
+					item.IsLargest = true;
+				}
+			}
+		}
+		return new FormatterList(formatters);
+	}
+
+	/// <summary>
+	/// Adds the rest of text from index on as literal text.
+	/// </summary>
+	private static void AddFormatters(string text, int index, IList<IScoreFormatter> formatters)
+	{
+		if (text != null && index < text.Length)
+		{
+			formatters.Add(new UnknownFormatItem(text.Substring(index)));
+		}
+	}
+
+	private sealed class FormatterList : IScoreFormatter
+	{
+		private readonly IScoreFormatter[] _formatters;
+
+		internal FormatterList(IList<IScoreFormatter> formatters)
+		{
+			_formatters = new IScoreFormatter[formatters.Count];
+			formatters.CopyTo(_formatters, 0);
+		}
+
+		public void Format(IScoreDefinitions definitions, Pridavex.GarneMex.API.Model.Score score, System.Text.StringBuilder builder)
+		{
+			foreach (IScoreFormatter formatter in _formatters)
+			{
+				formatter.Format(definitions, score, builder);
+			}
+		}
+	}
+
+	/// <summary>
 	/// text must be non-empty, and its first character picks the formatter. Lower-case letters add
 	/// a value item and upper-case ones a symbol for the same token, as with 'q' and 'Q'.
 	/// </summary>

@@ -17,7 +17,7 @@ internal sealed class GameDescriptor : Game
     /// Creates a new instance.
     /// </summary>
     internal GameDescriptor()
-        : base(null)
+        : base((string) null)
     {
     }
 

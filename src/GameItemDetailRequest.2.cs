@@ -3,7 +3,7 @@ using Pridavex.GarneMex.API;
 /// <summary>
 /// Checks that the response holds the purchased game item.
 /// </summary>
-internal sealed partial class GameItemDetailRequest : OperationRequest
+internal sealed partial class GameItemDetailRequest : GameItemRequest
 {
     /// <summary>
     /// Succeeds only when the nested item's ID matches the target item. A missing level or a
@@ -17,7 +17,7 @@ internal sealed partial class GameItemDetailRequest : OperationRequest
             if (body != null && body.Contains(StringTable.Get(-1558467286)))
             {
                 IJsonValue item = body[StringTable.Get(-1558467286)];
-                if (item != null && GetTargetItem().HasIdenticalID(item[StringTable.Get(-1558472257)].StringValue))
+                if (item != null && GetGameItem().HasIdenticalID(item[StringTable.Get(-1558472257)].StringValue))
                 {
                     SetState(RequestState.FinishedWithSuccess);
                     return;

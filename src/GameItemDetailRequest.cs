@@ -1,7 +1,7 @@
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
-internal sealed class GameItemDetailRequest : GameItemRequest
+internal sealed partial class GameItemDetailRequest : GameItemRequest
 {
     #region Constructors
 
@@ -13,6 +13,14 @@ internal sealed class GameItemDetailRequest : GameItemRequest
     }
 
     #endregion
+
+    /// <summary>
+    /// The game the target item belongs to.
+    /// </summary>
+    public Game GetOwnerGame()
+    {
+        return this.GetGameItem().Game;
+    }
 
     #region Overridden Methods
 

@@ -5,7 +5,7 @@ using Pridavex.GarneMex.API.Model;
 /// <summary>
 /// Builds the list of payment methods with prices for a game item from a response.
 /// </summary>
-internal sealed partial class GameItemRequest : ControllerRequest
+internal partial class GameItemRequest : ControllerRequest
 {
     /// <summary>
     /// The body is read as an array. Entries lacking the key are dropped, as are payment methods
@@ -23,7 +23,7 @@ internal sealed partial class GameItemRequest : ControllerRequest
             {
                 if (value.Contains(StringTable.Get(-1558447176)))
                 {
-                    paymentMethod = GetConnection().GetSession().GetPaymentProvider().CreatePaymentMethod(GetGameItem(), value[StringTable.Get(-1558447176)]);
+                    paymentMethod = GetConnection().GetSession().GetSessionCache().CreatePaymentMethod(GetGameItem(), value[StringTable.Get(-1558447176)]);
                     if (paymentMethod != null && paymentMethod.Prices.Length > 0)
                     {
                         paymentMethods.Add(paymentMethod);

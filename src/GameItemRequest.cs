@@ -1,13 +1,15 @@
 using System;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
 /// <summary>
 /// A request that loads data for a game item.
 /// </summary>
-internal sealed class GameItemRequest : ControllerRequest
+internal partial class GameItemRequest : ControllerRequest
 {
     private GameItem gameItem;
     private string referenceId;
+    private string localCurrency;
 
     /// <summary>
     /// The base call receives the item's game, or null; the null checks below run after the base
@@ -46,6 +48,19 @@ internal sealed class GameItemRequest : ControllerRequest
         gameItem = value;
     }
 
+    /// <summary>
+    /// The currency the item's prices are wanted in, or null when none was set.
+    /// </summary>
+    public string GetLocalCurrency()
+    {
+        return localCurrency;
+    }
+
+    protected void SetLocalCurrency(string value)
+    {
+        localCurrency = value;
+    }
+
     public String GetReferenceId()
     {
         return referenceId;
@@ -71,7 +86,11 @@ internal sealed class GameItemRequest : ControllerRequest
     {
         using (writer.BeginObject())
         {
-            writer.WriteProperty(StringTable.Get(-1558469969), GetDevice().ID);
+            // A detail request is built without a device, so the device id is sent only when set.
+            if (GetDevice() != null)
+            {
+                writer.WriteProperty(StringTable.Get(-1558469969), GetDevice().ID);
+            }
             // The reference id is sent only when it is non-empty.
             if (!string.IsNullOrEmpty(GetReferenceId()))
             {

@@ -1,8 +1,9 @@
 using System;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
-internal sealed class GameItemsRequest : ControllerRequest
+internal sealed partial class GameItemsRequest : ControllerRequest
 {
     #region Fields
 
@@ -10,6 +11,7 @@ internal sealed class GameItemsRequest : ControllerRequest
     private string[] tags;
     private TagSearchOperator tagSearch;
     private string id;
+    private string localCurrency;
 
     #endregion
 
@@ -92,6 +94,34 @@ internal sealed class GameItemsRequest : ControllerRequest
         this.id = id;
     }
 
+    /// <summary>
+    /// The game whose items are listed (the game given to the constructor).
+    /// </summary>
+    public Game GetTargetGame()
+    {
+        return this.GetGame();
+    }
+
+    /// <summary>
+    /// The game the session runs.
+    /// </summary>
+    public Game GetSessionGame()
+    {
+        return this.GetConnection().GetSession().GetGame();
+    }
+
+    /// <summary>
+    /// The currency the items' prices are wanted in.
+    /// </summary>
+    public string GetLocalCurrency()
+    {
+        return this.localCurrency;
+    }
+    private void SetLocalCurrency(string localCurrency)
+    {
+        this.localCurrency = localCurrency;
+    }
+
     #endregion
     #region Overridden Methods
 
@@ -163,7 +193,8 @@ internal sealed class GameItemsRequest : ControllerRequest
             // writes it without a null check.
             objParameters.WritePropertyName(StringTable.Get(-1558461307));
             this.GetSearchList().WriteBody(objParameters, this.GetConnection().GetSession());
-            this.GetConnection().GetSession().GetDeviceInfo().WriteTo(StringTable.Get(-1558460675), objParameters);
+            objParameters.WritePropertyName(StringTable.Get(-1558460675));
+            this.GetConnection().GetSession().GetDeviceInfo().SaveTo(objParameters);
         }
     }
     #endregion

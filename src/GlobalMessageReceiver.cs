@@ -8,7 +8,7 @@ internal sealed class GlobalMessageReceiver : global::Pridavex.GarneMex.API.Mode
 {
 	private static global::GlobalMessageReceiver instance;
 	
-	private GlobalMessageReceiver() : base(global::StringTable.acw(-1558469192))
+	private GlobalMessageReceiver() : base(global::StringTable.Get(-1558469192))
 	{
 
 	}
@@ -39,12 +39,12 @@ internal sealed class GlobalMessageReceiver : global::Pridavex.GarneMex.API.Mode
 	
 	internal override void SaveTo(global::IJsonWriter a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
 	internal override void LoadFrom(global::IJsonValue a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 	
 

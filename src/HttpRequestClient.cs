@@ -6,6 +6,8 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Security;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 
 internal partial class HttpRequestClient : IImageUploader
@@ -48,7 +50,7 @@ internal partial class HttpRequestClient : IImageUploader
         object[] args = new object[2];
         args[0] = now;
         args[1] = webRequest.RequestUri.AbsoluteUri;
-        Log.Debug(string.Format(invariantCulture, strFormat, args));
+        Log.WriteDebug(string.Format(invariantCulture, strFormat, args));
         try
         {
           webRequest.BeginGetResponse(new AsyncCallback(this.OnResponse), asyncState);
@@ -81,7 +83,7 @@ internal partial class HttpRequestClient : IImageUploader
         binaryArgs[1] = now;
         binaryArgs[2] = webRequest.RequestUri.AbsoluteUri;
         binaryArgs[3] = Download();
-        Log.Debug(string.Format(binariCulture, binaryStrFormat, binaryArgs));
+        Log.WriteDebug(string.Format(binariCulture, binaryStrFormat, binaryArgs));
         Trace2(Download(), postString);
         if (this.WritePostData(webRequest, null, postBytes, postBytesLength))
         {
@@ -95,7 +97,7 @@ internal partial class HttpRequestClient : IImageUploader
         object[] args = new object[2];
         args[0] = now;
         args[1] = webRequest.RequestUri.AbsoluteUri;
-        Log.Debug(string.Format(nonBinariCulture, nonBinaryStrFormat, args));
+        Log.WriteDebug(string.Format(nonBinariCulture, nonBinaryStrFormat, args));
       }
 
       bool flag = true;
@@ -166,7 +168,7 @@ internal partial class HttpRequestClient : IImageUploader
     HttpWebRequest httpWebRequest = Interlocked.Exchange<HttpWebRequest>(ref this.currentRequest, null);
     if (httpWebRequest != null)
     {
-      Log.Debug(StringTable.Get(-1558475940));
+      Log.WriteDebug(StringTable.Get(-1558475940));
       httpWebRequest.Abort();
     }
   }
@@ -195,7 +197,7 @@ internal partial class HttpRequestClient : IImageUploader
     args[1] = now;
     args[2] = webRequest.RequestUri.AbsoluteUri;
     args[3] = Download();
-    Log.Debug(string.Format(invariantCulture, strFormat, args));
+    Log.WriteDebug(string.Format(invariantCulture, strFormat, args));
     Trace2(Download(), postSecretString);
     try
     {
@@ -238,7 +240,7 @@ internal partial class HttpRequestClient : IImageUploader
       args[4] = (int) statusCode;
       args[5] = text;
       args[6] = string.IsNullOrEmpty(response.ContentType) ? StringTable.Get(-1558476789) : response.ContentType;
-      Log.Debug(string.Format(invCulture, statusStr, args));
+      Log.WriteDebug(string.Format(invCulture, statusStr, args));
 
       try
       {
@@ -257,7 +259,7 @@ internal partial class HttpRequestClient : IImageUploader
         EventDispatch.Raise<HttpResponse>(requestFailed, this, new HttpResponse(this, statusCode, text, postString, postData, responseStream));
         return;
       }
-      Log.Debug(StringTable.Get(-1558476690));
+      Log.WriteDebug(StringTable.Get(-1558476690));
       return;
     }
 
@@ -276,20 +278,20 @@ internal partial class HttpRequestClient : IImageUploader
       args2[4] = (int) statusCode;
       args2[5] = text;
       args2[6] = string.IsNullOrEmpty(response.ContentType) ? StringTable.Get(-1558476789) : response.ContentType;
-      Log.Debug(string.Format(invCulture, failureStr, args2));
+      Log.WriteDebug(string.Format(invCulture, failureStr, args2));
 
       Trace(response.ContentType, postString, (postData != null) || (responseStream != null));
     }
     catch (Exception ex)
     {
-      Log.Debug(string.Format(StringTable.Get(-1558476639), ex.Message));
+      Log.WriteDebug(string.Format(StringTable.Get(-1558476639), ex.Message));
       if (IsCurrentRequest(request))
       {
         EventDispatch.Raise<HttpResponse>(requestFailed, this, new HttpResponse(this, statusCode, text));
       }
       else
       {
-        Log.Debug(StringTable.Get(-1558476690));
+        Log.WriteDebug(StringTable.Get(-1558476690));
       }
 
       return;
@@ -300,7 +302,7 @@ internal partial class HttpRequestClient : IImageUploader
       EventDispatch.Raise<HttpResponse>(requestCompleted, this, new HttpResponse(this, statusCode, text, postString, postData, responseStream));
       return;
     }
-    Log.Debug(StringTable.Get(-1558476690));
+    Log.WriteDebug(StringTable.Get(-1558476690));
   }
 
   private void ReportFailure(HttpWebRequest request, HttpStatusCode statusCode, string description)
@@ -312,12 +314,12 @@ internal partial class HttpRequestClient : IImageUploader
       object[] args = new object[2];
       args[0] = DateTime.Now;
       args[1] = (DateTime.Now - GetRequestStartTime(request)).TotalSeconds;
-      Log.Debug(string.Format(invCulture, s, args));
+      Log.WriteDebug(string.Format(invCulture, s, args));
       EventDispatch.Raise<HttpResponse>(requestFailed, this, new HttpResponse(this, statusCode, description));
     }
     else
     {
-      Log.Debug(StringTable.Get(-1558476539));
+      Log.WriteDebug(StringTable.Get(-1558476539));
     }
   }
 
@@ -342,12 +344,517 @@ internal partial class HttpRequestClient : IImageUploader
       }
       catch (Exception exception)
       {
-        Log.Debug(exception);
+        Log.WriteDebug(exception);
         throw;
       }
       return num;
     }
 
     return -1L;
+  }
+
+  /// <summary>
+  /// The header that carries the MAC of the request body.
+  /// </summary>
+  internal const string MacHeader = "X-Mac";
+
+  private readonly string baseUrl;
+  private readonly Encoding encoding;
+  private readonly GameDescriptor game;
+  private string contentType;
+  private string caption;
+  private string location;
+  private int timeout;
+  private object tag;
+  private NetworkCredential credential;
+  private HttpWebRequest currentRequest;
+  private DateTime lastRequestTime;
+  private EventHandler<HttpResponse> requestCompleted;
+  private EventHandler<HttpResponse> requestFailed;
+
+  /// <summary>
+  /// A client for one address. The body is encoded with encoding (UTF-8 when null) and signed
+  /// with the secret of game.
+  /// </summary>
+  public HttpRequestClient(string url, Encoding encoding, string contentType, GameDescriptor game)
+  {
+    this.baseUrl = url;
+    this.encoding = encoding ?? Encoding.UTF8;
+    this.contentType = contentType;
+    this.game = game;
+  }
+
+  private HttpWebRequest CreateWebRequest(string url, string method, DateTime now, string mac)
+  {
+    HttpWebRequest webRequest = (HttpWebRequest) WebRequest.Create(url);
+    webRequest.Method = method;
+    webRequest.Date = now;
+    if (mac != null)
+    {
+      webRequest.Headers[MacHeader] = mac;
+    }
+    this.currentRequest = webRequest;
+    return webRequest;
+  }
+
+  /// <summary>
+  /// HMAC-SHA256 of the body bytes (the first length bytes; none for a request without a body),
+  /// keyed with the UTF-8 bytes of the game's secret, as Base64. Without a secret there is no MAC.
+  /// </summary>
+  private string CalculateMacForData(byte[] data, int length)
+  {
+    if (game == null || string.IsNullOrEmpty(game.GetToken()))
+    {
+      return null;
+    }
+    using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(game.GetToken())))
+    {
+      byte[] hash = hmac.ComputeHash(data ?? new byte[0], 0, data != null ? length : 0);
+      return Convert.ToBase64String(hash);
+    }
+  }
+
+  /// <summary>
+  /// Sets what the caller configured: content type, the message name (Caption) and request id
+  /// (Location) under the envelope's own type and id keys, credentials and timeout.
+  /// </summary>
+  private void SetupWebRequest(HttpWebRequest webRequest)
+  {
+    if (!string.IsNullOrEmpty(contentType))
+    {
+      webRequest.ContentType = contentType;
+    }
+    if (!string.IsNullOrEmpty(caption))
+    {
+      webRequest.Headers[StringTable.Get(-1558472077)] = caption;
+    }
+    if (!string.IsNullOrEmpty(location))
+    {
+      webRequest.Headers[StringTable.Get(-1558472257)] = location;
+    }
+    if (credential != null)
+    {
+      webRequest.Credentials = credential;
+      webRequest.PreAuthenticate = false;
+    }
+    if (timeout > 0)
+    {
+      webRequest.Timeout = timeout;
+    }
+  }
+
+  /// <summary>
+  /// Writes the body. Returns true when that failed; the failure has then been reported.
+  /// </summary>
+  private bool WritePostData(HttpWebRequest webRequest, IAsyncResult asyncResult, byte[] postBytes, int postBytesLength)
+  {
+    try
+    {
+      using (Stream stream = asyncResult == null ? webRequest.GetRequestStream() : webRequest.EndGetRequestStream(asyncResult))
+      {
+        stream.Write(postBytes, 0, postBytesLength);
+      }
+      return false;
+    }
+    catch (WebException exception)
+    {
+      if (exception.Status != WebExceptionStatus.RequestCanceled)
+      {
+        this.HandleResponse(webRequest, (HttpWebResponse) exception.Response, BodyFormat.Default, exception);
+      }
+      return true;
+    }
+    catch (Exception exception)
+    {
+      this.HandleResponse(webRequest, null, BodyFormat.Default, exception);
+      return true;
+    }
+  }
+
+  private HttpWebResponse Fire(HttpWebRequest webRequest)
+  {
+    return (HttpWebResponse) webRequest.GetResponse();
+  }
+
+  private void OnResponse(IAsyncResult asyncResult)
+  {
+    RequestState state = (RequestState) asyncResult.AsyncState;
+    HttpWebRequest webRequest = state.GetRequest();
+    HttpWebResponse response;
+    try
+    {
+      response = (HttpWebResponse) webRequest.EndGetResponse(asyncResult);
+    }
+    catch (WebException exception)
+    {
+      if (exception.Status != WebExceptionStatus.RequestCanceled)
+      {
+        this.HandleResponse(webRequest, (HttpWebResponse) exception.Response, state.GetFormat(), exception);
+      }
+      return;
+    }
+    catch (Exception exception)
+    {
+      this.HandleResponse(webRequest, null, state.GetFormat(), exception);
+      return;
+    }
+    this.HandleResponse(webRequest, response, state.GetFormat(), null);
+  }
+
+  /// <summary>
+  /// A reply is processed by its status; no reply at all is a connection failure, reported as
+  /// 503 ServiceUnavailable with the exception's message. The request is over afterwards.
+  /// </summary>
+  private void HandleResponse(HttpWebRequest webRequest, HttpWebResponse response, BodyFormat format, Exception exception)
+  {
+    try
+    {
+      if (response != null)
+      {
+        this.ProcessResponse(webRequest, response, format);
+      }
+      else
+      {
+        this.ReportFailure(webRequest, HttpStatusCode.ServiceUnavailable, exception != null ? exception.Message : HttpStatusCode.ServiceUnavailable.ToString());
+      }
+    }
+    finally
+    {
+      Interlocked.CompareExchange<HttpWebRequest>(ref this.currentRequest, null, webRequest);
+      if (response != null)
+      {
+        response.Close();
+      }
+    }
+  }
+
+  private static bool IsErrorStatus(HttpStatusCode statusCode)
+  {
+    return (int) statusCode < 200 || (int) statusCode > 299;
+  }
+
+  private bool IsCurrentRequest(HttpWebRequest webRequest)
+  {
+    return webRequest != null && object.ReferenceEquals(this.currentRequest, webRequest);
+  }
+
+  private DateTime GetRequestStartTime(HttpWebRequest webRequest)
+  {
+    return lastRequestTime;
+  }
+
+  /// <summary>
+  /// Reads the whole body into memory first, so that a reader may go back to its start, then
+  /// hands it on as the format asks: bytes, text, or the buffered stream.
+  /// </summary>
+  private void ReadResponse(HttpWebResponse response, BodyFormat format, out string text, out byte[] bytes, out Stream stream)
+  {
+    text = null;
+    bytes = null;
+    stream = null;
+    MemoryStream buffer = new BufferedBody();
+    using (Stream responseStream = response.GetResponseStream())
+    {
+      if (responseStream != null)
+      {
+        responseStream.CopyTo(buffer);
+      }
+    }
+    buffer.Position = 0L;
+    switch (format)
+    {
+      case BodyFormat.Binary:
+        bytes = ReadBody(buffer, (int) buffer.Length);
+        break;
+      case BodyFormat.String:
+        text = ReadBody(buffer, buffer.Length, GetResponseEncoding(response));
+        break;
+      default:
+        stream = buffer;
+        break;
+    }
+  }
+
+  private Encoding GetResponseEncoding(HttpWebResponse response)
+  {
+    try
+    {
+      if (!string.IsNullOrEmpty(response.CharacterSet))
+      {
+        return Encoding.GetEncoding(response.CharacterSet);
+      }
+    }
+    catch (ArgumentException)
+    {
+    }
+    return encoding;
+  }
+
+  protected virtual byte[] ReadBody(Stream stream, int length)
+  {
+    if ((stream == null) || !stream.CanRead)
+    {
+      return null;
+    }
+    using (BinaryReader reader = new BinaryReader(stream))
+    {
+      return ReadBytes(reader, length);
+    }
+  }
+
+  protected virtual string ReadBody(Stream stream, long length, Encoding encoding)
+  {
+    if ((stream == null) || !stream.CanRead)
+    {
+      return null;
+    }
+    using (StreamReader reader = new StreamReader(stream, encoding ?? this.encoding))
+    {
+      return ReadString(reader, length);
+    }
+  }
+
+  /// <summary>
+  /// Reads up to length bytes; a negative length reads to the end.
+  /// </summary>
+  protected static byte[] ReadBytes(BinaryReader reader, int length)
+  {
+    if (length >= 0)
+    {
+      return reader.ReadBytes(length);
+    }
+    using (MemoryStream output = new MemoryStream())
+    {
+      reader.BaseStream.CopyTo(output);
+      return output.ToArray();
+    }
+  }
+
+  /// <summary>
+  /// Reads the text to its end: length counts bytes, not characters, so it cannot bound the text.
+  /// </summary>
+  protected static string ReadString(StreamReader reader, long length)
+  {
+    return reader.ReadToEnd();
+  }
+
+  #region IImageUploader
+
+  public void Upload(EventHandler<HttpResponse> handler)
+  {
+    this.requestCompleted += handler;
+  }
+
+  public void Download(EventHandler<HttpResponse> handler)
+  {
+    this.requestCompleted -= handler;
+  }
+
+  public void Caption(EventHandler<HttpResponse> handler)
+  {
+    this.requestFailed += handler;
+  }
+
+  public void Location(EventHandler<HttpResponse> handler)
+  {
+    this.requestFailed -= handler;
+  }
+
+  // Upload sends and handles the reply before it returns; Download sends in the background.
+  // The first argument is the HTTP method; the address is the one the client was made for.
+
+  public void Upload(string method, string body)
+  {
+    this.Upload(method, body, null, BodyFormat.Default);
+  }
+
+  public void Upload(string method)
+  {
+    this.Upload(method, BodyFormat.Default);
+  }
+
+  public void Upload(string method, BodyFormat format)
+  {
+    this.Send(method, string.Empty, null, 0, null, false, format);
+  }
+
+  public void Upload(string method, byte[] data, string contentType, BodyFormat format)
+  {
+    this.Send(method, string.Empty, data, data != null ? data.Length : 0, contentType, false, format);
+  }
+
+  public void Upload(string method, byte[] data, int length, string contentType, BodyFormat format)
+  {
+    this.Send(method, string.Empty, data, length, contentType, false, format);
+  }
+
+  public void Upload(string method, string body, string contentType, BodyFormat format)
+  {
+    byte[] data = this.encoding.GetBytes(body ?? string.Empty);
+    this.Send(method, body ?? string.Empty, data, data.Length, contentType, false, format);
+  }
+
+  public void Download(string method, BodyFormat format)
+  {
+    this.Send(method, string.Empty, null, 0, null, true, format);
+  }
+
+  public void Download(string method, byte[] data, string contentType, BodyFormat format)
+  {
+    this.Send(method, string.Empty, data, data != null ? data.Length : 0, contentType, true, format);
+  }
+
+  public void Download(string method, byte[] data, int length, string contentType, BodyFormat format)
+  {
+    this.Send(method, string.Empty, data, length, contentType, true, format);
+  }
+
+  public void Download(string method, string body, string contentType, BodyFormat format)
+  {
+    byte[] data = this.encoding.GetBytes(body ?? string.Empty);
+    this.Send(method, body ?? string.Empty, data, data.Length, contentType, true, format);
+  }
+
+  private void Send(string method, string postString, byte[] data, int length, string type, bool isAsync, BodyFormat format)
+  {
+    if (type != null)
+    {
+      this.contentType = type;
+    }
+    this.Request(null, postString, data, length, method, isAsync, format);
+  }
+
+  public void Upload(int timeout)
+  {
+    this.Timeout = timeout;
+  }
+
+  public void Upload(NetworkCredential credential)
+  {
+    this.NetworkCredential = credential;
+  }
+
+  /// <summary>
+  /// Sets the content type of the request body; Download() reads it back.
+  /// </summary>
+  public void Download(string value)
+  {
+    this.contentType = value;
+  }
+
+  public void Upload(object state)
+  {
+    this.Tag = state;
+  }
+
+  public string Download()
+  {
+    return this.contentType;
+  }
+
+  /// <summary>
+  /// The name of the message sent, carried in the envelope's type header.
+  /// </summary>
+  public void Caption(string value)
+  {
+    this.caption = value;
+  }
+
+  public string Caption()
+  {
+    return this.caption;
+  }
+
+  /// <summary>
+  /// The id of the request sent, carried in the envelope's id header.
+  /// </summary>
+  public void Location(string value)
+  {
+    this.location = value;
+  }
+
+  /// <summary>
+  /// Milliseconds to wait for the reply; zero or less keeps the platform's default.
+  /// </summary>
+  public int Timeout
+  {
+    get { return this.timeout; }
+    set { this.timeout = value; }
+  }
+
+  public object Tag
+  {
+    get { return this.tag; }
+    set { this.tag = value; }
+  }
+
+  public NetworkCredential NetworkCredential
+  {
+    get { return this.credential; }
+    set { this.credential = value; }
+  }
+
+  public void Cancel()
+  {
+    this.CancelRequest();
+  }
+
+  #endregion
+
+  /// <summary>
+  /// The body held in memory. Closing a reader over it leaves it open, so that a reader that
+  /// failed (a reply that does not decrypt) can go back to the start and read it again.
+  /// </summary>
+  private sealed class BufferedBody : MemoryStream
+  {
+    protected override void Dispose(bool disposing)
+    {
+    }
+  }
+
+  /// <summary>
+  /// What an asynchronous request carries from one callback to the next.
+  /// </summary>
+  private sealed class RequestState
+  {
+    private readonly HttpWebRequest request;
+    private readonly string postSecretString;
+    private readonly byte[] postBytes;
+    private readonly int postBytesLength;
+    private readonly BodyFormat format;
+
+    public RequestState(HttpWebRequest request, string postSecretString, byte[] postBytes, int postBytesLength, BodyFormat format)
+    {
+      this.request = request;
+      this.postSecretString = postSecretString;
+      this.postBytes = postBytes;
+      this.postBytesLength = postBytesLength;
+      this.format = format;
+    }
+
+    public HttpWebRequest GetRequest()
+    {
+      return request;
+    }
+
+    public string GetPostSecretString()
+    {
+      return postSecretString;
+    }
+
+    public byte[] GetPostBytes()
+    {
+      return postBytes;
+    }
+
+    public int GetPostBytesLength()
+    {
+      return postBytesLength;
+    }
+
+    public BodyFormat GetFormat()
+    {
+      return format;
+    }
   }
 }

@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// Tree of collection nodes with change events; MoveTo reattaches this node under another.
+/// Tree of collection nodes with change events: Remove(node) attaches a child, MoveTo(node)
+/// detaches it again, and Add(node) puts this node under another.
 /// </summary>
 internal interface ICollectionNode {
 	void Add(EventHandler<CollectionEventArgs> handler);
@@ -13,4 +14,10 @@ internal interface ICollectionNode {
 	void MoveTo(ICollectionNode target);
 	void Add(IObservableSource source);
 	void Remove(object item);
+	/// <summary>
+	/// True once the node has started: it then finishes through its state change, not on return
+	/// from Add.
+	/// </summary>
+	bool IsAsync();
+	ICollectionNode Parent { get; set; }
 }

@@ -23,4 +23,19 @@ internal interface IGameConnection: IDisposable {
 	/// Timeout is read and written by callers.
 	/// </summary>
 	int Timeout { get; set; }
+	bool HasConnection();
+	bool IsConnected();
+	void Connect(Game game, RequestState state);
+	void Connect(RequestState state);
+	Session GetSession();
+	/// <summary>
+	/// The session whose licence and credentials the requests use.
+	/// </summary>
+	Session GetCredentials();
+	string GetSessionToken();
+	/// <summary>
+	/// The terms that were in force when the connection first heard from the server.
+	/// </summary>
+	string GetAcceptedTerms();
+	void SendRawRequest(RequestBase request, string url, EventHandler<HttpResponse> completion);
 }

@@ -2,7 +2,10 @@ using System;
 using System.Net;
 
 /// <summary>
-/// Handler overloads register callbacks; string overloads set targets, payload and options.
+/// Handler overloads register callbacks (Upload/Caption add the completed/failed handler,
+/// Download/Location remove it); string overloads set targets, payload and options. In the
+/// transfer overloads the first string is the HTTP method: the address is the one the uploader
+/// was made for. Upload transfers before it returns, Download in the background.
 /// </summary>
 internal interface IImageUploader {
 	void Upload(EventHandler<HttpResponse> handler);
@@ -37,4 +40,8 @@ internal interface IImageUploader {
 	void Caption(string caption);
 	string Caption();
 	void Location(string location);
+	int Timeout { get; set; }
+	object Tag { get; set; }
+	NetworkCredential NetworkCredential { get; set; }
+	void Cancel();
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// DefaultMemberAttribute names "Item" as the default member, although this interface declares no
@@ -6,6 +7,12 @@ using System;
 /// </summary>
 [System.Reflection.DefaultMemberAttribute("Item")]
 internal interface IJsonAccessor {
+	/// <summary>
+	/// Number of members (items for an array); GetNode reads the member of that key, null when
+	/// absent.
+	/// </summary>
+	int GetCount();
+	IJsonNode GetNode(string key);
 	IJsonNode Set(string key, int value);
 	IJsonNode Set(string key, string value);
 	IJsonNode Set(string key, double value);
@@ -24,4 +31,11 @@ internal interface IJsonAccessor {
 	IJsonNode Get(string key);
 	IJsonNode GetObject(string key);
 	IJsonNode GetArray(string key);
+	ICollection<string> GetKeys();
+	bool ContainsKey(string key);
+	IEnumerable<KeyValuePair<string, IJsonNode>> GetEntries();
+	/// <summary>
+	/// Removes every member or item.
+	/// </summary>
+	void Clear();
 }

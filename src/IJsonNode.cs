@@ -27,5 +27,10 @@ internal interface IJsonNode : IJsonAccessor {
 	IJsonNode Add(byte[] value);
 	IJsonNode Add(DateTime value);
 	IJsonNode Add(bool value);
+	/// <summary>
+	/// Append a new empty dictionary or array and return it for filling.
+	/// </summary>
+	IJsonNode AddNewDictionary();
+	IJsonNode AddNewArray();
 	IJsonNode RemoveAt(int index);
 }

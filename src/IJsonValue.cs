@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Read-only JSON view with typed conversions, array access and named lookups.
 /// </summary>
-internal interface IJsonValue {
+internal interface IJsonValue : IJsonLookup {
 	string StringValue { get; }
 	int Int32Value { get; }
 	uint UInt32Value { get; }
@@ -21,6 +21,7 @@ internal interface IJsonValue {
 	bool IsFalse { get; }
 	bool IsEnumerable { get; }
 	bool IsObject();
+	bool IsArray();
 	object ObjectValue { get; }
 	object ToValue(Type type);
 	int Length { get; }
@@ -28,9 +29,15 @@ internal interface IJsonValue {
 	IEnumerable<IJsonValue> ArrayItems { get; }
 	int Count { get; }
 	/// <summary>
-	/// Named lookups take a default for absent members, one overload per supported type.
+	/// The member of that name; an absent member (or any name on a scalar) reads as JSON null.
 	/// </summary>
-	IJsonValue this[string name, IJsonValue defaultValue] { get; }
+	IJsonValue this[string name] { get; }
+	bool Contains(string name);
+	/// <summary>
+	/// Named lookups take a default for absent members, one overload per supported type. The
+	/// IJsonValue-default overload sits on IJsonLookup, so a plain null default picks the string
+	/// overload here.
+	/// </summary>
 	IJsonValue this[string name, string defaultValue] { get; }
 	/// <summary>
 	/// The extra bool flag changes lookup behaviour in a way this interface leaves unspecified.

@@ -8,4 +8,6 @@ internal interface IJsonWriter: IDisposable, IValueWriter, IPrimitiveWriter, IOb
 	void WriteEndObject();
 	void WriteStartArray();
 	void WriteEndArray();
+	IDisposable BeginObject(string name);
+	IDisposable BeginArray();
 }

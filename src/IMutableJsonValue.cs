@@ -4,10 +4,8 @@ using System;
 /// Writable JSON value covering scalar replacement, indexed array edits and named member edits.
 /// </summary>
 internal interface IMutableJsonValue: IJsonValue {
-	/// <summary>
-	/// No SetValue(string) or SetValue(int) exists here; those types are only settable by index or
-	/// name.
-	/// </summary>
+	void SetValue(string value);
+	void SetValue(int value);
 	void SetValue(uint value);
 	void SetValue(long value);
 	void SetValue(ulong value);
@@ -34,6 +32,9 @@ internal interface IMutableJsonValue: IJsonValue {
 	void SetValueAt(int index, bool value);
 	void SetValueAt(int index, Guid value);
 	void SetValueAt(int index, IJsonValue value);
+	void SetNullAt(int index);
+	IMutableJsonValue SetArrayAt(int index);
+	IMutableJsonValue SetDictionaryAt(int index);
 	void InsertValueAt(int index, string value);
 	void InsertValueAt(int index, int value);
 	void InsertValueAt(int index, uint value);
@@ -46,6 +47,10 @@ internal interface IMutableJsonValue: IJsonValue {
 	void InsertValueAt(int index, bool value);
 	void InsertValueAt(int index, Guid value);
 	void InsertValueAt(int index, IJsonValue value);
+	void InsertNullAt(int index);
+	IMutableJsonValue InsertArrayAt(int index);
+	IMutableJsonValue InsertDictionaryAt(int index);
+	void RemoveAt(int index);
 	/// <summary>
 	/// Clear empties the container, whereas SetNull turns the value itself into null.
 	/// </summary>
@@ -65,5 +70,8 @@ internal interface IMutableJsonValue: IJsonValue {
 	/// Named IJsonValue setter is SetValue2, not a SetValue overload.
 	/// </summary>
 	void SetValue2(string name, IJsonValue value);
+	void SetNull(string name);
+	IMutableJsonValue SetArray(string name);
+	IMutableJsonValue SetDictionary(string name);
 	void Remove(string name);
 }

@@ -4,20 +4,20 @@ internal interface IObjectWriter: IDisposable, IValueWriter {
 	/// <summary>
 	/// Writes a name/value pair inside an object.
 	/// </summary>
-	void WriteMember(string name, DBNull value);
-	void WriteMember(string name, string value);
-	void WriteMember(string name, int value);
-	void WriteMember(string name, long value);
-	void WriteMember(string name, float value);
-	void WriteMember(string name, double value);
-	void WriteMember(string name, DateTime value);
-	void WriteMember(string name, TimeSpan value);
-	void WriteMember(string name, bool value);
-	void WriteMember(string name, Guid value);
+	void WriteProperty(string name, DBNull value);
+	void WriteProperty(string name, string value);
+	void WriteProperty(string name, int value);
+	void WriteProperty(string name, long value);
+	void WriteProperty(string name, float value);
+	void WriteProperty(string name, double value);
+	void WriteProperty(string name, DateTime value);
+	void WriteProperty(string name, TimeSpan value);
+	void WriteProperty(string name, bool value);
+	void WriteProperty(string name, Guid value);
 	/// <summary>
-	/// WriteMember(name) takes only a name; WriteMemberName writes just the name for a following
+	/// WriteProperty(name) takes only a name; WritePropertyName writes just the name for a following
 	/// value call.
 	/// </summary>
-	void WriteMember(string name);
-	void WriteMemberName(string name);
+	void WriteProperty(string name);
+	void WritePropertyName(string name);
 }

@@ -24,4 +24,6 @@ internal interface IObservableSource {
 	void Unsubscribe(object item);
 	void Subscribe(bool flag);
 	void Subscribe(bool flag, object item);
+	void Start();
+	ICollectionNode GetActiveRequest();
 }

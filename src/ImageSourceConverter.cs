@@ -71,7 +71,7 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 	/// Returns that network's GetApiSecret value. The same value is used as the JSON key for its
 	/// connection data.
 	/// </summary>
-	public string GetNetworkIdentifier(SocialNetwork type)
+	public string GetIdentifier(SocialNetwork type)
 	{
 		string result;
 		SocialNetworkBase[] socialNetworks = this.GetSocialNetworks();
@@ -149,7 +149,7 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 	/// <summary>
 	/// One connection per array item, in array order.
 	/// </summary>
-	internal IEnumerable<SocialNetworkConnection> GetArrayEntries(IJsonValue value)
+	internal IEnumerable<SocialNetworkConnection> Deserialize(IJsonValue value)
 	{
 		if (value == null)
 		{
@@ -162,7 +162,7 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 		}
 		return list.ToArray();
 	}
-	internal void ApplyEntries(IJsonWriter valueSetter, IEnumerable<SocialNetworkConnection> socialProviderDataList)
+	internal void Serialize(IJsonWriter valueSetter, IEnumerable<SocialNetworkConnection> socialProviderDataList)
 	{
 		if (socialProviderDataList == null)
 		{
@@ -174,12 +174,12 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 		}
 		// The value writer is opened before any entry is written. The finally block closes it even
 		// if an entry's Write throws.
-		IPrimitiveWriter writer = ((IValueWriter)valueSetter).WriteValue();
+		IPrimitiveWriter writer = ((IValueWriter)valueSetter).WriteArray();
 		try
 		{
 			foreach (SocialNetworkConnection current in socialProviderDataList)
 			{
-				current.Write(valueSetter);
+				current.SaveTo(valueSetter);
 			}
 		}
 		finally

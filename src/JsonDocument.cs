@@ -9,6 +9,166 @@ using System.Xml;
 /// </summary>
 internal sealed partial class JsonDocument : IJsonAccessor
 {
+    private readonly IJsonNode mRoot;
+    private readonly Version mVersion;
+
+    /// <summary>
+    /// The root may be null (input without a container), and so may the version.
+    /// </summary>
+    private JsonDocument(IJsonNode root, Version version)
+    {
+        mRoot = root;
+        mVersion = version;
+    }
+
+    /// <summary>
+    /// Parses property-list XML text; see ParseDocument.
+    /// </summary>
+    public static JsonDocument FromXML(string xml)
+    {
+        using (StringReader reader = new StringReader(xml))
+        {
+            return ParseDocument(reader);
+        }
+    }
+
+    public Version GetVersion()
+    {
+        return mVersion;
+    }
+
+    /// <summary>
+    /// Closes the innermost container when the end tag is the given element and that container is
+    /// of the given type; false when it is not.
+    /// </summary>
+    private static bool PopMatchingElement(Stack<IJsonNode> stack, string name, string element, JsonType type)
+    {
+        if (name != element || stack.Count == 0 || stack.Peek().Type != type)
+        {
+            return false;
+        }
+        stack.Pop();
+        return true;
+    }
+
+    /// <summary>
+    /// The accessor members act on the root container; a document without one has nothing to act
+    /// on and throws.
+    /// </summary>
+    private IJsonAccessor Root()
+    {
+        if (mRoot == null)
+        {
+            throw new InvalidOperationException();
+        }
+        return mRoot;
+    }
+
+    public int GetCount()
+    {
+        return Root().GetCount();
+    }
+
+    public IJsonNode GetNode(string key)
+    {
+        return Root().GetNode(key);
+    }
+
+    public IJsonNode Set(string key, int value)
+    {
+        return Root().Set(key, value);
+    }
+
+    public IJsonNode Set(string key, string value)
+    {
+        return Root().Set(key, value);
+    }
+
+    public IJsonNode Set(string key, double value)
+    {
+        return Root().Set(key, value);
+    }
+
+    public IJsonNode Set(string key, byte[] value)
+    {
+        return Root().Set(key, value);
+    }
+
+    public IJsonNode Set(string key, DateTime value)
+    {
+        return Root().Set(key, value);
+    }
+
+    public IJsonNode Set(string key, bool value)
+    {
+        return Root().Set(key, value);
+    }
+
+    public IJsonNode Get(string key, int defaultValue)
+    {
+        return Root().Get(key, defaultValue);
+    }
+
+    public IJsonNode Get(string key, string defaultValue)
+    {
+        return Root().Get(key, defaultValue);
+    }
+
+    public IJsonNode Get(string key, double defaultValue)
+    {
+        return Root().Get(key, defaultValue);
+    }
+
+    public IJsonNode Get(string key, byte[] defaultValue)
+    {
+        return Root().Get(key, defaultValue);
+    }
+
+    public IJsonNode Get(string key, DateTime defaultValue)
+    {
+        return Root().Get(key, defaultValue);
+    }
+
+    public IJsonNode Get(string key, bool defaultValue)
+    {
+        return Root().Get(key, defaultValue);
+    }
+
+    public IJsonNode Get(string key)
+    {
+        return Root().Get(key);
+    }
+
+    public IJsonNode GetObject(string key)
+    {
+        return Root().GetObject(key);
+    }
+
+    public IJsonNode GetArray(string key)
+    {
+        return Root().GetArray(key);
+    }
+
+    public ICollection<string> GetKeys()
+    {
+        return Root().GetKeys();
+    }
+
+    public bool ContainsKey(string key)
+    {
+        return mRoot != null && Root().ContainsKey(key);
+    }
+
+    public IEnumerable<KeyValuePair<string, IJsonNode>> GetEntries()
+    {
+        return Root().GetEntries();
+    }
+
+    public void Clear()
+    {
+        Root().Clear();
+    }
+
     /// <summary>
     /// Single pass over the XML, with a stack of open containers. key holds the pending dictionary
     /// key until the next value or container takes it. Any exception is logged and rethrown.

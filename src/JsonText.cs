@@ -384,4 +384,239 @@ internal static class JsonText
         while(lastRead != '\r' && lastRead != '\n');
         return ParseResult.None;
     }
+
+    /// <summary>
+    /// Parses JSON text into a read-only value tree: objects become ValueDictionary (members in
+    /// the order read, a repeated name keeps the last value), arrays ValueList, strings StringNode,
+    /// whole numbers that fit a long (or ulong) ValueBase, other numbers NumericValue, true/false
+    /// BooleanNode and null NullNode.Instance. Comments (/* */ and //) count as whitespace. Text
+    /// that is not one JSON value (with only whitespace after it) throws FormatException.
+    /// </summary>
+    public static IJsonValue Parse(string text)
+    {
+        if (text == null)
+        {
+            throw new ArgumentNullException("text");
+        }
+        return Parse(CreateStringReader(text));
+    }
+
+    public static IJsonValue Parse(TextReader input)
+    {
+        return Parse(CreateTextReader(input));
+    }
+
+    /// <summary>
+    /// Every Parse step starts on the current character (already read) and leaves the reader on
+    /// the first character after what it consumed.
+    /// </summary>
+    private static IJsonValue Parse(CharSource input)
+    {
+        input.Read();
+        SkipBlank(input);
+        IJsonValue value = ParseValue(input);
+        SkipBlank(input);
+        if (!input.EOT)
+        {
+            throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+        }
+        return value;
+    }
+
+    private static FormatException ParseError(CharSource input, ParseResult result)
+    {
+        return new FormatException("Invalid JSON (" + result + ") at character " + input.Position + ".");
+    }
+
+    /// <summary>
+    /// Moves past whitespace and comments from the current character on.
+    /// </summary>
+    private static void SkipBlank(CharSource input)
+    {
+        for (; ;)
+        {
+            if (input.EOT)
+            {
+                return;
+            }
+            char current = input.Current();
+            if (Char.IsWhiteSpace(current))
+            {
+                if (SkipWhitespace(input) == ParseResult.EOF)
+                {
+                    return;
+                }
+                continue;
+            }
+            if (current != '/')
+            {
+                return;
+            }
+            char next = input.Read();
+            if (next != '*' && next != '/')
+            {
+                throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+            }
+            if (SkipComment(input, next == '*') != ParseResult.None)
+            {
+                throw ParseError(input, ParseResult.EOF);
+            }
+            input.Read();
+        }
+    }
+
+    private static IJsonValue ParseValue(CharSource input)
+    {
+        if (input.EOT)
+        {
+            throw ParseError(input, ParseResult.EOF);
+        }
+        char current = input.Current();
+        StringBuilder builder = new StringBuilder();
+        switch (current)
+        {
+            case '{':
+                return ParseObject(input);
+            case '[':
+                return ParseArray(input);
+            case '"':
+                return new StringNode(ParseString(input), false);
+        }
+        if (current == '-' || Char.IsDigit(current))
+        {
+            builder.Append(current);
+            ReadNumber(input, builder);
+            return CreateNumber(input, builder.ToString());
+        }
+        if (Char.IsLetter(current))
+        {
+            builder.Append(current);
+            ReadLetters(input, builder);
+            switch (builder.ToString())
+            {
+                case "true":
+                    return new BooleanNode(true);
+                case "false":
+                    return new BooleanNode(false);
+                case "null":
+                    return NullNode.Instance;
+            }
+        }
+        throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+    }
+
+    private static IJsonValue CreateNumber(CharSource input, string text)
+    {
+        long integer;
+        if (Int64.TryParse(text, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out integer))
+        {
+            return new ValueBase(integer);
+        }
+        ulong unsignedInteger;
+        if (UInt64.TryParse(text, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out unsignedInteger))
+        {
+            return new ValueBase(unsignedInteger);
+        }
+        double number;
+        if (Double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
+        {
+            return new NumericValue(number);
+        }
+        throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+    }
+
+    /// <summary>
+    /// Starts on the opening quotation mark and ends after the closing one.
+    /// </summary>
+    private static string ParseString(CharSource input)
+    {
+        StringBuilder builder = new StringBuilder();
+        ParseResult result = ReadStringBody(input, builder, null, true);
+        if (result != ParseResult.None)
+        {
+            throw ParseError(input, result);
+        }
+        input.Read();
+        return builder.ToString();
+    }
+
+    private static IJsonValue ParseArray(CharSource input)
+    {
+        List<object> items = new List<object>();
+        input.Read();
+        SkipBlank(input);
+        if (!input.EOT && input.Current() == ']')
+        {
+            input.Read();
+            return new ValueList(items);
+        }
+        for (; ;)
+        {
+            SkipBlank(input);
+            items.Add(ParseValue(input));
+            SkipBlank(input);
+            if (input.EOT)
+            {
+                throw ParseError(input, ParseResult.EOF);
+            }
+            char current = input.Current();
+            input.Read();
+            if (current == ']')
+            {
+                return new ValueList(items);
+            }
+            if (current != ',')
+            {
+                throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+            }
+        }
+    }
+
+    private static IJsonValue ParseObject(CharSource input)
+    {
+        ValueDictionary members = new ValueDictionary(false);
+        input.Read();
+        SkipBlank(input);
+        if (!input.EOT && input.Current() == '}')
+        {
+            input.Read();
+            return members;
+        }
+        for (; ;)
+        {
+            SkipBlank(input);
+            if (input.EOT)
+            {
+                throw ParseError(input, ParseResult.EOF);
+            }
+            if (input.Current() != '"')
+            {
+                throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+            }
+            string name = ParseString(input);
+            SkipBlank(input);
+            if (input.EOT || input.Current() != ':')
+            {
+                throw ParseError(input, input.EOT ? ParseResult.EOF : ParseResult.UnexpectedCharacterFound);
+            }
+            input.Read();
+            SkipBlank(input);
+            members.Add(name, ParseValue(input));
+            SkipBlank(input);
+            if (input.EOT)
+            {
+                throw ParseError(input, ParseResult.EOF);
+            }
+            char current = input.Current();
+            input.Read();
+            if (current == '}')
+            {
+                return members;
+            }
+            if (current != ',')
+            {
+                throw ParseError(input, ParseResult.UnexpectedCharacterFound);
+            }
+        }
+    }
 }

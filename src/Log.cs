@@ -33,6 +33,13 @@ internal static partial class Log
 
 	[DebuggerStepThrough]
 	[Conditional("TRACE")]
+	public static void Write(string category, string message, Exception exception)
+	{
+		Trace.WriteLine(exception == null ? message : message + Environment.NewLine + exception.StackTrace, category);
+	}
+
+	[DebuggerStepThrough]
+	[Conditional("TRACE")]
 	public static void Write(string category, Exception exception)
 	{
 		// A null exception writes nothing.

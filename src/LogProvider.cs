@@ -3,6 +3,13 @@ using Pridavex.GarneMex.API;
 
 internal sealed partial class LogProvider : ILogProvider
 {
+   private readonly string category;
+
+   public LogProvider(string category)
+   {
+      this.category = category;
+   }
+
    public void WriteLine(string message)
    {
       Log.Write(category, message);

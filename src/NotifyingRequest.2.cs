@@ -26,7 +26,7 @@ internal sealed partial class NotifyingRequest : RequestBase
             {
                 SetState(RequestState.Executing);
                 Log.WriteInfo(StringTable.Get(-1558460938));
-                EventDispatch.Raise<EventArgs>(completed, this, EventArgs.Empty);
+                EventDispatch.Raise<EventArgs>(CompletedHandlers, this, EventArgs.Empty);
             }
         }
     }

@@ -4,7 +4,7 @@ using Pridavex.GarneMex.API.Model;
 /// <summary>
 /// A request with no user whose completion is reported through AddCompleted handlers.
 /// </summary>
-sealed class NotifyingRequest : RequestBase
+sealed partial class NotifyingRequest : RequestBase
 {
 	private event EventHandler<EventArgs> CompletedHandlers;
 

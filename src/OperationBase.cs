@@ -148,6 +148,42 @@ internal abstract class OperationBase : ICollectionNode
         }
     }
 
+    public void Add(EventHandler<CollectionEventArgs> handler)
+    {
+        StateChanged += handler;
+    }
+
+    public void Remove(EventHandler<CollectionEventArgs> handler)
+    {
+        StateChanged -= handler;
+    }
+
+    /// <summary>
+    /// Attaches this operation under node.
+    /// </summary>
+    public void Add(ICollectionNode node)
+    {
+        node.Remove((ICollectionNode)this);
+    }
+
+    /// <summary>
+    /// The operation as the logs name it.
+    /// </summary>
+    public string Remove()
+    {
+        return Name;
+    }
+
+    public void Add(object item)
+    {
+        Tag = item;
+    }
+
+    public bool IsAsync()
+    {
+        return State != RequestState.Waiting;
+    }
+
     /// <summary>
     /// Moves to FinishedWithCancel; sender is not used.
     /// </summary>

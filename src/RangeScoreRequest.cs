@@ -1,10 +1,11 @@
 using System;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
 /// <summary>
 /// A request that loads the rank of a user for a given game.
 /// </summary>
-internal sealed class RangeScoreRequest : ControllerRequest
+internal sealed partial class RangeScoreRequest : ControllerRequest
 {
     private int rank;
     private Score score;

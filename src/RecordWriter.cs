@@ -23,7 +23,7 @@ sealed class RecordWriter : IDisposable, IValueWriter, IPrimitiveWriter
 	/// </summary>
 	internal RecordWriter BeginScope()
 	{
-		mKernel.WriteEndObject();
+		mKernel.WriteStartArray();
 		return this;
 	}
 
@@ -31,7 +31,7 @@ sealed class RecordWriter : IDisposable, IValueWriter, IPrimitiveWriter
 
 	public void Dispose()
 	{
-		mKernel.WriteStartArray();
+		mKernel.WriteEndArray();
 	}
 
 	#endregion
@@ -121,6 +121,16 @@ sealed class RecordWriter : IDisposable, IValueWriter, IPrimitiveWriter
 	public IPrimitiveWriter WriteArray(string key)
 	{
 		return ((IValueWriter)mKernel).WriteArray(key);
+	}
+
+	public IDisposable BeginObject()
+	{
+		return ((IValueWriter)mKernel).BeginObject();
+	}
+
+	public IDisposable BeginArray(string key)
+	{
+		return ((IValueWriter)mKernel).BeginArray(key);
 	}
 
 	public void WriteValue(IEnumerable value)

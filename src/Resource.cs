@@ -27,6 +27,65 @@ internal sealed partial class ConfigSettings : IWritable
         // Runs even when an error was found.
         SetJson(jsonData);
     }
+
+    /// <summary>The error code found in the data, 0 when there was none.</summary>
+    public int ErrorCode
+    {
+        get { return _state; }
+    }
+
+    public bool HasError
+    {
+        get { return _state != 0; }
+    }
+
+    /// <summary>The settings data, or null when the data held only an error.</summary>
+    public IJsonValue Data
+    {
+        get { return _node != null ? _node.Value : null; }
+    }
+
+    private void SetError(int code)
+    {
+        _state = code;
+    }
+
+    /// <summary>
+    /// An error message starts with its numeric code ("404 not found"); a message without one
+    /// counts as error -1.
+    /// </summary>
+    private static int ParseError(string message)
+    {
+        if (string.IsNullOrEmpty(message))
+        {
+            return -1;
+        }
+        int end = 0;
+        string text = message.Trim();
+        while (end < text.Length && (char.IsDigit(text[end]) || (end == 0 && text[end] == '-')))
+        {
+            end++;
+        }
+        int code;
+        if (end > 0 && NumberParser.TryParse(text.Substring(0, end), out code) && code != 0)
+        {
+            return code;
+        }
+        return -1;
+    }
+
+    private void SetJson(IJsonValue jsonData)
+    {
+        _mergeData = jsonData;
+        // The data is kept as settings only when it holds more than the error keys.
+        int errorKeys = (jsonData.Contains("error") ? 1 : 0) + (jsonData.Contains("error_code") ? 1 : 0);
+        _node = (jsonData.Count > errorKeys) ? new SettingNode(jsonData) : null;
+    }
+
+    public void WriteTo(IJsonWriter writer)
+    {
+        new SettingNode(_mergeData).WriteTo(writer);
+    }
 }
 
 internal sealed partial class RoutePath
@@ -55,5 +114,26 @@ internal sealed partial class RoutePath
     public override string ToString()
     {
         return _path;
+    }
+
+    /// <summary>The path split at '/'.</summary>
+    public string[] Components
+    {
+        get { return _components; }
+    }
+
+    /// <summary>
+    /// A valid path has no whitespace, no backslash and no "//", and does not end with '/'.
+    /// </summary>
+    private static bool IsValidPath(string path)
+    {
+        foreach (char c in path)
+        {
+            if (char.IsWhiteSpace(c) || c == '\\')
+            {
+                return false;
+            }
+        }
+        return path.IndexOf("//", StringComparison.Ordinal) < 0 && !path.EndsWith("/", StringComparison.Ordinal);
     }
 }

@@ -119,12 +119,12 @@ abstract class ScalarValue : IJsonAccessor, IJsonNode
 
 	#region IJsonAccessor members
 
-	int IJsonAccessor.CountFields()
+	int IJsonAccessor.GetCount()
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.EnsureField(string key)
+	IJsonNode IJsonAccessor.GetNode(string key)
 	{
 		throw new InvalidOperationException();
 	}
@@ -159,7 +159,7 @@ abstract class ScalarValue : IJsonAccessor, IJsonNode
 		throw new InvalidOperationException();
 	}
 
-	ICollection<string> IJsonAccessor.FieldKeys()
+	ICollection<string> IJsonAccessor.GetKeys()
 	{
 		throw new InvalidOperationException();
 	}
@@ -167,12 +167,12 @@ abstract class ScalarValue : IJsonAccessor, IJsonNode
 	/// <summary>
 	/// Returns false rather than throwing, so key checks on a scalar are allowed.
 	/// </summary>
-	bool IJsonAccessor.KeyExists(string key)
+	bool IJsonAccessor.ContainsKey(string key)
 	{
 		return false;
 	}
 
-	IEnumerable<KeyValuePair<string, IJsonNode>> IJsonAccessor.Fields()
+	IEnumerable<KeyValuePair<string, IJsonNode>> IJsonAccessor.GetEntries()
 	{
 		throw new InvalidOperationException();
 	}
@@ -222,7 +222,7 @@ abstract class ScalarValue : IJsonAccessor, IJsonNode
 		throw new InvalidOperationException();
 	}
 
-	void IJsonAccessor.RemoveFields()
+	void IJsonAccessor.Clear()
 	{
 		throw new InvalidOperationException();
 	}

@@ -3,6 +3,10 @@ using Pridavex.GarneMex.API.Model;
 
 internal sealed class ScoreSearchController : ControllerBase, IRequestController, IRequestListController, IRequestPageableListController, IScoresController, IScoreSearchListProvider
 {
+  public ScoreSearchController(PridavexClient client) : base(client)
+  {
+  }
+
   protected override void ApplyScoreSearchResult(RequestBase request, PridavexError error)
   {
     base.ApplyScoreSearchResult(request, error);
@@ -14,7 +18,7 @@ internal sealed class ScoreSearchController : ControllerBase, IRequestController
       this.SetResult(scoresUpdate.GetRank());
       if (!scoresUpdate.IsFinished())
       {
-        Log.Info(StringTable.Get(-1558446306));
+        Log.WriteInfo(StringTable.Get(-1558446306));
         return;
       }
     }

@@ -19,6 +19,8 @@ internal sealed class SearchQuery : SearchList
     private IDictionary<string, IEnumerable<string>> _league;
     
     private IDictionary<string, string> _userFeature;
+
+    private IDictionary<string, QueryValue> _conditions;
     
     private long _current;
     
@@ -67,7 +69,7 @@ internal sealed class SearchQuery : SearchList
     
     private bool IsModifiedByFeature()
     {
-        return _features != null || _league != null;
+        return _features != null || _league != null || _conditions != null;
     }
     
     private bool IsModifiedByUserFeature()
@@ -125,6 +127,59 @@ internal sealed class SearchQuery : SearchList
     }
     
     /// <summary>
+    /// A feature parameter that must equal value (WithParameter).
+    /// </summary>
+    public SearchQuery AddFilter(string key, string value)
+    {
+        return WithParameter(key, value);
+    }
+
+    public SearchQuery AddMatch(string key, string value)
+    {
+        return WithParameter(key, value);
+    }
+
+    /// <summary>
+    /// A feature parameter that matches any of the values (WithParameterValues).
+    /// </summary>
+    public SearchQuery AddMatch(string key, string[] values)
+    {
+        return WithParameterValues(key, values);
+    }
+
+    /// <summary>
+    /// A feature parameter with a condition: True is written as true, SearchIsNotNull as
+    /// {"is_null": false}, Active and Events as their text; None removes the condition.
+    /// </summary>
+    public SearchQuery AddMatch(string key, QueryValue condition)
+    {
+        if(_conditions == null)
+        {
+            _conditions = new Dictionary<String, QueryValue>();
+        }
+
+        if(condition == QueryValue.None)
+        {
+            _conditions.Remove(key);
+        }
+        else
+        {
+            _conditions[key] = condition;
+        }
+        return this;
+    }
+
+    public SearchQuery AddSearchTerm(string key, string value)
+    {
+        return WithParameter(key, value);
+    }
+
+    public SearchQuery AddSearchTerm(string key, QueryValue condition)
+    {
+        return AddMatch(key, condition);
+    }
+
+    /// <summary>
     /// Extras are written at the top level, next to id and name, not under "search".
     /// </summary>
     public SearchQuery WithExtra(string key, string value)
@@ -152,44 +207,44 @@ internal sealed class SearchQuery : SearchList
     /// </summary>
     internal override void SaveTo(IJsonWriter writer)
     {       
-       IObjectWriter root = writer.BeginScope();
+       IObjectWriter root = writer.WriteObject();
         try
         {
             if(HasId())
             {
-                writer.WriteMember("id", ID);
+                writer.WriteProperty("id", ID);
             }
             if(HasValidName)
             {
-                writer.WriteMember("name", Name);
+                writer.WriteProperty("name", Name);
             }
             if(IsModifiedByUserFeature())
             {
                 foreach(KeyValuePair<String, String> pair in _userFeature)
                 {
-                    writer.WriteMember(pair.Key, pair.Value);    
+                    writer.WriteProperty(pair.Key, pair.Value);    
                 }
             }
             // search and query are opened only when there is a limit, name filter or feature. A
             // query with none of these writes no "search" member.
             if(Limit() > 0 || IsModifiedByMode() || IsModifiedByFeature())
             {
-                IObjectWriter search = writer.BeginScope("search");
+                IObjectWriter search = writer.WriteObject("search");
                 try
                 {
-                    IObjectWriter query = writer.BeginScope("query");
+                    IObjectWriter query = writer.WriteObject("query");
                     try
                     {
                         if(Limit() > 0)
                         {
-                            writer.WriteMember("current", Limit()); 
+                            writer.WriteProperty("current", Limit()); 
                         }
                         
                         if(IsModifiedByMode() && _modeValue != QueryValue.None)
                         {
-                            writer.WriteMember("mode", _mode);
+                            writer.WriteProperty("mode", _mode);
                             // "value" follows "mode" and holds active or events.
-                            writer.WriteAttributeStart("value");
+                            writer.WritePropertyName("value");
                             switch(_modeValue)
                             {
                                 case QueryValue.Active : { writer.WriteValue("active"); break; }
@@ -199,24 +254,45 @@ internal sealed class SearchQuery : SearchList
                         
                         if(IsModifiedByFeature())
                         {
-                            IObjectWriter feature = writer.BeginScope("feature");
+                            IObjectWriter feature = writer.WriteObject("feature");
                             try
                             {
                                 if(_features != null)
                                 {
                                     foreach(KeyValuePair<String, String> pair in _features)
                                     {
-                                        writer.WriteMember(pair.Key, pair.Value);    
+                                        writer.WriteProperty(pair.Key, pair.Value);    
                                     }
                                 }
                                 
+                                if(_conditions != null)
+                                {
+                                    foreach(KeyValuePair<String, QueryValue> pair in _conditions)
+                                    {
+                                        switch(pair.Value)
+                                        {
+                                            case QueryValue.True : { writer.WriteProperty(pair.Key, true); break; }
+                                            case QueryValue.Active : { writer.WriteProperty(pair.Key, "active"); break; }
+                                            case QueryValue.Events : { writer.WriteProperty(pair.Key, "events"); break; }
+                                            case QueryValue.SearchIsNotNull :
+                                            {
+                                                using (writer.WriteObject(pair.Key))
+                                                {
+                                                    writer.WriteProperty("is_null", false);
+                                                }
+                                                break;
+                                            }
+                                        }
+                                    }
+                                }
+
                                 if(_league != null)
                                 {
                                     foreach(KeyValuePair<String, IEnumerable<String>> pair in _league)
                                     {
-                                        // Each multi-valued entry becomes a scope named by its
+                                        // Each multi-valued entry becomes an array named by its
                                         // key, holding bare values.
-                                        IObjectWriter array = writer.BeginScope(pair.Key);
+                                        IDisposable array = writer.BeginArray(pair.Key);
                                         try
                                         {
                                             foreach(String value in pair.Value)
@@ -276,6 +352,9 @@ internal sealed class SearchQuery : SearchList
     {
         None,
         Active,
-        Events
+        Events,
+        // Conditions for AddMatch / AddSearchTerm only.
+        True,
+        SearchIsNotNull
     }
 }

@@ -8,7 +8,7 @@ internal sealed class SessionMessageReceiver : global::Pridavex.GarneMex.API.Mod
 {
 	private static global::SessionMessageReceiver instance;
 	
-	private SessionMessageReceiver() : base(global::StringTable.acw(-1558470902))
+	private SessionMessageReceiver() : base(global::StringTable.Get(-1558470902))
 	{
 
 	}
@@ -39,12 +39,12 @@ internal sealed class SessionMessageReceiver : global::Pridavex.GarneMex.API.Mod
 	
 	internal override void SaveTo(global::IJsonWriter a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
 	internal override void LoadFrom(global::IJsonValue a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 	
 

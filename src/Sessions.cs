@@ -13,7 +13,7 @@ internal sealed class Sessions : Entity, IMessageReceiver
     private static Sessions _sharedToken;
 
     Sessions()
-        : base(StringTable.GetString(-1558462114))
+        : base(StringTable.Get(-1558462114))
     {
     }
 

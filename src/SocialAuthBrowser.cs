@@ -4,6 +4,21 @@ using System.Text;
 
 internal sealed partial class SocialAuthBrowser : NetworkRequest
 {
+	private string requestToken;
+	private string requestTokenSecret;
+
+	/// <summary>
+	/// A failed token request detaches both handlers, drops the source and ends the sign-in as
+	/// failed.
+	/// </summary>
+	private void OnRequestTokenFailed(object sender, HttpResponse response)
+	{
+		response.GetSource().Download(new EventHandler<HttpResponse>(OnRequestTokenReceived));
+		response.GetSource().Location(new EventHandler<HttpResponse>(OnRequestTokenFailed));
+		SetSource(null);
+		SetAuthenticationState(AuthenticationState.Failed);
+	}
+
 	private void OnRequestTokenReceived(object sender, HttpResponse response)
 	{
 		response.GetSource().Download(new EventHandler<HttpResponse>(OnRequestTokenReceived));

@@ -4,22 +4,120 @@ using Pridavex.GarneMex.API.Model;
 
 internal sealed partial class SocialAuthController : AuthControllerBase, IRequestController, ISocialNetworkController
 {
+  private EventHandler<SocialNetworkBrowserEventArgs> browserStatusChanged;
+  private EventHandler<RequestControllerEventArgs<ISocialNetworkController>> socialNetworkConnected;
+  private NetworkRequest pendingRequest;
+  private IWebBrowser webBrowser;
+  private SocialNetwork socialNetwork;
+
+  public SocialAuthController(PridavexClient client) : base(client)
+  {
+  }
+
+  public event EventHandler<SocialNetworkBrowserEventArgs> BrowserStatusChanged
+  {
+    add { lock (this) { this.browserStatusChanged += value; } }
+    remove { lock (this) { this.browserStatusChanged -= value; } }
+  }
+
+  public event EventHandler<RequestControllerEventArgs<ISocialNetworkController>> SocialNetworkConnected
+  {
+    add { lock (this) { this.socialNetworkConnected += value; } }
+    remove { lock (this) { this.socialNetworkConnected -= value; } }
+  }
+
+  public SocialNetwork SocialNetwork
+  {
+    get { return this.socialNetwork; }
+  }
+
+  /// <summary>
+  /// Starts the network's sign-in in the given browser. Its state changes arrive in
+  /// OnAuthenticationStateChanged; only one sign-in runs at a time.
+  /// </summary>
+  public void Connect(SocialNetwork socialNetwork, IWebBrowser webBrowser)
+  {
+    if (webBrowser == null)
+    {
+      throw new ArgumentNullException("webBrowser");
+    }
+    SocialNetworkBase network = Session.ResolveSocialNetwork(socialNetwork) as SocialNetworkBase;
+    if (network == null)
+    {
+      throw new ArgumentOutOfRangeException("socialNetwork");
+    }
+    if (this.GetAuthenticator() != null)
+    {
+      this.SetError(new PridavexError(String.Empty, StatusCode.RequestAlreadyProcessing));
+      this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
+      return;
+    }
+    this.SetError(null);
+    this.socialNetwork = socialNetwork;
+    this.webBrowser = webBrowser;
+    NetworkRequest authenticator = network.CreateRequest();
+    authenticator.SetBrowser(webBrowser);
+    authenticator.AddStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
+    this.SetPendingRequest(authenticator);
+    authenticator.Start();
+  }
+
+  private NetworkRequest GetAuthenticator()
+  {
+    return this.pendingRequest;
+  }
+
+  private void SetPendingRequest(NetworkRequest value)
+  {
+    this.pendingRequest = value;
+  }
+
+  private void SetBrowserStatus(BrowserStatus status)
+  {
+    this.RaiseEvent(this.browserStatusChanged, new SocialNetworkBrowserEventArgs(this, status, this.webBrowser));
+  }
+
+  /// <summary>
+  /// The connection with the network's token was stored. A failure reaches the game as
+  /// RequestFailed through the base.
+  /// </summary>
+  private void OnSessionRequestCompleted(object sender, CollectionEventArgs e)
+  {
+    if (e.IsFinished() && e.GetState() == RequestState.FinishedWithSuccess)
+    {
+      this.RaiseEvent(this.socialNetworkConnected);
+    }
+  }
+
+  /// <summary>
+  /// The sign-in succeeded without a token, so the request only cleared the connection on the
+  /// server and the network stays unconnected.
+  /// </summary>
+  private void OnEmptySessionRequestCompleted(object sender, CollectionEventArgs e)
+  {
+    if (e.IsFinished() && e.GetState() == RequestState.FinishedWithSuccess)
+    {
+      this.SetError(new PridavexError(String.Empty, StatusCode.SocialProviderNotConnected));
+      this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
+    }
+  }
+
   private void OnAuthenticationStateChanged(object sender, AuthStateEventArgs e)
   {
     switch (e.GetState())
     {
       case AuthenticationState.Authenticating:
-        Log.Info(StringTable.Get(-1558446083));
+        Log.WriteInfo(StringTable.Get(-1558446083));
         this.SetBrowserStatus(BrowserStatus.ShouldAppear);
         return;
 
       case AuthenticationState.Authenticated:
-        Log.Info(StringTable.Get(-1558446115));
+        Log.WriteInfo(StringTable.Get(-1558446115));
         this.SetBrowserStatus(BrowserStatus.ShouldDisappear);
         return;
 
       case AuthenticationState.Cancelled:
-        Log.Info(StringTable.Get(-1558447046) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
+        Log.WriteInfo(StringTable.Get(-1558447046) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
         this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         this.SetError(new PridavexError(StringTable.Get(-1558446999), StatusCode.SocialProviderConnectCancelled));
@@ -28,8 +126,8 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
         return;
 
       case AuthenticationState.Failed:
-        Log.Info(StringTable.Get(-1558447019) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
-        Log.Info(e.GetError());
+        Log.WriteInfo(StringTable.Get(-1558447019) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
+        Log.WriteInfo(e.GetError());
         this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         this.SetError(new PridavexError(StringTable.Get(-1558446971), StatusCode.SocialProviderNotConnected));
@@ -37,19 +135,19 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
         return;
 
       case AuthenticationState.Success:
-        Log.Info(StringTable.Get(-1558446951));
+        Log.WriteInfo(StringTable.Get(-1558446951));
         this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         if (!string.IsNullOrEmpty(e.GetToken()))
         {
-          Log.Info(StringTable.Get(-1558446904) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558446811) + e);
-          SocialSessionRequest session = new SocialSessionRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), e.GetToken(), e.GetTokenSecret(), e.GetUserIdentifier(), Client.GetSessionProvider());
+          Log.WriteInfo(StringTable.Get(-1558446904) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558446811) + e);
+          SocialConnectRequest session = new SocialConnectRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), e.GetToken(), e.GetTokenSecret(), e.GetUserIdentifier(), Client.GameConnection);
           session.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnSessionRequestCompleted));
           this.StartRequest(session);
           return;
         }
-        Log.Info(StringTable.Get(-1558446793) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
-        SocialSessionRequest ws2 = new SocialSessionRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), string.Empty, string.Empty, string.Empty, Client.GetSessionProvider());
+        Log.WriteInfo(StringTable.Get(-1558446793) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
+        SocialConnectRequest ws2 = new SocialConnectRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), string.Empty, string.Empty, string.Empty, Client.GameConnection);
         ws2.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnEmptySessionRequestCompleted));
         this.StartRequest(ws2);
         return;

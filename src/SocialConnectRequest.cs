@@ -67,44 +67,44 @@ internal sealed class SocialConnectRequest : RequestWriterBase
     }
     
     /// <summary>
-    /// The network scope is named from the session's identifier for Network(), so BodyDevice and
-    /// its session must be set before writing.
+    /// The network scope is named from the session's identifier for Network(), so the connection's
+    /// session must be set before writing.
     /// </summary>
     protected override void WriteParameters(IJsonWriter writer)
     {
-        using(IObjectWriter root = writer.BeginScope())
+        using(IObjectWriter root = writer.WriteObject())
         {               
-            using(IObjectWriter login = root.BeginScope("login"))
+            using(IObjectWriter login = root.WriteObject("login"))
             {
-                login.WriteMember("id", User.ID);
-                writer.WriteMember("game_id", Game.ID);
-                using(IObjectWriter network = login.BeginScope(BodyDevice.GetSession().GetSocialNetworkIdentifier(Network())))
+                login.WriteProperty("id", User.ID);
+                writer.WriteProperty("game_id", Game.ID);
+                using(IObjectWriter network = login.WriteObject(GetConnection().GetSession().GetSocialNetworkIdentifier(Network())))
                 {
                     // Empty values use the name-only WriteMember overload instead of being
                     // skipped.
                     if(String.IsNullOrEmpty(Token()))
                     {
-                        network.WriteMember("access_token");
+                        network.WriteProperty("access_token");
                     }
                     else
                     {
-                        network.WriteMember("access_token", Token());
+                        network.WriteProperty("access_token", Token());
                     }
                     if(String.IsNullOrEmpty(TokenSecret()))
                     {
-                        network.WriteMember("secret");
+                        network.WriteProperty("secret");
                     }
                     else
                     {
-                        network.WriteMember("secret", TokenSecret());
+                        network.WriteProperty("secret", TokenSecret());
                     }
                     if(String.IsNullOrEmpty(UserIdentifier()))
                     {
-                        network.WriteMember("identifier");
+                        network.WriteProperty("identifier");
                     }
                     else
                     {
-                        network.WriteMember("identifier", UserIdentifier());
+                        network.WriteProperty("identifier", UserIdentifier());
                     }
                 }
             }

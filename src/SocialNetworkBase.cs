@@ -33,31 +33,31 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 		if (b == null)
 		{
 
-			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558468273));
+			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558468273));
 
 		}
 		if (global::System.String.IsNullOrEmpty(name))
 		{
 
-			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558473998));
+			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558473998));
 
 		}
 		if (global::System.String.IsNullOrEmpty(e))
 		{
 
-			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558473918));
+			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558473918));
 
 		}
 		if (f == null)
 		{
 
-			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558471610));
+			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558471610));
 
 		}
 		if (global::System.String.IsNullOrEmpty(id))
 		{
 
-			throw new global::System.ArgumentNullException(global::StringTable.acw(-1558449852));
+			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558449852));
 
 		}
 		this.session = b;
@@ -133,7 +133,7 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	}
 	
 	/// <summary>
-	/// Connected only when the session holds a connection for this network type and buj() on it is
+	/// Connected only when the session holds a connection for this network type and HasId2() on it is
 	/// true. If there is no connection it is false.
 	/// </summary>
 	public bool IsConnected
@@ -143,7 +143,7 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 
 			global::SocialNetworkConnection a = this.session.FindSocialNetworkInfo(this.Type);
 
-			return a != null && a.buj();
+			return a != null && a.HasId2();
 
 		}
 	}
@@ -159,12 +159,12 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	
 	internal override void SaveTo(global::IJsonWriter a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
 	internal override void LoadFrom(global::IJsonValue a)
 	{
-		throw new global::System.InvalidOperationException(global::StringTable.acw(-1558449802));
+		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 	
 	public override string ToString()

@@ -44,7 +44,7 @@ internal sealed class SocialNetworkConnection : Entity
         return _identifier;
     }
     
-    public SocialNetwork SocialNetwork()
+    public SocialNetwork GetProvider()
     {
         return _network;
     }
@@ -72,11 +72,11 @@ internal sealed class SocialNetworkConnection : Entity
     /// </summary>
     internal override void SaveTo(IJsonWriter writer)
     {
-        using(writer.BeginScope())
+        using(writer.WriteObject())
         {
-            writer.WriteMember("id", ID);
-            writer.WriteMember("identifier", SocialId());
-            writer.WriteMember("type", (int)SocialNetwork());
+            writer.WriteProperty("id", ID);
+            writer.WriteProperty("identifier", SocialId());
+            writer.WriteProperty("type", (int)GetProvider());
         }
     }
     

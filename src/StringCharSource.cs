@@ -20,7 +20,7 @@ internal sealed class StringCharSource : CharSource
         position = -1;
     }
 
-    public char ReadNext()
+    public override char ReadNext()
     {
         // Once past the end, the position stops advancing, so further reads keep returning '\0'.
         if (!EndOfInput)
@@ -45,7 +45,7 @@ internal sealed class StringCharSource : CharSource
         return '\0';
     }
 
-    public char Current
+    public new char Current
     {
         get
         {
@@ -66,7 +66,7 @@ internal sealed class StringCharSource : CharSource
         }
     }
 
-    public bool EndOfInput
+    public override bool EndOfInput
     {
         get
         {

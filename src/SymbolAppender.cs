@@ -10,9 +10,9 @@ internal sealed class SymbolAppender : IScoreFormatter
 	private readonly FormatToken _type;
 	internal SymbolAppender(FormatToken type)
 	{
-		// Only these five tokens have symbols; any other token fails here rather than at format
-		// time.
-		if (type != FormatToken.Space && type != FormatToken.DecimalSeparator && type != FormatToken.Separator && type != FormatToken.Prefix && type != FormatToken.Suffix)
+		// Only the tokens that FormatHandlerFactory appends as text have symbols; any other token fails
+		// here rather than at format time.
+		if (type != FormatToken.Result && type != FormatToken.Query && type != FormatToken.Limit && type != FormatToken.Mode && type != FormatToken.Score && type != FormatToken.Prefix && type != FormatToken.Suffix)
 		{
 			throw new ArgumentOutOfRangeException("type");
 		}

@@ -26,7 +26,7 @@ internal sealed class TextReaderCharSource : CharSource
         endOfInput = false;
     }
 
-    public char ReadNext()
+    public override char ReadNext()
     {
         int i = reader.Read();
         // Read returns -1 at the end of input; the character then becomes '\0' and the line and
@@ -54,7 +54,7 @@ internal sealed class TextReaderCharSource : CharSource
         return current;
     }
 
-    public char Current
+    public new char Current
     {
         get
         {
@@ -72,7 +72,7 @@ internal sealed class TextReaderCharSource : CharSource
         }
     }
 
-    public bool EndOfInput
+    public override bool EndOfInput
     {
         get
         {

@@ -27,18 +27,18 @@ internal static partial class TraceLog
     [Conditional("TRACE")]
     public static void WriteEntry(string tag, string message)
     {
-        TraceLog.akp(tag, message, null);
+        Log.Write(tag, message, null);
     }
     [Conditional("TRACE")]
     public static void WriteExceptionEntry(string tag, Exception exception)
     {
         // exception must be non-null, since Message and StackTrace are read directly.
-        TraceLog.akp(tag, "Exception: " + exception.Message, exception.StackTrace);
+        Log.Write(tag, "Exception: " + exception.Message, exception);
     }
     [Conditional("TRACE")]
     public static void WriteInfo(string message)
     {
-        TraceLog.akp("---", message, null);
+        Log.Write("---", message, null);
     }
     [Conditional("TRACE")]
     public static void WriteExceptionInfo(Exception exception)
@@ -48,7 +48,7 @@ internal static partial class TraceLog
     [Conditional("TRACE")]
     public static void WriteDebug(string message)
     {
-        TraceLog.akp("DBG", message, null);
+        Log.Write("DBG", message, null);
     }
     [Conditional("TRACE")]
     public static void WriteDebugException(Exception exception)
@@ -58,7 +58,7 @@ internal static partial class TraceLog
     [Conditional("TRACE")]
     public static void WriteWarning(string message)
     {
-        TraceLog.akp("WRN", message, null);
+        Log.Write("WRN", message, null);
     }
     [Conditional("TRACE")]
     public static void WriteWarningException(Exception exception)

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
 /// <summary>
 /// Lists games for a user or for the session device. The GamesList kind picks which.
@@ -47,7 +48,7 @@ internal sealed class UserGamesRequest : ControllerRequest
     {
         // A non-null, valid user scopes the path to that user's ID. Otherwise the general path is
         // used.
-        SetContext(((this.GetUser() != null) && this.GetUser().IsValid) ? StringTable.Get(-1558461609) + this.GetUser().ID + StringTable.Get(-1558461138) : StringTable.Get(-1558461227));
+        SetContext(((this.GetUser() != null) && this.GetUser().HasId()) ? StringTable.Get(-1558461609) + this.GetUser().ID + StringTable.Get(-1558461138) : StringTable.Get(-1558461227));
 
         // The device-based kinds match on the session device's ID. UserGames sets no search query.
         // An unexpected kind throws here, when the path is built, not in the constructor.

@@ -2,37 +2,53 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Pridavex.GarneMex.API.IO.Parser;
-using Pridavex.GarneMex.API.IO.Parser.Field;
 using Pridavex.GarneMex.API.Model;
 
-internal sealed class UserListRequest : u
+internal sealed partial class UserListRequest : ControllerRequest
 {
     /// <summary>
-    /// Returns an empty list when bcw() is null, lacks User_UserList, or the node is not
-    /// enumerable. An entry whose ID matches azt() is replaced by that instance. Entry order is
-    /// kept.
+    /// Accepts two body shapes: an object whose user key holds a nested array of users, or a bare
+    /// array whose items each wrap a user under that key (items without it are skipped). Any other
+    /// body gives an empty list. An entry whose ID matches GetUser() is replaced by that instance.
+    /// Entry order is kept.
     /// </summary>
-    protected override IList ParseUsers(RequestContext context)
+    protected override IList CreateItemList(IResponse response)
     {
         List<User> list = new List<User>();
-        TraceLog.WriteMessage("Processing user list entities.");
-        if (context.bcw() != null && context.bcw().Contains(Field.User_UserList))
+        Log.WriteInfo(StringTable.Get(-1558447663));
+        if (response != null && response.GetBody() != null)
         {
-            bo usersNode = context.bcw()[Field.User_UserList][Tag.User_User, null];
-            if (usersNode != null && usersNode.IsEnumerable)
+            if (response.GetBody().Contains(StringTable.Get(-1558470902)))
             {
-                foreach (bo entry in usersNode.ArrayItems)
+                IJsonValue usersNode = response.GetBody()[StringTable.Get(-1558470902)][StringTable.Get(-1558460768), (IJsonValue)null];
+                if (usersNode != null && usersNode.IsEnumerable)
                 {
-                    User user = new User(entry, false);
-                    if (this.azt().HasIdenticalID(user.ID))
+                    foreach (IJsonValue entry in usersNode.ArrayItems)
                     {
-                        user = this.azt();
+                        list.Add(ResolveUser(new User(entry, false)));
                     }
-                    list.Add(user);
+                }
+            }
+            else if (response.GetBody().IsEnumerable)
+            {
+                foreach (IJsonValue item in response.GetBody().ArrayItems)
+                {
+                    if (item.Contains(StringTable.Get(-1558470902)))
+                    {
+                        list.Add(ResolveUser(new User(item[StringTable.Get(-1558470902)], false)));
+                    }
                 }
             }
         }
         return list;
+    }
+
+    private User ResolveUser(User user)
+    {
+        if (this.GetUser() != null && this.GetUser().HasIdenticalID(user.ID))
+        {
+            return this.GetUser();
+        }
+        return user;
     }
 }

@@ -2,8 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Pridavex.GarneMex.API.Model;
+using Range = Pridavex.GarneMex.API.Model.Range;
 
-internal sealed class UserListRequest : ControllerRequest
+internal sealed partial class UserListRequest : ControllerRequest
 {
   protected override RequestStepResult ValidateInput()
   {
@@ -14,32 +15,61 @@ internal sealed class UserListRequest : ControllerRequest
     }
     if (string.IsNullOrEmpty(this.GetPattern()) || string.IsNullOrEmpty(this.GetPattern().Trim()))
     {
-      Log.Info(StringTable.Get(-1558447739));
+      Log.WriteInfo(StringTable.Get(-1558447739));
       this.CompleteRequest(null);
       return RequestStepResult.FinishWithSuccess;
     }
     return RequestStepResult.Continue;
   }
 
-  protected override IList ParseUserList(IResponse controllerResult)
+  private string pattern;
+
+  /// <summary>
+  /// Searches the game's users whose login or e-mail matches pattern, within range.
+  /// </summary>
+  public UserListRequest(Game game, User user, string pattern, Range range, IGameConnection connection)
+    : base(game, user, connection)
   {
-    List<User> list = new List<User>();
-    Log.Info(StringTable.Get(-1558447663));
-    if ((controllerResult != null) && (controllerResult.GetData() != null) && controllerResult.GetData().IsEnumerable)
+    if (game == null)
     {
-      foreach (IJsonValue item in controllerResult.GetData().ArrayItems)
-      {
-        if (item.Contains(StringTable.Get(-1558470902)))
-        {
-          User item2 = new User(item[StringTable.Get(-1558470902)], false);
-          if (this.GetUser().HasIdenticalID(item2.ID))
-          {
-            item2 = this.GetUser();
-          }
-          list.Add(item2);
-        }
-      }
+      throw new ArgumentNullException("game");
     }
-    return list;
+    this.SetPattern(pattern);
+    this.SetRange(range ?? Range.Zero);
+  }
+
+  public string GetPattern()
+  {
+    return this.pattern;
+  }
+
+  private void SetPattern(string value)
+  {
+    this.pattern = value;
+  }
+
+  /// <summary>
+  /// Finishes the list without a server call: the given items, or none.
+  /// </summary>
+  private void CompleteRequest(IList items)
+  {
+    this.SetItems(items ?? new List<User>());
+  }
+
+  protected override void Prepare()
+  {
+    this.SetPath(StringTable.Get(-1558461868) + this.GetGame().ID + StringTable.Get(-1558461815));
+  }
+
+  /// <summary>
+  /// { "query": pattern, range }
+  /// </summary>
+  protected override void WriteBody(IJsonWriter writer)
+  {
+    using (writer.BeginObject())
+    {
+      writer.WriteProperty("query", this.GetPattern().Trim());
+      this.WriteRange(writer, this.GetRange());
+    }
   }
 }

@@ -7,6 +7,10 @@ using Pridavex.GarneMex.API.Model;
 /// </summary>
 internal sealed class UserListRequest2 : ControllerRequest
 {
+    public UserListRequest2(Game game, User user, IGameConnection connection) : base(game, user, connection)
+    {
+    }
+
     /// <summary>
     /// Accepts two body shapes: an object whose key holds a nested array of users, or a bare array
     /// whose items each wrap a user under that key. Any other body gives an empty list.

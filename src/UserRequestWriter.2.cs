@@ -1,37 +1,37 @@
 using System;
 using Pridavex.GarneMex.API.Model;
 
-internal sealed class UserRequestWriter : RequestWriterBase
+internal sealed partial class UserRequestWriter : RequestWriterBase
 {
-  protected override void WriteUserParameters(IJsonWriter request)
+  protected override void WriteParameters(IJsonWriter request)
   {
-    using (request.BeginElement())
+    using (request.BeginObject())
     {
-      using (request.BeginElement(StringTable.Get(-1558470902)))
+      using (request.BeginObject(StringTable.Get(-1558470902)))
       {
-        request.AddAttribute(StringTable.Get(-1558472257), this.GetUser().ID);
-        request.AddAttribute(StringTable.Get(-1558469969), this.GetGame().ID);
-        using (request.BeginElement(StringTable.Get(-1558470140)))
+        request.WriteProperty(StringTable.Get(-1558472257), this.GetUser().ID);
+        request.WriteProperty(StringTable.Get(-1558469969), this.GetGame().ID);
+        using (request.BeginObject(StringTable.Get(-1558470140)))
         {
-          request.AddAttribute(StringTable.Get(-1558477817), ImageSourceConverter.GetName(this.GetImageSource()));
-          if (this.GetImageSource() == UserImageSource.Pridavex && this.GetImageData() != null)
+          request.WriteProperty(StringTable.Get(-1558477817), ImageSourceConverter.GetImageSourceName(this.ImageSource()));
+          if (this.ImageSource() == UserImageSource.Pridavex && this.ImageData() != null)
           {
-            switch (this.GetHashType())
+            switch (this.Format())
             {
-              case HashType.SHA1:
-                request.AddAttribute(StringTable.Get(-1558446484), StringTable.Get(-1558446468));
-                Log.Info(StringTable.Get(-1558446515));
+              case UserPicture.SHA1:
+                request.WriteProperty(StringTable.Get(-1558446484), StringTable.Get(-1558446468));
+                Log.WriteInfo(StringTable.Get(-1558446515));
                 break;
 
-              case HashType.MD5:
-                request.AddAttribute(StringTable.Get(-1558446484), StringTable.Get(-1558446406));
-                Log.Info(StringTable.Get(-1558446454));
+              case UserPicture.MD5:
+                request.WriteProperty(StringTable.Get(-1558446484), StringTable.Get(-1558446406));
+                Log.WriteInfo(StringTable.Get(-1558446454));
                 break;
 
               default:
                 throw new InvalidOperationException(StringTable.Get(-1558446342));
             }
-            request.AddAttribute(StringTable.Get(-1558472158), this.GetImageData());
+            request.WriteProperty(StringTable.Get(-1558472158), this.ImageData());
           }
         }
       }

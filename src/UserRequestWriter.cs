@@ -6,7 +6,7 @@ using Pridavex.GarneMex.API.Model;
 //
 // INTERNAL - User && UserImage
 //
-internal sealed class UserRequestWriter : RequestWriterBase
+internal sealed partial class UserRequestWriter : RequestWriterBase
 {       
     private string _data;
     private UserImageSource _source;
@@ -32,6 +32,7 @@ internal sealed class UserRequestWriter : RequestWriterBase
             throw new ArgumentNullException("bitmap");
         }
         SetImageData(JPGC.Base64EncodedStringFromBitmap(bitmap, width, height));
+        SetFormat(value);
     }
     
     /// <summary>
@@ -44,6 +45,7 @@ internal sealed class UserRequestWriter : RequestWriterBase
             throw new ArgumentNullException("bitmap");
         }
         SetImageData(JPGC.Base64EncodedStringFromBitmap(bitmap, value, width, height));
+        SetFormat(value);
     }
 
     public string ImageData()

@@ -159,6 +159,16 @@ internal class ValueList : IWritable, IJsonValue
         { return true; }
     }
 
+    Boolean IJsonValue.IsArray()
+    {
+        return true;
+    }
+
+    Boolean IJsonValue.IsObject()
+    {
+        return false;
+    }
+
     /// <summary>
     /// Builds a new object array on every read by unwrapping each element, so three items give a
     /// three-element array.
@@ -210,7 +220,7 @@ internal class ValueList : IWritable, IJsonValue
         {throw new InvalidOperationException();}
     }
 
-    IJsonValue IJsonValue.this[String name, IJsonValue fallback]
+    IJsonValue IJsonLookup.this[String name, IJsonValue fallback]
     {
         get
         {throw new InvalidOperationException();}
@@ -341,7 +351,7 @@ internal class ValueList : IWritable, IJsonValue
         bool indentpart = ValueConverter.ToBoolean(style);
         using (DocumentWriter coder = new DocumentWriter(indentpart))
         {
-            coder.SetOption(style == StringTable.GetString(-1558475193));
+            coder.SetOption(style == StringTable.Get(-1558475193));
             coder.WriteValue((IEnumerable)this.list);
             return coder.ToString();
         }

@@ -10,5 +10,23 @@ namespace Pridavex.GarneMex.API {
     public const int InvalidMode = Int32.MinValue;
     public const ulong InvalidRank = 0;
     public const int DefaultRangeLength = 25;
+
+    /// <summary>
+    /// The version of this library (PridavexClient.ApiVersion parses it) and the platform it is
+    /// built for.
+    /// </summary>
+    public const string ClientVersion = "2.0.0";
+    public const string ClientPlatform = "XNA";
+
+    // Messages and parameter names of the exceptions and errors PridavexClient raises.
+    internal const string ClientLaunchStatisticsNotAllowed = "The configuration has no game ID; the client cannot start without one.";
+    internal const string ClientPaymentStatisticsNotAllowed = "The configuration has no game secret; the client cannot start without one.";
+    internal const string ClientGenericControllerNotExists = "The payment method has no payment provider.";
+    internal const string ClientPaymentProviderNotSupported = "The payment provider of this payment method is not supported.";
+    internal const string ThrowArgumentNil = "dispatcher";
+    internal const string ClientCircularReference = "A PridavexClient cannot be its own dispatcher.";
+    internal const string ClientHasBeenDisposed = "The PridavexClient has been disposed.";
+    internal const string ClientExtendableErrors = "Registering the device failed.";
+    internal const string ClientConnectionLost = "The connection to the server was lost.";
   }
 }

@@ -929,7 +929,7 @@ namespace Pridavex.GarneMex.API
         /// <param name="dependencyObject">The dependency object whose dispatcher is used.</param>
         public void UpdateDispatcher(System.Windows.DependencyObject dependencyObject)
         {
-            this.UpdateDispatcher(DispatcherFactory.Create(dependencyObject));
+            this.UpdateDispatcher(DispatcherFactory.CreateInstance(dependencyObject));
         }
 
         /// <summary>
@@ -938,7 +938,7 @@ namespace Pridavex.GarneMex.API
         /// <param name="dispatcher">The dispatcher to use.</param>
         public void UpdateDispatcher(System.Windows.Threading.Dispatcher dispatcher)
         {
-            this.UpdateDispatcher(DispatcherFactory.Create(dispatcher));
+            this.UpdateDispatcher(DispatcherFactory.CreateInstance(dispatcher));
         }
 
 
@@ -1052,17 +1052,13 @@ namespace Pridavex.GarneMex.API
 
                     if (!this.Session.IsLicenseAccepted)
                     {
-                        // The licence step is added only when the licence is not yet accepted and
-                        // an app has subscribed to LicenseRequiresAcceptance. Without a
-                        // subscriber, registration proceeds without it and only a log line records
-                        // it.
-                        if (this.LicenseRequiresAcceptance != null)
-                        {
-                            licenseRequest = new NotifyingRequest(this.GameConnection);
-                            licenseRequest.AddCompleted(new EventHandler<EventArgs>(OnLicenseAcceptanceCompletion));
-                            licenseRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
-                        }
-                        else
+                        // The licence step is added whenever the licence is not yet accepted.
+                        // Without a subscriber to LicenseRequiresAcceptance it still waits, until
+                        // Accept or Reject is called on the ILicenseGuard from GetService.
+                        licenseRequest = new NotifyingRequest(this.GameConnection);
+                        licenseRequest.AddCompleted(new EventHandler<EventArgs>(OnLicenseAcceptanceCompletion));
+                        licenseRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                        if (this.LicenseRequiresAcceptance == null)
                         {
                             Log.WriteInfo("License needs to be accepted; but SLLicenseguard is not assigned. Waiting for onLicenseNeedsAcceptance callback installed.");
                         }

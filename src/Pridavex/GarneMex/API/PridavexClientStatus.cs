@@ -1,8 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Pridavex.GarneMex.API.Model;
 
 namespace Pridavex.GarneMex.API
@@ -22,10 +19,10 @@ namespace Pridavex.GarneMex.API
         internal PridavexClientStatus(PridavexClient client) {
             // A null client would only fail later inside the properties, so it is rejected here.
             if(client == null) {
-                throw new ArgumentNullException(StringTable.acw(-1558467687));
+                throw new ArgumentNullException(StringTable.Get(-1558467687));
             }
             this.SetClient(client);
-            this._networkMonitor = NetworkMonitorFactory.ash();
+            this._networkMonitor = NetworkMonitorFactory.Create();
         }
 
         internal PridavexClient GetClient()
@@ -52,7 +49,7 @@ namespace Pridavex.GarneMex.API
         public bool IsConnectedToFacebook
         {
             get {
-                SocialNetworkConnection socialProvider = this.GetClient().Session.bzl(SocialNetwork.Facebook);
+                SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(SocialNetwork.Facebook);
                 return socialProvider != null && socialProvider.HasId2();
             }
         }
@@ -60,7 +57,7 @@ namespace Pridavex.GarneMex.API
         public bool IsConnectedToMySpace
         {
             get {
-                SocialNetworkConnection socialProvider = this.GetClient().Session.bzl(SocialNetwork.MySpace);
+                SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(SocialNetwork.MySpace);
                 return socialProvider != null && socialProvider.HasId2();
             }
         }
@@ -68,7 +65,7 @@ namespace Pridavex.GarneMex.API
         public bool IsConnectedToTwitter
         {
             get {
-                SocialNetworkConnection socialProvider = this.GetClient().Session.bzl(SocialNetwork.Twitter);
+                SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(SocialNetwork.Twitter);
                 return socialProvider != null && socialProvider.HasId2();
             }
         }
@@ -79,7 +76,7 @@ namespace Pridavex.GarneMex.API
         /// </summary>
         public bool IsConnected(SocialNetwork socialNetwork)
         {
-            SocialNetworkConnection socialProvider = this.GetClient().Session.bzl(socialNetwork);
+            SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(socialNetwork);
             return socialProvider != null && socialProvider.HasId2();
         }
 
@@ -113,7 +110,7 @@ namespace Pridavex.GarneMex.API
         private void OnNetworkStatusChanged(object sender, NetworkStatusEventArgs args)
         {
             // Forwards the monitor's change through the client, passing this object as sender.
-            this.GetClient().bly<NetworkStatusEventArgs>(this.NetworkStatusChanged, this, args);
+            this.GetClient().InvokeEventHandler<NetworkStatusEventArgs>(this.NetworkStatusChanged, this, args);
         }
     }
 }

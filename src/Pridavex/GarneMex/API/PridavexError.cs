@@ -30,10 +30,14 @@ namespace Pridavex.GarneMex.API
         }
         internal PridavexError(string message, StatusCode status, ErrorCode errorCode, PridavexError innerError) : this(message, status, errorCode, 0, null, innerError) {}
         internal PridavexError(string message, StatusCode status) : this(message, status, ErrorCode.Undefined, 0, null, null) {}
+        /// <summary>
+        /// An error known only by its status; the status name is the message.
+        /// </summary>
+        internal PridavexError(StatusCode status) : this(status.ToString(), status) {}
         
         internal PridavexError(string message, StatusCode status, ErrorCode errorCode, uint errorDetail, KeyValuePair<string, string>[] arguments, PridavexError innerError) {            
-            if(string.IsNullOrEmpty(StringTable.acw(-1558472450))) {
-                throw new ArgumentNullException(StringTable.acw(-1558472450));
+            if(string.IsNullOrEmpty(StringTable.Get(-1558472450))) {
+                throw new ArgumentNullException(StringTable.Get(-1558472450));
             }            
             this.SetMessage(message);
             this.SetStatus(status);
@@ -50,9 +54,9 @@ namespace Pridavex.GarneMex.API
         /// </summary>
         internal PridavexError(Exception exception) {
             if(exception == null) {
-                throw new ArgumentNullException(StringTable.acw(-1558478296));
+                throw new ArgumentNullException(StringTable.Get(-1558478296));
             }
-            this.SetMessage(StringTable.acw(-1558455056));
+            this.SetMessage(StringTable.Get(-1558455056));
             this.SetStatus(StatusCode.Undefined);
             this.SetErrorCode(ErrorCode.ClientInternalError);
             this.SetException(exception);
@@ -124,10 +128,10 @@ namespace Pridavex.GarneMex.API
             buffer.Append('"').Append(this.Message).Append('"');
             // An undefined status or code is left out of the text rather than printed.
             if(this.Status != StatusCode.Undefined) {
-                buffer.Append(StringTable.acw(-1558454931)).Append(this.Status.ToString());
+                buffer.Append(StringTable.Get(-1558454931)).Append(this.Status.ToString());
             }
             if(this.ErrorCode != ErrorCode.Undefined) {
-                buffer.Append(StringTable.acw(-1558454918)).Append(this.ErrorCode.ToString());
+                buffer.Append(StringTable.Get(-1558454918)).Append(this.ErrorCode.ToString());
                 // A zero detail is left out. For user-detail and social-provider codes the value
                 // is shown as its enum name, then the raw number and a closing parenthesis; other
                 // codes show the number alone.
@@ -135,12 +139,12 @@ namespace Pridavex.GarneMex.API
                     if(this.IsUserDetailsError()) {
                         // The uint is cast through int, so a detail above int.MaxValue becomes
                         // negative before conversion to the enum.
-                        buffer.Append(':').Append(((UserUpdateDetailsMask)(int)this.ErrorDetail).ToString()).Append(StringTable.acw(-1558467818));
+                        buffer.Append(':').Append(((UserUpdateDetailsMask)(int)this.ErrorDetail).ToString()).Append(StringTable.Get(-1558467818));
                         buffer.Append(this.ErrorDetail);
                         buffer.Append(')');
                     }
                     else if(this.IsSocialProviderError()) {
-                        buffer.Append(':').Append(((SocialProviderErrorDetailsMask)(int)this.ErrorDetail).ToString()).Append(StringTable.acw(-1558467818));
+                        buffer.Append(':').Append(((SocialProviderErrorDetailsMask)(int)this.ErrorDetail).ToString()).Append(StringTable.Get(-1558467818));
                         buffer.Append(this.ErrorDetail);
                         buffer.Append(')');
                     }
@@ -150,24 +154,24 @@ namespace Pridavex.GarneMex.API
                 }
             }
             if(this.Exception != null) {
-                buffer.Append(StringTable.acw(-1558454953)).Append(this.Exception.GetType().Name).Append(StringTable.acw(-1558454877)).Append(this.Exception.Message).Append('"');
+                buffer.Append(StringTable.Get(-1558454953)).Append(this.Exception.GetType().Name).Append(StringTable.Get(-1558454877)).Append(this.Exception.Message).Append('"');
             }
             if(this.InnerError != null) {
                 // Recurses into the inner error, so each nested level appears in turn.
-                buffer.Append(StringTable.acw(-1558454871)).Append(this.InnerError.ToString());
+                buffer.Append(StringTable.Get(-1558454871)).Append(this.InnerError.ToString());
             }
             // Null or empty arguments add nothing.
             if(this.Arguments != null && this.Arguments.Length > 0) {
-                buffer.Append(StringTable.acw(-1558454855));
+                buffer.Append(StringTable.Get(-1558454855));
                 var count = 0;
                 foreach (var arg in this.Arguments) {
                     // The separator goes before every entry but the first, so none trails the
                     // last. Two arguments give entry, separator, entry.
                     if(count > 0) {
-                        buffer.Append(StringTable.acw(-1558475258));
+                        buffer.Append(StringTable.Get(-1558475258));
                     }
                     count++;
-                    buffer.Append('"').Append(arg.Key).Append(StringTable.acw(-1558454891)).Append(arg.Value).Append('"');
+                    buffer.Append('"').Append(arg.Key).Append(StringTable.Get(-1558454891)).Append(arg.Value).Append('"');
                 }
             }
             return buffer.ToString();

@@ -1,5 +1,4 @@
 using System;
-using Pridavex.GarneMex.API.Util;
 
 namespace Pridavex.GarneMex.API
 {

@@ -253,22 +253,22 @@ namespace Pridavex.GarneMex.API.Model
 				// The flag is stored under the "private" key, which LoadFrom reads back.
 				if (serializeIdentfier)
 				{
-					((IObjectWriter)writer).Write(@"id", ID);
-					((IObjectWriter)writer).Write(@"private", _needsSubmit);
+					((IObjectWriter)writer).WriteProperty(@"id", ID);
+					((IObjectWriter)writer).WriteProperty(@"private", _needsSubmit);
 				}
-				((IObjectWriter)writer).Write(@"achievement_id", Award.GetAwardList().ID);
-				((IObjectWriter)writer).Write(@"achieving_award_alias", Award.ID);
-				((IObjectWriter)writer).Write(@"counter_range", Award.GetAwardType());
-				((IObjectWriter)writer).Write(@"counter_value", (long)Value);
+				((IObjectWriter)writer).WriteProperty(@"achievement_id", Award.GetAwardList().ID);
+				((IObjectWriter)writer).WriteProperty(@"achieving_award_alias", Award.ID);
+				((IObjectWriter)writer).WriteProperty(@"counter_range", Award.GetAwardType());
+				((IObjectWriter)writer).WriteProperty(@"counter_value", (long)Value);
 				if (user != null)
 				{
-					((IObjectWriter)writer).Write(@"user_id", user.ID);
+					((IObjectWriter)writer).WriteProperty(@"user_id", user.ID);
 				}
 				// MinValue and MaxValue both mean no date, so achieved_at is left out and LoadFrom
 				// falls back to MinValue.
 				if (AchievedDate != DateTime.MinValue && (AchievedDate != DateTime.MaxValue))
 				{
-					((IObjectWriter)writer).Write(@"achieved_at", DateFormatter.Format(AchievedDate));
+					((IObjectWriter)writer).WriteProperty(@"achieved_at", DateFormatter.Format(AchievedDate));
 				}
 			}
 		}
@@ -330,7 +330,7 @@ namespace Pridavex.GarneMex.API.Model
 			// award's counter range, the returned achievement becomes unusable.
 			if (control == null || string.Compare(control, award.GetAwardType(), StringComparison.InvariantCultureIgnoreCase) != 0)
 			{
-				Log.LogWarning(@"Achievement counter range " + control + @" object");
+				Log.WriteFailure(@"Achievement counter range " + control + @" object");
 				return null;
 			}
 			return new Achievement(award, value);

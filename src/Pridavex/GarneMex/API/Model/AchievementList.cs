@@ -279,8 +279,8 @@ namespace Pridavex.GarneMex.API.Model
 			}
 			using (((IValueWriter)writer).BeginObject())
 			{
-				((IObjectWriter)writer).Write(@"last_sync_date", LastSynchronizationDate);
-				((IObjectWriter)writer).Write(@"updates_since", GetVersion());
+				((IObjectWriter)writer).WriteProperty(@"last_sync_date", LastSynchronizationDate);
+				((IObjectWriter)writer).WriteProperty(@"updates_since", GetVersion());
 				var achievementsBag = ((IValueWriter)writer).BeginArray(@"achievements");
 				try
 				{

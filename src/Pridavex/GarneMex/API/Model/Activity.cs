@@ -298,13 +298,13 @@ namespace Pridavex.GarneMex.API.Model
 		{
 			using (((IValueWriter)writer).BeginObject())
 			{
-				((IObjectWriter)writer).Write(@"message", Message);
-				((IObjectWriter)writer).Write(@"created_at", Date);
-				((IObjectWriter)writer).Write(@"achieving_score_alias", GetGameID());
-				((IObjectWriter)writer).Write(@"user_id", GetUserID());
-				((IObjectWriter)writer).Write(@"target_id", TargetID);
-				((IObjectWriter)writer).Write(@"time_ago", TimeAgo);
-				((IObjectWriter)writer).Write(@"target_type", TargetType.ToString());
+				((IObjectWriter)writer).WriteProperty(@"message", Message);
+				((IObjectWriter)writer).WriteProperty(@"created_at", Date);
+				((IObjectWriter)writer).WriteProperty(@"achieving_score_alias", GetGameID());
+				((IObjectWriter)writer).WriteProperty(@"user_id", GetUserID());
+				((IObjectWriter)writer).WriteProperty(@"target_id", TargetID);
+				((IObjectWriter)writer).WriteProperty(@"time_ago", TimeAgo);
+				((IObjectWriter)writer).WriteProperty(@"target_type", TargetType.ToString());
 			}
 		}
 	}

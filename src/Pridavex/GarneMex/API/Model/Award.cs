@@ -47,10 +47,10 @@ namespace Pridavex.GarneMex.API.Model
 		}
 
 		/// <summary>
-		/// This reads the id through the accessor's Set. LoadFromResponse then fills all fields and
+		/// This reads the id through the accessor's Get. LoadFromResponse then fills all fields and
 		/// throws if there is no reward.
 		/// </summary>
-		internal Award(IJsonNode kvp, int importance, bool hasImageURLs) : base(((IJsonAccessor)kvp).Set(@"id", (string)null).StringValue)
+		internal Award(IJsonNode kvp, int importance, bool hasImageURLs) : base(((IJsonAccessor)kvp).Get(@"id", (string)null).StringValue)
 		{
 			LoadFromResponse(kvp);
 			_InitializeWithImportance(importance, hasImageURLs);
@@ -343,16 +343,16 @@ namespace Pridavex.GarneMex.API.Model
 		internal void LoadFromResponse(IJsonNode subject)
 		{
 			// The default "0:" is passed to Range.Parse when no counter range is given.
-			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).Set(@"counter_range", @"0:").StringValue));
+			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).Get(@"counter_range", @"0:").StringValue));
 			// old "importance" is "position" now
-			_SetImportance(((IJsonAccessor)subject).Set(@"position", 0).Int32Value);
+			_SetImportance(((IJsonAccessor)subject).Get(@"position", 0).Int32Value);
 			_SetAchievedImageName(Award.GetAchievedImageName(ID));
-			_SetAchievedImageURL(((IJsonAccessor)subject).Set(@"achieved_image_url", (string)null).StringValue);
+			_SetAchievedImageURL(((IJsonAccessor)subject).Get(@"achieved_image_url", (string)null).StringValue);
 			_SetUnachievedImageName(Award.GetUnachievedImageName(ID));
-			_SetUnachievedImageURL(((IJsonAccessor)subject).Set(@"unachieved_image_url", (string)null).StringValue);
-			if (((IJsonAccessor)subject).Set(@"reward"))
+			_SetUnachievedImageURL(((IJsonAccessor)subject).Get(@"unachieved_image_url", (string)null).StringValue);
+			if (((IJsonAccessor)subject).ContainsKey(@"reward"))
 			{
-				_SetReward(new Money(((IJsonAccessor)subject).Set(@"reward")));
+				_SetReward(new Money(((IJsonAccessor)subject).Get(@"reward")));
 			}
 			else
 			{

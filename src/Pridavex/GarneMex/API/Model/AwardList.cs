@@ -122,6 +122,12 @@ namespace Pridavex.GarneMex.API.Model
             }
         }
 
+        /// <summary>
+        /// Appended to the award content before its SHA-1 checksum is taken (ConfigurationBuilder);
+        /// a game computes the checksum file of its award content with the same salt.
+        /// </summary>
+        internal static readonly string ChecksumSalt = typeof(AwardList).FullName;
+
         /// <summary>Gets all available awards stored in this object.</summary>
         /// <remarks>
         /// The awards are sorted; their indices represent the sorting position.
@@ -276,11 +282,11 @@ namespace Pridavex.GarneMex.API.Model
             JsonDocument response = null;
             try {
                 if (!string.IsNullOrEmpty(content) && content[0] == '<') {
-                    response = JsonDocument.FromXML(content);
+                    response = JsonDocument.ParseDocument(new System.IO.StringReader(content));
                 }
             } catch (System.Exception e) {
-                Log.E(StringTable.Get(-1558464979));
-                Log.E(e);
+                Log.WriteError(StringTable.Get(-1558464979));
+                Log.WriteError(e);
             }
 
             if (response != null) {
@@ -292,8 +298,8 @@ namespace Pridavex.GarneMex.API.Model
                 JsonParser reader = new JsonParser();
                 jdata = reader.Read(content);
             } catch (System.Exception e) {
-                Log.E(StringTable.Get(-1558465001));
-                Log.E(e);
+                Log.WriteError(StringTable.Get(-1558465001));
+                Log.WriteError(e);
             }
 
             if (jdata != null)
@@ -312,7 +318,7 @@ namespace Pridavex.GarneMex.API.Model
         private static List<Award> ParseAwards(IJsonNode ja)
         {
             // Anything but an array yields null, which InitializeFromValues treats as no awards.
-            if (ja == null || ja.Type != SLValueType.Array) {
+            if (ja == null || ja.Type != JsonType.Array) {
                 return null;
             }
 

@@ -444,19 +444,19 @@ namespace Pridavex.GarneMex.API.Model
         internal void WriteDetails(IJsonWriter writer, User contenderUser, Device contenderDevice, User contestantUser, Device contestantDevice)
         {
             using (writer.BeginObject()) {
-                writer.AddField(StringTable.Get(-1558464634), ChallengeStateToString(State));
+                writer.WriteProperty(StringTable.Get(-1558464634), ChallengeStateToString(State));
                 // int.MinValue marks an unset mode (it is also the load default) and is left out
                 // of the message.
                 if (Mode != int.MinValue) {
-                    writer.AddField(StringTable.Get(-1558464537), Mode);
+                    writer.WriteProperty(StringTable.Get(-1558464537), Mode);
                 }
-                writer.AddField(StringTable.Get(-1558464534), Level);
-                writer.AddField(StringTable.Get(-1558463396), GetGameId());
+                writer.WriteProperty(StringTable.Get(-1558464534), Level);
+                writer.WriteProperty(StringTable.Get(-1558463396), GetGameId());
                 // contenderUser must not be null; the contestant is optional.
-                writer.AddField(StringTable.Get(-1558464514), contenderUser.ID);
+                writer.WriteProperty(StringTable.Get(-1558464514), contenderUser.ID);
 
                 if (Stake != null) {
-                    writer.AddGroup(StringTable.Get(-1558464722));
+                    writer.WritePropertyName(StringTable.Get(-1558464722));
                     Stake.WriteTo(writer);
                 }
 
@@ -464,30 +464,30 @@ namespace Pridavex.GarneMex.API.Model
                     // A score already on the server is sent by ID only; a new score is written
                     // inline with its user and device.
                     if (ContenderScore.HasId()) {
-                        writer.AddField(StringTable.Get(-1558464563), ContenderScore.ID);
+                        writer.WriteProperty(StringTable.Get(-1558464563), ContenderScore.ID);
                     } else {
-                        writer.AddGroup(StringTable.Get(-1558465502));
+                        writer.WritePropertyName(StringTable.Get(-1558465502));
                         ContenderScore.WriteDetails(writer, contenderUser, contenderDevice);
                     }
                 }
 
                 if (contestantUser != null) {
-                    writer.AddField(StringTable.Get(-1558465476), contestantUser.ID);
+                    writer.WriteProperty(StringTable.Get(-1558465476), contestantUser.ID);
                 }
 
                 if (ContestantScore != null) {
                     if (ContestantScore.HasId()) {
-                        writer.AddField(StringTable.Get(-1558465528), ContestantScore.ID);
+                        writer.WriteProperty(StringTable.Get(-1558465528), ContestantScore.ID);
                     }
                     else {
-                        writer.AddGroup(StringTable.Get(-1558465426));
+                        writer.WritePropertyName(StringTable.Get(-1558465426));
                         ContestantScore.WriteDetails(writer, contestantUser, contestantDevice);
                     }
                 }
 
                 // An empty context is not written at all.
                 if (this.Context != null && this.Context.Count > 0) {
-                    writer.AddGroup(StringTable.Get(-1558465415));
+                    writer.WritePropertyName(StringTable.Get(-1558465415));
                     this.Context.SaveTo(writer);
                 }
             }
@@ -726,11 +726,11 @@ namespace Pridavex.GarneMex.API.Model
             }
 
             // Counts are written widened to long so no uint value can wrap.
-            writer.AddField(StringTable.Get(-1558465315), (long)Count);
-            writer.AddField(StringTable.Get(-1558465228), (long)ContenderCount);
-            writer.AddField(StringTable.Get(-1558465259), (long)ContestantCount);
-            writer.AddField(StringTable.Get(-1558465165), (long)Won);
-            writer.AddField(StringTable.Get(-1558465204), (long)Lost);
+            writer.WriteProperty(StringTable.Get(-1558465315), (long)Count);
+            writer.WriteProperty(StringTable.Get(-1558465228), (long)ContenderCount);
+            writer.WriteProperty(StringTable.Get(-1558465259), (long)ContestantCount);
+            writer.WriteProperty(StringTable.Get(-1558465165), (long)Won);
+            writer.WriteProperty(StringTable.Get(-1558465204), (long)Lost);
         }
 
         internal static bool HasStatisticsData(IJsonValue jdata)

@@ -79,7 +79,7 @@ namespace Pridavex.GarneMex.API.Model
         /// The entity id starts as null; only the device unique id is required, and an empty string
         /// is rejected as well as null.
         /// </summary>
-        internal Device(string deviceUniqueID, string name, string model, string systemName, Version systemVersion, bool hasProLicense) : base(null)
+        internal Device(string deviceUniqueID, string name, string model, string systemName, Version systemVersion, bool hasProLicense) : base((string)null)
         {
             if (string.IsNullOrEmpty(deviceUniqueID))
             {
@@ -274,40 +274,40 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         internal void SaveInternal(IJsonWriter entityStore, bool hasProperties)
         {
-            using (entityStore.BeginCollection())
+            using (entityStore.BeginObject())
             {
                 if (this.HasId())
                 {
-                    entityStore.Write("id", this.ID);
+                    entityStore.WriteProperty("id", this.ID);
                 }
                 // Written even when null, unlike id and name, which are left out when empty.
-                entityStore.Write("device_id", this.GetUniqueId());
+                entityStore.WriteProperty("device_id", this.GetUniqueId());
 
                 if (this.HasName())
                 {
-                    entityStore.Write("name", this.Name);
+                    entityStore.WriteProperty("name", this.Name);
                 }
 
                 // Model and system name are written unconditionally, null included.
-                entityStore.Write("model", this.Model);
-                entityStore.Write("system_name", this.SystemName);
+                entityStore.WriteProperty("model", this.Model);
+                entityStore.WriteProperty("system_name", this.SystemName);
 
                 if (this.SystemVersion != null)
                 {
-                    entityStore.Write("system_version", this.SystemVersion.ToString());
+                    entityStore.WriteProperty("system_version", this.SystemVersion.ToString());
                 }
 
                 if (hasProperties)
                 {
-                    entityStore.Write("state", this.GetStateName());
-                    entityStore.Write("verified", this.GetFingerprint());
+                    entityStore.WriteProperty("state", this.GetStateName());
+                    entityStore.WriteProperty("verified", this.GetFingerprint());
                     if (this.GetPublicKeyBytes() != null)
                     {
-                        entityStore.Write("certificate", Convert.ToBase64String(this.GetPublicKeyBytes()));
+                        entityStore.WriteProperty("certificate", Convert.ToBase64String(this.GetPublicKeyBytes()));
                     }
                     // The activation flag is written under "has_pro_license", mirroring the key
                     // LoadFrom reads it from.
-                    entityStore.Write("has_pro_license", this.IsActive());
+                    entityStore.WriteProperty("has_pro_license", this.IsActive());
                 }
             }
         }

@@ -144,6 +144,14 @@ namespace Pridavex.GarneMex.API.Model
         }
 
         /// <summary>
+        /// A game the server knows, i.e. one with an id; requests about a game need it.
+        /// </summary>
+        internal bool IsValid
+        {
+            get { return this.HasId(); }
+        }
+
+        /// <summary>
         /// Gets the score formatter of the game.
         /// </summary>
         /// <value>

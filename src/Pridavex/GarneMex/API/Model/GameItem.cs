@@ -373,40 +373,40 @@ namespace Pridavex.GarneMex.API.Model
 
         internal override void SaveAll(IJsonWriter entityStore)
         {
-            using (entityStore.BeginCollection()) // Encapsulate content
+            using (entityStore.BeginObject()) // Encapsulate content
             {
-                entityStore.Write("id", ID);
-                entityStore.Write("name", Name);
-                entityStore.Write("product_identifier", ProductID);
-                entityStore.Write("content_type", ContentType);
+                entityStore.WriteProperty("id", ID);
+                entityStore.WriteProperty("name", Name);
+                entityStore.WriteProperty("product_identifier", ProductID);
+                entityStore.WriteProperty("content_type", ContentType);
                 // content_size is written as a float, so large sizes lose precision when read back
                 // as UInt64.
-                entityStore.Write("content_size", (float)ContentSize);
-                entityStore.Write("meta_data", MetaData);
-                entityStore.Write("description", Description);
-                entityStore.Write("path", LocalPath);
+                entityStore.WriteProperty("content_size", (float)ContentSize);
+                entityStore.WriteProperty("meta_data", MetaData);
+                entityStore.WriteProperty("description", Description);
+                entityStore.WriteProperty("path", LocalPath);
                 // String.Join throws if Tags is null, which can happen for items created by the
                 // id-only constructor.
-                entityStore.Write("tags", String.Join(" ", Tags));
+                entityStore.WriteProperty("tags", String.Join(" ", Tags));
                 // MaxValue is the "not purchased" marker from LoadFrom, and MinValue is the
                 // default of an unset date; neither is saved.
                 if (PurchaseDate != DateTime.MaxValue && PurchaseDate != DateTime.MinValue)
                 {
-                    using (entityStore.BeginCollection("purchase"))
+                    using (entityStore.BeginObject("purchase"))
                     {
-                        entityStore.Write("date", PurchaseDate);
+                        entityStore.WriteProperty("date", PurchaseDate);
                     }
                 }
                 if (imageURLs != null)
                 {
-                    using (entityStore.BeginCollection("image_urls"))
+                    using (entityStore.BeginArray("image_urls"))
                     {
                         foreach (KeyValuePair<string, string> image in imageURLs)
                         {
-                            using (entityStore.BeginCollection())
+                            using (entityStore.BeginObject())
                             {
-                                entityStore.Write("key", image.Key);
-                                entityStore.Write("url", image.Value);
+                                entityStore.WriteProperty("key", image.Key);
+                                entityStore.WriteProperty("url", image.Value);
                             }
                         }
                     }

@@ -183,7 +183,7 @@ namespace Pridavex.GarneMex.API.Model
       {
         // The write time is taken from DateTime.Now in local time, and it is written again on
         // every save.
-        writer.Write(Keys.LastUpdate, DateTime.Now);
+        writer.WriteProperty(Keys.LastUpdate, DateTime.Now);
 
         using (writer.BeginArray(Keys.Items))
         {

@@ -6,6 +6,11 @@ namespace Pridavex.GarneMex.API.Model
 	public enum GameItemsList
 	{
 		/// <summary>
+		/// No list chosen; it is the default value, which a game items request rejects.
+		/// </summary>
+		Unknown,
+
+		/// <summary>
 		/// The list of all local game items stored on the phone.
 		/// </summary>
 		Local,

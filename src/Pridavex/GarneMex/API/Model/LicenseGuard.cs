@@ -55,7 +55,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         public void Accept()
         {
-            _client.AcceptLicense();
+            _client.RaiseLicenseAccepted();
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         public void Reject()
         {
-            _client.RejectLicense();
+            _client.RaiseLicenseRejected();
         }
     }
 }

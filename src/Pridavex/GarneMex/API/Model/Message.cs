@@ -168,7 +168,7 @@ namespace Pridavex.GarneMex.API.Model
             int neededReceiverNum = GetUserArrayCount(users);
             // A message to Anyone is recognised by comparing ids with the session's Anyone
             // receiver. It must not list any users.
-            bool isPublicMessage = (receiver != null && receiver.ID == Sessions.GetAnyone().ID);
+            bool isPublicMessage = (receiver != null && receiver.ID == Sessions.GetInstance().ID);
             // An empty user list is only allowed for social networks and for Anyone, because any
             // other receiver would have nobody to deliver to.
             if (neededReceiverNum == 0 && !(receiver is ISocialNetwork) && !isPublicMessage)
@@ -432,9 +432,9 @@ namespace Pridavex.GarneMex.API.Model
                 // without regard to case. Otherwise only the type is written.
                 if (!string.IsNullOrEmpty(Target.ID) && String.Compare(Target.ID, Target.Name, StringComparison.InvariantCultureIgnoreCase) != 0)
                 {
-                    writer.Write(PersistentRequestObject.Keys.TargetID, Target.ID);
+                    writer.WriteProperty(PersistentRequestObject.Keys.TargetID, Target.ID);
                 }
-                writer.Write(PersistentRequestObject.Keys.TargetType, Target.Name);
+                writer.WriteProperty(PersistentRequestObject.Keys.TargetType, Target.Name);
             }
         }
 
@@ -446,7 +446,7 @@ namespace Pridavex.GarneMex.API.Model
                 {
                     using (writer.BeginObject())
                     {
-                        writer.Write(PersistentRequestObject.Keys.ToType, pair.Key.ID);
+                        writer.WriteProperty(PersistentRequestObject.Keys.ToType, pair.Key.ID);
                         if (pair.Value != null && pair.Value.Count > 0)
                         {
                             using (writer.BeginArray(PersistentRequestObject.Keys.ToList))
@@ -468,19 +468,19 @@ namespace Pridavex.GarneMex.API.Model
             {
                 if (!string.IsNullOrEmpty(Text))
                 {
-                    writer.Write(PersistentRequestObject.Keys.MessageText, Text);
+                    writer.WriteProperty(PersistentRequestObject.Keys.MessageText, Text);
                 }
                 // The receivers key is written first, and the target object written next becomes
                 // its value.
-                writer.WriteName(PersistentRequestObject.Keys.MessageReceivers);
+                writer.WritePropertyName(PersistentRequestObject.Keys.MessageReceivers);
                 SaveTargetTypeAndID(writer);
                 // This extra field is written only when the target is a User and Anyone is among
                 // the receivers.
-                if ((Target is User) && TargetHasID(Sessions.GetAnyone().ID))
+                if ((Target is User) && TargetHasID(Sessions.GetInstance().ID))
                 {
-                    writer.Write(StringTable.Get(-1558466740), "Pridavex::GarneMex::Anyone");
+                    writer.WriteProperty(StringTable.Get(-1558466740), "Pridavex::GarneMex::Anyone");
                 }
-                writer.WriteName(StringTable.Get(-1558466634));
+                writer.WritePropertyName(StringTable.Get(-1558466634));
                 SaveReceivers(writer);
             }
         }

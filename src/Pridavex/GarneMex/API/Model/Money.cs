@@ -465,8 +465,8 @@ namespace Pridavex.GarneMex.API.Model
             {
                 // The amount is written in hundredths under Keys.Value, which is the same shape
                 // the IJsonValue ReadFrom reads.
-                writer.Write(Keys.Value, Amount);
-                writer.Write("currency", Currency);
+                writer.WriteProperty(Keys.Value, Amount);
+                writer.WriteProperty("currency", Currency);
             }
         }
 

@@ -14,7 +14,7 @@ namespace Pridavex.GarneMex.API.Model
         /// This makes an item with a null id and no fields set.
         /// </summary>
         internal NewsFeedItem()
-            : base(null)
+            : base((string)null)
         {
         }
 
@@ -101,6 +101,44 @@ namespace Pridavex.GarneMex.API.Model
         internal void SetRead(bool isRead)
         {
             IsRead = isRead;
+        }
+
+        #endregion
+
+        #region Serialization
+
+        /// <summary>
+        /// Writes the item with its read flag, so a stored feed keeps what was read.
+        /// </summary>
+        internal override void SaveTo(IJsonWriter writer)
+        {
+            using (((IValueWriter)writer).BeginObject())
+            {
+                ((IObjectWriter)writer).WriteProperty("id", ID);
+                ((IObjectWriter)writer).WriteProperty("title", Title);
+                ((IObjectWriter)writer).WriteProperty("description", Description);
+                ((IObjectWriter)writer).WriteProperty("image_url", ImageURL);
+                ((IObjectWriter)writer).WriteProperty("image_mime_type", ImageMimeType);
+                ((IObjectWriter)writer).WriteProperty("link_url", LinkURL);
+                ((IObjectWriter)writer).WriteProperty("date", Date);
+                ((IObjectWriter)writer).WriteProperty("is_sticky", IsSticky);
+                ((IObjectWriter)writer).WriteProperty("is_read", IsRead);
+            }
+        }
+
+        /// <summary>
+        /// Reads what SaveTo writes; missing fields are left empty (false for the flags).
+        /// </summary>
+        internal override void LoadFrom(IJsonValue data)
+        {
+            Title = data.GetStringOrDefault("title");
+            Description = data.GetStringOrDefault("description");
+            ImageURL = data.GetStringOrDefault("image_url");
+            ImageMimeType = data.GetStringOrDefault("image_mime_type");
+            LinkURL = data.GetStringOrDefault("link_url");
+            Date = data.Contains("date") ? data["date"].DateTimeValue : DateTime.MinValue;
+            IsSticky = data.Contains("is_sticky") && data["is_sticky"].BooleanValue;
+            IsRead = data.Contains("is_read") && data["is_read"].BooleanValue;
         }
 
         #endregion

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Xna.Framework.Graphics;
-using Pridavex.GarneMex.API.Constants;
-using Pridavex.GarneMex.API.Request;
-using Pridavex.GarneMex.API.Utils;
 namespace Pridavex.GarneMex.API.Model
 {
 /// <summary>PaymentList</summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Windows;
 using Microsoft.Xna.Framework.Graphics;
-using Pridavex.GarneMex.API.Constants;
-using Pridavex.GarneMex.API.Request;
-using Pridavex.GarneMex.API.Utils;
 namespace Pridavex.GarneMex.API.Model
 {
 /// <summary>PaymentMethod</summary>
@@ -80,6 +77,14 @@ this.SetPrices((Money[])new Price[0]);
 }
 }
 
+/// <summary>PaymentMethod.SaveTo</summary>
+/// <param name="writer">An object implementing IJsonWriter</param>
+internal override void SaveTo(IJsonWriter writer)
+{
+// A payment method is referenced by its provider, whose id it shares.
+this.PaymentProvider.SaveTo(writer);
+}
+
 /// <summary>PaymentMethod.SaveAll</summary>
 /// <param name="writer">An object implementing IJsonWriter</param>
 internal override void SaveAll(IJsonWriter writer)
@@ -94,7 +99,7 @@ foreach (Money price in this.Prices)
 {
 using (((IValueWriter)writer).BeginObject())
 {
-((IObjectWriter)writer).WriteKey("amount");
+((IObjectWriter)writer).WritePropertyName("amount");
 price.WriteTo(writer);
 }
 }

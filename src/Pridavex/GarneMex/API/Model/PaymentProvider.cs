@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Xna.Framework.Graphics;
-using Pridavex.GarneMex.API.Constants;
-using Pridavex.GarneMex.API.Request;
-using Pridavex.GarneMex.API.Utils;
 namespace Pridavex.GarneMex.API.Model
 {
 /// <summary>PaymentProvider</summary>
@@ -15,6 +12,7 @@ private string _kind;
 private string _name;
 private string _imageUrl;
 private Dictionary<string,Object> _attachedData;
+private string _providerName;
 
 /// <summary>PaymentProvider.CreateController</summary>
 /// <param name="client">A Pridavex.GarneMex.API.Model.PridavexClient value</param>
@@ -31,7 +29,14 @@ if (factory == null)
 throw new ArgumentNullException("aRequestController");
 }
 
+this._providerName = factory.GetProviderName();
 this.ConfigureFrom(factory);
+}
+
+/// <summary>Name of the provider factory that built this provider.</summary>
+internal string GetProviderName()
+{
+return this._providerName;
 }
 
 /// <summary>Gets Kind value.</summary>
@@ -128,10 +133,26 @@ internal virtual void ConfigureFrom(PaymentProviderFactory factory)
 {
 }
 
+/// <summary>PaymentProvider.SaveTo</summary>
+/// <param name="writer">An object implementing IJsonWriter</param>
+internal override void SaveTo(IJsonWriter writer)
+{
+// A reference to the provider: its id and the provider name.
+using (((IValueWriter)writer).BeginObject())
+{
+((IObjectWriter)writer).WriteProperty("id", this.ID);
+((IObjectWriter)writer).WriteProperty(StringTable.Get(-1558470095), this.GetProviderName());
+}
+}
+
 /// <summary>PaymentProvider.SaveAll</summary>
 /// <param name="writer">An object implementing IJsonWriter</param>
 internal override void SaveAll(IJsonWriter writer)
 {
+// The id and the provider name are written too, so PaymentMethodFactory can rebuild the provider
+// from the stored record.
+((IObjectWriter)writer).WriteProperty("id", this.ID);
+((IObjectWriter)writer).WriteProperty(StringTable.Get(-1558470095), this.GetProviderName());
 ((IObjectWriter)writer).WriteProperty("kind", this.Kind);
 ((IObjectWriter)writer).WriteProperty("name", this.Name);
 ((IObjectWriter)writer).WriteProperty("image_url", this.ImageURL);
@@ -139,7 +160,7 @@ internal override void SaveAll(IJsonWriter writer)
 // object.
 if (this.AttachedData != null)
 {
-((IObjectWriter)writer).WriteKey("attached_data");
+((IObjectWriter)writer).WritePropertyName("attached_data");
 ((IValueWriter)writer).WriteValue((IDictionary)this.AttachedData);
 }
 }

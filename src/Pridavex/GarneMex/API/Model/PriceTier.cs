@@ -1,9 +1,6 @@
 using System;
 using System.Windows;
 using Microsoft.Xna.Framework.Graphics;
-using Pridavex.GarneMex.API.Constants;
-using Pridavex.GarneMex.API.Request;
-using Pridavex.GarneMex.API.Utils;
 namespace Pridavex.GarneMex.API.Model
 {
 /// <summary>PriceTier</summary>

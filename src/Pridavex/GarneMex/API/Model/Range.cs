@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pridavex.GarneMex.API.Utils;
 namespace Pridavex.GarneMex.API.Model
 {
 /// <summary>Range</summary>
@@ -222,7 +221,7 @@ bool hasComma = false;
 int parsedNumbers = 0;
 while (!enumerator.IsAtEnd())
 {
-RangeParseHelper.SkipWhitespace(enumerator);
+JsonText.SkipWhitespace(enumerator);
 if (enumerator.Current() == '-' || enumerator.Current() == '+' || char.IsDigit(enumerator.Current()))
 {
 // The first number is the location and the second the length; a third throws.
@@ -233,7 +232,7 @@ throw new FormatException("Too many numbers");
 
 number.Remove(0, number.Length);
 number.Append(enumerator.Current());
-RangeParseHelper.ReadNumber(enumerator, number);
+JsonText.ReadNumber(enumerator, number);
 if (parsedNumbers == 0 && !NumberParser.TryParse(number.ToString(), out location))
 {
 throw new FormatException("Failed to parse the Location");

@@ -1,9 +1,6 @@
 using System;
 using System.Windows;
 using Microsoft.Xna.Framework.Graphics;
-using Pridavex.GarneMex.API.Constants;
-using Pridavex.GarneMex.API.Request;
-using Pridavex.GarneMex.API.Utils;
 namespace Pridavex.GarneMex.API.Model
 {
 /// <summary>Score</summary>
@@ -304,7 +301,7 @@ if (device != null && device.HasId())
 // An empty context is left out of the output.
 if (this.Context != null && this.Context.Count > 0)
 {
-((IObjectWriter)writer).WriteKey("context");
+((IObjectWriter)writer).WritePropertyName("context");
 this.Context.SaveTo(writer);
 }
 }

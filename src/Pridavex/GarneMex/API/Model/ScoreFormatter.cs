@@ -29,7 +29,7 @@ namespace Pridavex.GarneMex.API.Model
 		{
 			get
 			{
-				return _settings.afu();
+				return _settings.Count;
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace Pridavex.GarneMex.API.Model
 			if (!string.IsNullOrEmpty(s))
 			{
 				// An empty or null string leaves only the defaults in place.
-				FormatSettings settings = FormatSettings.brr(s);
+				FormatSettings settings = FormatSettings.Parse(s);
 				MergeSettings(settings);
 			}
 		}
@@ -121,7 +121,7 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				using (TextReader reader = new StreamReader(stream))
 				{
-					FormatSettings modes = FormatSettings.afu(reader);
+					FormatSettings modes = FormatSettings.Parse(reader);
 					MergeSettings(modes);
 				}
 			}
@@ -131,11 +131,11 @@ namespace Pridavex.GarneMex.API.Model
 		{
 			// Each merged entry is written over the existing key, so a later value for a key
 			// replaces the default for it.
-			if (settings != null && settings.afu() > 0)
+			if (settings != null && settings.Count > 0)
 			{
 				foreach (KeyValuePair<string, string> entry in settings)
 				{
-					_settings.afu(entry.Key, entry.Value);
+					_settings.Set(entry.Key, entry.Value);
 				}
 			}
 		}
@@ -144,25 +144,25 @@ namespace Pridavex.GarneMex.API.Model
 		{
 			// Clears the store before defaults are written, so calling this discards any merged
 			// settings.
-			_settings.bro();
-			SetDefault(FormatToken.Default, StringTable.acw(-1558469833));
-			SetDefault(FormatToken.Score, StringTable.acw(-1558469885));
-			SetDefault(FormatToken.ScoreOnly, StringTable.acw(-1558469872));
-			SetDefault(FormatToken.LevelOnly, StringTable.acw(-1558469785));
-			SetDefault(FormatToken.ModeOnly, StringTable.acw(-1558468071));
-			SetDefault(FormatToken.LevelAndMode, StringTable.acw(-1558469785));
-			SetDefault(FormatToken.ScoreAndLevel, StringTable.acw(-1558469833));
-			SetDefault(FormatToken.NoMode, StringTable.acw(-1558469781));
-			SetDefault(FormatToken.NoLevel, StringTable.acw(-1558469761));
+			_settings.Clear();
+			SetDefault(FormatToken.Default, StringTable.Get(-1558469833));
+			SetDefault(FormatToken.Score, StringTable.Get(-1558469885));
+			SetDefault(FormatToken.ScoreOnly, StringTable.Get(-1558469872));
+			SetDefault(FormatToken.LevelOnly, StringTable.Get(-1558469785));
+			SetDefault(FormatToken.ModeOnly, StringTable.Get(-1558468071));
+			SetDefault(FormatToken.LevelAndMode, StringTable.Get(-1558469785));
+			SetDefault(FormatToken.ScoreAndLevel, StringTable.Get(-1558469833));
+			SetDefault(FormatToken.NoMode, StringTable.Get(-1558469781));
+			SetDefault(FormatToken.NoLevel, StringTable.Get(-1558469761));
 			SetDefault(FormatToken.Prefix, string.Empty);
 			SetDefault(FormatToken.Suffix, string.Empty);
-			SetDefault(FormatToken.Tally, StringTable.acw(-1558469822));
-			SetDefault(FormatToken.Number, StringTable.acw(-1558469816));
+			SetDefault(FormatToken.Tally, StringTable.Get(-1558469822));
+			SetDefault(FormatToken.Number, StringTable.Get(-1558469816));
 		}
 
 		private void SetDefault(FormatToken token, string value)
 		{
-			_settings.afu(GetTokenKey(token), value);
+			_settings.Set(GetTokenKey(token), value);
 		}
 
 		private static ScoreFormat[] CreateAvailableFormats()
@@ -183,36 +183,36 @@ namespace Pridavex.GarneMex.API.Model
 			switch (token)
 			{
 			case FormatToken.Default:
-				return StringTable.acw(-1558469800);
+				return StringTable.Get(-1558469800);
 			case FormatToken.LevelAndMode:
-				return StringTable.acw(-1558469708);
+				return StringTable.Get(-1558469708);
 			case FormatToken.LevelOnly:
-				return StringTable.acw(-1558469747);
+				return StringTable.Get(-1558469747);
 			case FormatToken.ModeOnly:
-				return StringTable.acw(-1558469657);
+				return StringTable.Get(-1558469657);
 			case FormatToken.ScoreAndLevel:
-				return StringTable.acw(-1558469648);
+				return StringTable.Get(-1558469648);
 			case FormatToken.ScoreOnly:
-				return StringTable.acw(-1558469673);
+				return StringTable.Get(-1558469673);
 			case FormatToken.Score:
 			// Score and ScoreVerbose share one setting key; they differ only in the flag passed
 			// when building their formatter.
 			case FormatToken.ScoreVerbose:
-				return StringTable.acw(-1558470621);
+				return StringTable.Get(-1558470621);
 			case FormatToken.Number:
-				return StringTable.acw(-1558470650);
+				return StringTable.Get(-1558470650);
 			case FormatToken.NoMode:
-				return StringTable.acw(-1558470647);
+				return StringTable.Get(-1558470647);
 			case FormatToken.NoLevel:
-				return StringTable.acw(-1558470553);
+				return StringTable.Get(-1558470553);
 			case FormatToken.Prefix:
-				return StringTable.acw(-1558470540);
+				return StringTable.Get(-1558470540);
 			case FormatToken.Suffix:
-				return StringTable.acw(-1558470589);
+				return StringTable.Get(-1558470589);
 			case FormatToken.Tally:
-				return StringTable.acw(-1558470565);
+				return StringTable.Get(-1558470565);
 			default:
-				throw new ArgumentOutOfRangeException(StringTable.acw(-1558470485));
+				throw new ArgumentOutOfRangeException(StringTable.Get(-1558470485));
 			}
 		}
 
@@ -234,7 +234,7 @@ namespace Pridavex.GarneMex.API.Model
 				return FormatToken.ScoreAndLevel;
 			// Only the six formats mapped here can be used with Format; any other value throws.
 			default:
-				throw new ArgumentOutOfRangeException(StringTable.acw(-1558470485));
+				throw new ArgumentOutOfRangeException(StringTable.Get(-1558470485));
 			}
 		}
 
@@ -258,7 +258,7 @@ namespace Pridavex.GarneMex.API.Model
 			string result;
 			// Mode keys are a fixed prefix followed by the number, while level keys are the bare
 			// number, so the two never collide.
-			if (TryGetSetting(StringTable.acw(-1558470468) + mode, out result))
+			if (TryGetSetting(StringTable.Get(-1558470468) + mode, out result))
 			{
 				return result;
 			}
@@ -272,17 +272,17 @@ namespace Pridavex.GarneMex.API.Model
 
 		internal bool HasSetting(string key)
 		{
-			return _settings.brq(key);
+			return _settings.ContainsKey(key);
 		}
 
 		internal bool TryGetSetting(string key, out string value)
 		{
-			return _settings.afu(key, out value);
+			return _settings.TryGetValue(key, out value);
 		}
 
 		internal string GetSetting(string key)
 		{
-			return _settings.afu(key);
+			return _settings.Get(key);
 		}
 
 		internal string SerializeSettings()
@@ -300,7 +300,7 @@ namespace Pridavex.GarneMex.API.Model
 			// A null score is rejected before any formatter is built.
 			if (score == null)
 			{
-				throw new ArgumentNullException(StringTable.acw(-1558465794));
+				throw new ArgumentNullException(StringTable.Get(-1558465794));
 			}
 			StringBuilder stringBuilder = new StringBuilder();
 			// The formatter is built once per token key and then cached, so later changes to the
@@ -312,12 +312,12 @@ namespace Pridavex.GarneMex.API.Model
 
 		private string GetFormatSetting(ScoreFormat format)
 		{
-			return _settings.afu(GetTokenKey(GetFormatToken(format)));
+			return _settings.Get(GetTokenKey(GetFormatToken(format)));
 		}
 
 		internal string GetTokenSetting(FormatToken token)
 		{
-			return _settings.afu(GetTokenKey(token));
+			return _settings.Get(GetTokenKey(token));
 		}
 
 		private IScoreFormatter GetFormatter(ScoreFormat format)
@@ -338,13 +338,13 @@ namespace Pridavex.GarneMex.API.Model
 			switch (token)
 			{
 			case FormatToken.Score:
-				value = FormatHandlerFactory.qp(_settings.afu(text), this, false);
+				value = FormatHandlerFactory.Create(_settings.Get(text), this, false);
 				break;
 			case FormatToken.ScoreVerbose:
-				value = FormatHandlerFactory.qp(_settings.afu(text), this, true);
+				value = FormatHandlerFactory.Create(_settings.Get(text), this, true);
 				break;
 			default:
-				value = FormatHandlerFactory.qp(_settings.afu(text), this);
+				value = FormatHandlerFactory.Create(_settings.Get(text), this);
 				break;
 			}
 			if (_formatters == null)

@@ -77,32 +77,32 @@ namespace Pridavex.GarneMex.API.Model
 			return false;
 		}
 
-		internal override void SaveTo(IStorageTarget target)
+		internal override void SaveTo(IJsonWriter target)
 		{
 			// Saving as a plain entity is refused; requests must go through WriteBody, which needs
 			// a session for the user-dependent filters.
-			throw new InvalidOperationException(StringTable.acw(-1558470528));
+			throw new InvalidOperationException(StringTable.Get(-1558470528));
 		}
 
-		internal override void WriteBody(IStorageTarget target, Session session)
+		internal override void WriteBody(IJsonWriter target, Session session)
 		{
 			if (session == null)
 			{
-				throw new ArgumentNullException(StringTable.acw(-1558468273));
+				throw new ArgumentNullException(StringTable.Get(-1558468273));
 			}
-			using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+			using (((IValueWriter)target).BeginObject())
 			{
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558473998), Name);
-				((IStorageWriter)target).__n681efee7e2a8dedbfbd32497(StringTable.acw(-1558465332));
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558473998), Name);
+				((IObjectWriter)target).WritePropertyName(StringTable.Get(-1558465332));
 				// The nested contexts must be opened in this order so that the scope entries are
 				// written at the innermost level of the request.
-				using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+				using (((IValueWriter)target).BeginObject())
 				{
-					((IStorageWriter)target).__n681efee7e2a8dedbfbd32497(StringTable.acw(-1558470425));
-					using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+					((IObjectWriter)target).WritePropertyName(StringTable.Get(-1558470425));
+					using (((IValueWriter)target).BeginObject())
 					{
-						((IStorageWriter)target).__n681efee7e2a8dedbfbd32497(StringTable.acw(-1558470424));
-						using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+						((IObjectWriter)target).WritePropertyName(StringTable.Get(-1558470424));
+						using (((IValueWriter)target).BeginObject())
 						{
 							WriteScopes(target, session);
 						}
@@ -111,57 +111,57 @@ namespace Pridavex.GarneMex.API.Model
 			}
 		}
 
-		private void WriteScopes(IStorageTarget target, Session session)
+		private void WriteScopes(IJsonWriter target, Session session)
 		{
 			switch (TimeScope)
 			{
 			case ScoreSearchListTimeScope.Days7:
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470443));
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470443));
 				break;
 			case ScoreSearchListTimeScope.Days30:
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470363));
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470363));
 				break;
 			case ScoreSearchListTimeScope.Hours24:
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470350));
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470350));
 				break;
 			case ScoreSearchListTimeScope.Global:
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470407), StringTable.acw(-1558470388));
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470388));
 				break;
 			case ScoreSearchListTimeScope.None:
 				break;
 			default:
 				// Any scope value without a branch here throws, so a new enum value needs its own
 				// case before it can be sent.
-				throw new InvalidOperationException(StringTable.acw(-1558470383));
+				throw new InvalidOperationException(StringTable.Get(-1558470383));
 			}
 			switch (SocialScope)
 			{
 			case ScoreSearchListSocialScope.Friends:
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470336), session.User.ID);
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470336), session.User.ID);
 				break;
 			case ScoreSearchListSocialScope.None:
 				break;
 			default:
-				throw new InvalidOperationException(StringTable.acw(-1558470305));
+				throw new InvalidOperationException(StringTable.Get(-1558470305));
 			}
 			switch (CountryScope)
 			{
 			case ScoreSearchListCountryScope.Region:
-				using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3(StringTable.acw(-1558470260)))
+				using (((IJsonWriter)target).BeginObject(StringTable.Get(-1558470260)))
 				{
-					((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470253), StringTable.acw(-1558470171));
+					((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470253), StringTable.Get(-1558470171));
 				}
 				break;
 			case ScoreSearchListCountryScope.Nationality:
-				using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3(StringTable.acw(-1558470260)))
+				using (((IJsonWriter)target).BeginObject(StringTable.Get(-1558470260)))
 				{
-					((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558470253), session.User.Nationality);
+					((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470253), session.User.Nationality);
 				}
 				break;
 			case ScoreSearchListCountryScope.None:
 				break;
 			default:
-				throw new InvalidOperationException(StringTable.acw(-1558470200));
+				throw new InvalidOperationException(StringTable.Get(-1558470200));
 			}
 		}
 

@@ -37,22 +37,22 @@ namespace Pridavex.GarneMex.API.Model
 			// entity.
 			if (string.IsNullOrEmpty(id))
 			{
-				throw new ArgumentNullException(StringTable.acw(-1558472257));
+				throw new ArgumentNullException(StringTable.Get(-1558472257));
 			}
 			SetName(name);
 		}
 
 		protected SearchList(string name)
-			: base(null)
+			: base((string)null)
 		{
 			SetName(name);
 		}
 
-		internal override void SaveTo(IStorageTarget target)
+		internal override void SaveTo(IJsonWriter target)
 		{
-			using (((IStorageContext)target).__n4dca6fbd3e09c8f3c5c860f3())
+			using (((IValueWriter)target).BeginObject())
 			{
-				((IStorageWriter)target).__n234ce031bebe6ad346577508(StringTable.acw(-1558472257), base.ID);
+				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558472257), base.ID);
 			}
 		}
 
@@ -60,12 +60,12 @@ namespace Pridavex.GarneMex.API.Model
 		/// By default the request body is just the saved form; subclasses override it to add search
 		/// details.
 		/// </summary>
-		internal virtual void WriteBody(IStorageTarget target, Session session)
+		internal virtual void WriteBody(IJsonWriter target, Session session)
 		{
 			SaveTo(target);
 		}
 
-		internal override void LoadFrom(IStorageNode node)
+		internal override void LoadFrom(IJsonValue node)
 		{
 			throw new InvalidOperationException();
 		}

@@ -1,7 +1,6 @@
 namespace Pridavex.GarneMex.API.Model {
 
   using Pridavex.GarneMex.API;
-  using Pridavex.GarneMex.API.Request;
   using System;
   using System.Collections.Generic;
   using System.Text;
@@ -53,10 +52,10 @@ namespace Pridavex.GarneMex.API.Model {
     internal Session(IEventDispatcher eventDispatcher, IHttpConfiguration mainEndpoint, IHttpConfiguration fallbackEndpoint, IHttpConfiguration statsEndpoint, IHttpConfiguration requestEndpoint, GameDescriptor game) {
       // The four default leaderboard lists are built once per session and the same instances are
       // handed out by every getter, so callers share them.
-      _globalList = new ScoreSearchList(StringTable.GetString(-1558469048), ScoreSearchListTimeScope.Global, ScoreSearchListCountryScope.None, ScoreSearchListSocialScope.None);
-      _last24hTimeList = new ScoreSearchList(StringTable.GetString(-1558468957), ScoreSearchListTimeScope.Hours24, ScoreSearchListCountryScope.None, ScoreSearchListSocialScope.None);
-      _friendsList = new ScoreSearchList(StringTable.GetString(-1558468929), ScoreSearchListTimeScope.None, ScoreSearchListCountryScope.None, ScoreSearchListSocialScope.Friends);
-      _nationalityList = new ScoreSearchList(StringTable.GetString(-1558468969), ScoreSearchListTimeScope.Global, ScoreSearchListCountryScope.Nationality, ScoreSearchListSocialScope.None);
+      _globalList = new ScoreSearchList(StringTable.Get(-1558469048), ScoreSearchListTimeScope.Global, ScoreSearchListCountryScope.None, ScoreSearchListSocialScope.None);
+      _last24hTimeList = new ScoreSearchList(StringTable.Get(-1558468957), ScoreSearchListTimeScope.Hours24, ScoreSearchListCountryScope.None, ScoreSearchListSocialScope.None);
+      _friendsList = new ScoreSearchList(StringTable.Get(-1558468929), ScoreSearchListTimeScope.None, ScoreSearchListCountryScope.None, ScoreSearchListSocialScope.Friends);
+      _nationalityList = new ScoreSearchList(StringTable.Get(-1558468969), ScoreSearchListTimeScope.Global, ScoreSearchListCountryScope.Nationality, ScoreSearchListSocialScope.None);
       // The array order (global, friends, last 24h, nationality) is the order callers of
       // GetScoreSearchLists see.
       _defaultLists = new ScoreSearchList[] { _globalList, _friendsList, _last24hTimeList, _nationalityList };
@@ -204,7 +203,7 @@ namespace Pridavex.GarneMex.API.Model {
       if (accepted != _licenseAccepted) {
         _licenseAccepted = accepted;
         Save();
-        Log.WriteLine("accepting license completed");
+        Log.Write("accepting license completed");
         SendEvent(LicenseAccepted, new SessionEventArgs(this));
       }
     }
@@ -230,6 +229,13 @@ namespace Pridavex.GarneMex.API.Model {
 
     internal void SetClientId(string value) {
       _clientId = value;
+    }
+
+    /// <summary>
+    /// The session's identifier: the client id the server issued with the authentication.
+    /// </summary>
+    internal string ID {
+      get { return GetClientId(); }
     }
 
     internal string GetClientToken() {
@@ -266,7 +272,7 @@ namespace Pridavex.GarneMex.API.Model {
       if (value != null && !Object.ReferenceEquals(value, _game)) {
         _game = value;
         Save();
-        Log.WriteLine("changed game:\n" + _game);
+        Log.Write("changed game:\n" + _game);
         SendEvent(GameChanged, new SessionEventArgs(this));
       }
     }
@@ -371,7 +377,7 @@ namespace Pridavex.GarneMex.API.Model {
         User current = _user;
         _user = value;
         Save();
-        Log.WriteLine("changed user:\n" + _user);
+        Log.Write("changed user:\n" + _user);
         SendEvent(UserChanged, new SessionUserChangedEventArgs(this, current, _user));
       }
     }
@@ -396,7 +402,7 @@ namespace Pridavex.GarneMex.API.Model {
         }
         // The device that ends up stored is always marked active before handlers are told.
         _device.SetIsActive(true);
-        Log.WriteLine("changed device:\n" + _device);
+        Log.Write("changed device:\n" + _device);
         SendEvent(_deviceChanged, new SessionDeviceChangedEventArgs(this, current, _device));
       }
     }
@@ -445,7 +451,7 @@ namespace Pridavex.GarneMex.API.Model {
       if (_balance != value && value != null) {
         Money previous = _balance;
         _balance = value;
-        Log.WriteLine("selected balance " + value + ", changed from " + previous + StringTable.GetString(-1558474126));
+        Log.Write("selected balance " + value + ", changed from " + previous + StringTable.Get(-1558474126));
         // Dropping the cached stakes makes the next GetStakes recompute them from the new balance.
         Interlocked.Exchange(ref _stakes, null);
         Save();
@@ -475,6 +481,8 @@ namespace Pridavex.GarneMex.API.Model {
       _expires = DateTime.MinValue;
       Save();
     }
+
+    internal void Invalidate() { InvalidateExpiration(); }
 
     internal void RenewExpiration(TimeSpan value) {
       DateTime previous = _expires;
@@ -648,7 +656,7 @@ namespace Pridavex.GarneMex.API.Model {
       DateTime time = dictionary["time", DateTime.MaxValue].DateTimeValue;
       // Restoration continues only when the saved time is earlier than now.
       if (DateTime.Now < time) return;
-      Log.WriteLine("session restoration discarded due to passed expiry " + time + StringTable.GetString(-1558474126));
+      Log.Write("session restoration discarded due to passed expiry " + time + StringTable.Get(-1558474126));
       // Saving stays off until the end, so replaying the stored values does not save them again
       // one by one.
       SetSaveEnabled(false);
@@ -713,7 +721,7 @@ namespace Pridavex.GarneMex.API.Model {
     }
 
     internal void SetSocialNetworks(IEnumerable<SocialNetworkConnection> socialProvidersInfo) {
-      Log.WriteLine("socialProvidersInfo=" + DebugGetSocialProvidersInfoDescription(socialProvidersInfo));
+      Log.Write("socialProvidersInfo=" + DebugGetSocialProvidersInfoDescription(socialProvidersInfo));
       _socialProvidersInfo = socialProvidersInfo;
       Save();
     }
@@ -737,6 +745,11 @@ namespace Pridavex.GarneMex.API.Model {
     internal PaymentMethodFactory GetSessionCache() {
       return _sessionCache;
     }
+
+    /// <summary>
+    /// The device described to the server with requests that depend on it.
+    /// </summary>
+    internal Device GetDeviceInfo() { return Device; }
     HttpRequest IHttpProvider.CreateBinaryRequest(string url) {
       return new HttpRequest(GetRequestEndpoint().CreateUploader(url, null, null, GetGame()), BodyFormat.Binary);
     }

@@ -286,7 +286,7 @@ namespace Pridavex.GarneMex.API.Model
         public bool HasValidImage
         {
             // An image counts only if its source is accessible and a URL is present.
-            get{ return ImageSource != UserImageSource.NotAccessible && !string.IsNullOrEmpty(this.ImageURL);}
+            get{ return ImageSource != UserImageSource.None && !string.IsNullOrEmpty(this.ImageURL);}
         }
 
         #region Serializable
@@ -298,51 +298,51 @@ namespace Pridavex.GarneMex.API.Model
 
         internal void WriteWithDevice(IJsonWriter aCoder, Device device)
         {
-            using (aCoder.BeginMapping())
+            using (aCoder.BeginObject())
             {
                 if (device != null && device.HasId())
                 {
-                    aCoder.Encode(StringTable.Get(-1558469969), device.ID);
+                    aCoder.WriteProperty(StringTable.Get(-1558469969), device.ID);
                 }
             }
         }
 
         internal override void SaveAll(IJsonWriter aCoder)
         {
-            using (aCoder.BeginMapping())
+            using (aCoder.BeginObject())
             {
-                aCoder.Encode(StringTable.Get(-1558472257), this.ID);
-                aCoder.Encode(StringTable.Get(-1558469236), this.Login);
-                aCoder.Encode(StringTable.Get(-1558469192), this.Email);
-                aCoder.Encode(StringTable.Get(-1558469232), this.GetExternalId());
-                aCoder.Encode(StringTable.Get(-1558469137), this.BirthDate);
+                aCoder.WriteProperty(StringTable.Get(-1558472257), this.ID);
+                aCoder.WriteProperty(StringTable.Get(-1558469236), this.Login);
+                aCoder.WriteProperty(StringTable.Get(-1558469192), this.Email);
+                aCoder.WriteProperty(StringTable.Get(-1558469232), this.GetExternalId());
+                aCoder.WriteProperty(StringTable.Get(-1558469137), this.BirthDate);
                 // Written in lower case; UserStateFromString reads it back case-insensitively.
-                aCoder.Encode(StringTable.Get(-1558464634), this.State.ToString().ToLowerInvariant());
-                aCoder.Encode(StringTable.Get(-1558469125), this.LastActiveAt);
+                aCoder.WriteProperty(StringTable.Get(-1558464634), this.State.ToString().ToLowerInvariant());
+                aCoder.WriteProperty(StringTable.Get(-1558469125), this.LastActiveAt);
                 if (this.LastActivity != null)
                 {
-                    aCoder.EncodeKey(StringTable.Get(-1558469164));
+                    aCoder.WritePropertyName(StringTable.Get(-1558469164));
                     this.LastActivity.SaveAll(aCoder);
                 }
                 // Location is written as a nested mapping and only when set, mirroring the nested
                 // read in LoadFrom.
                 if (this.LocationCountry != null)
                 {
-                    using (aCoder.BeginMapping(StringTable.Get(-1558455776)))
-                        aCoder.Encode(StringTable.Get(-1558455757), this.LocationCountry);
+                    using (aCoder.BeginObject(StringTable.Get(-1558455776)))
+                        aCoder.WriteProperty(StringTable.Get(-1558455757), this.LocationCountry);
                 }
-                aCoder.Encode(StringTable.Get(-1558455794), this.Nationality);
+                aCoder.WriteProperty(StringTable.Get(-1558455794), this.Nationality);
                 // URL and source travel together in one nested mapping, written only when a URL
                 // exists.
                 if (this.ImageURL != null)
                 {
-                    using (aCoder.BeginMapping(StringTable.Get(-1558470140)))
+                    using (aCoder.BeginObject(StringTable.Get(-1558470140)))
                     {
-                        aCoder.Encode(StringTable.Get(-1558468094), this.ImageURL);
-                        aCoder.Encode(StringTable.Get(-1558477817), ImageSourceConverter.Convert(this.ImageSource));
+                        aCoder.WriteProperty(StringTable.Get(-1558468094), this.ImageURL);
+                        aCoder.WriteProperty(StringTable.Get(-1558477817), ImageSourceConverter.GetImageSourceName(this.ImageSource));
                     }
                 }
-                aCoder.Encode(StringTable.Get(-1558467891), this.OwnsCurrentSession);
+                aCoder.WriteProperty(StringTable.Get(-1558467891), this.OwnsCurrentSession);
                 // Counters are written flat into this user's mapping, not nested. This matches
                 // LoadFrom, which reads them from the same object.
                 this.Counters.WriteTo(aCoder);
@@ -398,7 +398,7 @@ namespace Pridavex.GarneMex.API.Model
             if (aImage != null)
             {
                 ImageURLSet(aImage[StringTable.Get(-1558468094), (string)null].StringValue);
-                ImageSourceSet(ImageSourceConverter.Convert(aImage[StringTable.Get(-1558477817), (string)null].StringValue));
+                ImageSourceSet(ImageSourceConverter.ParseImageSource(aImage[StringTable.Get(-1558477817), (string)null].StringValue));
             }
             // When none of the three counter keys is present, the counters are reset to Empty. A
             // reload without counters therefore drops any earlier values.
@@ -440,7 +440,7 @@ namespace Pridavex.GarneMex.API.Model
                 }
                 catch (Exception aException)
                 {
-                    Log.LogValue(aException);
+                    Log.WriteDetail(aException);
                     return UserState.Unknown;
                 }
             }
@@ -558,9 +558,9 @@ namespace Pridavex.GarneMex.API.Model
             if (HasValues)
             {
                 // Widened to long for the writer; every uint fits, e.g. 4294967295 stays exact.
-                aCoder.Encode(StringTable.Get(-1558455647), (long)this.TotalAchievements);
-                aCoder.Encode(StringTable.Get(-1558455665), (long)this.Games);
-                aCoder.Encode(StringTable.Get(-1558455653), (long)this.Friends);
+                aCoder.WriteProperty(StringTable.Get(-1558455647), (long)this.TotalAchievements);
+                aCoder.WriteProperty(StringTable.Get(-1558455665), (long)this.Games);
+                aCoder.WriteProperty(StringTable.Get(-1558455653), (long)this.Friends);
             }
         }
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// Extra search options a request writes into its own open body object.
+/// </summary>
+internal interface ISearchOptions
+{
+	void WriteTo(IJsonWriter writer);
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using Pridavex.GarneMex.API.Model;
+
+/// <summary>
+/// MySpace network with version 1.0. Its sign-in runs on the server's sign-in page in the
+/// browser (SocialNetworkRequest), which hands the browser back to the return page with the token.
+/// </summary>
+internal sealed class MySpaceSocialNetwork : SocialNetworkBase
+{
+	private const string Key = "myspace";
+
+	private static readonly Version NetworkVersion = new Version(1, 0);
+
+	internal MySpaceSocialNetwork(Session session) : base(Key, session, SocialNetwork.MySpace, UserImageSource.MySpace, "MySpace", Key, NetworkVersion, "https://www.myspace.com/")
+	{
+	}
+
+	public static ImageSourceInfo CreateImageSource()
+	{
+		return new ImageSourceInfo(Key, UserImageSource.MySpace);
+	}
+
+	internal override NetworkRequest CreateRequest()
+	{
+		return new SocialNetworkRequest(this.Type, Key + "/authorize", new Dictionary<string, string>(), Key + "/return", new Dictionary<string, string>(), new string[0], null);
+	}
+}

@@ -1,0 +1,509 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+/// <summary>
+/// A JSON object: named members in the order they were added. A member added again replaces the
+/// earlier value in its place. Only a mutable instance accepts edits through IMutableJsonValue;
+/// Add is for building a value before it is handed out (the parser uses it).
+/// </summary>
+internal sealed class ValueDictionary : JsonValueBase, IWritable, IMutableJsonValue
+{
+	private readonly List<string> mNames = new List<string>();
+	private readonly Dictionary<string, IJsonValue> mMembers = new Dictionary<string, IJsonValue>();
+	private readonly bool mMutable;
+
+	public ValueDictionary(bool mutable)
+	{
+		mMutable = mutable;
+	}
+
+	internal void Add(string name, IJsonValue value)
+	{
+		if (name == null)
+		{
+			throw new ArgumentNullException("name");
+		}
+		if (!mMembers.ContainsKey(name))
+		{
+			mNames.Add(name);
+		}
+		mMembers[name] = value ?? NullNode.Instance;
+	}
+
+	private void CheckMutable()
+	{
+		if (!mMutable)
+		{
+			throw new InvalidOperationException();
+		}
+	}
+
+	private void Put(string name, IJsonValue value)
+	{
+		CheckMutable();
+		Add(name, value);
+	}
+
+	protected override bool TryGetMember(string name, out IJsonValue value)
+	{
+		if (name == null)
+		{
+			value = null;
+			return false;
+		}
+		return mMembers.TryGetValue(name, out value);
+	}
+
+	public override bool IsMutable
+	{
+		get { return mMutable; }
+	}
+
+	public override bool IsObject()
+	{
+		return true;
+	}
+
+	public override int Count
+	{
+		get { return mNames.Count; }
+	}
+
+	public override int Length
+	{
+		get { return mNames.Count; }
+	}
+
+	public override ICollection<string> Names
+	{
+		get { return new ReadOnlyCollection<string>(mNames); }
+	}
+
+	public override IEnumerable<KeyValuePair<string, IJsonValue>> ObjectItems
+	{
+		get
+		{
+			foreach (string name in mNames)
+			{
+				yield return new KeyValuePair<string, IJsonValue>(name, mMembers[name]);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The member values in order.
+	/// </summary>
+	public override IEnumerable<IJsonValue> ArrayItems
+	{
+		get
+		{
+			foreach (string name in mNames)
+			{
+				yield return mMembers[name];
+			}
+		}
+	}
+
+	/// <summary>
+	/// An object has no scalar form: these reads throw, and it is neither true nor false.
+	/// </summary>
+	public override string StringValue
+	{
+		get { throw new InvalidOperationException(); }
+	}
+
+	public override long Int64Value
+	{
+		get { throw new InvalidOperationException(); }
+	}
+
+	public override double DoubleValue
+	{
+		get { throw new InvalidOperationException(); }
+	}
+
+	public override bool BooleanValue
+	{
+		get { throw new InvalidOperationException(); }
+	}
+
+	public override bool IsTrue
+	{
+		get { return false; }
+	}
+
+	public override bool IsFalse
+	{
+		get { return false; }
+	}
+
+	/// <summary>
+	/// A new dictionary of the members' plain values on every read.
+	/// </summary>
+	public override object ObjectValue
+	{
+		get
+		{
+			Dictionary<string, object> result = new Dictionary<string, object>();
+			foreach (string name in mNames)
+			{
+				result[name] = mMembers[name].ObjectValue;
+			}
+			return result;
+		}
+	}
+
+	public override IMutableJsonValue CreateMutableClone()
+	{
+		ValueDictionary clone = new ValueDictionary(true);
+		foreach (string name in mNames)
+		{
+			clone.Add(name, mMembers[name].CreateMutableClone());
+		}
+		return clone;
+	}
+
+	public override IJsonValue CreateImmutableClone()
+	{
+		ValueDictionary clone = new ValueDictionary(false);
+		foreach (string name in mNames)
+		{
+			clone.Add(name, mMembers[name].CreateImmutableClone());
+		}
+		return clone;
+	}
+
+	public void WriteTo(IJsonWriter writer)
+	{
+		writer.WriteStartObject();
+		foreach (string name in mNames)
+		{
+			writer.WritePropertyName(name);
+			((IValueWriter)writer).WriteValue((object)mMembers[name]);
+		}
+		writer.WriteEndObject();
+	}
+
+	#region IMutableJsonValue Members
+
+	/// <summary>
+	/// An object is edited by name only; scalar and index operations throw.
+	/// </summary>
+	void IMutableJsonValue.SetValue(string value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(int value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(uint value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(long value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(ulong value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(float value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(double value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(DateTime value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(TimeSpan value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(bool value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(Guid value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValue(IJsonValue value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetNull()
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, string value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, int value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, uint value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, long value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, ulong value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, float value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, double value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, DateTime value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, TimeSpan value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, bool value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, Guid value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetValueAt(int index, IJsonValue value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.SetNullAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	IMutableJsonValue IMutableJsonValue.SetArrayAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	IMutableJsonValue IMutableJsonValue.SetDictionaryAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, string value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, int value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, uint value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, long value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, ulong value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, float value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, double value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, DateTime value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, TimeSpan value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, bool value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, Guid value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertValueAt(int index, IJsonValue value)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.InsertNullAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	IMutableJsonValue IMutableJsonValue.InsertArrayAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	IMutableJsonValue IMutableJsonValue.InsertDictionaryAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.RemoveAt(int index)
+	{
+		throw new InvalidOperationException();
+	}
+
+	void IMutableJsonValue.Clear()
+	{
+		CheckMutable();
+		mMembers.Clear();
+		mNames.Clear();
+	}
+
+	void IMutableJsonValue.SetValue(string name, string value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, int value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, uint value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, long value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, ulong value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, float value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, double value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, DateTime value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, TimeSpan value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, bool value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue(string name, Guid value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetValue2(string name, IJsonValue value)
+	{
+		Put(name, JsonValueBase.Wrap(value));
+	}
+
+	void IMutableJsonValue.SetNull(string name)
+	{
+		Put(name, NullNode.Instance);
+	}
+
+	IMutableJsonValue IMutableJsonValue.SetArray(string name)
+	{
+		MutableValueList list = new MutableValueList();
+		Put(name, list);
+		return list;
+	}
+
+	IMutableJsonValue IMutableJsonValue.SetDictionary(string name)
+	{
+		ValueDictionary dictionary = new ValueDictionary(true);
+		Put(name, dictionary);
+		return dictionary;
+	}
+
+	void IMutableJsonValue.Remove(string name)
+	{
+		CheckMutable();
+		if (mMembers.Remove(name))
+		{
+			mNames.Remove(name);
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,73 @@
+using System;
+using Pridavex.GarneMex.API;
+using Pridavex.GarneMex.API.Model;
+using Xunit;
+using Range = Pridavex.GarneMex.API.Model.Range;
+
+public class ModelTests
+{
+	[Fact]
+	public void MoneyArithmeticKeepsCurrencyAndHundredths()
+	{
+		Money sum = new Money(12, 34, "usd") + 5;
+		Assert.Equal(17.34, sum.Value, 6);
+		Assert.Equal("USD", sum.Currency.ToUpperInvariant());
+		Assert.True(sum == new Money(1734, "USD"));
+		Assert.Equal(17.0, (sum - new Money(34, "usd")).Value, 6);
+		Assert.True(new Money(100, "USD") < new Money(101, "usd"));
+	}
+
+	[Fact]
+	public void MoneyRefusesMixedCurrenciesAndNulls()
+	{
+		Assert.Throws<ArgumentOutOfRangeException>(() => new Money(100, "USD") + new Money(100, "EUR"));
+		Assert.Throws<ArgumentNullException>(() => (Money)null + 1);
+		Assert.Throws<ArgumentOutOfRangeException>(() => new Money(1, 100, "USD"));
+	}
+
+	[Theory]
+	[InlineData("[5,3]", 5, 3)]
+	[InlineData("{10:20}", 10, 20)]
+	[InlineData("(-2, 4)", -2, 4)]
+	public void RangeParsesItsForms(string text, long location, int length)
+	{
+		Range range = Range.Parse(text);
+		Assert.Equal(location, range.Location);
+		Assert.Equal(length, range.Length);
+		Assert.Equal(location + length, range.RightBound);
+		Assert.True(range.Contains(location) && range.Contains(location + length) && !range.Contains(location + length + 1));
+	}
+
+	[Theory]
+	[InlineData("0:")]
+	[InlineData("[5 3)")]
+	[InlineData("1 2 3")]
+	[InlineData("[5,3]x")]
+	public void RangeRefusesMalformedText(string text)
+	{
+		Range range;
+		Assert.False(Range.TryParse(text, out range));
+	}
+
+	[Fact]
+	public void ScoreFormattedFromFormatterContent()
+	{
+		string content = string.Join("\n",
+			"-1558469800=%r%R on %l (%m)",
+			"-1558470565= pts",
+			"-1558470621=%m:%0s.%0q",
+			"-1558469673=%t",
+			"-1558469708=%l / %m",
+			"0=Easy",
+			"1=Hard",
+			"-15584704680=Arcade");
+		ConfigurationBuilder builder = new ConfigurationBuilder()
+			.SetGame("game", new Version(1, 0), "game1", "secret", "USD", 2)
+			.SetScoreFormatterContent(content);
+		ScoreFormatter formatter = builder.BuildConfiguration().ScoreFormatter;
+
+		Assert.Equal("1234 pts on Hard (Arcade)", formatter.Format(new Score(1234.4, 0, 0, 1)));
+		Assert.Equal("2:05.50", formatter.Format(new Score(125.5, 0, 1, 0), ScoreFormat.ScoreOnly));
+		Assert.Equal("7 / 1", formatter.Format(new Score(3, 0, 1, 7), ScoreFormat.LevelAndMode));
+	}
+}
