@@ -70,7 +70,7 @@ namespace Pridavex.GarneMex.API.Model
         }
 
         internal User(IJsonValue aData, Context aContext, bool ownsCurrentSession)
-            : base(aData)
+            : base(aData.Contains(StringTable.Get(-1558472257)) ? aData[StringTable.Get(-1558472257)].StringValue : aData["id", (string)null].StringValue, aData)
         {
             SetOwnsCurrentSession(ownsCurrentSession);
             // Replaces the context only when none is set yet or the supplied one is at least as

@@ -1,0 +1,253 @@
+// Stand-in for the game-services server that the library talks to: an HttpListener on 127.0.0.1 that
+// keeps its state in memory and answers the library's requests from what clients sent before. What a
+// game's operator would set up (games with their secrets) comes from the data file. Keys and path
+// pieces that the library hides are the StringTable tokens (each id's own number), as on the client.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+
+namespace Pridavex.StandIn
+{
+	public sealed class StandInServer : IDisposable
+	{
+		private const string GamePath = "-1558461868";
+		private const string TypeKey = "-1558472077";
+		private const string IdKey = "-1558472257";
+		private const string ReplyPrefix = "-1558472327";
+		private const string DeviceKey = "-1558467606";
+		private const string UserKey = "-1558470902";
+		private const string LoginKey = "-1558469236";
+		private const string StatusKey = "-1558469630";
+		private const string MacHeader = "X-Mac";
+
+		private readonly HttpListener listener = new HttpListener();
+		private readonly Dictionary<string, JsonObject> games = new Dictionary<string, JsonObject>();
+		private readonly Dictionary<string, JsonObject> devices = new Dictionary<string, JsonObject>();
+		private readonly Dictionary<string, JsonObject> users = new Dictionary<string, JsonObject>();
+		private readonly object state = new object();
+		private int counter;
+
+		public StandInServer(int port, string dataFile)
+		{
+			BaseUrl = "http://127.0.0.1:" + port + "/";
+			listener.Prefixes.Add(BaseUrl);
+			JsonObject data = JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
+			foreach (JsonNode game in data["games"].AsArray())
+			{
+				games[(string)game["id"]] = game.AsObject();
+			}
+		}
+
+		public string BaseUrl { get; }
+
+		public void Start()
+		{
+			listener.Start();
+			Task.Run(Listen);
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+		}
+
+		private async Task Listen()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = await listener.GetContextAsync();
+				}
+				catch (Exception) when (!listener.IsListening)
+				{
+					return;
+				}
+				_ = Task.Run(() => Handle(context));
+			}
+		}
+
+		private void Handle(HttpListenerContext context)
+		{
+			Exchange x = new Exchange(context);
+			try
+			{
+				string path = context.Request.Url.AbsolutePath.TrimStart('/');
+				string gameId = path.StartsWith(GamePath, StringComparison.Ordinal)
+					? games.Keys.Where(id => path.Substring(GamePath.Length).StartsWith(id, StringComparison.Ordinal)).OrderByDescending(id => id.Length).FirstOrDefault()
+					: null;
+				if (gameId == null)
+				{
+					x.Error(HttpStatusCode.NotFound, 0, "no such game");
+					return;
+				}
+				if (!SignatureMatches(x, (string)games[gameId]["secret"]))
+				{
+					x.Error(HttpStatusCode.Unauthorized, 0, "the request signature does not match");
+					return;
+				}
+				string rest = path.Substring(GamePath.Length + gameId.Length);
+				lock (state)
+				{
+					Route(x, gameId, rest);
+				}
+			}
+			catch (Exception e)
+			{
+				x.Error(HttpStatusCode.InternalServerError, 0, e.Message);
+			}
+		}
+
+		private static bool SignatureMatches(Exchange x, string secret)
+		{
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(secret)))
+			{
+				return x.Mac == Convert.ToBase64String(hmac.ComputeHash(x.RequestBytes));
+			}
+		}
+
+		private void Route(Exchange x, string gameId, string rest)
+		{
+			if (rest == "/device")
+			{
+				RegisterDevice(x, gameId);
+			}
+			else if (rest.StartsWith("/device/", StringComparison.Ordinal))
+			{
+				FetchDevice(x, gameId, Uri.UnescapeDataString(rest.Substring("/device/".Length)));
+			}
+			else if (rest == "/session")
+			{
+				Authenticate(x, gameId);
+			}
+			else
+			{
+				x.Error(HttpStatusCode.NotFound, 0, "no such resource");
+			}
+		}
+
+		/// <summary>
+		/// A device is known by its unique id within a game: the first registration creates it (201),
+		/// later ones update its description and find it again (200).
+		/// </summary>
+		private void RegisterDevice(Exchange x, string gameId)
+		{
+			JsonObject sent = x.Body?[DeviceKey] as JsonObject;
+			string uniqueId = (string)sent?["device_id"];
+			if (string.IsNullOrEmpty(uniqueId))
+			{
+				x.Error((HttpStatusCode)422, 301, "the device has no unique id");
+				return;
+			}
+			string key = gameId + "\n" + uniqueId;
+			bool created = !devices.TryGetValue(key, out JsonObject device);
+			if (created)
+			{
+				device = new JsonObject { ["id"] = "device-" + (++counter) };
+				devices[key] = device;
+			}
+			foreach (string field in new[] { "device_id", "name", "model", "system_name", "system_version" })
+			{
+				if (sent[field] != null)
+				{
+					device[field] = sent[field].DeepClone();
+				}
+			}
+			ReplyDevice(x, device, created ? 201 : 200);
+		}
+
+		private void FetchDevice(Exchange x, string gameId, string uniqueId)
+		{
+			if (!devices.TryGetValue(gameId + "\n" + uniqueId, out JsonObject device))
+			{
+				x.Error(HttpStatusCode.NotFound, 301, "no such device");
+				return;
+			}
+			ReplyDevice(x, device, 200);
+		}
+
+		private static void ReplyDevice(Exchange x, JsonObject device, int status)
+		{
+			x.Reply(new JsonObject { [DeviceKey] = device.DeepClone() }, new JsonObject { [StatusKey] = status });
+		}
+
+		/// <summary>
+		/// Finds the user the client names by id (under the same key as a request id), or creates one,
+		/// and opens a session for it.
+		/// </summary>
+		private void Authenticate(Exchange x, string gameId)
+		{
+			JsonObject sent = x.Body?[UserKey] as JsonObject;
+			string userId = (string)sent?[IdKey];
+			if (userId == null || !users.TryGetValue(userId, out JsonObject user))
+			{
+				int number = ++counter;
+				user = new JsonObject { ["id"] = "user-" + number, [LoginKey] = "player" + number };
+				users[(string)user["id"]] = user;
+			}
+			x.Reply(new JsonObject
+			{
+				["client_id"] = Guid.NewGuid().ToString("N"),
+				["client_token"] = Guid.NewGuid().ToString("N"),
+				["expires_in"] = 3600,
+				[UserKey] = user.DeepClone(),
+			});
+		}
+
+		/// <summary>
+		/// One request and its answer. Every answer is the envelope the client requires: the reply
+		/// type (prefix + the request's name) and the request id, with the payload under "body".
+		/// </summary>
+		private sealed class Exchange
+		{
+			private readonly HttpListenerContext context;
+
+			public Exchange(HttpListenerContext context)
+			{
+				this.context = context;
+				using (MemoryStream buffer = new MemoryStream())
+				{
+					context.Request.InputStream.CopyTo(buffer);
+					RequestBytes = buffer.ToArray();
+				}
+				Mac = context.Request.Headers[MacHeader];
+				Body = RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
+			}
+
+			public byte[] RequestBytes { get; }
+			public string Mac { get; }
+			public JsonNode Body { get; }
+
+			public void Reply(JsonObject body, JsonObject envelope = null)
+			{
+				envelope = envelope ?? new JsonObject();
+				envelope["body"] = body;
+				Send(HttpStatusCode.OK, envelope);
+			}
+
+			public void Error(HttpStatusCode status, int errorCode, string message)
+			{
+				Send(status, new JsonObject { ["error"] = message, ["error_code"] = errorCode });
+			}
+
+			private void Send(HttpStatusCode status, JsonObject envelope)
+			{
+				envelope[TypeKey] = ReplyPrefix + context.Request.Headers[TypeKey];
+				envelope[IdKey] = context.Request.Headers[IdKey];
+				byte[] bytes = Encoding.UTF8.GetBytes(envelope.ToJsonString());
+				context.Response.StatusCode = (int)status;
+				context.Response.ContentType = "application/json";
+				context.Response.ContentLength64 = bytes.Length;
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+		}
+	}
+}

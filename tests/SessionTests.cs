@@ -1,0 +1,73 @@
+using System;
+using Pridavex.GarneMex.API;
+using Pridavex.GarneMex.API.Model;
+using Xunit;
+
+public class SessionTests
+{
+	[Fact]
+	public void SessionAuthenticatedThroughLicencePrompt()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = StandIn.Client())
+		{
+			ISessionController controller = StandIn.Authenticate(client, true);
+			Assert.Null(controller.Error);
+			Assert.Equal(SessionStatus.Authenticated, client.Session.Status);
+			Assert.True(client.Session.IsLicenseAccepted);
+			Assert.StartsWith("user-", client.Session.User.ID);
+			Assert.StartsWith("device-", client.Session.Device.ID);
+		}
+	}
+
+	[Fact]
+	public void RejectedLicenceExpiresTheSession()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = StandIn.Client())
+		{
+			ISessionController controller = StandIn.Authenticate(client, false);
+			Assert.Equal(SessionStatus.Expired, client.Session.Status);
+			Assert.False(client.Session.IsLicenseAccepted);
+			Assert.Equal(ErrorCode.RegistrationFailed, controller.Error.ErrorCode);
+			Assert.Equal(StatusCode.IntentionTermsAndConditionsCancelled, StandIn.Cause(controller.Error).Status);
+		}
+	}
+
+	[Fact]
+	public void SecondClientRestoresStoredSession()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			string userId;
+			using (PridavexClient first = StandIn.Client())
+			{
+				StandIn.Authenticate(first, true);
+				userId = first.Session.User.ID;
+			}
+			using (PridavexClient second = StandIn.Client())
+			{
+				Assert.Equal(SessionStatus.Authenticated, second.Session.Status);
+				Assert.True(second.Session.IsLicenseAccepted);
+				bool prompted = false;
+				second.LicenseRequiresAcceptance += (sender, e) => prompted = true;
+				ISessionController controller = StandIn.Authenticate(second, null);
+				Assert.Null(controller.Error);
+				Assert.False(prompted);
+				Assert.Equal(userId, second.Session.User.ID);
+			}
+		}
+	}
+
+	[Fact]
+	public void DisposedClientRefusesCalls()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			PridavexClient client = StandIn.Client();
+			client.Dispose();
+			Assert.True(client.IsDisposed);
+			Assert.Throws<ObjectDisposedException>(() => client.CreateSessionController());
+		}
+	}
+}
