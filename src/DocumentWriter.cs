@@ -127,18 +127,27 @@ internal sealed class DocumentWriter : IJsonWriter
 		}
 		else if (top == NodeKind.Array)
 		{
-			int last = mCounts.Count - 1;
-			if (mCounts[last] > 0)
-			{
-				mText.Write(',');
-			}
-			mCounts[last]++;
-			NewLine(mScopes.Count);
+			NextEntry();
 		}
 		else if (top == NodeKind.Object)
 		{
 			throw new InvalidOperationException("A value inside an object needs a property name first.");
 		}
+	}
+
+	/// <summary>
+	/// Starts the next item of an array or member of an object: a comma after the first, then the
+	/// new line.
+	/// </summary>
+	private void NextEntry()
+	{
+		int last = mCounts.Count - 1;
+		if (mCounts[last] > 0)
+		{
+			mText.Write(',');
+		}
+		mCounts[last]++;
+		NewLine(mScopes.Count);
 	}
 
 	private void Open(NodeKind kind, char bracket)
@@ -195,13 +204,7 @@ internal sealed class DocumentWriter : IJsonWriter
 		{
 			throw new ArgumentNullException("name");
 		}
-		int last = mCounts.Count - 1;
-		if (mCounts[last] > 0)
-		{
-			mText.Write(',');
-		}
-		mCounts[last]++;
-		NewLine(mScopes.Count);
+		NextEntry();
 		WriteString(name);
 		mText.Write(mIndent ? ": " : ":");
 		mScopes.Add(NodeKind.MemberValue);

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The growable, mutable form of ValueList. Items are edited by index (InsertValueAt(Count, v)
-/// appends); scalar and name operations throw.
+/// appends); scalar and name operations throw (IMutableJsonValueDefaults).
 /// </summary>
-internal sealed class MutableValueList : ValueList, IJsonValue, IMutableJsonValue
+internal sealed class MutableValueList : ValueList, IJsonValue, IMutableJsonValueDefaults
 {
 	public MutableValueList() : base(true)
 	{
@@ -18,71 +18,6 @@ internal sealed class MutableValueList : ValueList, IJsonValue, IMutableJsonValu
 	bool IJsonValue.IsMutable
 	{
 		get { return true; }
-	}
-
-	void IMutableJsonValue.SetValue(string value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(int value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(uint value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(long value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(ulong value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(float value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(double value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(DateTime value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(TimeSpan value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(bool value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(Guid value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(IJsonValue value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetNull()
-	{
-		throw new InvalidOperationException();
 	}
 
 	void IMutableJsonValue.SetValueAt(int index, string value)
@@ -251,85 +186,5 @@ internal sealed class MutableValueList : ValueList, IJsonValue, IMutableJsonValu
 	void IMutableJsonValue.Clear()
 	{
 		GetItems().Clear();
-	}
-
-	void IMutableJsonValue.SetValue(string name, string value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, int value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, uint value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, long value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, ulong value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, float value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, double value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, DateTime value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, TimeSpan value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, bool value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue(string name, Guid value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetValue2(string name, IJsonValue value)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.SetNull(string name)
-	{
-		throw new InvalidOperationException();
-	}
-
-	IMutableJsonValue IMutableJsonValue.SetArray(string name)
-	{
-		throw new InvalidOperationException();
-	}
-
-	IMutableJsonValue IMutableJsonValue.SetDictionary(string name)
-	{
-		throw new InvalidOperationException();
-	}
-
-	void IMutableJsonValue.Remove(string name)
-	{
-		throw new InvalidOperationException();
 	}
 }

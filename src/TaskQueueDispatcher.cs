@@ -45,12 +45,7 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
       }
    }
 
-   private readonly List<ICollectionNode> tasks = new List<ICollectionNode>();
    private bool running;
-   private ICollectionNode currentTask;
-   private EventHandler<ErrorEventArgs> idleHandler;
-   private EventHandler<ProgressEventArgs> taskFailedHandler;
-   private EventHandler<ItemEventArgs> busyHandler;
 
    /// <summary>
    /// A queue without a thread of its own: each task starts on the thread that queued it or that
@@ -60,18 +55,13 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
    {
    }
 
-   public void Start()
+   public override void Start()
    {
       lock (this.tasks)
       {
          this.running = true;
          this.ProcessNext();
       }
-   }
-
-   public ICollectionNode GetActiveRequest()
-   {
-      return this.currentTask;
    }
 
    private void OnTaskChanged(object sender, CollectionEventArgs e)
@@ -88,110 +78,32 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
       }
    }
 
-   public void Subscribe(EventHandler<ItemEventArgs> handler)
-   {
-      this.busyHandler += handler;
-   }
-
-   public void Unsubscribe(EventHandler<ItemEventArgs> handler)
-   {
-      this.busyHandler -= handler;
-   }
-
-   public void Subscribe(EventHandler<ErrorEventArgs> handler)
-   {
-      this.idleHandler += handler;
-   }
-
-   public void Unsubscribe(EventHandler<ErrorEventArgs> handler)
-   {
-      this.idleHandler -= handler;
-   }
-
-   public void Subscribe(EventHandler<ProgressEventArgs> handler)
-   {
-      this.taskFailedHandler += handler;
-   }
-
-   public void Unsubscribe(EventHandler<ProgressEventArgs> handler)
-   {
-      this.taskFailedHandler -= handler;
-   }
-
-   public void Subscribe(ICollectionNode node)
-   {
-      this.Subscribe(node, null);
-   }
-
    /// <summary>
    /// Queues a task just before the queued task before; at the end when before is not queued.
    /// </summary>
-   public void Subscribe(ICollectionNode node, object before)
+   public override void Subscribe(ICollectionNode node, object before)
    {
-      if (node == null)
-      {
-         throw new ArgumentNullException("node");
-      }
       lock (this.tasks)
       {
-         if (this.tasks.Contains(node))
+         if (!this.Insert(node, before))
          {
             return;
          }
-         int index = before is ICollectionNode ? this.tasks.IndexOf((ICollectionNode) before) : -1;
-         this.tasks.Insert(index < 0 ? this.tasks.Count : index, node);
          node.Add(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
          EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs(this, node));
          this.ProcessNext();
       }
    }
 
-   public void Subscribe(IEnumerable<ICollectionNode> nodes)
-   {
-      foreach (ICollectionNode node in nodes)
-      {
-         this.Subscribe(node);
-      }
-   }
-
-   public void Subscribe(object item)
-   {
-      this.Subscribe((ICollectionNode) item);
-   }
-
-   public void Subscribe(Action<IObservableSource> action)
-   {
-      lock (this.tasks)
-      {
-         action(this);
-      }
-   }
-
-   /// <summary>
-   /// Cancels every queued task with item (the error they end with).
-   /// </summary>
-   public void Unsubscribe(object item)
-   {
-      ICollectionNode[] queued;
-      lock (this.tasks)
-      {
-         queued = this.tasks.ToArray();
-      }
-      foreach (ICollectionNode task in queued)
-      {
-         task.Remove(item);
-      }
-   }
-
    /// <summary>
    /// Stops starting tasks; with drain, the queued ones still run first.
    /// </summary>
-   public void Subscribe(bool drain)
+   public override void Subscribe(bool drain)
    {
       this.Subscribe(drain, null);
    }
 
-   public void Subscribe(bool drain, object by)
+   public override void Subscribe(bool drain, object by)
    {
       lock (this.tasks)
       {
@@ -202,4 +114,11 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
          }
       }
    }
+}
+
+/// <summary>
+/// The queue state and the operations both task queues share are in TaskQueueBase.
+/// </summary>
+internal sealed partial class TaskQueueDispatcher : TaskQueueBase
+{
 }

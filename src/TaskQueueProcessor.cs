@@ -79,17 +79,11 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
    }
 
    private readonly string name;
-   private readonly object queueLock = new object();
-   private readonly List<ICollectionNode> tasks = new List<ICollectionNode>();
    private readonly AutoResetEvent signal = new AutoResetEvent(false);
    private Thread worker;
    private volatile bool stopping;
    private object owner;
    private int pendingCount;
-   private ICollectionNode currentTask;
-   private EventHandler<ErrorEventArgs> idleHandler;
-   private EventHandler<ProgressEventArgs> taskFailedHandler;
-   private EventHandler<ItemEventArgs> busyHandler;
 
    /// <summary>
    /// A queue that runs its tasks one after another on its own thread, named name. Start begins.
@@ -99,9 +93,9 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
       this.name = name;
    }
 
-   public void Start()
+   public override void Start()
    {
-      lock (this.queueLock)
+      lock (this.tasks)
       {
          if (this.worker != null)
          {
@@ -115,14 +109,9 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
       }
    }
 
-   public ICollectionNode GetActiveRequest()
-   {
-      return this.currentTask;
-   }
-
    private ICollectionNode PeekTask()
    {
-      lock (this.queueLock)
+      lock (this.tasks)
       {
          return this.tasks.Count > 0 ? this.tasks[0] : null;
       }
@@ -130,7 +119,7 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
 
    private void RemoveTask(ICollectionNode task)
    {
-      lock (this.queueLock)
+      lock (this.tasks)
       {
          if (!this.tasks.Remove(task))
          {
@@ -153,61 +142,17 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
       }
    }
 
-   public void Subscribe(EventHandler<ItemEventArgs> handler)
-   {
-      this.busyHandler += handler;
-   }
-
-   public void Unsubscribe(EventHandler<ItemEventArgs> handler)
-   {
-      this.busyHandler -= handler;
-   }
-
-   public void Subscribe(EventHandler<ErrorEventArgs> handler)
-   {
-      this.idleHandler += handler;
-   }
-
-   public void Unsubscribe(EventHandler<ErrorEventArgs> handler)
-   {
-      this.idleHandler -= handler;
-   }
-
-   public void Subscribe(EventHandler<ProgressEventArgs> handler)
-   {
-      this.taskFailedHandler += handler;
-   }
-
-   public void Unsubscribe(EventHandler<ProgressEventArgs> handler)
-   {
-      this.taskFailedHandler -= handler;
-   }
-
-   /// <summary>
-   /// Queues a task at the end.
-   /// </summary>
-   public void Subscribe(ICollectionNode node)
-   {
-      this.Subscribe(node, null);
-   }
-
    /// <summary>
    /// Queues a task just before the queued task before; at the end when before is not queued.
    /// </summary>
-   public void Subscribe(ICollectionNode node, object before)
+   public override void Subscribe(ICollectionNode node, object before)
    {
-      if (node == null)
+      lock (this.tasks)
       {
-         throw new ArgumentNullException("node");
-      }
-      lock (this.queueLock)
-      {
-         if (this.tasks.Contains(node))
+         if (!this.Insert(node, before))
          {
             return;
          }
-         int index = before is ICollectionNode ? this.tasks.IndexOf((ICollectionNode) before) : -1;
-         this.tasks.Insert(index < 0 ? this.tasks.Count : index, node);
          this.pendingCount = this.tasks.Count;
       }
       node.Add(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
@@ -215,58 +160,25 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
       this.signal.Set();
    }
 
-   public void Subscribe(IEnumerable<ICollectionNode> nodes)
-   {
-      foreach (ICollectionNode node in nodes)
-      {
-         this.Subscribe(node);
-      }
-   }
-
-   public void Subscribe(object item)
-   {
-      this.Subscribe((ICollectionNode) item);
-   }
-
-   /// <summary>
-   /// Runs action with the queue held: no task is added, removed or started meanwhile.
-   /// </summary>
-   public void Subscribe(Action<IObservableSource> action)
-   {
-      lock (this.queueLock)
-      {
-         action(this);
-      }
-   }
-
-   /// <summary>
-   /// Cancels every queued task with item (the error they end with).
-   /// </summary>
-   public void Unsubscribe(object item)
-   {
-      ICollectionNode[] queued;
-      lock (this.queueLock)
-      {
-         queued = this.tasks.ToArray();
-      }
-      foreach (ICollectionNode task in queued)
-      {
-         task.Remove(item);
-      }
-   }
-
    /// <summary>
    /// Stops the queue: with drain, after the queued tasks have run; without, at once.
    /// </summary>
-   public void Subscribe(bool drain)
+   public override void Subscribe(bool drain)
    {
       this.Subscribe(drain, this);
    }
 
-   public void Subscribe(bool drain, object by)
+   public override void Subscribe(bool drain, object by)
    {
       this.owner = drain ? by : null;
       this.stopping = true;
       this.signal.Set();
    }
+}
+
+/// <summary>
+/// The queue state and the operations both task queues share are in TaskQueueBase.
+/// </summary>
+internal sealed partial class TaskQueueProcessor : TaskQueueBase
+{
 }

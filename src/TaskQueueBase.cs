@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// What the two task queues (TaskQueueDispatcher, TaskQueueProcessor) have in common: the queued
+/// tasks, the running one, the three event handlers and the operations that only touch those. The
+/// list of tasks is also the lock that guards it. A queue supplies how it starts, queues and stops.
+/// </summary>
+internal abstract class TaskQueueBase : IObservableSource
+{
+   protected readonly List<ICollectionNode> tasks = new List<ICollectionNode>();
+   protected ICollectionNode currentTask;
+   protected EventHandler<ErrorEventArgs> idleHandler;
+   protected EventHandler<ProgressEventArgs> taskFailedHandler;
+   protected EventHandler<ItemEventArgs> busyHandler;
+
+   public abstract void Start();
+
+   public abstract void Subscribe(ICollectionNode node, object before);
+
+   public abstract void Subscribe(bool drain);
+
+   public abstract void Subscribe(bool drain, object by);
+
+   /// <summary>
+   /// Puts node just before the queued task before, at the end when before is not queued; false
+   /// when node is queued already. The caller holds the queue.
+   /// </summary>
+   protected bool Insert(ICollectionNode node, object before)
+   {
+      if (node == null)
+      {
+         throw new ArgumentNullException("node");
+      }
+      if (this.tasks.Contains(node))
+      {
+         return false;
+      }
+      int index = before is ICollectionNode ? this.tasks.IndexOf((ICollectionNode) before) : -1;
+      this.tasks.Insert(index < 0 ? this.tasks.Count : index, node);
+      return true;
+   }
+
+   public ICollectionNode GetActiveRequest()
+   {
+      return this.currentTask;
+   }
+
+   public void Subscribe(EventHandler<ItemEventArgs> handler)
+   {
+      this.busyHandler += handler;
+   }
+
+   public void Unsubscribe(EventHandler<ItemEventArgs> handler)
+   {
+      this.busyHandler -= handler;
+   }
+
+   public void Subscribe(EventHandler<ErrorEventArgs> handler)
+   {
+      this.idleHandler += handler;
+   }
+
+   public void Unsubscribe(EventHandler<ErrorEventArgs> handler)
+   {
+      this.idleHandler -= handler;
+   }
+
+   public void Subscribe(EventHandler<ProgressEventArgs> handler)
+   {
+      this.taskFailedHandler += handler;
+   }
+
+   public void Unsubscribe(EventHandler<ProgressEventArgs> handler)
+   {
+      this.taskFailedHandler -= handler;
+   }
+
+   /// <summary>
+   /// Queues a task at the end.
+   /// </summary>
+   public void Subscribe(ICollectionNode node)
+   {
+      this.Subscribe(node, null);
+   }
+
+   public void Subscribe(IEnumerable<ICollectionNode> nodes)
+   {
+      foreach (ICollectionNode node in nodes)
+      {
+         this.Subscribe(node);
+      }
+   }
+
+   public void Subscribe(object item)
+   {
+      this.Subscribe((ICollectionNode) item);
+   }
+
+   /// <summary>
+   /// Runs action with the queue held: no task is added, removed or started meanwhile.
+   /// </summary>
+   public void Subscribe(Action<IObservableSource> action)
+   {
+      lock (this.tasks)
+      {
+         action(this);
+      }
+   }
+
+   /// <summary>
+   /// Cancels every queued task with item (the error they end with).
+   /// </summary>
+   public void Unsubscribe(object item)
+   {
+      ICollectionNode[] queued;
+      lock (this.tasks)
+      {
+         queued = this.tasks.ToArray();
+      }
+      foreach (ICollectionNode task in queued)
+      {
+         task.Remove(item);
+      }
+   }
+}
