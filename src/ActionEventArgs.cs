@@ -8,25 +8,11 @@ using Pridavex.GarneMex.API.Model;
 /// </summary>
 internal sealed class ActionEventArgs : EventArgs
 {
-	private readonly string mContent;
 	private readonly IDictionary<string, string> mValues;
-	private readonly SocialNetwork mProvider;
 
 	public ActionEventArgs(string content, IDictionary<string, string> values, SocialNetwork provider)
 	{
-		mContent = content;
 		mValues = values ?? new Dictionary<string, string>();
-		mProvider = provider;
-	}
-
-	public string GetContent()
-	{
-		return mContent;
-	}
-
-	public SocialNetwork GetProvider()
-	{
-		return mProvider;
 	}
 
 	/// <summary>

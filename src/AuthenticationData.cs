@@ -39,11 +39,6 @@ internal sealed class AuthenticationData : RequestBase
 		SetHttpMethod(StringTable.Get(-1558461590));
 	}
 
-	public Session GetSession()
-	{
-		return mSession;
-	}
-
 	public TimeSpan GetExpiration()
 	{
 		return mExpiration;

@@ -16,20 +16,18 @@ internal sealed class ClientSettings : IHttpSettings
 	internal const string ServerUrlVariable = "PRIDAVEX_SERVER_URL";
 
 	private readonly string userAgent;
-	private readonly bool autoSubmit;
 	private readonly string path;
 	private string host;
 	private bool useSsl;
 
 	internal ClientSettings()
-		: this(PridavexManager.DefaultUserAgent, true)
+		: this(PridavexManager.DefaultUserAgent)
 	{
 	}
 
-	internal ClientSettings(string userAgent, bool autoSubmit)
+	internal ClientSettings(string userAgent)
 	{
 		this.userAgent = userAgent;
-		this.autoSubmit = autoSubmit;
 		this.path = "/";
 
 		string serverUrl = Environment.GetEnvironmentVariable(ServerUrlVariable);
@@ -40,14 +38,6 @@ internal sealed class ClientSettings : IHttpSettings
 			this.useSsl = serverUri.Scheme == Uri.UriSchemeHttps;
 			this.path = serverUri.AbsolutePath.EndsWith("/") ? serverUri.AbsolutePath : serverUri.AbsolutePath + "/";
 		}
-	}
-
-	/// <summary>
-	/// Whether finished work (such as scores) is submitted by the client on its own.
-	/// </summary>
-	internal bool GetAutoSubmit()
-	{
-		return this.autoSubmit;
 	}
 
 	/// <summary>

@@ -33,7 +33,7 @@ internal static class DateFormatter
 	/// </summary>
 	internal static IHttpConfiguration CreateHttpConfiguration(string userAgent, bool autoSubmit)
 	{
-		return new ClientSettings(string.IsNullOrEmpty(userAgent) ? PridavexManager.DefaultUserAgent : userAgent, autoSubmit);
+		return new ClientSettings(string.IsNullOrEmpty(userAgent) ? PridavexManager.DefaultUserAgent : userAgent);
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ internal sealed partial class DirectoryCache : IDisposable, IConnection
 		}
 		else
 		{
-			path = System.IO.Path.Combine(rootPath, folderName);
+			path = Path.Combine(rootPath, folderName);
 		}
 
 		if (!Directory.Exists(path))
@@ -30,17 +30,6 @@ internal sealed partial class DirectoryCache : IDisposable, IConnection
 	private string path;
 
 	private bool disposed;
-
-	/// <summary>
-	/// The cache folder.
-	/// </summary>
-	public string Path
-	{
-		get
-		{
-			return path;
-		}
-	}
 
 	/// <summary>
 	/// Moves the cache to the folder address, taken relative to the current cache folder (an
@@ -78,14 +67,6 @@ internal sealed partial class DirectoryCache : IDisposable, IConnection
 		string filePath = GetFilePath(fileName);
 		Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
 		return new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
-	}
-
-	/// <summary>
-	/// Removes a cached file; a missing file is no error.
-	/// </summary>
-	public void Remove(string fileName)
-	{
-		DeleteFile(GetFilePath(fileName));
 	}
 
 	/// <summary>

@@ -76,21 +76,6 @@ internal sealed class IUserSession : Entity
 		return this.state;
 	}
 
-	internal GameItem GetGameItem()
-	{
-		return this.gameItem;
-	}
-
-	internal PaymentMethod GetPaymentMethod()
-	{
-		return this.paymentMethod;
-	}
-
-	internal Money GetPrice()
-	{
-		return this.price;
-	}
-
 	/// <summary>
 	/// Reads the state the server reports. A missing or unknown state leaves the current one.
 	/// </summary>

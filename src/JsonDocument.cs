@@ -10,7 +10,6 @@ using System.Xml;
 internal sealed partial class JsonDocument : IJsonAccessor
 {
     private readonly IJsonNode mRoot;
-    private readonly Version mVersion;
 
     /// <summary>
     /// The root may be null (input without a container), and so may the version.
@@ -18,7 +17,6 @@ internal sealed partial class JsonDocument : IJsonAccessor
     private JsonDocument(IJsonNode root, Version version)
     {
         mRoot = root;
-        mVersion = version;
     }
 
     /// <summary>
@@ -30,11 +28,6 @@ internal sealed partial class JsonDocument : IJsonAccessor
         {
             return ParseDocument(reader);
         }
-    }
-
-    public Version GetVersion()
-    {
-        return mVersion;
     }
 
     /// <summary>

@@ -401,11 +401,6 @@ internal static class JsonText
         return Parse(CreateStringReader(text));
     }
 
-    public static IJsonValue Parse(TextReader input)
-    {
-        return Parse(CreateTextReader(input));
-    }
-
     /// <summary>
     /// Every Parse step starts on the current character (already read) and leaves the reader on
     /// the first character after what it consumed.

@@ -43,29 +43,14 @@ internal abstract partial class NetworkRequest
 		return provider;
 	}
 
-	protected void SetProvider(SocialNetwork value)
-	{
-		provider = value;
-	}
-
 	protected string GetAuthorizeUrl()
 	{
 		return authorizeUrl;
 	}
 
-	protected void SetAuthorizeUrl(string value)
-	{
-		authorizeUrl = value;
-	}
-
 	protected string[] GetPermissions()
 	{
 		return permissions;
-	}
-
-	protected void SetPermissions(string[] value)
-	{
-		permissions = value ?? new string[0];
 	}
 
 	public IWebBrowser GetBrowser()
@@ -120,11 +105,6 @@ internal abstract partial class NetworkRequest
 	public void AddActionHandler(EventHandler<ActionEventArgs> handler)
 	{
 		actionReceived += handler;
-	}
-
-	public void RemoveActionHandler(EventHandler<ActionEventArgs> handler)
-	{
-		actionReceived -= handler;
 	}
 
 	protected void SetAuthenticationState(AuthenticationState value)

@@ -6,19 +6,12 @@ using System;
 /// </summary>
 internal sealed class PaymentEventArgs : EventArgs
 {
-	private readonly PaymentRequest mRequest;
 	private readonly IUserSession mPaymentResult;
 	private bool mAccepted;
 
 	public PaymentEventArgs(PaymentRequest request, IUserSession paymentResult)
 	{
-		mRequest = request;
 		mPaymentResult = paymentResult;
-	}
-
-	public PaymentRequest GetRequest()
-	{
-		return mRequest;
 	}
 
 	public IUserSession GetPaymentResult()

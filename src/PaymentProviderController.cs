@@ -99,14 +99,6 @@ internal sealed class PaymentProviderController : AuthControllerBase, IPaymentPr
 	}
 
 	/// <summary>
-	/// The payment the server answered last, or null before the first answer.
-	/// </summary>
-	internal IUserSession GetPayment()
-	{
-		return this.payment;
-	}
-
-	/// <summary>
 	/// Buys the item at the payment method's first price.
 	/// </summary>
 	public void Purchase(GameItem gameItem)

@@ -246,11 +246,6 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
         return user;
     }
 
-    protected void SetUser(User value)
-    {
-        user = value;
-    }
-
     public Device GetDevice()
     {
         return device;
@@ -596,24 +591,9 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
         Remove(handler);
     }
 
-    public void AddCompletedHandler(EventHandler<DeviceRequestEventArgs> handler)
-    {
-        AddStateChanged(handler);
-    }
-
-    public void RemoveCompletedHandler(EventHandler<DeviceRequestEventArgs> handler)
-    {
-        RemoveStateChanged(handler);
-    }
-
     public void AddFinishedHandler(EventHandler<DeviceRequestEventArgs> handler)
     {
         AddStateChanged(handler);
-    }
-
-    public void RemoveFinishedHandler(EventHandler<DeviceRequestEventArgs> handler)
-    {
-        RemoveStateChanged(handler);
     }
 
     /// <summary>

@@ -28,23 +28,6 @@ internal sealed partial class ConfigSettings : IWritable
         SetJson(jsonData);
     }
 
-    /// <summary>The error code found in the data, 0 when there was none.</summary>
-    public int ErrorCode
-    {
-        get { return _state; }
-    }
-
-    public bool HasError
-    {
-        get { return _state != 0; }
-    }
-
-    /// <summary>The settings data, or null when the data held only an error.</summary>
-    public IJsonValue Data
-    {
-        get { return _node != null ? _node.Value : null; }
-    }
-
     private void SetError(int code)
     {
         _state = code;
@@ -114,12 +97,6 @@ internal sealed partial class RoutePath
     public override string ToString()
     {
         return _path;
-    }
-
-    /// <summary>The path split at '/'.</summary>
-    public string[] Components
-    {
-        get { return _components; }
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using Pridavex.GarneMex.API.Model;
 internal sealed class ScoreSubmitQueue : Entity, IPersistentState
 {
     private readonly List<Score> _pendingScores;
-    private readonly GameDescriptor _game;
 
     internal ScoreSubmitQueue(GameDescriptor game)
         : base((string)null)
@@ -21,12 +20,6 @@ internal sealed class ScoreSubmitQueue : Entity, IPersistentState
             throw new ArgumentNullException("game");
         }
         _pendingScores = new List<Score>();
-        _game = game;
-    }
-
-    public GameDescriptor GetGame()
-    {
-        return _game;
     }
 
     /// <summary>
@@ -37,14 +30,6 @@ internal sealed class ScoreSubmitQueue : Entity, IPersistentState
         lock (_pendingScores)
         {
             return _pendingScores.ToArray();
-        }
-    }
-
-    public int GetCount()
-    {
-        lock (_pendingScores)
-        {
-            return _pendingScores.Count;
         }
     }
 

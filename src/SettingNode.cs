@@ -10,14 +10,6 @@ internal sealed class SettingNode : IWritable
 		_value = value;
 	}
 
-	internal IJsonValue Value
-	{
-		get
-		{
-			return _value;
-		}
-	}
-
 	public void WriteTo(IJsonWriter writer)
 	{
 		IWritable writable = _value as IWritable;

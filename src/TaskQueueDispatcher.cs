@@ -47,14 +47,6 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
 
    private bool running;
 
-   /// <summary>
-   /// A queue without a thread of its own: each task starts on the thread that queued it or that
-   /// finished the task before it, one after another. Start begins.
-   /// </summary>
-   public TaskQueueDispatcher()
-   {
-   }
-
    public override void Start()
    {
       lock (this.tasks)
@@ -90,7 +82,7 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
             return;
          }
          node.Add(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
-         EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs(this, node));
+         EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs());
          this.ProcessNext();
       }
    }

@@ -156,7 +156,7 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
          this.pendingCount = this.tasks.Count;
       }
       node.Add(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
-      EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs(this, node));
+      EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs());
       this.signal.Set();
    }
 

@@ -282,7 +282,7 @@ namespace Pridavex.GarneMex.API.Model
             JsonDocument response = null;
             try {
                 if (!string.IsNullOrEmpty(content) && content[0] == '<') {
-                    response = JsonDocument.ParseDocument(new System.IO.StringReader(content));
+                    response = JsonDocument.FromXML(content);
                 }
             } catch (System.Exception e) {
                 Log.WriteError(StringTable.Get(-1558464979));
