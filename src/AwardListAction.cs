@@ -8,7 +8,6 @@ using Pridavex.GarneMex.API.Model;
 internal class AwardListAction : RequestBase
 {
 	private readonly Game mGame;
-	private readonly User mUser;
 	private AwardList mAwardList;
 
 	public AwardListAction(Game game, User user, IGameConnection connection) : base(user, connection)
@@ -19,7 +18,6 @@ internal class AwardListAction : RequestBase
 			throw new ArgumentNullException("user");
 
 		mGame = game;
-		mUser = user;
 	}
 
 	public AwardListAction(Game game, User user, AwardList list, IGameConnection connection) : this(game, user, connection)
@@ -34,7 +32,7 @@ internal class AwardListAction : RequestBase
 
 	protected User User
 	{
-		get { return mUser; }
+		get { return GetUser(); }
 	}
 
 	public AwardList GetAwardList()

@@ -45,12 +45,12 @@ internal sealed class AwardLocalization
 		{
 			throw new ArgumentNullException("language");
 		}
-		_code = language.GetStringOrDefault(LanguageKey);
+		_code = language[LanguageKey].StringValue;
 		if (string.IsNullOrEmpty(_code))
 		{
 			throw new FormatException(LanguageKey);
 		}
-		SetValuesFromJSON(awardID, language.GetStringOrDefault(StringTable.Get(-1558464851)), language.GetStringOrDefault(StringTable.Get(-1558464847)), true);
+		SetValuesFromJSON(awardID, language[StringTable.Get(-1558464851)].StringValue, language[StringTable.Get(-1558464847)].StringValue, true);
 	}
 
 	private static string ReadAll(Stream content)

@@ -58,22 +58,13 @@ internal sealed class ContextStore : IContextItem
 			foreach (string name in _names)
 			{
 				object value = _values[name];
-				if (value is string)
+				((IObjectWriter)writer).WritePropertyName(name);
+				if (value is ContextStore)
 				{
-					((IObjectWriter)writer).WriteProperty(name, (string)value);
-				}
-				else if (value is int)
-				{
-					((IObjectWriter)writer).WriteProperty(name, (int)value);
-				}
-				else if (value is ContextStore)
-				{
-					((IObjectWriter)writer).WritePropertyName(name);
 					((ContextStore)value).SaveToData(writer);
 				}
 				else
 				{
-					((IObjectWriter)writer).WritePropertyName(name);
 					((IValueWriter)writer).WriteValue(value);
 				}
 			}

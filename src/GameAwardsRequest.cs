@@ -46,7 +46,7 @@ internal sealed class GameAwardsRequest : ServerRequest
 
     protected override void ParseAwards(IResponse request)
     {
-        IJsonValue objHashMap = request.GetResult();
+        IJsonValue objHashMap = request.GetBody();
 
         // A null result or one without the awards key leaves the awards null, yet the request
         // still finishes with success.

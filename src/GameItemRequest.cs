@@ -48,14 +48,6 @@ internal partial class GameItemRequest : ControllerRequest
         gameItem = value;
     }
 
-    /// <summary>
-    /// The currency the item's prices are wanted in, or null when none was set.
-    /// </summary>
-    public string GetLocalCurrency()
-    {
-        return localCurrency;
-    }
-
     protected void SetLocalCurrency(string value)
     {
         localCurrency = value;

@@ -110,13 +110,6 @@ internal sealed partial class GameItemsRequest : ControllerRequest
         return this.GetConnection().GetSession().GetGame();
     }
 
-    /// <summary>
-    /// The currency the items' prices are wanted in.
-    /// </summary>
-    public string GetLocalCurrency()
-    {
-        return this.localCurrency;
-    }
     private void SetLocalCurrency(string localCurrency)
     {
         this.localCurrency = localCurrency;

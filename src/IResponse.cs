@@ -83,21 +83,6 @@ internal class IResponse
 		return GetBody();
 	}
 
-	public IJsonValue GetData()
-	{
-		return GetBody();
-	}
-
-	public IJsonValue GetResult()
-	{
-		return GetBody();
-	}
-
-	public IJsonValue GetStrings()
-	{
-		return GetBody();
-	}
-
 	public IJsonValue GetHeaders()
 	{
 		return Has(json, "headers") ? json["headers"] : null;

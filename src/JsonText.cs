@@ -467,7 +467,6 @@ internal static class JsonText
             throw ParseError(input, ParseResult.EOF);
         }
         char current = input.Current();
-        StringBuilder builder = new StringBuilder();
         switch (current)
         {
             case '{':
@@ -477,15 +476,15 @@ internal static class JsonText
             case '"':
                 return new StringNode(ParseString(input), false);
         }
+        StringBuilder builder = new StringBuilder();
+        builder.Append(current);
         if (current == '-' || Char.IsDigit(current))
         {
-            builder.Append(current);
             ReadNumber(input, builder);
             return CreateNumber(input, builder.ToString());
         }
         if (Char.IsLetter(current))
         {
-            builder.Append(current);
             ReadLetters(input, builder);
             switch (builder.ToString())
             {

@@ -19,18 +19,18 @@ internal class NumericValue : NumericValueBase, IWritable
 	{
 		this._value = value;
 	}
-	protected override IMutableJsonValue CreateWriter()
+	protected override IMutableJsonValue CreateMutable()
 	{
 		return new MutableNumericValue(this._value);
 	}
-	protected override IJsonValue Clone()
+	protected override IJsonValue CreateImmutable()
 	{
 		return new NumericValue(this._value);
 	}
 	/// <summary>
 	/// Invariant culture keeps "." as the decimal mark, e.g. "3.5".
 	/// </summary>
-	protected override string ToText()
+	protected override string GetString()
 	{
 		return this._value.ToString(CultureInfo.InvariantCulture);
 	}
@@ -38,38 +38,38 @@ internal class NumericValue : NumericValueBase, IWritable
 	/// Truncates, e.g. -2.7 gives -2. In unchecked code the result is unspecified when the value is
 	/// outside the target range.
 	/// </summary>
-	protected override int ToInt32()
+	protected override int GetInt32()
 	{
 		return (int)this._value;
 	}
-	protected override uint ToUInt32()
+	protected override uint GetUInt32()
 	{
 		return (uint)this._value;
 	}
-	protected override long ToInt64()
+	protected override long GetInt64()
 	{
 		return (long)this._value;
 	}
-	protected override ulong ToUInt64()
+	protected override ulong GetUInt64()
 	{
 		return (ulong)this._value;
 	}
-	protected override float ToSingle()
+	protected override float GetSingle()
 	{
 		return (float)this._value;
 	}
-	protected override double ToDouble()
+	protected override double GetDouble()
 	{
 		return this._value;
 	}
 	/// <summary>
 	/// Values within 0.1 of zero read as false, e.g. 0.05 is false and -0.5 is true.
 	/// </summary>
-	protected override bool ToBoolean()
+	protected override bool GetBoolean()
 	{
 		return Math.Abs(this._value) > 0.1;
 	}
-	protected override object ToObject()
+	protected override object toSupported()
 	{
 		return this._value;
 	}

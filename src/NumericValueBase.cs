@@ -1,10 +1,8 @@
 using System;
 
 /// <summary>
-/// Base of the number-like JSON values (BooleanNode, NumericValue). A subclass supplies the value
-/// through either of two equivalent sets of overrides: CreateMutable/CreateImmutable/GetString/
-/// GetInt32/.../toSupported, or CreateWriter/Clone/ToText/ToInt32/.../ToObject. Each member of one
-/// set defaults to its twin in the other set, so a subclass must override one complete set.
+/// Base of the number-like JSON values (BooleanNode, NumericValue): a subclass supplies the value
+/// through CreateMutable/CreateImmutable/GetString/GetInt32/.../toSupported.
 /// </summary>
 internal abstract class NumericValueBase : JsonValueBase
 {
@@ -12,115 +10,17 @@ internal abstract class NumericValueBase : JsonValueBase
 	{
 	}
 
-	protected virtual IMutableJsonValue CreateMutable()
-	{
-		return CreateWriter();
-	}
-
-	protected virtual IMutableJsonValue CreateWriter()
-	{
-		return CreateMutable();
-	}
-
-	protected virtual IJsonValue CreateImmutable()
-	{
-		return Clone();
-	}
-
-	protected virtual IJsonValue Clone()
-	{
-		return CreateImmutable();
-	}
-
-	protected virtual string GetString()
-	{
-		return ToText();
-	}
-
-	protected virtual string ToText()
-	{
-		return GetString();
-	}
-
-	protected virtual int GetInt32()
-	{
-		return ToInt32();
-	}
-
-	protected virtual int ToInt32()
-	{
-		return GetInt32();
-	}
-
-	protected virtual uint GetUInt32()
-	{
-		return ToUInt32();
-	}
-
-	protected virtual uint ToUInt32()
-	{
-		return GetUInt32();
-	}
-
-	protected virtual long GetInt64()
-	{
-		return ToInt64();
-	}
-
-	protected virtual long ToInt64()
-	{
-		return GetInt64();
-	}
-
-	protected virtual ulong GetUInt64()
-	{
-		return ToUInt64();
-	}
-
-	protected virtual ulong ToUInt64()
-	{
-		return GetUInt64();
-	}
-
-	protected virtual float GetSingle()
-	{
-		return ToSingle();
-	}
-
-	protected virtual float ToSingle()
-	{
-		return GetSingle();
-	}
-
-	protected virtual double GetDouble()
-	{
-		return ToDouble();
-	}
-
-	protected virtual double ToDouble()
-	{
-		return GetDouble();
-	}
-
-	protected virtual bool GetBoolean()
-	{
-		return ToBoolean();
-	}
-
-	protected virtual bool ToBoolean()
-	{
-		return GetBoolean();
-	}
-
-	protected virtual object toSupported()
-	{
-		return ToObject();
-	}
-
-	protected virtual object ToObject()
-	{
-		return toSupported();
-	}
+	protected abstract IMutableJsonValue CreateMutable();
+	protected abstract IJsonValue CreateImmutable();
+	protected abstract string GetString();
+	protected abstract int GetInt32();
+	protected abstract uint GetUInt32();
+	protected abstract long GetInt64();
+	protected abstract ulong GetUInt64();
+	protected abstract float GetSingle();
+	protected abstract double GetDouble();
+	protected abstract bool GetBoolean();
+	protected abstract object toSupported();
 
 	public override string StringValue
 	{

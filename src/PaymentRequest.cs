@@ -89,7 +89,7 @@ abstract class PaymentRequest : RequestBase
 	protected override void HandleResponse(IResponse response)
 	{
 		RequestState state = RequestState.FinishedWithSuccess;
-		SetPaymentResult(new IUserSession(GetPaymentInfo(), response.GetData()[StringTable.Get(-1558467185)]));
+		SetPaymentResult(new IUserSession(GetPaymentInfo(), response.GetBody()[StringTable.Get(-1558467185)]));
 		if (GetCallback() != null)
 		{
 			PaymentEventArgs args = new PaymentEventArgs(this, GetPaymentResult());
@@ -114,7 +114,7 @@ abstract class PaymentRequest : RequestBase
 	/// </summary>
 	protected override RequestStepResult HandleResponseWithError(IResponse response, ref ServerError error)
 	{
-		SetPaymentResult(new IUserSession(GetPaymentInfo(), response.GetData()[StringTable.Get(-1558467185)]));
+		SetPaymentResult(new IUserSession(GetPaymentInfo(), response.GetBody()[StringTable.Get(-1558467185)]));
 		return base.HandleResponseWithError(response, ref error);
 	}
 }

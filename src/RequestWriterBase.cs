@@ -9,9 +9,6 @@ using Pridavex.GarneMex.API.Model;
 internal abstract class RequestWriterBase : RequestBase
 {
 	private readonly Game mGame;
-	private readonly User mUser;
-	private Device mBodyDevice;
-	private string mMethod;
 	private User mUpdatedUser;
 
 	protected RequestWriterBase(Game game, User user, IGameConnection connection) : base(user, connection)
@@ -22,7 +19,6 @@ internal abstract class RequestWriterBase : RequestBase
 			throw new ArgumentNullException("user");
 
 		mGame = game;
-		mUser = user;
 	}
 
 	protected Game Game
@@ -32,7 +28,7 @@ internal abstract class RequestWriterBase : RequestBase
 
 	protected User User
 	{
-		get { return mUser; }
+		get { return GetUser(); }
 	}
 
 	/// <summary>
@@ -40,12 +36,8 @@ internal abstract class RequestWriterBase : RequestBase
 	/// </summary>
 	protected string Method
 	{
-		get { return mMethod; }
-		set
-		{
-			mMethod = value;
-			SetHttpMethod(value);
-		}
+		get { return GetName(); }
+		set { SetHttpMethod(value); }
 	}
 
 	/// <summary>
@@ -53,8 +45,8 @@ internal abstract class RequestWriterBase : RequestBase
 	/// </summary>
 	protected Device BodyDevice
 	{
-		get { return mBodyDevice; }
-		set { mBodyDevice = value; }
+		get { return GetDevice(); }
+		set { SetDevice(value); }
 	}
 
 	public Game GetGame()
@@ -72,7 +64,7 @@ internal abstract class RequestWriterBase : RequestBase
 
 	protected override void Prepare()
 	{
-		SetPath(StringTable.Get(-1558461868) + mGame.ID + StringTable.Get(-1558461815) + mUser.ID);
+		SetPath(StringTable.Get(-1558461868) + mGame.ID + StringTable.Get(-1558461815) + User.ID);
 	}
 
 	protected override void HandleResponse(IResponse response)
@@ -80,7 +72,7 @@ internal abstract class RequestWriterBase : RequestBase
 		IJsonValue body = response.GetBody();
 		if (body != null && body.Contains(StringTable.Get(-1558470902)))
 		{
-			mUpdatedUser = new User(body[StringTable.Get(-1558470902)], mUser.OwnsCurrentSession);
+			mUpdatedUser = new User(body[StringTable.Get(-1558470902)], User.OwnsCurrentSession);
 		}
 		SetState(RequestState.FinishedWithSuccess);
 	}

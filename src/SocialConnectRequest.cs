@@ -80,7 +80,7 @@ internal sealed class SocialConnectRequest : RequestWriterBase
                 writer.WriteProperty("game_id", Game.ID);
                 using(IObjectWriter network = login.WriteObject(GetConnection().GetSession().GetSocialNetworkIdentifier(Network())))
                 {
-                    // Empty values use the name-only WriteMember overload instead of being
+                    // Empty values use the name-only WriteProperty overload instead of being
                     // skipped.
                     if(String.IsNullOrEmpty(Token()))
                     {

@@ -109,7 +109,8 @@ internal abstract class TaskQueueBase : IObservableSource
    }
 
    /// <summary>
-   /// Cancels every queued task with item (the error they end with).
+   /// Cancels every queued task with item (the error they end with). A subtask whose parent is
+   /// queued too is left to the parent, which cancels its subtasks with the same item.
    /// </summary>
    public void Unsubscribe(object item)
    {
@@ -120,7 +121,10 @@ internal abstract class TaskQueueBase : IObservableSource
       }
       foreach (ICollectionNode task in queued)
       {
-         task.Remove(item);
+         if (Array.IndexOf(queued, task.Parent) < 0)
+         {
+            task.Remove(item);
+         }
       }
    }
 }

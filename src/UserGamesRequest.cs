@@ -101,7 +101,7 @@ internal sealed class UserGamesRequest : ControllerRequest
     protected override IList ParseGames(IResponse response)
     {
         List<Game> objList = new List<Game>();
-        IJsonValue objHashMap = response.GetResult();
+        IJsonValue objHashMap = response.GetBody();
 
         // A null result gives an empty list. A result with a "game" key is one game. Anything else
         // is read as an array, and each item must wrap a "game" entry.
@@ -113,7 +113,7 @@ internal sealed class UserGamesRequest : ControllerRequest
             }
             else
             {
-                foreach (IJsonValue objItem in response.GetResult().ArrayItems)
+                foreach (IJsonValue objItem in response.GetBody().ArrayItems)
                 {
                     objList.Add(new Game(objItem["game"]));
                 }

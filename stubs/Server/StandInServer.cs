@@ -218,12 +218,11 @@ namespace Pridavex.StandIn
 					RequestBytes = buffer.ToArray();
 				}
 				Mac = context.Request.Headers[MacHeader];
-				Body = RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 			}
 
 			public byte[] RequestBytes { get; }
 			public string Mac { get; }
-			public JsonNode Body { get; }
+			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 
 			public void Reply(JsonObject body, JsonObject envelope = null)
 			{

@@ -131,11 +131,11 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         internal override void LoadFrom(IJsonValue data)
         {
-            Title = data.GetStringOrDefault("title");
-            Description = data.GetStringOrDefault("description");
-            ImageURL = data.GetStringOrDefault("image_url");
-            ImageMimeType = data.GetStringOrDefault("image_mime_type");
-            LinkURL = data.GetStringOrDefault("link_url");
+            Title = data["title"].StringValue;
+            Description = data["description"].StringValue;
+            ImageURL = data["image_url"].StringValue;
+            ImageMimeType = data["image_mime_type"].StringValue;
+            LinkURL = data["link_url"].StringValue;
             Date = data.Contains("date") ? data["date"].DateTimeValue : DateTime.MinValue;
             IsSticky = data.Contains("is_sticky") && data["is_sticky"].BooleanValue;
             IsRead = data.Contains("is_read") && data["is_read"].BooleanValue;
