@@ -75,7 +75,7 @@ internal sealed class ClientSettings : IHttpSettings
 		return new HttpRequestClient(ResolveUrl(url), encoding, contentType, game);
 	}
 
-	private string ResolveUrl(string url)
+	internal string ResolveUrl(string url)
 	{
 		if (string.IsNullOrEmpty(url))
 		{

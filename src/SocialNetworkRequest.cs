@@ -106,11 +106,6 @@ internal sealed class SocialNetworkRequest : NetworkRequest
 	/// </summary>
 	private static string ResolveUrl(string url)
 	{
-		Uri absolute;
-		if (Uri.TryCreate(url, UriKind.Absolute, out absolute) && (absolute.Scheme == Uri.UriSchemeHttp || absolute.Scheme == Uri.UriSchemeHttps))
-		{
-			return url;
-		}
-		return DateFormatter.CreateMainEndpoint().GetBaseUrl() + url.TrimStart('/');
+		return new ClientSettings().ResolveUrl(url);
 	}
 }
