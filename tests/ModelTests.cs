@@ -53,14 +53,14 @@ public class ModelTests
 	public void ScoreFormattedFromFormatterContent()
 	{
 		string content = string.Join("\n",
-			"-1558469800=%r%R on %l (%m)",
-			"-1558470565= pts",
-			"-1558470621=%m:%0s.%0q",
-			"-1558469673=%t",
-			"-1558469708=%l / %m",
+			"_-1558469800=%r%R on %l (%m)",
+			"_-1558470565= pts",
+			"_-1558470621=%m:%0s.%0q",
+			"_-1558469673=%t",
+			"_-1558469708=%l / %m",
 			"0=Easy",
 			"1=Hard",
-			"-15584704680=Arcade");
+			"_-15584704680=Arcade");
 		ConfigurationBuilder builder = new ConfigurationBuilder()
 			.SetGame("game", new Version(1, 0), "game1", "secret", "USD", 2)
 			.SetScoreFormatterContent(content);

@@ -1,7 +1,7 @@
 // Stand-in for the game-services server that the library talks to: an HttpListener on 127.0.0.1 that
 // keeps its state in memory and answers the library's requests from what clients sent before. What a
 // game's operator would set up (games with their secrets) comes from the data file. Keys and path
-// pieces that the library hides are the StringTable tokens (each id's own number), as on the client.
+// pieces that the library hides are the StringTable tokens (made by Token from each id), as on the client.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,15 +16,21 @@ namespace Pridavex.StandIn
 {
 	public sealed class StandInServer : IDisposable
 	{
-		private const string GamePath = "-1558461868";
-		private const string TypeKey = "-1558472077";
-		private const string IdKey = "-1558472257";
-		private const string ReplyPrefix = "-1558472327";
-		private const string DeviceKey = "-1558467606";
-		private const string UserKey = "-1558470902";
-		private const string LoginKey = "-1558469236";
-		private const string StatusKey = "-1558469630";
+		private static readonly string GamePath = Token(-1558461868);
+		private static readonly string TypeKey = Token(-1558472077);
+		private static readonly string IdKey = Token(-1558472257);
+		private static readonly string ReplyPrefix = Token(-1558472327);
+		private static readonly string DeviceKey = Token(-1558467606);
+		private static readonly string UserKey = Token(-1558470902);
+		private static readonly string LoginKey = Token(-1558469236);
+		private static readonly string StatusKey = Token(-1558469630);
 		private const string MacHeader = "X-Mac";
+
+		/// <summary>The token of a hidden-string id, by the library's rule: an underscore and the id's number.</summary>
+		public static string Token(int id)
+		{
+			return "_" + id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		}
 
 		private readonly HttpListener listener = new HttpListener();
 		private readonly Dictionary<string, JsonObject> games = new Dictionary<string, JsonObject>();
