@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 
 namespace Pridavex.StandIn
 {
-	public sealed class StandInServer : IDisposable
+	public sealed partial class StandInServer : IDisposable
 	{
 		private static readonly string GamePath = Token(-1558461868);
 		private static readonly string TypeKey = Token(-1558472077);
@@ -37,18 +37,41 @@ namespace Pridavex.StandIn
 		private readonly Dictionary<string, JsonObject> devices = new Dictionary<string, JsonObject>();
 		private readonly Dictionary<string, JsonObject> users = new Dictionary<string, JsonObject>();
 		private readonly object state = new object();
+		private readonly JsonObject data;
+		private readonly List<Func<Exchange, string, string, bool>> routes = new List<Func<Exchange, string, string, bool>>();
 		private int counter;
 
 		public StandInServer(int port, string dataFile)
 		{
 			BaseUrl = "http://127.0.0.1:" + port + "/";
 			listener.Prefixes.Add(BaseUrl);
-			JsonObject data = JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
+			data = JsonNode.Parse(File.ReadAllText(dataFile)).AsObject();
 			foreach (JsonNode game in data["games"].AsArray())
 			{
 				games[(string)game["id"]] = game.AsObject();
 			}
+			AddScoreRoutes();
+			AddUserRoutes();
+			AddGameRoutes();
+			AddPaymentRoutes();
+			AddChallengeRoutes();
+			AddMessageRoutes();
+			AddSocialRoutes();
+			AddClientRoutes();
+			AddAchievementRoutes();
 		}
+
+		// Each job's routes live in a file of their own (StandInServer.<Job>.cs), which adds a route to
+		// routes: it answers the request and returns true, or returns false when the path is not its own.
+		partial void AddScoreRoutes();
+		partial void AddUserRoutes();
+		partial void AddGameRoutes();
+		partial void AddPaymentRoutes();
+		partial void AddChallengeRoutes();
+		partial void AddMessageRoutes();
+		partial void AddSocialRoutes();
+		partial void AddClientRoutes();
+		partial void AddAchievementRoutes();
 
 		public string BaseUrl { get; }
 
@@ -133,7 +156,7 @@ namespace Pridavex.StandIn
 			{
 				Authenticate(x, gameId);
 			}
-			else
+			else if (!routes.Any(route => route(x, gameId, rest)))
 			{
 				x.Error(HttpStatusCode.NotFound, 0, "no such resource");
 			}
@@ -228,6 +251,8 @@ namespace Pridavex.StandIn
 
 			public byte[] RequestBytes { get; }
 			public string Mac { get; }
+			public string Method => context.Request.HttpMethod;
+			public string Header(string name) => context.Request.Headers[name];
 			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 
 			public void Reply(JsonObject body, JsonObject envelope = null)
