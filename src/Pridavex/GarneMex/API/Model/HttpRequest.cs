@@ -101,7 +101,7 @@ namespace Pridavex.GarneMex.API.Model
         public void Get()
         {
             // Only (HTTP)GET requests are allowed for media content.
-            _request.Download("GET", _format);
+            _request.Download(StringTable.Get(-1558476183), _format);
         }
 
         /// <summary>
