@@ -82,11 +82,17 @@ internal sealed class ChallengeAcceptAction : RequestBase
 	/// </summary>
 	protected override void HandleResponse(IResponse response)
 	{
-		IJsonValue body = response.GetBody();
-		if (body != null && body.Contains(StringTable.Get(-1558465903)))
-		{
-			SetChallenge(new Challenge(body[StringTable.Get(-1558465903)], mGame, null));
-		}
+		SetChallenge(ReadChallenge(response, mGame, GetUser(), GetChallenge()));
 		SetState(RequestState.FinishedWithSuccess);
+	}
+
+	/// <summary>
+	/// The reply's challenge, with the session's user in its own place, or the one sent when the
+	/// reply carries none.
+	/// </summary>
+	internal static Challenge ReadChallenge(IResponse response, Game game, User user, Challenge sent)
+	{
+		IJsonValue body = response.GetBody();
+		return body != null && body.Contains(StringTable.Get(-1558465903)) ? new Challenge(body[StringTable.Get(-1558465903)], game, user) : sent;
 	}
 }

@@ -17,6 +17,8 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 
 	private Score submittingScore;
 
+	private Challenge submittingChallenge;
+
 	public ScoreController(PridavexClient client) : base(client)
 	{
 	}
@@ -82,10 +84,20 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 			throw new ArgumentNullException("score");
 		}
 
-		ScoreSubmitRequest request = new ScoreSubmitRequest(this.Client.Game, this.Session.Device, score, this.Client.GameConnection);
-		request.SetPendingSubmit(true);
 		this.submittingScore = score;
 		this.Client.ScoreSubmitQueue.Enqueue(score);
+		// The session's challenge takes the score of a side that has not played it yet; an Opened
+		// challenge waits for the other side.
+		Challenge challenge = this.Session.Challenge;
+		this.submittingChallenge = challenge != null && challenge.State != ChallengeState.Opened ? challenge.CreateResponse(score.User, score) : null;
+		if (this.submittingChallenge != null)
+		{
+			this.StartRequest(new ChallengeScoreRequest(this.Client.Game, this.Session.User, this.Session.Device, this.submittingChallenge, this.Client.GameConnection));
+			return;
+		}
+
+		ScoreSubmitRequest request = new ScoreSubmitRequest(this.Client.Game, this.Session.Device, score, this.Client.GameConnection);
+		request.SetPendingSubmit(true);
 		this.StartRequest(request);
 	}
 
@@ -96,6 +108,16 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 		if (submitted != null)
 		{
 			this.Client.ScoreSubmitQueue.Remove(submitted);
+		}
+
+		ChallengeScoreRequest challengeRequest = request as ChallengeScoreRequest;
+		if (challengeRequest != null)
+		{
+			this.Session.SetChallenge(challengeRequest.GetChallenge(), true);
+			this.score = submitted;
+			this.previousScore = null;
+			this.RaiseEvent(this.scoreSubmitted);
+			return;
 		}
 
 		ScoreSubmitRequest submitRequest = request as ScoreSubmitRequest;
@@ -111,7 +133,15 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 		// A cancelled submission is dropped; any other failure keeps the score for a later retry.
 		if (submitted != null && (error == null || error.Status != StatusCode.RequestCancelled))
 		{
-			this.Client.ScoreList.AddScore(submitted);
+			// A challenge already on the server keeps its own side's score.
+			if (this.submittingChallenge != null && this.submittingChallenge.HasId())
+			{
+				this.Client.ScoreList.AddChallengeScore(this.submittingChallenge);
+			}
+			else
+			{
+				this.Client.ScoreList.AddScore(submitted);
+			}
 		}
 		this.score = null;
 		this.previousScore = null;
