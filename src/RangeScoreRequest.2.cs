@@ -12,7 +12,7 @@ internal sealed partial class RangeScoreRequest : ControllerRequest
         List<Score> scores = new List<Score>();
 
         Log.WriteInfo(StringTable.Get(-1558448040));
-        if (response.GetBody() != null && response.GetBody().IsEnumerable)
+        if (response.GetBody() != null && response.GetBody().Contains(StringTable.Get(-1558447952)))
         {
             // Ranks are pre-incremented, so the first item gets location + 1. When the given
             // score's rank equals the location, rank steps back one so that the first item is

@@ -255,7 +255,7 @@ namespace Pridavex.StandIn
 			public string Header(string name) => context.Request.Headers[name];
 			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 
-			public void Reply(JsonObject body, JsonObject envelope = null)
+			public void Reply(JsonNode body, JsonObject envelope = null)
 			{
 				envelope = envelope ?? new JsonObject();
 				envelope["body"] = body;

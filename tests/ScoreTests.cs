@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Pridavex.GarneMex.API;
+using Pridavex.GarneMex.API.Model;
+using Pridavex.StandIn;
+using Xunit;
+using Range = Pridavex.GarneMex.API.Model.Range;
+
+/// <summary>
+/// The score jobs against the stand-in: submit (previous score, failed scores), leaderboard pages,
+/// ranks and the configured score formatter.
+/// </summary>
+public class ScoreTests
+{
+	/// <summary>Starts a job and waits for its success event (hooked by subscribe) or its failure.</summary>
+	private static void Run(IRequestController controller, Action<Action> subscribe, Action start)
+	{
+		ManualResetEventSlim done = new ManualResetEventSlim();
+		subscribe(done.Set);
+		controller.RequestFailed += (sender, e) => done.Set();
+		start();
+		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the job did not end");
+	}
+
+	/// <summary>A client of its own user: a fresh storage folder, authenticated through the licence.</summary>
+	private static PridavexClient NewUser(StandIn standIn, string name)
+	{
+		Environment.SetEnvironmentVariable("PRIDAVEX_STORAGE_PATH", Path.Combine(standIn.Storage, name));
+		PridavexClient client = StandIn.Client();
+		StandIn.Authenticate(client, true);
+		return client;
+	}
+
+	private static IScoreController Submit(PridavexClient client, double result, int mode = 0)
+	{
+		IScoreController controller = client.CreateScoreController();
+		Score score = controller.CreateScore(result, 0, mode, 1);
+		Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(score));
+		return controller;
+	}
+
+	/// <summary>Two users' three scores; returns the two user ids.</summary>
+	private static string[] SubmitThree(StandIn standIn)
+	{
+		using (PridavexClient first = NewUser(standIn, "first"))
+		using (PridavexClient second = NewUser(standIn, "second"))
+		{
+			Submit(first, 100);
+			Submit(second, 200);
+			Submit(first, 300);
+			return new[] { first.Session.User.ID, second.Session.User.ID };
+		}
+	}
+
+	private static IScoresController Load(PridavexClient client, int mode, Range range)
+	{
+		IScoresController controller = client.CreateScoresController();
+		ScoreSearchList global = client.CreateScoreSearchListProvider().GlobalSearchList;
+		Run(controller, set => controller.ScoresLoaded += (sender, e) => set(), () => controller.LoadScores(global, mode, range));
+		return controller;
+	}
+
+	private static IRankingController Rank(PridavexClient client, User user, int mode)
+	{
+		IRankingController controller = client.CreateRankingController();
+		ScoreSearchList global = client.CreateScoreSearchListProvider().GlobalSearchList;
+		Run(controller, set => controller.RankingLoaded += (sender, e) => set(), () => controller.LoadRanking(user, global, mode));
+		return controller;
+	}
+
+	[Fact]
+	public void SubmitReturnsThePreviousScoreOfUserAndMode()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = NewUser(standIn, "player"))
+		{
+			Assert.Equal(120, Submit(client, 120).PreviousScore.Result);
+			IScoreController second = Submit(client, 90);
+			Assert.Null(second.Error);
+			Assert.Equal(90, second.Score.Result);
+			Assert.Equal(120, second.PreviousScore.Result);
+			Assert.Empty(client.FailedScores);
+		}
+	}
+
+	[Fact]
+	public void LeaderboardPageListsScoresInOrder()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			string[] ids = SubmitThree(standIn);
+			using (PridavexClient client = NewUser(standIn, "viewer"))
+			{
+				IScoresController scores = Load(client, 0, new Range(0, 10));
+				Assert.Null(scores.Error);
+				Assert.Equal(new double[] { 300, 200, 100 }, scores.Scores.Select(s => s.Result));
+				Assert.Equal(new ulong[] { 1, 2, 3 }, scores.Scores.Select(s => s.Rank));
+				Assert.Equal(new[] { ids[0], ids[1], ids[0] }, scores.Scores.Select(s => s.User.ID));
+				Assert.False(scores.HasNextRange);
+			}
+		}
+	}
+
+	[Fact]
+	public void RankOfEachUserFollowsTheOrderOutOfAll()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			SubmitThree(standIn);
+			using (PridavexClient second = NewUser(standIn, "second"))
+			{
+				IRankingController ranking = Rank(second, second.Session.User, 0);
+				Assert.Equal(2ul, ranking.Rank);
+				Assert.Equal(3ul, ranking.Offset);
+				Assert.Equal(200, ranking.Score.Result);
+			}
+			using (PridavexClient first = NewUser(standIn, "first"))
+			{
+				Assert.Equal(1ul, Rank(first, first.Session.User, 0).Rank);
+				IRankingController byScore = first.CreateRankingController();
+				Score score = first.CreateScoreController().CreateScore(250, 0, 0, 1);
+				ScoreSearchList global = first.CreateScoreSearchListProvider().GlobalSearchList;
+				Run(byScore, set => byScore.RankingLoaded += (sender, e) => set(), () => byScore.LoadRanking(score, global));
+				Assert.Equal(2ul, byScore.Rank);
+			}
+		}
+	}
+
+	[Fact]
+	public void ScorePrintsThroughConfiguredFormatter()
+	{
+		ConfigurationBuilder builder = new ConfigurationBuilder(null, new Version(1, 0), StandIn.GameId, StandIn.Secret, "USD");
+		builder.SetGame(null, new Version(1, 0), StandIn.GameId, StandIn.Secret, "USD", 2);
+		builder.SetScoreFormatterContent(StandInServer.Token(-1558469800) + "=%r points in %m\n" + StandInServer.Token(-1558470468) + "1=Hard\n3=Castle\n");
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = new PridavexClient(builder))
+		{
+			Score score = client.CreateScoreController().CreateScore(42, 0, 1, 3);
+			Assert.Equal("42 points in Hard", client.Game.ScoreFormatter.Format(score));
+			Assert.Equal("Hard", client.Game.ScoreFormatter.GetMode(1));
+			Assert.Equal("Castle", client.Game.ScoreFormatter.GetLevel(3));
+		}
+	}
+
+	[Fact]
+	public void PagingPastTheEdgesEndsInRangeStatus()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			SubmitThree(standIn);
+			using (PridavexClient client = NewUser(standIn, "viewer"))
+			{
+				IScoresController scores = Load(client, 0, new Range(0, 2));
+				Assert.True(scores.HasNextRange);
+				Assert.Equal(new double[] { 300, 200 }, scores.Scores.Select(s => s.Result));
+				Run(scores, set => { }, scores.LoadPreviousRange);
+				Assert.Equal(StatusCode.NoPreviousRange, scores.Error.Status);
+
+				Run(scores, set => scores.ScoresLoaded += (sender, e) => set(), scores.LoadNextRange);
+				Assert.Equal(new double[] { 100 }, scores.Scores.Select(s => s.Result));
+				Assert.Equal(new ulong[] { 3 }, scores.Scores.Select(s => s.Rank));
+				Assert.False(scores.HasNextRange);
+				Run(scores, set => { }, scores.LoadNextRange);
+				Assert.Equal(StatusCode.NoNextRange, scores.Error.Status);
+			}
+		}
+	}
+
+	[Fact]
+	public void ModesAreKeptApartAndAUserWithoutScoreHasNoRank()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			SubmitThree(standIn);
+			using (PridavexClient client = NewUser(standIn, "other"))
+			{
+				Submit(client, 50, 1);
+				Assert.Equal(new double[] { 50 }, Load(client, 1, new Range(0, 10)).Scores.Select(s => s.Result));
+				IRankingController none = Rank(client, client.Session.User, 0);
+				Assert.Equal(0ul, none.Rank);
+				Assert.Equal(3ul, none.Offset);
+				Assert.Null(none.Score);
+				Assert.Equal(1ul, Rank(client, client.Session.User, 1).Rank);
+			}
+		}
+	}
+}
