@@ -50,7 +50,7 @@ internal sealed class ScoreList : Entity, IPersistentState
     
     internal override void SaveTo(IJsonWriter writer)
     {
-        using(writer.WriteObject())
+        using(writer.BeginArray())
         {
             foreach(Score score in _lastUserResults)
             {

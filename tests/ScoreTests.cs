@@ -35,8 +35,12 @@ public class ScoreTests
 
 	private static IScoreController Submit(PridavexClient client, double result, int mode = 0)
 	{
+		return Submit(client, client.CreateScoreController().CreateScore(result, 0, mode, 1));
+	}
+
+	private static IScoreController Submit(PridavexClient client, Score score)
+	{
 		IScoreController controller = client.CreateScoreController();
-		Score score = controller.CreateScore(result, 0, mode, 1);
 		Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(score));
 		return controller;
 	}
@@ -124,6 +128,12 @@ public class ScoreTests
 				ScoreSearchList global = first.CreateScoreSearchListProvider().GlobalSearchList;
 				Run(byScore, set => byScore.RankingLoaded += (sender, e) => set(), () => byScore.LoadRanking(score, global));
 				Assert.Equal(2ul, byScore.Rank);
+				Assert.Equal(2ul, byScore.Score.Rank);
+
+				IScoresController around = first.CreateScoresController();
+				Run(around, set => around.ScoresLoaded += (sender, e) => set(), () => around.LoadScores(global, byScore.Score, new Range(0, 10)));
+				Assert.Equal(new double[] { 300, 250, 200, 100 }, around.Scores.Select(s => s.Result));
+				Assert.Equal(new ulong[] { 1, 2, 3, 4 }, around.Scores.Select(s => s.Rank));
 			}
 		}
 	}
@@ -164,6 +174,38 @@ public class ScoreTests
 				Assert.False(scores.HasNextRange);
 				Run(scores, set => { }, scores.LoadNextRange);
 				Assert.Equal(StatusCode.NoNextRange, scores.Error.Status);
+			}
+		}
+	}
+
+	[Fact]
+	public void ScoreFailedWhileServerDownIsKeptAcrossStartsAndSentLater()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			NewUser(standIn, "player").Dispose();
+			Environment.SetEnvironmentVariable("PRIDAVEX_SERVER_URL", "http://127.0.0.1:" + StandIn.FreePort() + "/");
+			using (PridavexClient offline = StandIn.Client())
+			{
+				IScoreController controller = offline.CreateScoreController();
+				Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(controller.CreateScore(77, 5, 0, 2)));
+				Assert.Equal(StatusCode.InvalidServerConnection, controller.Error.Status);
+				Assert.Equal(new double[] { 77 }, offline.FailedScores.Select(s => s.Result));
+			}
+			Environment.SetEnvironmentVariable("PRIDAVEX_SERVER_URL", standIn.Server.BaseUrl);
+			using (PridavexClient client = StandIn.Client())
+			{
+				Score[] failed = client.FailedScores;
+				Assert.Equal(new double[] { 77 }, failed.Select(s => s.Result));
+				Assert.Equal(new double[] { 5 }, failed.Select(s => s.MinorResult));
+				client.ClearFailedScores();
+				Assert.Empty(client.FailedScores);
+				foreach (Score score in failed)
+				{
+					Assert.Null(Submit(client, score).Error);
+				}
+				Assert.Empty(client.FailedScores);
+				Assert.Equal(new double[] { 77 }, Load(client, 0, Range.Zero).Scores.Select(s => s.Result));
 			}
 		}
 	}

@@ -149,7 +149,8 @@ namespace Pridavex.StandIn
 
 		/// <summary>
 		/// The rank of the sent score, or of the user's best score in the mode (0 when he has none), in
-		/// the mode's list, with the number of scores in it under the key the request reads second.
+		/// the mode's list, with the ranked score and the number of scores in the list (under the key
+		/// the request reads second).
 		/// </summary>
 		private void ReplyRanking(Exchange x, string gameId, JsonObject sent)
 		{
@@ -163,6 +164,7 @@ namespace Pridavex.StandIn
 				double result = (double?)sentScore["result"] ?? 0;
 				double minorResult = (double?)sentScore["minor_result"] ?? 0;
 				ranking[RankKey] = 1 + list.Count(s => s.Result > result || (s.Result == result && s.MinorResult > minorResult));
+				ranking[ScoreKey] = sentScore.DeepClone();
 			}
 			else
 			{
