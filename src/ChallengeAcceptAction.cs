@@ -78,11 +78,12 @@ internal sealed class ChallengeAcceptAction : RequestBase
 	}
 
 	/// <summary>
-	/// The reply's challenge, when it carries one, replaces the one sent.
+	/// The reply's challenge, when it carries one, replaces the one sent; else the sent one is
+	/// answered by the session user (Accepted).
 	/// </summary>
 	protected override void HandleResponse(IResponse response)
 	{
-		SetChallenge(ReadChallenge(response, mGame, GetUser(), GetChallenge()));
+		SetChallenge(ReadChallenge(response, mGame, GetUser(), GetChallenge().CreateAnswer(GetUser(), false)));
 		SetState(RequestState.FinishedWithSuccess);
 	}
 

@@ -41,7 +41,9 @@ namespace Pridavex.GarneMex.API
 #region methods
 
 		/// <summary>
-		/// Submits the given score, which must belong to the session's user.
+		/// Submits the given score, which must belong to the session's user. While the session has
+		/// a challenge that the user's side has not played, the score goes to that challenge
+		/// (Session.Challenge follows it) and PreviousScore stays null.
 		/// </summary>
 		void Submit(Score score);
 

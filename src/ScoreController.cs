@@ -3,7 +3,8 @@ using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
-/// Creates scores of the session's user and submits them (ScoreSubmitRequest). While a
+/// Creates scores of the session's user and submits them (ScoreSubmitRequest), or to the
+/// session's challenge while the user's side has not played it (ChallengeScoreRequest). While a
 /// submission runs the score waits in the client's ScoreSubmitQueue; a score whose submission
 /// fails is added to the client's ScoreList (PridavexClient.FailedScores).
 /// </summary>
