@@ -102,9 +102,9 @@ public class ChallengeTests
 	[Fact]
 	public void StakesAndCreatingMakeTheSessionChallenge()
 	{
-		using (StandIn standIn = new StandIn())
-		using (PridavexClient client = Players(1)[0])
+		WithPlayers(1, (standIn, players) =>
 		{
+			PridavexClient client = players[0];
 			IChallengeController controller = (IChallengeController)client.GetService(typeof(IStakeProvider));
 			Assert.Equal(100.0, client.Session.Balance.Value);
 			Assert.NotEmpty(controller.Stakes);
@@ -119,15 +119,15 @@ public class ChallengeTests
 			Assert.Same(client.Session.User, challenge.Contender);
 			Assert.Null(challenge.Contestant);
 			Assert.Equal(100.0, client.Session.Balance.Value);
-		}
+		});
 	}
 
 	[Fact]
 	public void ContenderAcceptsOwnChallengeOnTheClient()
 	{
-		using (StandIn standIn = new StandIn())
-		using (PridavexClient client = Players(1)[0])
+		WithPlayers(1, (standIn, players) =>
 		{
+			PridavexClient client = players[0];
 			IChallengeController controller = client.CreateChallengeController();
 			Challenge created = controller.CreateChallenge(controller.CreateStake(10), null, 1, 1);
 			standIn.Server.Dispose();
@@ -136,7 +136,7 @@ public class ChallengeTests
 			Assert.Same(client.Session.User, client.Session.Challenge.Contender);
 			Assert.Equal(ChallengeState.Created, client.Session.Challenge.State);
 			Assert.Null(client.Session.Challenge.ID);
-		}
+		});
 	}
 
 	[Fact]
