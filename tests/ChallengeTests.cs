@@ -140,6 +140,25 @@ public class ChallengeTests
 	}
 
 	[Fact]
+	public void OpenedChallengeIsRestoredWithTheSession()
+	{
+		WithPlayers(1, (standIn, players) =>
+		{
+			Challenge opened = Open(players[0], 10, 50);
+			using (PridavexClient restarted = StandIn.Client())
+			{
+				Challenge restored = restarted.Session.Challenge;
+				Assert.Equal(opened.ID, restored.ID);
+				Assert.Equal(ChallengeState.Opened, restored.State);
+				Assert.Same(restarted.Session.User, restored.Contender);
+				Assert.Equal(50.0, restored.ContenderScore.Result);
+				Assert.Equal(10.0, restored.Stake.Value);
+				Assert.Equal(90.0, restarted.Session.Balance.Value);
+			}
+		});
+	}
+
+	[Fact]
 	public void ChallengeOpenedAcceptedAndWonMovesBothBalances()
 	{
 		WithPlayers(2, (standIn, players) =>

@@ -493,9 +493,49 @@ namespace Pridavex.GarneMex.API.Model
             }
         }
 
+        /// <summary>
+        /// The stored form is the one LoadFrom reads back (WriteDetails names the users and stored
+        /// scores by id only, as a request sends them): the id, the users and scores in full, the
+        /// winner and the prize.
+        /// </summary>
         internal override void SaveAll(IJsonWriter writer)
         {
-            SaveTo(writer);
+            using (writer.BeginObject()) {
+                if (HasId()) {
+                    writer.WriteProperty("id", ID);
+                }
+                writer.WriteProperty(StringTable.Get(-1558464634), ChallengeStateToString(State));
+                if (Mode != int.MinValue) {
+                    writer.WriteProperty(StringTable.Get(-1558464537), Mode);
+                }
+                writer.WriteProperty(StringTable.Get(-1558464534), Level);
+                writer.WriteProperty(StringTable.Get(-1558463396), GetGameId());
+                writer.WritePropertyName(StringTable.Get(-1558464722));
+                Stake.WriteTo(writer);
+                writer.WritePropertyName(StringTable.Get(-1558464802));
+                Contender.SaveAll(writer);
+                if (ContenderScore != null) {
+                    writer.WritePropertyName(StringTable.Get(-1558465502));
+                    ContenderScore.SaveTo(writer);
+                }
+                if (Contestant != null) {
+                    writer.WritePropertyName(StringTable.Get(-1558465461));
+                    Contestant.SaveAll(writer);
+                }
+                if (ContestantScore != null) {
+                    writer.WritePropertyName(StringTable.Get(-1558465426));
+                    ContestantScore.SaveTo(writer);
+                }
+                if (WinnerID != null) {
+                    using (writer.BeginObject(StringTable.Get(-1558465448))) {
+                        writer.WriteProperty(StringTable.Get(-1558472257), WinnerID);
+                    }
+                }
+                if (Prize != null) {
+                    writer.WritePropertyName(StringTable.Get(-1558465363));
+                    Prize.WriteTo(writer);
+                }
+            }
         }
 
         internal override void LoadFrom(IJsonValue jdata)
