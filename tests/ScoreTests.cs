@@ -80,7 +80,8 @@ public class ScoreTests
 		using (StandIn standIn = new StandIn())
 		using (PridavexClient client = NewUser(standIn, "player"))
 		{
-			Assert.Equal(120, Submit(client, 120).PreviousScore.Result);
+			IScoreProvider provider = (IScoreProvider)client.GetService(typeof(IScoreProvider));
+			Assert.Equal(120, Submit(client, provider.CreateScore(120, 0, 0, 1)).PreviousScore.Result);
 			IScoreController second = Submit(client, 90);
 			Assert.Null(second.Error);
 			Assert.Equal(90, second.Score.Result);

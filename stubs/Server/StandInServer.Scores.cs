@@ -203,22 +203,27 @@ namespace Pridavex.StandIn
 				}
 				found = found.Where(s => circle.Contains(s.UserId));
 			}
-			string country = (string)scopes[Token(-1558470260)]?[Token(-1558470253)];
-			if (country == Token(-1558470171))
+			if (scopes[Token(-1558470260)] is JsonObject countryScope)
 			{
-				string region = LocationOf(userId);
-				found = found.Where(s => region != null && LocationOf(s.UserId) == region);
-			}
-			else if (country != null)
-			{
-				found = found.Where(s => users.TryGetValue(s.UserId, out JsonObject user) && (string)user[NationalityKey] == country);
+				// The region scope names no country: it is the asking user's location. A nationality
+				// scope names the user's nationality; a user with none shares it with nobody.
+				string country = (string)countryScope[Token(-1558470253)];
+				bool region = country == Token(-1558470171);
+				country = region ? UserValue(userId, LocationKey, CountryKey) : country;
+				found = found.Where(s => country != null && (region ? UserValue(s.UserId, LocationKey, CountryKey) : UserValue(s.UserId, NationalityKey)) == country);
 			}
 			return Ordered(found);
 		}
 
-		private string LocationOf(string userId)
+		/// <summary>A text value of a user that this server holds, by its path of keys, or null.</summary>
+		private string UserValue(string userId, params string[] path)
 		{
-			return userId != null && users.TryGetValue(userId, out JsonObject user) ? (string)user[LocationKey]?[CountryKey] : null;
+			JsonNode value = userId != null && users.TryGetValue(userId, out JsonObject user) ? user : null;
+			foreach (string key in path)
+			{
+				value = (value as JsonObject)?[key];
+			}
+			return (string)value;
 		}
 
 		/// <summary>A score as the client reads it, with its user.</summary>
