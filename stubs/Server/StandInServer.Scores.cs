@@ -85,10 +85,10 @@ namespace Pridavex.StandIn
 			return list;
 		}
 
-		/// <summary>Best first: the higher result, then the higher minor result, then the earlier score.</summary>
+		/// <summary>Best first: the higher result, then the higher minor result, then (the sort is stable) the earlier score.</summary>
 		internal static List<SubmittedScore> Ordered(IEnumerable<SubmittedScore> list)
 		{
-			return list.OrderByDescending(s => s.Result).ThenByDescending(s => s.MinorResult).ThenBy(s => s.SubmittedAt).ToList();
+			return list.OrderByDescending(s => s.Result).ThenByDescending(s => s.MinorResult).ToList();
 		}
 
 		/// <summary>A user's best score in a game and mode, or null.</summary>
@@ -105,6 +105,19 @@ namespace Pridavex.StandIn
 				x.Error((HttpStatusCode)422, 0, "the score has no known user");
 				return;
 			}
+			SubmittedScore previous = BestScore(gameId, (int?)sent["mode"] ?? 0, userId);
+			RecordScore(gameId, userId, sent);
+			JsonObject body = new JsonObject();
+			if (previous != null)
+			{
+				body[ScoreKey] = ScoreJson(previous);
+			}
+			x.Reply(body);
+		}
+
+		/// <summary>Keeps a score as a client wrote it (Score.WriteDetails) for the user, now.</summary>
+		internal SubmittedScore RecordScore(string gameId, string userId, JsonObject sent)
+		{
 			SubmittedScore score = new SubmittedScore
 			{
 				Id = "score-" + (++counter),
@@ -116,14 +129,8 @@ namespace Pridavex.StandIn
 				Context = sent["context"]?.DeepClone(),
 				SubmittedAt = DateTime.UtcNow,
 			};
-			SubmittedScore previous = BestScore(gameId, score.Mode, userId);
 			ScoresOf(gameId, score.Mode).Add(score);
-			JsonObject body = new JsonObject();
-			if (previous != null)
-			{
-				body[ScoreKey] = ScoreJson(previous);
-			}
-			x.Reply(body);
+			return score;
 		}
 
 		/// <summary>
