@@ -45,17 +45,21 @@ public class ScoreTests
 		return controller;
 	}
 
-	/// <summary>Two users' three scores; returns the two user ids.</summary>
+	/// <summary>Two users' three scores, one client at a time (each stores in its own folder); returns the user ids.</summary>
 	private static string[] SubmitThree(StandIn standIn)
 	{
-		using (PridavexClient first = NewUser(standIn, "first"))
-		using (PridavexClient second = NewUser(standIn, "second"))
+		string[] ids = new string[3];
+		int i = 0;
+		foreach (Tuple<string, double> entry in new[] { Tuple.Create("first", 100.0), Tuple.Create("second", 200.0), Tuple.Create("first", 300.0) })
 		{
-			Submit(first, 100);
-			Submit(second, 200);
-			Submit(first, 300);
-			return new[] { first.Session.User.ID, second.Session.User.ID };
+			using (PridavexClient client = NewUser(standIn, entry.Item1))
+			{
+				Submit(client, entry.Item2);
+				ids[i++] = client.Session.User.ID;
+			}
 		}
+		Assert.Equal(ids[0], ids[2]);
+		return ids;
 	}
 
 	private static IScoresController Load(PridavexClient client, int mode, Range range)
