@@ -15,8 +15,6 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 
 	private Score previousScore;
 
-	private Score submittingScore;
-
 	public ScoreController(PridavexClient client) : base(client)
 	{
 	}
@@ -84,20 +82,34 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 
 		ScoreSubmitRequest request = new ScoreSubmitRequest(this.Client.Game, this.Session.Device, score, this.Client.GameConnection);
 		request.SetPendingSubmit(true);
-		this.submittingScore = score;
 		this.Client.ScoreSubmitQueue.Enqueue(score);
+		// Attached before the controller's own handler, so a failed score is kept before
+		// RequestFailed is raised; each submission keeps its own score however many run at once.
+		request.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnSubmitFinished));
 		this.StartRequest(request);
+	}
+
+	/// <summary>
+	/// The end of one submission: its score leaves the queue, and a score whose submission failed
+	/// is added to FailedScores; a cancelled submission is dropped.
+	/// </summary>
+	private void OnSubmitFinished(object sender, CollectionEventArgs args)
+	{
+		ScoreSubmitRequest request = args.GetRequest() as ScoreSubmitRequest;
+		if (!args.IsFinished() || request == null || !this.Client.ScoreSubmitQueue.Remove(request.GetScore()))
+		{
+			return;
+		}
+
+		PridavexError error = request.GetError();
+		if (request.GetState() != RequestState.FinishedWithSuccess && (error == null || error.Status != StatusCode.RequestCancelled))
+		{
+			this.Client.ScoreList.AddScore(request.GetScore());
+		}
 	}
 
 	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
 	{
-		Score submitted = this.submittingScore;
-		this.submittingScore = null;
-		if (submitted != null)
-		{
-			this.Client.ScoreSubmitQueue.Remove(submitted);
-		}
-
 		ScoreSubmitRequest submitRequest = request as ScoreSubmitRequest;
 		if (submitRequest != null)
 		{
@@ -108,11 +120,6 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 			return;
 		}
 
-		// A cancelled submission is dropped; any other failure keeps the score for a later retry.
-		if (submitted != null && (error == null || error.Status != StatusCode.RequestCancelled))
-		{
-			this.Client.ScoreList.AddScore(submitted);
-		}
 		this.score = null;
 		this.previousScore = null;
 	}

@@ -193,16 +193,20 @@ public class ScoreTests
 			using (PridavexClient offline = StandIn.Client())
 			{
 				IScoreController controller = offline.CreateScoreController();
-				Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(controller.CreateScore(77, 5, 0, 2)));
+				CountdownEvent failures = new CountdownEvent(2);
+				controller.RequestFailed += (sender, e) => failures.Signal();
+				controller.Submit(controller.CreateScore(77, 5, 0, 2));
+				controller.Submit(controller.CreateScore(66, 0, 0, 2));
+				Assert.True(failures.Wait(TimeSpan.FromSeconds(20)), "the submissions did not end");
 				Assert.Equal(StatusCode.InvalidServerConnection, controller.Error.Status);
-				Assert.Equal(new double[] { 77 }, offline.FailedScores.Select(s => s.Result));
+				Assert.Equal(new double[] { 77, 66 }, offline.FailedScores.Select(s => s.Result));
 			}
 			Environment.SetEnvironmentVariable("PRIDAVEX_SERVER_URL", standIn.Server.BaseUrl);
 			using (PridavexClient client = StandIn.Client())
 			{
 				Score[] failed = client.FailedScores;
-				Assert.Equal(new double[] { 77 }, failed.Select(s => s.Result));
-				Assert.Equal(new double[] { 5 }, failed.Select(s => s.MinorResult));
+				Assert.Equal(new double[] { 77, 66 }, failed.Select(s => s.Result));
+				Assert.Equal(new double[] { 5, 0 }, failed.Select(s => s.MinorResult));
 				client.ClearFailedScores();
 				Assert.Empty(client.FailedScores);
 				foreach (Score score in failed)
@@ -210,7 +214,7 @@ public class ScoreTests
 					Assert.Null(Submit(client, score).Error);
 				}
 				Assert.Empty(client.FailedScores);
-				Assert.Equal(new double[] { 77 }, Load(client, 0, Range.Zero).Scores.Select(s => s.Result));
+				Assert.Equal(new double[] { 77, 66 }, Load(client, 0, Range.Zero).Scores.Select(s => s.Result));
 			}
 		}
 	}
