@@ -9,8 +9,12 @@ internal sealed class ChallengeScoreRequest : RequestBase
 {
 	private Game mGame;
 	private Challenge mChallenge;
+	private Score mScore;
 
-	public ChallengeScoreRequest(Game game, User user, Device device, Challenge challenge, IGameConnection connection) : base(user, device, connection)
+	/// <summary>
+	/// The score's user (the session's) plays its side of the challenge (Challenge.CreateResponse).
+	/// </summary>
+	public ChallengeScoreRequest(Game game, Device device, Challenge challenge, Score score, IGameConnection connection) : base(score.User, device, connection)
 	{
 		if (game == null)
 		{
@@ -21,8 +25,17 @@ internal sealed class ChallengeScoreRequest : RequestBase
 			throw new System.ArgumentNullException("challenge");
 		}
 		mGame = game;
-		SetChallenge(challenge);
+		mScore = score;
+		SetChallenge(challenge.CreateResponse(score.User, score));
 		SetHttpMethod(StringTable.Get(-1558461590));
+	}
+
+	/// <summary>
+	/// The score played.
+	/// </summary>
+	public Score GetScore()
+	{
+		return mScore;
 	}
 
 	/// <summary>

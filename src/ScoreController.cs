@@ -16,10 +16,6 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 
 	private Score previousScore;
 
-	private Score submittingScore;
-
-	private Challenge submittingChallenge;
-
 	public ScoreController(PridavexClient client) : base(client)
 	{
 	}
@@ -85,37 +81,56 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 			throw new ArgumentNullException("score");
 		}
 
-		this.submittingScore = score;
-		this.Client.ScoreSubmitQueue.Enqueue(score);
 		// The session's challenge takes the score of a side that has not played it yet; an Opened
 		// challenge waits for the other side.
 		Challenge challenge = this.Session.Challenge;
-		this.submittingChallenge = challenge != null && challenge.State != ChallengeState.Opened ? challenge.CreateResponse(score.User, score) : null;
-		if (this.submittingChallenge != null)
+		RequestBase request = challenge != null && challenge.State != ChallengeState.Opened
+			? new ChallengeScoreRequest(this.Client.Game, this.Session.Device, challenge, score, this.Client.GameConnection)
+			: (RequestBase) new ScoreSubmitRequest(this.Client.Game, this.Session.Device, score, this.Client.GameConnection);
+		(request as ScoreSubmitRequest)?.SetPendingSubmit(true);
+		this.Client.ScoreSubmitQueue.Enqueue(score);
+		// Attached before the controller's own handler, so a failed score is kept before
+		// RequestFailed is raised; each submission keeps its own score however many run at once.
+		request.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnSubmitFinished));
+		this.StartRequest(request);
+	}
+
+	/// <summary>
+	/// The end of one submission: its score leaves the queue, and a score whose submission failed
+	/// is added to FailedScores; a cancelled submission is dropped.
+	/// </summary>
+	private void OnSubmitFinished(object sender, CollectionEventArgs args)
+	{
+		RequestBase request = args.GetRequest() as RequestBase;
+		ChallengeScoreRequest challengeRequest = request as ChallengeScoreRequest;
+		Score score = challengeRequest != null ? challengeRequest.GetScore() : request is ScoreSubmitRequest ? ((ScoreSubmitRequest) request).GetScore() : null;
+		if (!args.IsFinished() || score == null || !this.Client.ScoreSubmitQueue.Remove(score))
 		{
-			this.StartRequest(new ChallengeScoreRequest(this.Client.Game, this.Session.User, this.Session.Device, this.submittingChallenge, this.Client.GameConnection));
 			return;
 		}
 
-		ScoreSubmitRequest request = new ScoreSubmitRequest(this.Client.Game, this.Session.Device, score, this.Client.GameConnection);
-		request.SetPendingSubmit(true);
-		this.StartRequest(request);
+		PridavexError error = request.GetError();
+		if (request.GetState() != RequestState.FinishedWithSuccess && (error == null || error.Status != StatusCode.RequestCancelled))
+		{
+			// A challenge already on the server keeps its own side's score.
+			if (challengeRequest != null && challengeRequest.GetChallenge().HasId())
+			{
+				this.Client.ScoreList.AddChallengeScore(challengeRequest.GetChallenge());
+			}
+			else
+			{
+				this.Client.ScoreList.AddScore(score);
+			}
+		}
 	}
 
 	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
 	{
-		Score submitted = this.submittingScore;
-		this.submittingScore = null;
-		if (submitted != null)
-		{
-			this.Client.ScoreSubmitQueue.Remove(submitted);
-		}
-
 		ChallengeScoreRequest challengeRequest = request as ChallengeScoreRequest;
 		if (challengeRequest != null)
 		{
 			this.Session.SetChallenge(challengeRequest.GetChallenge(), true);
-			this.score = submitted;
+			this.score = challengeRequest.GetScore();
 			this.previousScore = null;
 			this.RaiseEvent(this.scoreSubmitted);
 			return;
@@ -131,19 +146,6 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 			return;
 		}
 
-		// A cancelled submission is dropped; any other failure keeps the score for a later retry.
-		if (submitted != null && (error == null || error.Status != StatusCode.RequestCancelled))
-		{
-			// A challenge already on the server keeps its own side's score.
-			if (this.submittingChallenge != null && this.submittingChallenge.HasId())
-			{
-				this.Client.ScoreList.AddChallengeScore(this.submittingChallenge);
-			}
-			else
-			{
-				this.Client.ScoreList.AddScore(submitted);
-			}
-		}
 		this.score = null;
 		this.previousScore = null;
 	}

@@ -45,17 +45,21 @@ public class ScoreTests
 		return controller;
 	}
 
-	/// <summary>Two users' three scores; returns the two user ids.</summary>
+	/// <summary>Two users' three scores, one client at a time (each stores in its own folder); returns the user ids.</summary>
 	private static string[] SubmitThree(StandIn standIn)
 	{
-		using (PridavexClient first = NewUser(standIn, "first"))
-		using (PridavexClient second = NewUser(standIn, "second"))
+		string[] ids = new string[3];
+		int i = 0;
+		foreach (Tuple<string, double> entry in new[] { Tuple.Create("first", 100.0), Tuple.Create("second", 200.0), Tuple.Create("first", 300.0) })
 		{
-			Submit(first, 100);
-			Submit(second, 200);
-			Submit(first, 300);
-			return new[] { first.Session.User.ID, second.Session.User.ID };
+			using (PridavexClient client = NewUser(standIn, entry.Item1))
+			{
+				Submit(client, entry.Item2);
+				ids[i++] = client.Session.User.ID;
+			}
 		}
+		Assert.Equal(ids[0], ids[2]);
+		return ids;
 	}
 
 	private static IScoresController Load(PridavexClient client, int mode, Range range)
@@ -80,7 +84,8 @@ public class ScoreTests
 		using (StandIn standIn = new StandIn())
 		using (PridavexClient client = NewUser(standIn, "player"))
 		{
-			Assert.Equal(120, Submit(client, 120).PreviousScore.Result);
+			IScoreProvider provider = (IScoreProvider)client.GetService(typeof(IScoreProvider));
+			Assert.Equal(120, Submit(client, provider.CreateScore(120, 0, 0, 1)).PreviousScore.Result);
 			IScoreController second = Submit(client, 90);
 			Assert.Null(second.Error);
 			Assert.Equal(90, second.Score.Result);
@@ -188,16 +193,20 @@ public class ScoreTests
 			using (PridavexClient offline = StandIn.Client())
 			{
 				IScoreController controller = offline.CreateScoreController();
-				Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(controller.CreateScore(77, 5, 0, 2)));
+				CountdownEvent failures = new CountdownEvent(2);
+				controller.RequestFailed += (sender, e) => failures.Signal();
+				controller.Submit(controller.CreateScore(77, 5, 0, 2));
+				controller.Submit(controller.CreateScore(66, 0, 0, 2));
+				Assert.True(failures.Wait(TimeSpan.FromSeconds(20)), "the submissions did not end");
 				Assert.Equal(StatusCode.InvalidServerConnection, controller.Error.Status);
-				Assert.Equal(new double[] { 77 }, offline.FailedScores.Select(s => s.Result));
+				Assert.Equal(new double[] { 77, 66 }, offline.FailedScores.Select(s => s.Result));
 			}
 			Environment.SetEnvironmentVariable("PRIDAVEX_SERVER_URL", standIn.Server.BaseUrl);
 			using (PridavexClient client = StandIn.Client())
 			{
 				Score[] failed = client.FailedScores;
-				Assert.Equal(new double[] { 77 }, failed.Select(s => s.Result));
-				Assert.Equal(new double[] { 5 }, failed.Select(s => s.MinorResult));
+				Assert.Equal(new double[] { 77, 66 }, failed.Select(s => s.Result));
+				Assert.Equal(new double[] { 5, 0 }, failed.Select(s => s.MinorResult));
 				client.ClearFailedScores();
 				Assert.Empty(client.FailedScores);
 				foreach (Score score in failed)
@@ -205,7 +214,7 @@ public class ScoreTests
 					Assert.Null(Submit(client, score).Error);
 				}
 				Assert.Empty(client.FailedScores);
-				Assert.Equal(new double[] { 77 }, Load(client, 0, Range.Zero).Scores.Select(s => s.Result));
+				Assert.Equal(new double[] { 77, 66 }, Load(client, 0, Range.Zero).Scores.Select(s => s.Result));
 			}
 		}
 	}

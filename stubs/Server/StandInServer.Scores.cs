@@ -85,10 +85,10 @@ namespace Pridavex.StandIn
 			return list;
 		}
 
-		/// <summary>Best first: the higher result, then the higher minor result, then the earlier score.</summary>
+		/// <summary>Best first: the higher result, then the higher minor result, then (the sort is stable) the earlier score.</summary>
 		internal static List<SubmittedScore> Ordered(IEnumerable<SubmittedScore> list)
 		{
-			return list.OrderByDescending(s => s.Result).ThenByDescending(s => s.MinorResult).ThenBy(s => s.SubmittedAt).ToList();
+			return list.OrderByDescending(s => s.Result).ThenByDescending(s => s.MinorResult).ToList();
 		}
 
 		/// <summary>A user's best score in a game and mode, or null.</summary>
@@ -105,6 +105,19 @@ namespace Pridavex.StandIn
 				x.Error((HttpStatusCode)422, 0, "the score has no known user");
 				return;
 			}
+			SubmittedScore previous = BestScore(gameId, (int?)sent["mode"] ?? 0, userId);
+			RecordScore(gameId, userId, sent);
+			JsonObject body = new JsonObject();
+			if (previous != null)
+			{
+				body[ScoreKey] = ScoreJson(previous);
+			}
+			x.Reply(body);
+		}
+
+		/// <summary>Keeps a score as a client wrote it (Score.WriteDetails) for the user, now.</summary>
+		internal SubmittedScore RecordScore(string gameId, string userId, JsonObject sent)
+		{
 			SubmittedScore score = new SubmittedScore
 			{
 				Id = "score-" + (++counter),
@@ -116,14 +129,8 @@ namespace Pridavex.StandIn
 				Context = sent["context"]?.DeepClone(),
 				SubmittedAt = DateTime.UtcNow,
 			};
-			SubmittedScore previous = BestScore(gameId, score.Mode, userId);
 			ScoresOf(gameId, score.Mode).Add(score);
-			JsonObject body = new JsonObject();
-			if (previous != null)
-			{
-				body[ScoreKey] = ScoreJson(previous);
-			}
-			x.Reply(body);
+			return score;
 		}
 
 		/// <summary>
@@ -203,22 +210,27 @@ namespace Pridavex.StandIn
 				}
 				found = found.Where(s => circle.Contains(s.UserId));
 			}
-			string country = (string)scopes[Token(-1558470260)]?[Token(-1558470253)];
-			if (country == Token(-1558470171))
+			if (scopes[Token(-1558470260)] is JsonObject countryScope)
 			{
-				string region = LocationOf(userId);
-				found = found.Where(s => region != null && LocationOf(s.UserId) == region);
-			}
-			else if (country != null)
-			{
-				found = found.Where(s => users.TryGetValue(s.UserId, out JsonObject user) && (string)user[NationalityKey] == country);
+				// The region scope names no country: it is the asking user's location. A nationality
+				// scope names the user's nationality; a user with none shares it with nobody.
+				string country = (string)countryScope[Token(-1558470253)];
+				bool region = country == Token(-1558470171);
+				country = region ? UserValue(userId, LocationKey, CountryKey) : country;
+				found = found.Where(s => country != null && (region ? UserValue(s.UserId, LocationKey, CountryKey) : UserValue(s.UserId, NationalityKey)) == country);
 			}
 			return Ordered(found);
 		}
 
-		private string LocationOf(string userId)
+		/// <summary>A text value of a user that this server holds, by its path of keys, or null.</summary>
+		private string UserValue(string userId, params string[] path)
 		{
-			return userId != null && users.TryGetValue(userId, out JsonObject user) ? (string)user[LocationKey]?[CountryKey] : null;
+			JsonNode value = userId != null && users.TryGetValue(userId, out JsonObject user) ? user : null;
+			foreach (string key in path)
+			{
+				value = (value as JsonObject)?[key];
+			}
+			return (string)value;
 		}
 
 		/// <summary>A score as the client reads it, with its user.</summary>
