@@ -2,9 +2,10 @@
 // open (ChallengeScoreRequest with the contender's score), accept (ChallengeAcceptAction) and
 // complete (ChallengeScoreRequest with the contestant's score), with their states, scores and
 // stakes, and each user's balance in a game, which starts at the game's "starting_balance" from the
-// data file. A side's stake leaves its balance when it opens or accepts a challenge; the winner,
-// decided only from the two scores sent, gets the prize (both stakes). It lists the open
-// challenges and the history (ChallengesRequest), of one user or of the whole game.
+// data file. A side's score counts as a score of the game too (the score routes' RecordScore). A
+// side's stake leaves its balance when it opens or accepts a challenge; the winner, decided only
+// from the two scores sent, gets the prize (both stakes). It lists the open challenges and the
+// history (ChallengesRequest), of one user or of the whole game.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -133,11 +134,11 @@ namespace Pridavex.StandIn
 			return true;
 		}
 
-		/// <summary>A score sent inline, kept with an id of its own.</summary>
-		private JsonObject KeepScore(JsonNode score)
+		/// <summary>A side's score sent inline: it counts as a score of the game (RecordScore) and is kept with that id.</summary>
+		private JsonObject KeepScore(string gameId, string userId, JsonNode score)
 		{
 			JsonObject kept = score.DeepClone().AsObject();
-			kept["id"] = "challenge-score-" + (++counter);
+			kept["id"] = RecordScore(gameId, userId, kept).Id;
 			return kept;
 		}
 
@@ -169,7 +170,7 @@ namespace Pridavex.StandIn
 				return;
 			}
 			challenge.Id = "challenge-" + (++counter);
-			challenge.ContenderScore = KeepScore(sent[ChallengeKeys.ContenderScore]);
+			challenge.ContenderScore = KeepScore(gameId, contenderId, sent[ChallengeKeys.ContenderScore]);
 			challenges.Add(challenge);
 			ReplyChallenge(x, challenge);
 		}
@@ -212,7 +213,7 @@ namespace Pridavex.StandIn
 				x.Error(HttpStatusCode.Conflict, 0, "the challenge takes its accepted contestant's score");
 				return;
 			}
-			challenge.ContestantScore = KeepScore(sent[ChallengeKeys.ContestantScore]);
+			challenge.ContestantScore = KeepScore(challenge.GameId, challenge.ContestantId, sent[ChallengeKeys.ContestantScore]);
 			challenge.State = ChallengeKeys.Completed;
 			int order = ((double)challenge.ContestantScore["result"]).CompareTo((double)challenge.ContenderScore["result"]);
 			if (order == 0)
