@@ -67,6 +67,21 @@ internal sealed class SocialConnectRequest : RequestWriterBase
     }
     
     /// <summary>
+    /// The user in the reply carries the server's connections under the networks' keys; the
+    /// session takes them over before the request is reported finished.
+    /// </summary>
+    protected override void HandleResponse(IResponse response)
+    {
+        IJsonValue body = response.GetBody();
+        if (body != null && body.Contains(StringTable.Get(-1558470902)))
+        {
+            Session session = GetConnection().GetSession();
+            session.SetSocialNetworks(session.GetSocialNetworkRegistry().GetMatchingEntries(body[StringTable.Get(-1558470902)]));
+        }
+        base.HandleResponse(response);
+    }
+
+    /// <summary>
     /// The network scope is named from the session's identifier for Network(), so the connection's
     /// session must be set before writing.
     /// </summary>

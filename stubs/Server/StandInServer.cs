@@ -39,6 +39,9 @@ namespace Pridavex.StandIn
 		private readonly object state = new object();
 		private readonly JsonObject data;
 		private readonly List<Func<Exchange, string, string, bool>> routes = new List<Func<Exchange, string, string, bool>>();
+		// Pages a browser opens outside the game paths, unsigned (the stand-in sign-in page): each
+		// answers the path and returns true, or returns false when the path is not its own.
+		private readonly List<Func<HttpListenerContext, string, bool>> pages = new List<Func<HttpListenerContext, string, bool>>();
 		private int counter;
 
 		public StandInServer(int port, string dataFile)
@@ -109,6 +112,13 @@ namespace Pridavex.StandIn
 			try
 			{
 				string path = context.Request.Url.AbsolutePath.TrimStart('/');
+				lock (state)
+				{
+					if (pages.Any(page => page(context, path)))
+					{
+						return;
+					}
+				}
 				string gameId = path.StartsWith(GamePath, StringComparison.Ordinal)
 					? games.Keys.Where(id => path.Substring(GamePath.Length).StartsWith(id, StringComparison.Ordinal)).OrderByDescending(id => id.Length).FirstOrDefault()
 					: null;
