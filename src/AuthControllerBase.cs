@@ -141,9 +141,10 @@ internal abstract class AuthControllerBase : IRequestController
 	}
 
 	/// <summary>
-	/// Runs once per request, whether the handler or StartRequest sees the end first.
+	/// Runs once per request, whether the handler, StartRequest or a controller's own completion
+	/// handler (to report its event after the result is handled) sees the end first.
 	/// </summary>
-	private void OnRequestFinished(RequestBase request)
+	protected void OnRequestFinished(RequestBase request)
 	{
 		lock (this.runningRequests)
 		{

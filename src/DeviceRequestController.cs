@@ -163,9 +163,10 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	
 	private void OnFetchRequestCompleted(object a, global::CollectionEventArgs b)
 	{
-		// Completion handlers see every state change; the event is raised once, at the end.
+		// Completion handlers see every state change; the event is raised once, at the end, after the result is handled.
 		if (b.IsFinished())
 		{
+			this.OnRequestFinished((global::RequestBase) b.GetRequest());
 
 			this.RaiseEvent(this.requested);
 
@@ -223,9 +224,10 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	
 	private void OnUpdateRequestCompleted(object a, global::CollectionEventArgs b)
 	{
-		// Completion handlers see every state change; the event is raised once, at the end.
+		// Completion handlers see every state change; the event is raised once, at the end, after the result is handled.
 		if (b.IsFinished())
 		{
+			this.OnRequestFinished((global::RequestBase) b.GetRequest());
 
 			this.RaiseEvent(this.deviceLocked);
 
@@ -269,9 +271,10 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	
 	private void OnDeviceRequestCompleted(object a, global::CollectionEventArgs b)
 	{
-		// Completion handlers see every state change; the event is raised once, at the end.
+		// Completion handlers see every state change; the event is raised once, at the end, after the result is handled.
 		if (b.IsFinished())
 		{
+			this.OnRequestFinished((global::RequestBase) b.GetRequest());
 
 			this.RaiseEvent(this.deviceFetched);
 

@@ -234,7 +234,7 @@ namespace Pridavex.StandIn
 		/// One request and its answer. Every answer is the envelope the client requires: the reply
 		/// type (prefix + the request's name) and the request id, with the payload under "body".
 		/// </summary>
-		private sealed class Exchange
+		private sealed partial class Exchange
 		{
 			private readonly HttpListenerContext context;
 
