@@ -4,7 +4,8 @@ using System.Net;
 /// <summary>
 /// One reply from the server: a JSON object (the envelope) with the type, the request id, the
 /// payload under "body", the reply headers under "headers" and, for an error, "error" (message)
-/// and "error_code" (ErrorCode value). The HTTP status of the reply is set by the connection.
+/// and "error_code" (ErrorCode value) with "error_detail" (flags that refine it). The HTTP status
+/// of the reply is set by the connection.
 /// </summary>
 internal class IResponse
 {
@@ -13,6 +14,7 @@ internal class IResponse
 	private string httpStatusText;
 	private string errorMessage;
 	private int errorCode;
+	private uint errorDetail;
 	private bool hasError;
 
 	public IResponse(IJsonValue json)
@@ -29,6 +31,7 @@ internal class IResponse
 		hasError = Has(json, "error");
 		errorMessage = hasError ? json["error"].StringValue : null;
 		errorCode = Has(json, "error_code") ? json["error_code"].Int32Value : 0;
+		errorDetail = Has(json, "error_detail") ? json["error_detail"].UInt32Value : 0;
 	}
 
 	private static bool Has(IJsonValue value, string key)
@@ -116,6 +119,11 @@ internal class IResponse
 	public int GetErrorCode()
 	{
 		return errorCode;
+	}
+
+	public uint GetErrorDetail()
+	{
+		return errorDetail;
 	}
 
 	/// <summary>

@@ -4,7 +4,8 @@ using Pridavex.GarneMex.API;
 /// <summary>
 /// The error state of one reply. A reply is an error when its HTTP status is not 2xx or its
 /// envelope carries "error". The status code is the HTTP status (as StatusCode); an error body in
-/// a 2xx reply counts as InvalidServerOperation. The error code is the envelope's "error_code".
+/// a 2xx reply counts as InvalidServerOperation. The error code is the envelope's "error_code",
+/// its detail "error_detail".
 /// </summary>
 internal sealed class ServerError
 {
@@ -13,6 +14,7 @@ internal sealed class ServerError
 	private readonly string message;
 	private readonly StatusCode statusCode;
 	private readonly ErrorCode errorCode;
+	private readonly uint errorDetail;
 
 	public ServerError(IResponse response)
 	{
@@ -24,6 +26,7 @@ internal sealed class ServerError
 			message = response.GetErrorMessage() ?? response.GetHttpStatusText();
 			statusCode = badStatus ? (StatusCode)(int)httpStatus : StatusCode.InvalidServerOperation;
 			errorCode = (ErrorCode)response.GetErrorCode();
+			errorDetail = response.GetErrorDetail();
 		}
 		else
 		{
@@ -87,6 +90,6 @@ internal sealed class ServerError
 		{
 			return null;
 		}
-		return new PridavexError(error.GetMessage() ?? string.Empty, error.GetStatusCode(), error.GetErrorCode());
+		return new PridavexError(error.GetMessage() ?? string.Empty, error.GetStatusCode(), error.GetErrorCode(), error.errorDetail, null, null);
 	}
 }

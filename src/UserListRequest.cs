@@ -62,7 +62,7 @@ internal sealed partial class UserListRequest : ControllerRequest
   }
 
   /// <summary>
-  /// { "query": pattern, range }
+  /// { "query": pattern, range, search list (when set) }
   /// </summary>
   protected override void WriteBody(IJsonWriter writer)
   {
@@ -70,6 +70,11 @@ internal sealed partial class UserListRequest : ControllerRequest
     {
       writer.WriteProperty("query", this.GetPattern().Trim());
       this.WriteRange(writer, this.GetRange());
+      if (this.GetSearchList() != null)
+      {
+        writer.WritePropertyName(StringTable.Get(-1558461307));
+        this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
+      }
     }
   }
 }

@@ -73,6 +73,9 @@ namespace Pridavex.StandIn
 		partial void AddClientRoutes();
 		partial void AddAchievementRoutes();
 
+		/// <summary>A session was opened for the user in the game (the user search scopes by it).</summary>
+		partial void UserAuthenticated(string gameId, JsonObject user);
+
 		public string BaseUrl { get; }
 
 		public void Start()
@@ -221,6 +224,7 @@ namespace Pridavex.StandIn
 				user = new JsonObject { ["id"] = "user-" + number, [LoginKey] = "player" + number };
 				users[(string)user["id"]] = user;
 			}
+			UserAuthenticated(gameId, user);
 			x.Reply(new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
@@ -262,18 +266,29 @@ namespace Pridavex.StandIn
 				Send(HttpStatusCode.OK, envelope);
 			}
 
-			public void Error(HttpStatusCode status, int errorCode, string message)
+			/// <summary>An error reply; a detail (flags that refine the error code) goes with it when not 0.</summary>
+			public void Error(HttpStatusCode status, int errorCode, string message, int detail = 0)
 			{
-				Send(status, new JsonObject { ["error"] = message, ["error_code"] = errorCode });
+				JsonObject envelope = new JsonObject { ["error"] = message, ["error_code"] = errorCode };
+				if (detail != 0)
+				{
+					envelope["error_detail"] = detail;
+				}
+				Send(status, envelope);
 			}
 
 			private void Send(HttpStatusCode status, JsonObject envelope)
 			{
 				envelope[TypeKey] = ReplyPrefix + context.Request.Headers[TypeKey];
 				envelope[IdKey] = context.Request.Headers[IdKey];
-				byte[] bytes = Encoding.UTF8.GetBytes(envelope.ToJsonString());
+				Send(status, Encoding.UTF8.GetBytes(envelope.ToJsonString()), "application/json");
+			}
+
+			/// <summary>A reply of raw bytes (no envelope), such as a picture.</summary>
+			public void Send(HttpStatusCode status, byte[] bytes, string contentType)
+			{
 				context.Response.StatusCode = (int)status;
-				context.Response.ContentType = "application/json";
+				context.Response.ContentType = contentType;
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
