@@ -58,7 +58,7 @@ namespace Pridavex.StandIn
 					x.Error(HttpStatusCode.NotFound, 0, "no such file");
 					return true;
 				}
-				x.Send(file.Status, file.Content, file.ContentType);
+				x.Send((HttpStatusCode)file.Status, file.Content, file.ContentType);
 				return true;
 			});
 		}
@@ -68,19 +68,6 @@ namespace Pridavex.StandIn
 			public byte[] Content;
 			public string ContentType;
 			public int Status;
-		}
-
-		private sealed partial class Exchange
-		{
-			/// <summary>Answers with the raw content, outside the envelope.</summary>
-			public void Send(int status, byte[] content, string contentType)
-			{
-				context.Response.StatusCode = status;
-				context.Response.ContentType = contentType;
-				context.Response.ContentLength64 = content.Length;
-				context.Response.OutputStream.Write(content, 0, content.Length);
-				context.Response.Close();
-			}
 		}
 	}
 }

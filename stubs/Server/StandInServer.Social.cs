@@ -14,7 +14,6 @@ namespace Pridavex.StandIn
 {
 	public sealed partial class StandInServer
 	{
-		private static readonly string UsersPath = Token(-1558461815);
 		private const string ReturnParameter = "redirect_uri";
 
 		/// <summary>

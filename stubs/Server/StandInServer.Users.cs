@@ -13,7 +13,6 @@ namespace Pridavex.StandIn
 {
 	public sealed partial class StandInServer
 	{
-		private static readonly string UsersPath = Token(-1558461815);
 		private static readonly string UserListKey = Token(-1558460768);
 		private static readonly string SearchListKey = Token(-1558461307);
 		private const string SearchFeatureKey = "feature";

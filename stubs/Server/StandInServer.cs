@@ -24,6 +24,7 @@ namespace Pridavex.StandIn
 		private static readonly string UserKey = Token(-1558470902);
 		private static readonly string LoginKey = Token(-1558469236);
 		private static readonly string StatusKey = Token(-1558469630);
+		private static readonly string UsersPath = Token(-1558461815);
 		private const string MacHeader = "X-Mac";
 
 		/// <summary>The token of a hidden-string id, by the library's rule: an underscore and the id's number.</summary>
@@ -248,7 +249,7 @@ namespace Pridavex.StandIn
 		/// One request and its answer. Every answer is the envelope the client requires: the reply
 		/// type (prefix + the request's name) and the request id, with the payload under "body".
 		/// </summary>
-		private sealed partial class Exchange
+		private sealed class Exchange
 		{
 			private readonly HttpListenerContext context;
 
