@@ -7,6 +7,7 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 {
 	private AchievementList mAchievementList;
 	private AwardList mAwardList;
+	private Achievement[] mServerAchievements;
 
 	public AchievementListSubmit(Game game, User user, AchievementList achievementList, IGameConnection connection)
 		: base(game, user, connection)
@@ -29,7 +30,9 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 			}
 		}
 
-		AwardListAction awardAction = new AwardListAction(game, user, achievementList.AwardList, connection);
+		// A list without an id (no award bundle configured) counts as none: the loader reads the
+		// game's released awards first.
+		AwardListAction awardAction = new AwardListLoader(game, user, achievementList.AwardList.HasId() ? achievementList.AwardList : null, connection);
 		// The award list is replaced only after this action finishes successfully.
 		awardAction.AddFinishedHandler(new EventHandler<DeviceRequestEventArgs>(OnAwardListFinished));
 		Remove(awardAction);
@@ -47,6 +50,10 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 		{
 			Log.WriteInfo(StringTable.Get(-1558461664));
 			SetAwardList(awardAction.GetAwardList());
+		}
+		if (awardAction != null)
+		{
+			mServerAchievements = awardAction.GetAchievements();
 		}
 	}
 
@@ -75,7 +82,7 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 
 	/// <summary>
 	/// The work is done by the child actions, so once they have run the request finishes here
-	/// without a call of its own, listing the achievements it submitted.
+	/// without a call of its own, listing the achievements it submitted with the server's merged in.
 	/// </summary>
 	protected override RequestStepResult TryFinishEmptyRange()
 	{
@@ -85,6 +92,7 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 
 	protected override IList CreateItemList(IResponse response)
 	{
-		return new ArrayList(GetAchievementList().Achievements);
+		Achievement[] local = GetAchievementList().Achievements;
+		return new ArrayList(mServerAchievements == null ? local : AchievementList.MergeAchievements(local, mServerAchievements, false));
 	}
 }

@@ -1,14 +1,17 @@
 using System;
+using System.Collections.Generic;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
 /// Loads a user's award list of a game from the user's awards path. A list given to the
-/// constructor (or set later with SetList) is kept until a reply carries a new one.
+/// constructor (or set later with SetList) is kept until a reply carries a new one. The reply's
+/// "achievements" are the user's achievements as the server has them (Achievement.CreateFromData).
 /// </summary>
 internal class AwardListAction : RequestBase
 {
 	private readonly Game mGame;
 	private AwardList mAwardList;
+	private Achievement[] mAchievements;
 
 	public AwardListAction(Game game, User user, IGameConnection connection) : base(user, connection)
 	{
@@ -38,6 +41,15 @@ internal class AwardListAction : RequestBase
 	public AwardList GetAwardList()
 	{
 		return mAwardList;
+	}
+
+	/// <summary>
+	/// The user's achievements of the award list read from the reply (entries of another list, game
+	/// or user left out), or null when the reply listed none.
+	/// </summary>
+	public Achievement[] GetAchievements()
+	{
+		return mAchievements;
 	}
 
 	protected void SetList(AwardList list)
@@ -84,6 +96,19 @@ internal class AwardListAction : RequestBase
 		if (body != null && body.Contains(StringTable.Get(-1558461243)))
 		{
 			SetList(new AwardList(body[StringTable.Get(-1558461243)]));
+		}
+		if (body != null && body.Contains("achievements") && GetAwardList() != null)
+		{
+			List<Achievement> achievements = new List<Achievement>();
+			foreach (IJsonValue item in body["achievements"].ArrayItems)
+			{
+				Achievement achievement = Achievement.CreateFromData(item, GetAwardList(), Game, User);
+				if (achievement != null)
+				{
+					achievements.Add(achievement);
+				}
+			}
+			mAchievements = achievements.ToArray();
 		}
 		SetState(RequestState.FinishedWithSuccess);
 	}

@@ -342,8 +342,8 @@ namespace Pridavex.GarneMex.API.Model
 
 		internal void LoadFromResponse(IJsonNode subject)
 		{
-			// The default "0:" is passed to Range.Parse when no counter range is given.
-			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).Get(@"counter_range", @"0:").StringValue));
+			// The default "0:0" is passed to Range.Parse when no counter range is given.
+			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).Get(@"counter_range", @"0:0").StringValue));
 			// old "importance" is "position" now
 			_SetImportance(((IJsonAccessor)subject).Get(@"position", 0).Int32Value);
 			_SetAchievedImageName(Award.GetAchievedImageName(ID));
