@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -45,10 +46,30 @@ public class AchievementTests
 		return new ConfigurationBuilder((string)null, new Version(1, 0), gameId, secret, "USD");
 	}
 
-	private static PridavexClient Client(string bundle)
+	/// <summary>
+	/// A client configured with the bundle and an English localisation, given as strings, or as the
+	/// files of a bundle folder beside the program (awards_bundle.content, .sha1 and en.json).
+	/// </summary>
+	private static PridavexClient Client(string bundle, bool asFiles = false)
 	{
-		return new PridavexClient(Builder().SetAwardsContent(bundle, Checksum(bundle))
-			.SetAwardsLocalization(true, "en", "{\"first-win\":{\"" + T(-1558464851) + "\":\"First win\"}}"));
+		string localization = "{\"first-win\":{\"" + T(-1558464851) + "\":\"First win\"}}";
+		if (!asFiles)
+		{
+			return new PridavexClient(Builder().SetAwardsContent(bundle, Checksum(bundle)).SetAwardsLocalization(true, "en", localization));
+		}
+		string folder = "awards-" + Guid.NewGuid().ToString("N");
+		string path = Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, folder)).FullName;
+		try
+		{
+			File.WriteAllText(Path.Combine(path, "awards_bundle.content"), bundle);
+			File.WriteAllText(Path.Combine(path, "awards_bundle.sha1"), Checksum(bundle));
+			File.WriteAllText(Path.Combine(path, "en.json"), localization);
+			return new PridavexClient(Builder().SetAwardsBundle(new Uri("/" + folder, UriKind.Relative), "en"));
+		}
+		finally
+		{
+			Directory.Delete(path, true);
+		}
 	}
 
 	private static IAchievementsController Synchronize(PridavexClient client)
@@ -62,14 +83,17 @@ public class AchievementTests
 		return controller;
 	}
 
-	/// <summary>Both forms AwardList.Create reads; the property list leaves "collector" at the default range 0:0.</summary>
+	/// <summary>
+	/// Both forms AwardList.Create reads: JSON set as content, a property list as a bundle folder,
+	/// which leaves "collector" at the default range 0:0.
+	/// </summary>
 	[Theory]
 	[InlineData(false, 3u)]
 	[InlineData(true, 0u)]
 	public void AwardBundleGivesTheAwardListWithLocalizedNames(bool xml, uint collectorValue)
 	{
 		using (StandIn standIn = new StandIn())
-		using (PridavexClient client = Client(xml ? XmlBundle() : JsonBundle()))
+		using (PridavexClient client = xml ? Client(XmlBundle(), true) : Client(JsonBundle()))
 		{
 			Assert.Equal("example-awards", client.AwardList.ID);
 			Assert.Equal(new[] { "first-win", "ten-wins", "collector" }, client.AwardList.Awards.Select(a => a.ID));
