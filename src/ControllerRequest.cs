@@ -117,6 +117,23 @@ internal abstract partial class ControllerRequest : RequestBase
     }
 
     /// <summary>
+    /// Writes the parameters of a list: the range asked for and, when one is set, the search list
+    /// under its key.
+    /// </summary>
+    protected void WriteRangeAndSearchList(IJsonWriter writer)
+    {
+        using (writer.BeginObject())
+        {
+            this.WriteRange(writer, this.GetRange());
+            if (this.GetSearchList() != null)
+            {
+                writer.WritePropertyName(StringTable.Get(-1558461307));
+                this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
+            }
+        }
+    }
+
+    /// <summary>
     /// Writes the range still wanted: with items already held, it starts after them.
     /// </summary>
     protected void WriteItems(IJsonWriter writer, IList held)

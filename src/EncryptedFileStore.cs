@@ -427,6 +427,17 @@ internal static partial class EncryptedFileStore
       return LoadObject(queue, balanceData, game) ? queue : null;
    }
 
+   /// <summary>
+   /// The news feed's read flags, from the game's stored-record file (SaveRecord); an empty list
+   /// when none are stored.
+   /// </summary>
+   public static NewsFeedList LoadNewsFeed(GameDescriptor game)
+   {
+      NewsFeedList news = new NewsFeedList();
+      LoadObject(news, balanceData, game);
+      return news;
+   }
+
    public static ScoreList LoadScoreList(Session session)
    {
       if (session == null)

@@ -84,18 +84,8 @@ internal sealed class UserGamesRequest : ControllerRequest
 
     protected override void WriteParameters(IJsonWriter writer)
     {
-        using (writer.BeginObject())
-        {
-            this.WriteRange(writer, this.GetRange());
-
-            // The search list is written only when present. The UserGames kind sets no query in
-            // BuildPath.
-            if (this.GetSearchList() != null)
-            {
-                writer.WritePropertyName(StringTable.Get(-1558461307));
-                this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
-            }
-        }
+        // The range, and the search query that BuildPath sets for all kinds but UserGames.
+        this.WriteRangeAndSearchList(writer);
     }
 
     protected override IList ParseGames(IResponse response)

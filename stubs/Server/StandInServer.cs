@@ -234,7 +234,7 @@ namespace Pridavex.StandIn
 		/// One request and its answer. Every answer is the envelope the client requires: the reply
 		/// type (prefix + the request's name) and the request id, with the payload under "body".
 		/// </summary>
-		private sealed class Exchange
+		private sealed partial class Exchange
 		{
 			private readonly HttpListenerContext context;
 
@@ -255,7 +255,7 @@ namespace Pridavex.StandIn
 			public string Header(string name) => context.Request.Headers[name];
 			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 
-			public void Reply(JsonObject body, JsonObject envelope = null)
+			public void Reply(JsonNode body, JsonObject envelope = null)
 			{
 				envelope = envelope ?? new JsonObject();
 				envelope["body"] = body;
