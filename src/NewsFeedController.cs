@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Xml;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
@@ -56,18 +57,32 @@ internal sealed class NewsFeedController : AuthControllerBase, INewsFeedControll
 		request.Loaded += delegate(object sender, HttpRequestEventArgs e)
 		{
 			NewsFeedList loaded = EncryptedFileStore.LoadNewsFeed(game);
-			loaded.SetItems(CollectionHelper.ParseNewsFeed(new StringReader(e.StringData ?? string.Empty), game.ID));
+			try
+			{
+				loaded.SetItems(CollectionHelper.ParseNewsFeed(new StringReader(e.StringData ?? string.Empty), game.ID));
+			}
+			catch (XmlException exception)
+			{
+				// A reply that is not a feed fails the load, as a reply that is no envelope fails a request.
+				this.Fail(new PridavexError(exception.Message, StatusCode.InvalidServerOperation));
+				return;
+			}
 			this.newsFeed = loaded;
 			this.RaiseEvent(this.newsFeedLoaded);
 		};
 		request.Failed += delegate(object sender, HttpRequestEventArgs e)
 		{
-			this.newsFeed = null;
-			this.SetError(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
-			this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
+			this.Fail(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
 		};
 		this.SetError(null);
 		request.Get();
+	}
+
+	private void Fail(PridavexError error)
+	{
+		this.newsFeed = null;
+		this.SetError(error);
+		this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
 	}
 
 	public void MarkAsRead(NewsFeedItem item)

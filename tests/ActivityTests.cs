@@ -131,6 +131,19 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void NewsFeedOfUnknownGameFails()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = StandIn.Client("no-such-game"))
+		{
+			INewsFeedController news = client.CreateNewsFeedController();
+			PridavexError error = Await(news, set => news.NewsFeedLoaded += (sender, e) => set(), news.LoadNewsFeed);
+			Assert.Equal(StatusCode.NotFound, error.Status);
+			Assert.Null(news.NewsFeed);
+		}
+	}
+
+	[Fact]
 	public void ReadStateIsKeptForASecondClientUntilCleared()
 	{
 		using (StandIn standIn = new StandIn())
