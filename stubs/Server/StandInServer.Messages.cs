@@ -17,10 +17,8 @@ namespace Pridavex.StandIn
 {
 	public sealed partial class StandInServer
 	{
-		private static readonly string UsersPath = Token(-1558461815);
 		private static readonly string MessagesPath = Token(-1558447533);
 		private static readonly string ActivityKey = Token(-1558469164);
-		private static readonly string SearchKey = Token(-1558461307);
 		private static readonly string ReceiversKey = Token(-1558466634);
 		private const string ActivitiesPath = "/activities";
 		private const string NewsFeedPath = "/news_feed";
@@ -111,7 +109,7 @@ namespace Pridavex.StandIn
 			{
 				return false;
 			}
-			string game = (string)body?[SearchKey]?["search"]?["query"]?["feature"]?["game_id"];
+			string game = (string)body?[SearchListKey]?["search"]?["query"]?[SearchFeatureKey]?["game_id"];
 			if (game != null)
 			{
 				log = log.Where(a => (string)a["achieving_score_alias"] == game);
@@ -180,21 +178,9 @@ namespace Pridavex.StandIn
 				xml.WriteEndElement();
 				xml.WriteEndElement();
 			}
-			x.ReplyText(text.ToString(), "application/rss+xml");
+			x.Send(HttpStatusCode.OK, Encoding.UTF8.GetBytes(text.ToString()), "application/rss+xml; charset=utf-8");
 			return true;
 		}
 
-		private sealed partial class Exchange
-		{
-			public void ReplyText(string text, string contentType)
-			{
-				byte[] bytes = Encoding.UTF8.GetBytes(text);
-				context.Response.StatusCode = (int)HttpStatusCode.OK;
-				context.Response.ContentType = contentType + "; charset=utf-8";
-				context.Response.ContentLength64 = bytes.Length;
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
-			}
-		}
 	}
 }

@@ -24,6 +24,7 @@ namespace Pridavex.StandIn
 		private static readonly string UserKey = Token(-1558470902);
 		private static readonly string LoginKey = Token(-1558469236);
 		private static readonly string StatusKey = Token(-1558469630);
+		private static readonly string UsersPath = Token(-1558461815);
 		private const string MacHeader = "X-Mac";
 
 		/// <summary>The token of a hidden-string id, by the library's rule: an underscore and the id's number.</summary>
@@ -39,6 +40,9 @@ namespace Pridavex.StandIn
 		private readonly object state = new object();
 		private readonly JsonObject data;
 		private readonly List<Func<Exchange, string, string, bool>> routes = new List<Func<Exchange, string, string, bool>>();
+		// Pages a browser opens outside the game paths, unsigned (the stand-in sign-in page): each
+		// answers the path and returns true, or returns false when the path is not its own.
+		private readonly List<Func<HttpListenerContext, string, bool>> pages = new List<Func<HttpListenerContext, string, bool>>();
 		private int counter;
 
 		public StandInServer(int port, string dataFile)
@@ -72,6 +76,9 @@ namespace Pridavex.StandIn
 		partial void AddSocialRoutes();
 		partial void AddClientRoutes();
 		partial void AddAchievementRoutes();
+
+		/// <summary>A session was opened for the user in the game (the user search scopes by it).</summary>
+		partial void UserAuthenticated(string gameId, JsonObject user);
 
 		public string BaseUrl { get; }
 
@@ -109,6 +116,13 @@ namespace Pridavex.StandIn
 			try
 			{
 				string path = context.Request.Url.AbsolutePath.TrimStart('/');
+				lock (state)
+				{
+					if (pages.Any(page => page(context, path)))
+					{
+						return;
+					}
+				}
 				string gameId = path.StartsWith(GamePath, StringComparison.Ordinal)
 					? games.Keys.Where(id => path.Substring(GamePath.Length).StartsWith(id, StringComparison.Ordinal)).OrderByDescending(id => id.Length).FirstOrDefault()
 					: null;
@@ -221,6 +235,7 @@ namespace Pridavex.StandIn
 				user = new JsonObject { ["id"] = "user-" + number, [LoginKey] = "player" + number };
 				users[(string)user["id"]] = user;
 			}
+			UserAuthenticated(gameId, user);
 			x.Reply(new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
@@ -234,7 +249,7 @@ namespace Pridavex.StandIn
 		/// One request and its answer. Every answer is the envelope the client requires: the reply
 		/// type (prefix + the request's name) and the request id, with the payload under "body".
 		/// </summary>
-		private sealed partial class Exchange
+		private sealed class Exchange
 		{
 			private readonly HttpListenerContext context;
 
@@ -262,18 +277,29 @@ namespace Pridavex.StandIn
 				Send(HttpStatusCode.OK, envelope);
 			}
 
-			public void Error(HttpStatusCode status, int errorCode, string message)
+			/// <summary>An error reply; a detail (flags that refine the error code) goes with it when not 0.</summary>
+			public void Error(HttpStatusCode status, int errorCode, string message, int detail = 0)
 			{
-				Send(status, new JsonObject { ["error"] = message, ["error_code"] = errorCode });
+				JsonObject envelope = new JsonObject { ["error"] = message, ["error_code"] = errorCode };
+				if (detail != 0)
+				{
+					envelope["error_detail"] = detail;
+				}
+				Send(status, envelope);
 			}
 
 			private void Send(HttpStatusCode status, JsonObject envelope)
 			{
 				envelope[TypeKey] = ReplyPrefix + context.Request.Headers[TypeKey];
 				envelope[IdKey] = context.Request.Headers[IdKey];
-				byte[] bytes = Encoding.UTF8.GetBytes(envelope.ToJsonString());
+				Send(status, Encoding.UTF8.GetBytes(envelope.ToJsonString()), "application/json");
+			}
+
+			/// <summary>A reply of raw bytes (no envelope), such as a picture.</summary>
+			public void Send(HttpStatusCode status, byte[] bytes, string contentType)
+			{
 				context.Response.StatusCode = (int)status;
-				context.Response.ContentType = "application/json";
+				context.Response.ContentType = contentType;
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
