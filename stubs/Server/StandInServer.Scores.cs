@@ -19,7 +19,6 @@ namespace Pridavex.StandIn
 		private static readonly string ScoreKey = Token(-1558465794);
 		private static readonly string ModeKey = Token(-1558464537);
 		private static readonly string ScoreUserKey = Token(-1558463463);
-		private static readonly string SearchListKey = Token(-1558461307);
 		private static readonly string ScoresKey = Token(-1558447952);
 		private static readonly string RankingKey = Token(-1558447117);
 		private static readonly string RankKey = Token(-1558447163);

@@ -14,7 +14,6 @@ namespace Pridavex.StandIn
 	public sealed partial class StandInServer
 	{
 		private static readonly string UserListKey = Token(-1558460768);
-		private static readonly string SearchListKey = Token(-1558461307);
 		private const string SearchFeatureKey = "feature";
 		private static readonly string EmailKey = Token(-1558469192);
 		private static readonly string LoginStartKey = Token(-1558455601);

@@ -25,6 +25,7 @@ namespace Pridavex.StandIn
 		private static readonly string LoginKey = Token(-1558469236);
 		private static readonly string StatusKey = Token(-1558469630);
 		private static readonly string UsersPath = Token(-1558461815);
+		private static readonly string SearchListKey = Token(-1558461307);
 		private const string MacHeader = "X-Mac";
 
 		/// <summary>The token of a hidden-string id, by the library's rule: an underscore and the id's number.</summary>
