@@ -53,7 +53,7 @@ internal sealed class ChallengesRequest : ControllerRequest
     {
         // A non-null, valid user scopes the path to that user's ID. Otherwise the game's whole
         // list is asked for. An unexpected kind throws here, when the path is built.
-        string path = StringTable.Get(-1558461868) + this.GetGame().ID + (((this.GetUser() != null) && this.GetUser().HasId()) ? "/users/" + this.GetUser().ID : string.Empty);
+        string path = StringTable.Get(-1558461868) + this.GetGame().ID + (((this.GetUser() != null) && this.GetUser().HasId()) ? StringTable.Get(-1558461815) + this.GetUser().ID : string.Empty);
         switch (this.GetChallengesKind())
         {
             case ChallengesList.Open:

@@ -63,11 +63,21 @@ namespace Pridavex.StandIn
 		{
 			routes.Add((x, gameId, rest) =>
 			{
-				string[] parts = rest.Split('/');
-				JsonObject sent = x.Body?[ChallengeKeys.Challenge] as JsonObject;
-				if (parts.Length == 2 && parts[1] == "challenges")
+				// A user's lists come under the users path: {users}{user id}/challenges/{open|history}.
+				int scoped = rest.StartsWith(UsersPath, StringComparison.Ordinal) ? rest.IndexOf("/challenges/", StringComparison.Ordinal) : -1;
+				string userId = scoped > 0 ? Uri.UnescapeDataString(rest.Substring(UsersPath.Length, scoped - UsersPath.Length)) : null;
+				string[] parts = (scoped > 0 ? rest.Substring(scoped) : rest).Split('/');
+				if (parts.Length == 3 && parts[1] == "challenges" && (parts[2] == "open" || parts[2] == "history"))
 				{
-					OpenChallenge(x, gameId, sent);
+					ListChallenges(x, gameId, userId, parts[2] == "history");
+				}
+				else if (userId != null || parts[0].Length > 0)
+				{
+					return false;
+				}
+				else if (parts.Length == 2 && parts[1] == "challenges")
+				{
+					OpenChallenge(x, gameId, Sent(x));
 				}
 				else if (parts.Length == 4 && parts[1] == "challenges" && (parts[3] == "accept" || parts[3] == "score"))
 				{
@@ -78,16 +88,12 @@ namespace Pridavex.StandIn
 					}
 					else if (parts[3] == "accept")
 					{
-						AcceptChallenge(x, challenge, sent);
+						AcceptChallenge(x, challenge, Sent(x));
 					}
 					else
 					{
-						CompleteChallenge(x, challenge, sent);
+						CompleteChallenge(x, challenge, Sent(x));
 					}
-				}
-				else if ((parts.Length == 3 && parts[1] == "challenges") || (parts.Length == 5 && parts[1] == "users" && parts[3] == "challenges"))
-				{
-					ListChallenges(x, gameId, parts.Length == 5 ? Uri.UnescapeDataString(parts[2]) : null, parts[parts.Length - 1] == "history");
 				}
 				else
 				{
@@ -97,20 +103,33 @@ namespace Pridavex.StandIn
 			});
 		}
 
+		/// <summary>The challenge a request sent, or null.</summary>
+		private static JsonObject Sent(Exchange x)
+		{
+			return x.Body?[ChallengeKeys.Challenge] as JsonObject;
+		}
+
 		/// <summary>The balance of a user in a game, in hundredths; it starts at the game's starting balance.</summary>
 		private long BalanceOf(string gameId, string userId)
 		{
 			if (!balances.TryGetValue(gameId + "\n" + userId, out long amount))
 			{
-				amount = (long)games[gameId]["starting_balance"]["amount"];
+				amount = (long?)games[gameId]["starting_balance"]?["amount"] ?? 0;
 			}
 			return amount;
 		}
 
-		/// <summary>The balance of a user in a game as the library reads money.</summary>
-		private JsonObject Balance(string gameId, string userId)
+		/// <summary>
+		/// The session reply with the user's balance in the game as the library reads money; a game
+		/// without a starting balance sends none.
+		/// </summary>
+		private JsonObject WithBalance(string gameId, string userId, JsonObject reply)
 		{
-			return Money(BalanceOf(gameId, userId), (string)games[gameId]["starting_balance"]["currency"]);
+			if (games[gameId]["starting_balance"] != null)
+			{
+				reply["balance"] = Money(BalanceOf(gameId, userId), (string)games[gameId]["starting_balance"]["currency"]);
+			}
+			return reply;
 		}
 
 		private static JsonObject Money(long amount, string currency)
@@ -125,7 +144,7 @@ namespace Pridavex.StandIn
 		private bool TakeStake(Exchange x, StoredChallenge challenge, string userId)
 		{
 			long balance = BalanceOf(challenge.GameId, userId);
-			if (!string.Equals(challenge.Currency, (string)games[challenge.GameId]["starting_balance"]["currency"], StringComparison.OrdinalIgnoreCase) || challenge.Stake > balance)
+			if (!string.Equals(challenge.Currency, (string)games[challenge.GameId]["starting_balance"]?["currency"], StringComparison.OrdinalIgnoreCase) || challenge.Stake > balance)
 			{
 				x.Error((HttpStatusCode)422, 700, "the stake is above the balance");
 				return false;
