@@ -27,9 +27,7 @@ internal sealed class ChallengesRequest : ControllerRequest
             throw new ArgumentNullException("objGame");
         }
         this.SetChallengesKind(objChallengesList);
-
-        // A null range falls back to Range.Zero, so WriteParameters always has a range to write.
-        this.SetRange(objRange ?? Range.Zero);
+        this.SetRange(objRange);
     }
 
     #endregion
