@@ -1,11 +1,72 @@
+using System;
 using Pridavex.GarneMex.API;
+using Pridavex.GarneMex.API.Model;
 
 /// <summary>
-/// Single-game controller. No request of this library loads one game (see IGameController), so it adds nothing to the base.
+/// Loads the record of one game (GameRequest); by default the session's game.
 /// </summary>
 internal sealed class ClientGameController : AuthControllerBase, IGameController
 {
+	private EventHandler<RequestControllerEventArgs<IGameController>> gameLoaded;
+
+	private Game game;
+
 	public ClientGameController(PridavexClient client) : base(client)
 	{
+	}
+
+	public event EventHandler<RequestControllerEventArgs<IGameController>> GameLoaded
+	{
+		add
+		{
+			lock (this)
+			{
+				this.gameLoaded += value;
+			}
+		}
+		remove
+		{
+			lock (this)
+			{
+				this.gameLoaded -= value;
+			}
+		}
+	}
+
+	public Game Game
+	{
+		get
+		{
+			return this.game;
+		}
+	}
+
+	public void LoadGame()
+	{
+		this.LoadGame(this.Client.Game);
+	}
+
+	public void LoadGame(Game game)
+	{
+		if (game == null)
+		{
+			throw new ArgumentNullException("game");
+		}
+
+		this.StartRequest(new GameRequest(game, this.Client.GameConnection));
+	}
+
+	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	{
+		GameRequest gameRequest = request as GameRequest;
+		if (gameRequest != null)
+		{
+			Game[] games = ToArray<Game>(gameRequest.GetItems());
+			this.game = games.Length > 0 ? games[0] : null;
+			this.RaiseEvent(this.gameLoaded);
+			return;
+		}
+
+		this.game = null;
 	}
 }

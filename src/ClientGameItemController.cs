@@ -1,12 +1,13 @@
 using System;
+using System.IO;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
 /// Works on one game item through GameItemDetailRequest, which succeeds only when the session's
-/// user purchased the item. Download checks the purchase the same way and then raises
-/// GameItemDownloaded: its handler stores the content from GameItem.DownloadURL and sets
-/// LocalPath, and the item is then kept in the client's GameItemList.
+/// user purchased the item. Download checks the purchase the same way, fetches the content from
+/// GameItem.DownloadURL into the store and raises GameItemDownloaded with that file as LocalPath
+/// (a handler may set another); the item is then kept in the client's GameItemList.
 /// </summary>
 internal sealed class ClientGameItemController : AuthControllerBase, IGameItemController
 {
@@ -113,10 +114,54 @@ internal sealed class ClientGameItemController : AuthControllerBase, IGameItemCo
 			return;
 		}
 
+		this.Fetch(this.gameItem);
+	}
+
+	/// <summary>
+	/// Fetches the purchased item's content from its DownloadURL through the session's HTTP path
+	/// and stores it in the game's folder of the store; the downloaded item carries the content
+	/// and that file as its LocalPath.
+	/// </summary>
+	private void Fetch(GameItem item)
+	{
+		HttpRequest download = ((IHttpProvider) this.Session).CreateBinaryRequest(item.DownloadURL);
+		download.Loaded += delegate(object sender, HttpRequestEventArgs e)
+		{
+			string folder = Path.Combine(StorageFactory.GetRootFolder(), StorageFactory.GetGameFolder(item.Game.ID));
+			string localPath = Path.Combine(folder, StorageFactory.GetGameFolder(item.ID));
+			try
+			{
+				Directory.CreateDirectory(folder);
+				File.WriteAllBytes(localPath, e.BinaryData ?? new byte[0]);
+			}
+			catch (Exception exception)
+			{
+				this.Fail(new PridavexError(exception));
+				return;
+			}
+			this.OnDownloaded(new GameItem(item, e.BinaryData, null, localPath), localPath);
+		};
+		download.Failed += delegate(object sender, HttpRequestEventArgs e)
+		{
+			this.Fail(new PridavexError(e.StatusDescription, (StatusCode) (int) e.StatusCode));
+		};
+		download.Get();
+	}
+
+	private void Fail(PridavexError error)
+	{
+		this.SetError(error);
+		this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
+	}
+
+	private void OnDownloaded(GameItem downloaded, string localPath)
+	{
+		this.gameItem = downloaded;
 		EventHandler<GameItemDownloadedEventArgs> handler = this.gameItemDownloaded;
-		GameItemDownloadedEventArgs args = new GameItemDownloadedEventArgs(this, this.gameItem);
-		// The handler and the bookkeeping run as one callback on the game's dispatcher, so the
-		// LocalPath the handler sets is there when the item is stored.
+		GameItemDownloadedEventArgs args = new GameItemDownloadedEventArgs(this, downloaded);
+		args.LocalPath = localPath;
+		// The handler and the bookkeeping run as one callback on the game's dispatcher, so a
+		// LocalPath the handler sets is the one the item is stored with.
 		((IEventDispatcher) this.Client).Invoke(new ActionCallback(delegate
 		{
 			if (handler != null)

@@ -17,8 +17,9 @@ namespace Pridavex.GarneMex.API
 		event EventHandler<RequestControllerEventArgs<IGameItemController>> GameItemLoaded;
 
 		/// <summary>
-		/// Raised when the content of the item has been downloaded. A handler that stores the content
-		/// sets LocalPath; the item is then kept in PridavexClient.GameItemList.
+		/// Raised when the content of the item has been downloaded and stored in the file that
+		/// LocalPath names (a handler may set another); the item is then kept in
+		/// PridavexClient.GameItemList.
 		/// </summary>
 		event EventHandler<GameItemDownloadedEventArgs> GameItemDownloaded;
 

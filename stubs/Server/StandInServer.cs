@@ -72,6 +72,7 @@ namespace Pridavex.StandIn
 		partial void AddSocialRoutes();
 		partial void AddClientRoutes();
 		partial void AddAchievementRoutes();
+		partial void Played(string gameId, string userId);
 
 		public string BaseUrl { get; }
 
@@ -109,9 +110,11 @@ namespace Pridavex.StandIn
 			try
 			{
 				string path = context.Request.Url.AbsolutePath.TrimStart('/');
-				string gameId = path.StartsWith(GamePath, StringComparison.Ordinal)
+				bool underGame = path.StartsWith(GamePath, StringComparison.Ordinal);
+				// A path outside the games' own (a user's games, for example) belongs to the game whose secret signed it.
+				string gameId = underGame
 					? games.Keys.Where(id => path.Substring(GamePath.Length).StartsWith(id, StringComparison.Ordinal)).OrderByDescending(id => id.Length).FirstOrDefault()
-					: null;
+					: games.Keys.FirstOrDefault(id => SignatureMatches(x, (string)games[id]["secret"]));
 				if (gameId == null)
 				{
 					x.Error(HttpStatusCode.NotFound, 0, "no such game");
@@ -122,7 +125,7 @@ namespace Pridavex.StandIn
 					x.Error(HttpStatusCode.Unauthorized, 0, "the request signature does not match");
 					return;
 				}
-				string rest = path.Substring(GamePath.Length + gameId.Length);
+				string rest = underGame ? path.Substring(GamePath.Length + gameId.Length) : path;
 				lock (state)
 				{
 					Route(x, gameId, rest);
@@ -221,6 +224,7 @@ namespace Pridavex.StandIn
 				user = new JsonObject { ["id"] = "user-" + number, [LoginKey] = "player" + number };
 				users[(string)user["id"]] = user;
 			}
+			Played(gameId, (string)user["id"]);
 			x.Reply(new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
@@ -234,7 +238,7 @@ namespace Pridavex.StandIn
 		/// One request and its answer. Every answer is the envelope the client requires: the reply
 		/// type (prefix + the request's name) and the request id, with the payload under "body".
 		/// </summary>
-		private sealed class Exchange
+		private sealed partial class Exchange
 		{
 			private readonly HttpListenerContext context;
 
