@@ -155,6 +155,17 @@ namespace Pridavex.StandIn
 			return items.OfType<JsonObject>().FirstOrDefault(item => string.Equals((string)item["id"], itemId, StringComparison.OrdinalIgnoreCase));
 		}
 
+		/// <summary>The game's item that a path names, or null once it is answered that there is none.</summary>
+		private JsonObject PathItem(Exchange x, string gameId, string itemId)
+		{
+			JsonObject item = Item(gameId, Uri.UnescapeDataString(itemId));
+			if (item == null)
+			{
+				x.Error(HttpStatusCode.NotFound, 0, "no such item");
+			}
+			return item;
+		}
+
 		private bool Owns(string gameId, string itemId, out DateTime date)
 		{
 			return purchases.TryGetValue(gameId + "\n" + itemId, out date);
@@ -245,10 +256,9 @@ namespace Pridavex.StandIn
 		/// </summary>
 		private void CheckPurchase(Exchange x, string gameId, string itemId)
 		{
-			JsonObject item = Item(gameId, Uri.UnescapeDataString(itemId));
+			JsonObject item = PathItem(x, gameId, itemId);
 			if (item == null)
 			{
-				x.Error(HttpStatusCode.NotFound, 0, "no such item");
 				return;
 			}
 			JsonObject body = new JsonObject();

@@ -39,6 +39,7 @@ namespace Pridavex.StandIn
 		private readonly object state = new object();
 		private readonly JsonObject data;
 		private readonly List<Func<Exchange, string, string, bool>> routes = new List<Func<Exchange, string, string, bool>>();
+		private readonly List<Func<Exchange, string, bool>> pages = new List<Func<Exchange, string, bool>>();
 		private int counter;
 
 		public StandInServer(int port, string dataFile)
@@ -73,6 +74,7 @@ namespace Pridavex.StandIn
 		partial void AddClientRoutes();
 		partial void AddAchievementRoutes();
 		partial void Played(string gameId, string userId);
+		partial void AddBalance(string userId, JsonObject reply);
 
 		public string BaseUrl { get; }
 
@@ -110,6 +112,11 @@ namespace Pridavex.StandIn
 			try
 			{
 				string path = context.Request.Url.AbsolutePath.TrimStart('/');
+				// Pages a browser opens are not signed.
+				if (pages.Any(page => page(x, path)))
+				{
+					return;
+				}
 				bool underGame = path.StartsWith(GamePath, StringComparison.Ordinal);
 				// A path outside the games' own (a user's games, for example) belongs to the game whose secret signed it.
 				string gameId = underGame
@@ -225,13 +232,15 @@ namespace Pridavex.StandIn
 				users[(string)user["id"]] = user;
 			}
 			Played(gameId, (string)user["id"]);
-			x.Reply(new JsonObject
+			JsonObject reply = new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
 				["client_token"] = Guid.NewGuid().ToString("N"),
 				["expires_in"] = 3600,
 				[UserKey] = user.DeepClone(),
-			});
+			};
+			AddBalance((string)user["id"], reply);
+			x.Reply(reply);
 		}
 
 		/// <summary>
