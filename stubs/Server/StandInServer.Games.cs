@@ -92,11 +92,12 @@ namespace Pridavex.StandIn
 			});
 		}
 
-		/// <summary>A game's record as the client reads it; the secret stays on the server.</summary>
+		/// <summary>A game's record as the client reads it; the secret and the items stay on the server.</summary>
 		private static JsonObject GameRecord(JsonObject game)
 		{
 			JsonObject record = game.DeepClone().AsObject();
 			record.Remove("secret");
+			record.Remove("items");
 			return record;
 		}
 
@@ -130,7 +131,7 @@ namespace Pridavex.StandIn
 			{
 				JsonObject feature = search["search"]?["query"]?["feature"] as JsonObject ?? new JsonObject();
 				string list = (string)search["id"];
-				if (list != null && !devices.ContainsKey(gameId + "\n" + (string)feature["device_id"]) && !devices.Values.Any(d => (string)d["id"] == (string)feature["device_id"]))
+				if (list != null && !devices.Where(pair => pair.Key.StartsWith(gameId + "\n", StringComparison.Ordinal)).Any(pair => (string)pair.Value["id"] == (string)feature["device_id"]))
 				{
 					x.Error(HttpStatusCode.NotFound, 301, "no such device");
 					return;
