@@ -18,7 +18,6 @@ namespace Pridavex.StandIn
 		private static readonly string UserPath = Token(-1558461609);
 		private static readonly string UserGamesPath = Token(-1558461138);
 		private static readonly string GamesPath = Token(-1558461227);
-		private static readonly string SearchKey = Token(-1558461307);
 		private static readonly string ItemPath = Token(-1558460634);
 		private static readonly string PurchaseCheckPath = Token(-1558460668);
 		private static readonly string ItemsKey = Token(-1558472912);
@@ -32,9 +31,6 @@ namespace Pridavex.StandIn
 		private static readonly string CoinCurrencyKey = Token(-1558467976);
 		private const string ContentPath = "/content/";
 
-		/// <summary>The games each user has played (authenticated in), by user id.</summary>
-		private readonly Dictionary<string, List<string>> played = new Dictionary<string, List<string>>();
-
 		/// <summary>The date of each recorded purchase, by game and item id.</summary>
 		private readonly Dictionary<string, DateTime> purchases = new Dictionary<string, DateTime>();
 
@@ -45,18 +41,6 @@ namespace Pridavex.StandIn
 			{
 				JsonObject item = Item(gameId, itemId) ?? throw new ArgumentException("no such item: " + itemId);
 				purchases[gameId + "\n" + (string)item["id"]] = DateTime.UtcNow;
-			}
-		}
-
-		partial void Played(string gameId, string userId)
-		{
-			if (!played.TryGetValue(userId, out List<string> list))
-			{
-				played[userId] = list = new List<string>();
-			}
-			if (!list.Contains(gameId))
-			{
-				list.Add(gameId);
 			}
 		}
 
@@ -115,7 +99,7 @@ namespace Pridavex.StandIn
 				return;
 			}
 			JsonObject sent = x.Body as JsonObject ?? new JsonObject();
-			JsonObject search = sent[SearchKey] as JsonObject;
+			JsonObject search = sent[SearchListKey] as JsonObject;
 			IEnumerable<JsonObject> found;
 			if (search == null)
 			{
@@ -124,8 +108,7 @@ namespace Pridavex.StandIn
 					x.Error((HttpStatusCode)422, 300, "a user's games need a user");
 					return;
 				}
-				List<string> ids = played.TryGetValue(userId, out List<string> list) ? list : new List<string>();
-				found = ids.Select(id => games[id]);
+				found = games.Where(game => players.TryGetValue(game.Key, out HashSet<string> ids) && ids.Contains(userId)).Select(game => game.Value);
 			}
 			else
 			{
@@ -217,7 +200,7 @@ namespace Pridavex.StandIn
 		private void ListItems(Exchange x, string gameId)
 		{
 			JsonObject sent = x.Body as JsonObject ?? new JsonObject();
-			JsonObject search = sent[SearchKey] as JsonObject;
+			JsonObject search = sent[SearchListKey] as JsonObject;
 			if (search == null)
 			{
 				x.Error((HttpStatusCode)422, 300, "no item list named");
@@ -286,24 +269,7 @@ namespace Pridavex.StandIn
 				x.Error(HttpStatusCode.Forbidden, 401, "the item is not purchased");
 				return;
 			}
-			x.ReplyContent(Encoding.UTF8.GetBytes((string)item["content"]), "text/plain");
-		}
-
-		private sealed partial class Exchange
-		{
-			public void Reply(JsonArray body)
-			{
-				Send(HttpStatusCode.OK, new JsonObject { ["body"] = body });
-			}
-
-			public void ReplyContent(byte[] bytes, string contentType)
-			{
-				context.Response.StatusCode = (int)HttpStatusCode.OK;
-				context.Response.ContentType = contentType;
-				context.Response.ContentLength64 = bytes.Length;
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				context.Response.Close();
-			}
+			x.Send(HttpStatusCode.OK, Encoding.UTF8.GetBytes((string)item["content"]), "text/plain");
 		}
 	}
 }

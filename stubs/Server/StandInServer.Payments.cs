@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Pridavex.StandIn
@@ -18,8 +17,7 @@ namespace Pridavex.StandIn
 		private static readonly string PaymentMethodsPath = Token(-1558447235);
 		private static readonly string MethodKey = Token(-1558447176);
 		private static readonly string ProviderKey = Token(-1558470095);
-		private static readonly string UserPurchasePath = Token(-1558461815);
-		private static readonly string BuyPath = Token(-1558447332);
+				private static readonly string BuyPath = Token(-1558447332);
 		private static readonly string ConfirmPath = Token(-1558447252);
 		private static readonly string PaymentKey = Token(-1558467185);
 		private const string PagePath = "pay";
@@ -80,13 +78,13 @@ namespace Pridavex.StandIn
 				{
 					ListPaymentMethods(x, gameId, rest.Substring(ItemPath.Length, rest.Length - ItemPath.Length - PaymentMethodsPath.Length));
 				}
-				else if (rest.StartsWith(UserPurchasePath, StringComparison.Ordinal) && rest.EndsWith(BuyPath, StringComparison.Ordinal))
+				else if (rest.StartsWith(UsersPath, StringComparison.Ordinal) && rest.EndsWith(BuyPath, StringComparison.Ordinal))
 				{
-					Buy(x, gameId, rest.Substring(UserPurchasePath.Length, rest.Length - UserPurchasePath.Length - BuyPath.Length));
+					Buy(x, gameId, rest.Substring(UsersPath.Length, rest.Length - UsersPath.Length - BuyPath.Length));
 				}
-				else if (rest.StartsWith(UserPurchasePath, StringComparison.Ordinal) && rest.Contains(ConfirmPath))
+				else if (rest.StartsWith(UsersPath, StringComparison.Ordinal) && rest.Contains(ConfirmPath))
 				{
-					string[] parts = rest.Substring(UserPurchasePath.Length).Split(new[] { ConfirmPath }, StringSplitOptions.None);
+					string[] parts = rest.Substring(UsersPath.Length).Split(new[] { ConfirmPath }, StringSplitOptions.None);
 					Confirm(x, gameId, parts[0], parts[1]);
 				}
 				else
@@ -95,28 +93,23 @@ namespace Pridavex.StandIn
 				}
 				return true;
 			});
-			pages.Add((x, path) =>
+			pages.Add((context, path) =>
 			{
+				string id = context.Request.QueryString["id"] ?? "";
 				if (path != PagePath && path != ReturnPath)
 				{
 					return false;
 				}
-				lock (state)
+				if (!payments.ContainsKey(id))
 				{
-					if (!payments.ContainsKey(x.Query("id") ?? ""))
-					{
-						x.Error(HttpStatusCode.NotFound, 0, "no such payment");
-					}
-					else if (path == PagePath)
-					{
-						// The provider's page takes no payment here: it sends the browser back unpaid.
-						x.Redirect(BaseUrl + ReturnPath + "?id=" + Uri.EscapeDataString(x.Query("id")));
-					}
-					else
-					{
-						x.ReplyContent(Encoding.UTF8.GetBytes("payment " + x.Query("id") + " is " + (string)payments[x.Query("id")]["state"]), "text/plain");
-					}
+					context.Response.StatusCode = (int)HttpStatusCode.NotFound;
 				}
+				else if (path == PagePath)
+				{
+					// The provider's page takes no payment here: it sends the browser back unpaid.
+					context.Response.Redirect(BaseUrl + ReturnPath + "?id=" + Uri.EscapeDataString(id));
+				}
+				context.Response.Close();
 				return true;
 			});
 		}
@@ -216,17 +209,9 @@ namespace Pridavex.StandIn
 
 		private sealed partial class Exchange
 		{
-			public string Query(string name) => context.Request.QueryString[name];
-
 			public void Error(HttpStatusCode status, int errorCode, string message, JsonObject body)
 			{
 				Send(status, new JsonObject { ["error"] = message, ["error_code"] = errorCode, ["body"] = body });
-			}
-
-			public void Redirect(string url)
-			{
-				context.Response.Redirect(url);
-				context.Response.Close();
 			}
 		}
 	}

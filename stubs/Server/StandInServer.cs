@@ -24,6 +24,7 @@ namespace Pridavex.StandIn
 		private static readonly string UserKey = Token(-1558470902);
 		private static readonly string LoginKey = Token(-1558469236);
 		private static readonly string StatusKey = Token(-1558469630);
+		private static readonly string UsersPath = Token(-1558461815);
 		private const string MacHeader = "X-Mac";
 
 		/// <summary>The token of a hidden-string id, by the library's rule: an underscore and the id's number.</summary>
@@ -39,7 +40,9 @@ namespace Pridavex.StandIn
 		private readonly object state = new object();
 		private readonly JsonObject data;
 		private readonly List<Func<Exchange, string, string, bool>> routes = new List<Func<Exchange, string, string, bool>>();
-		private readonly List<Func<Exchange, string, bool>> pages = new List<Func<Exchange, string, bool>>();
+		// Pages a browser opens outside the game paths, unsigned (the stand-in sign-in page): each
+		// answers the path and returns true, or returns false when the path is not its own.
+		private readonly List<Func<HttpListenerContext, string, bool>> pages = new List<Func<HttpListenerContext, string, bool>>();
 		private int counter;
 
 		public StandInServer(int port, string dataFile)
@@ -73,7 +76,11 @@ namespace Pridavex.StandIn
 		partial void AddSocialRoutes();
 		partial void AddClientRoutes();
 		partial void AddAchievementRoutes();
-		partial void Played(string gameId, string userId);
+
+		/// <summary>A session was opened for the user in the game (the user search scopes by it).</summary>
+		partial void UserAuthenticated(string gameId, JsonObject user);
+
+		/// <summary>Adds the user's balance, where the user has one, to the session's reply.</summary>
 		partial void AddBalance(string userId, JsonObject reply);
 
 		public string BaseUrl { get; }
@@ -112,10 +119,12 @@ namespace Pridavex.StandIn
 			try
 			{
 				string path = context.Request.Url.AbsolutePath.TrimStart('/');
-				// Pages a browser opens are not signed.
-				if (pages.Any(page => page(x, path)))
+				lock (state)
 				{
-					return;
+					if (pages.Any(page => page(context, path)))
+					{
+						return;
+					}
 				}
 				bool underGame = path.StartsWith(GamePath, StringComparison.Ordinal);
 				// A path outside the games' own (a user's games, for example) belongs to the game whose secret signed it.
@@ -231,7 +240,7 @@ namespace Pridavex.StandIn
 				user = new JsonObject { ["id"] = "user-" + number, [LoginKey] = "player" + number };
 				users[(string)user["id"]] = user;
 			}
-			Played(gameId, (string)user["id"]);
+			UserAuthenticated(gameId, user);
 			JsonObject reply = new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
@@ -268,25 +277,36 @@ namespace Pridavex.StandIn
 			public string Header(string name) => context.Request.Headers[name];
 			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 
-			public void Reply(JsonObject body, JsonObject envelope = null)
+			public void Reply(JsonNode body, JsonObject envelope = null)
 			{
 				envelope = envelope ?? new JsonObject();
 				envelope["body"] = body;
 				Send(HttpStatusCode.OK, envelope);
 			}
 
-			public void Error(HttpStatusCode status, int errorCode, string message)
+			/// <summary>An error reply; a detail (flags that refine the error code) goes with it when not 0.</summary>
+			public void Error(HttpStatusCode status, int errorCode, string message, int detail = 0)
 			{
-				Send(status, new JsonObject { ["error"] = message, ["error_code"] = errorCode });
+				JsonObject envelope = new JsonObject { ["error"] = message, ["error_code"] = errorCode };
+				if (detail != 0)
+				{
+					envelope["error_detail"] = detail;
+				}
+				Send(status, envelope);
 			}
 
 			private void Send(HttpStatusCode status, JsonObject envelope)
 			{
 				envelope[TypeKey] = ReplyPrefix + context.Request.Headers[TypeKey];
 				envelope[IdKey] = context.Request.Headers[IdKey];
-				byte[] bytes = Encoding.UTF8.GetBytes(envelope.ToJsonString());
+				Send(status, Encoding.UTF8.GetBytes(envelope.ToJsonString()), "application/json");
+			}
+
+			/// <summary>A reply of raw bytes (no envelope), such as a picture.</summary>
+			public void Send(HttpStatusCode status, byte[] bytes, string contentType)
+			{
 				context.Response.StatusCode = (int)status;
-				context.Response.ContentType = "application/json";
+				context.Response.ContentType = contentType;
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.Close();
