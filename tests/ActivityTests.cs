@@ -77,14 +77,15 @@ public class ActivityTests
 		using (PridavexClient client = StandIn.Client())
 		{
 			StandIn.Authenticate(client, true);
-			SendAboutScore(client, "score-1", "Beat this!");
+			IScoreController scores = client.CreateScoreController();
+			Assert.Null(Await(scores, set => scores.ScoreSubmitted += (sender, e) => set(), () => scores.Submit(scores.CreateScore(42, 0, 0, 0))));
 
 			foreach (ActivitiesList list in new[] { ActivitiesList.General, ActivitiesList.Game })
 			{
 				Activity activity = Assert.Single(Load(client, list).Activities);
-				Assert.Equal("Beat this!", activity.Message);
 				Assert.Equal(ActivityTargetType.Score, activity.TargetType);
-				Assert.Equal("score-1", activity.TargetID);
+				Assert.StartsWith("score-", activity.TargetID);
+				Assert.Equal(client.Session.User.ID, activity.GetUserID());
 				Assert.True(activity.HasValidUserID && activity.HasValidGameID);
 				Assert.Equal("now", activity.DateAsString);
 				Assert.EndsWith("/activities/" + activity.ID + ".small", activity.SmallImageURL);

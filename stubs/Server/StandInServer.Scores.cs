@@ -105,7 +105,8 @@ namespace Pridavex.StandIn
 				return;
 			}
 			SubmittedScore previous = BestScore(gameId, (int?)sent["mode"] ?? 0, userId);
-			RecordScore(gameId, userId, sent);
+			SubmittedScore score = RecordScore(gameId, userId, sent);
+			RecordActivity(gameId, userId, "score", score.Id, null);
 			JsonObject body = new JsonObject();
 			if (previous != null)
 			{
