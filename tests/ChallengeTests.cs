@@ -12,13 +12,17 @@ using Range = Pridavex.GarneMex.API.Model.Range;
 /// </summary>
 public class ChallengeTests
 {
+	/// <summary>The data file's game whose users start with a balance.</summary>
+	private const string GameId = "challenge-game";
+	private const string Secret = "challenge-secret";
+
 	/// <summary>
 	/// Clients of several users in one test: all are made before any signs in, so none restores
 	/// another's stored session.
 	/// </summary>
 	private static PridavexClient[] Players(int count)
 	{
-		PridavexClient[] clients = Enumerable.Range(0, count).Select(i => StandIn.Client()).ToArray();
+		PridavexClient[] clients = Enumerable.Range(0, count).Select(i => StandIn.Client(GameId, Secret)).ToArray();
 		foreach (PridavexClient client in clients)
 		{
 			StandIn.Authenticate(client, true);
@@ -145,7 +149,7 @@ public class ChallengeTests
 		WithPlayers(1, (standIn, players) =>
 		{
 			Challenge opened = Open(players[0], 10, 50);
-			using (PridavexClient restarted = StandIn.Client())
+			using (PridavexClient restarted = StandIn.Client(GameId, Secret))
 			{
 				Challenge restored = restarted.Session.Challenge;
 				Assert.Equal(opened.ID, restored.ID);

@@ -1,11 +1,11 @@
 // Stand-in for the game-services server's challenge service: it keeps the challenges that clients
 // open (ChallengeScoreRequest with the contender's score), accept (ChallengeAcceptAction) and
 // complete (ChallengeScoreRequest with the contestant's score), with their states, scores and
-// stakes, and each user's balance in a game, which starts at the game's "starting_balance" from the
-// data file. A side's score counts as a score of the game too (the score routes' RecordScore). A
-// side's stake leaves its balance when it opens or accepts a challenge; the winner, decided only
-// from the two scores sent, gets the prize (both stakes). It lists the open challenges and the
-// history (ChallengesRequest), of one user or of the whole game.
+// stakes. Each user's balance (the one the payments credit) starts, in a game with one, at the
+// game's "starting_balance" from the data file. A side's score counts as a score of the game too
+// (the score routes' RecordScore). A side's stake leaves its balance when it opens or accepts a
+// challenge; the winner, decided only from the two scores sent, gets the prize (both stakes). It
+// lists the open challenges and the history (ChallengesRequest), of one user or of the whole game.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +57,6 @@ namespace Pridavex.StandIn
 		}
 
 		private readonly List<StoredChallenge> challenges = new List<StoredChallenge>();
-		private readonly Dictionary<string, long> balances = new Dictionary<string, long>();
 
 		partial void AddChallengeRoutes()
 		{
@@ -109,27 +108,16 @@ namespace Pridavex.StandIn
 			return x.Body?[ChallengeKeys.Challenge] as JsonObject;
 		}
 
-		/// <summary>The balance of a user in a game, in hundredths; it starts at the game's starting balance.</summary>
-		private long BalanceOf(string gameId, string userId)
-		{
-			if (!balances.TryGetValue(gameId + "\n" + userId, out long amount))
-			{
-				amount = (long?)games[gameId]["starting_balance"]?["amount"] ?? 0;
-			}
-			return amount;
-		}
-
 		/// <summary>
-		/// The session reply with the user's balance in the game as the library reads money; a game
-		/// without a starting balance sends none.
+		/// A user who signs in to a game with a starting balance (the data file's "starting_balance")
+		/// gets it when it holds no balance yet; the session reply carries the balance (AddBalance).
 		/// </summary>
-		private JsonObject WithBalance(string gameId, string userId, JsonObject reply)
+		private void StartBalance(string gameId, string userId)
 		{
-			if (games[gameId]["starting_balance"] != null)
+			if (games[gameId]["starting_balance"] is JsonObject start && !balances.ContainsKey(userId))
 			{
-				reply["balance"] = Money(BalanceOf(gameId, userId), (string)games[gameId]["starting_balance"]["currency"]);
+				balances[userId] = start.DeepClone().AsObject();
 			}
-			return reply;
 		}
 
 		private static JsonObject Money(long amount, string currency)
@@ -138,18 +126,18 @@ namespace Pridavex.StandIn
 		}
 
 		/// <summary>
-		/// Takes the stake from the user's balance; a stake in another currency or above the balance
-		/// is refused (422).
+		/// Takes the stake from the user's balance; a stake above the balance (or in another currency,
+		/// or without a balance) is refused (422).
 		/// </summary>
 		private bool TakeStake(Exchange x, StoredChallenge challenge, string userId)
 		{
-			long balance = BalanceOf(challenge.GameId, userId);
-			if (!string.Equals(challenge.Currency, (string)games[challenge.GameId]["starting_balance"]?["currency"], StringComparison.OrdinalIgnoreCase) || challenge.Stake > balance)
+			JsonObject balance = balances.TryGetValue(userId, out JsonObject held) ? held : null;
+			if (balance == null || !string.Equals(challenge.Currency, (string)balance["currency"], StringComparison.OrdinalIgnoreCase) || challenge.Stake > (long)balance["amount"])
 			{
 				x.Error((HttpStatusCode)422, 700, "the stake is above the balance");
 				return false;
 			}
-			balances[challenge.GameId + "\n" + userId] = balance - challenge.Stake;
+			balance["amount"] = (long)balance["amount"] - challenge.Stake;
 			return true;
 		}
 
@@ -243,7 +231,7 @@ namespace Pridavex.StandIn
 			{
 				challenge.WinnerId = order > 0 ? challenge.ContestantId : challenge.ContenderId;
 				challenge.Prize = 2 * challenge.Stake;
-				balances[challenge.GameId + "\n" + challenge.WinnerId] = BalanceOf(challenge.GameId, challenge.WinnerId) + challenge.Prize;
+				balances[challenge.WinnerId]["amount"] = (long)balances[challenge.WinnerId]["amount"] + challenge.Prize;
 			}
 			ReplyChallenge(x, challenge);
 		}

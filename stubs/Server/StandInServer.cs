@@ -81,6 +81,9 @@ namespace Pridavex.StandIn
 		/// <summary>A session was opened for the user in the game (the user search scopes by it).</summary>
 		partial void UserAuthenticated(string gameId, JsonObject user);
 
+		/// <summary>Adds the user's balance, where the user has one, to the session's reply.</summary>
+		partial void AddBalance(string userId, JsonObject reply);
+
 		public string BaseUrl { get; }
 
 		public void Start()
@@ -124,9 +127,11 @@ namespace Pridavex.StandIn
 						return;
 					}
 				}
-				string gameId = path.StartsWith(GamePath, StringComparison.Ordinal)
+				bool underGame = path.StartsWith(GamePath, StringComparison.Ordinal);
+				// A path outside the games' own (a user's games, for example) belongs to the game whose secret signed it.
+				string gameId = underGame
 					? games.Keys.Where(id => path.Substring(GamePath.Length).StartsWith(id, StringComparison.Ordinal)).OrderByDescending(id => id.Length).FirstOrDefault()
-					: null;
+					: games.Keys.FirstOrDefault(id => SignatureMatches(x, (string)games[id]["secret"]));
 				if (gameId == null)
 				{
 					x.Error(HttpStatusCode.NotFound, 0, "no such game");
@@ -137,7 +142,7 @@ namespace Pridavex.StandIn
 					x.Error(HttpStatusCode.Unauthorized, 0, "the request signature does not match");
 					return;
 				}
-				string rest = path.Substring(GamePath.Length + gameId.Length);
+				string rest = underGame ? path.Substring(GamePath.Length + gameId.Length) : path;
 				lock (state)
 				{
 					Route(x, gameId, rest);
@@ -237,20 +242,23 @@ namespace Pridavex.StandIn
 				users[(string)user["id"]] = user;
 			}
 			UserAuthenticated(gameId, user);
-			x.Reply(WithBalance(gameId, (string)user["id"], new JsonObject
+			JsonObject reply = new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
 				["client_token"] = Guid.NewGuid().ToString("N"),
 				["expires_in"] = 3600,
 				[UserKey] = user.DeepClone(),
-			}));
+			};
+			StartBalance(gameId, (string)user["id"]);
+			AddBalance((string)user["id"], reply);
+			x.Reply(reply);
 		}
 
 		/// <summary>
 		/// One request and its answer. Every answer is the envelope the client requires: the reply
 		/// type (prefix + the request's name) and the request id, with the payload under "body".
 		/// </summary>
-		private sealed class Exchange
+		private sealed partial class Exchange
 		{
 			private readonly HttpListenerContext context;
 
