@@ -13,17 +13,6 @@ using Range = Pridavex.GarneMex.API.Model.Range;
 /// </summary>
 public class ActivityTests
 {
-	/// <summary>Starts a job and waits until its success event or RequestFailed; returns the controller's error.</summary>
-	private static PridavexError Await(IRequestController controller, Action<Action> onSuccess, Action start)
-	{
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		onSuccess(done.Set);
-		controller.RequestFailed += (sender, e) => done.Set();
-		start();
-		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the job did not end");
-		return controller.Error;
-	}
-
 	/// <summary>Sends a message about a score (one the test makes) to an e-mail address.</summary>
 	private static PridavexError SendAboutScore(PridavexClient client, string scoreId, string text)
 	{
@@ -31,7 +20,7 @@ public class ActivityTests
 		controller.Message.Target = new Score(scoreId);
 		controller.Message.Text = text;
 		controller.Message.Add("bob@example.com");
-		return Await(controller, set => controller.MessageSent += (sender, e) => set(), controller.Send);
+		return StandIn.Run(controller, set => controller.MessageSent += (sender, e) => set(), controller.Send);
 	}
 
 	private static IActivitiesController Load(PridavexClient client, ActivitiesList list, Range range = null)
@@ -40,14 +29,14 @@ public class ActivityTests
 		Action start = range == null
 			? () => controller.LoadActivities(list)
 			: () => controller.LoadActivities(list, client.Session.User, client.Game, range);
-		Assert.Null(Await(controller, set => controller.ActivitiesLoaded += (sender, e) => set(), start));
+		Assert.Null(StandIn.Run(controller, set => controller.ActivitiesLoaded += (sender, e) => set(), start));
 		return controller;
 	}
 
 	private static INewsFeedController LoadNews(PridavexClient client)
 	{
 		INewsFeedController controller = client.CreateNewsFeedController();
-		Assert.Null(Await(controller, set => controller.NewsFeedLoaded += (sender, e) => set(), controller.LoadNewsFeed));
+		Assert.Null(StandIn.Run(controller, set => controller.NewsFeedLoaded += (sender, e) => set(), controller.LoadNewsFeed));
 		return controller;
 	}
 
@@ -78,7 +67,7 @@ public class ActivityTests
 		{
 			StandIn.Authenticate(client, true);
 			IScoreController scores = client.CreateScoreController();
-			Assert.Null(Await(scores, set => scores.ScoreSubmitted += (sender, e) => set(), () => scores.Submit(scores.CreateScore(42, 0, 0, 0))));
+			Assert.Null(StandIn.Run(scores, set => scores.ScoreSubmitted += (sender, e) => set(), () => scores.Submit(scores.CreateScore(42, 0, 0, 0))));
 
 			foreach (ActivitiesList list in new[] { ActivitiesList.General, ActivitiesList.Game })
 			{
@@ -138,7 +127,7 @@ public class ActivityTests
 		using (PridavexClient client = StandIn.Client("no-such-game"))
 		{
 			INewsFeedController news = client.CreateNewsFeedController();
-			PridavexError error = Await(news, set => news.NewsFeedLoaded += (sender, e) => set(), news.LoadNewsFeed);
+			PridavexError error = StandIn.Run(news, set => news.NewsFeedLoaded += (sender, e) => set(), news.LoadNewsFeed);
 			Assert.Equal(StatusCode.NotFound, error.Status);
 			Assert.Null(news.NewsFeed);
 		}
@@ -181,7 +170,7 @@ public class ActivityTests
 			Assert.Throws<ArgumentException>(() => controller.Send());
 
 			controller.Message.Add(client.CreateSocialNetworkProvider().GetSocialNetwork(SocialNetwork.Facebook));
-			PridavexError error = Await(controller, set => controller.MessageSent += (sender, e) => set(), controller.Send);
+			PridavexError error = StandIn.Run(controller, set => controller.MessageSent += (sender, e) => set(), controller.Send);
 			Assert.Equal(StatusCode.MessageProviderNotConnected, error.Status);
 			Assert.Empty(standIn.Server.Messages(StandIn.GameId));
 		}

@@ -30,33 +30,22 @@ public class ChallengeTests
 		return clients;
 	}
 
-	/// <summary>Starts a job and waits for its event or its failure; returns the controller's error.</summary>
-	private static PridavexError Run(IRequestController controller, Action<Action> onDone, Action start)
-	{
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		onDone(done.Set);
-		controller.RequestFailed += (sender, e) => done.Set();
-		start();
-		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the job did not end");
-		return controller.Error;
-	}
-
 	private static PridavexError Accept(PridavexClient client, Challenge challenge)
 	{
 		IChallengeController controller = client.CreateChallengeController();
-		return Run(controller, set => controller.ChallengeAccepted += (sender, e) => set(), () => controller.AcceptChallenge(challenge));
+		return StandIn.Run(controller, set => controller.ChallengeAccepted += (sender, e) => set(), () => controller.AcceptChallenge(challenge));
 	}
 
 	private static PridavexError Play(PridavexClient client, double result)
 	{
 		IScoreController controller = client.CreateScoreController();
-		return Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(controller.CreateScore(result, 0, 1, 1)));
+		return StandIn.Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(controller.CreateScore(result, 0, 1, 1)));
 	}
 
 	private static Challenge[] List(PridavexClient client, ChallengesList list, bool allOfGame = false)
 	{
 		IChallengesController controller = client.CreateChallengesController();
-		Assert.Null(Run(controller, set => controller.ChallengesLoaded += (sender, e) => set(),
+		Assert.Null(StandIn.Run(controller, set => controller.ChallengesLoaded += (sender, e) => set(),
 			() => { if (allOfGame) controller.LoadChallenges(list, null, new Range(0, 10)); else controller.LoadChallenges(list); }));
 		return controller.Challenges;
 	}

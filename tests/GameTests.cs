@@ -11,16 +11,6 @@ public class GameTests
 {
 	private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
 
-	/// <summary>Starts a job and waits until it raises its own event (subscribed through the callback) or fails.</summary>
-	public static void Await(IRequestController controller, Action<Action> subscribe, Action start)
-	{
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		subscribe(done.Set);
-		controller.RequestFailed += (sender, e) => done.Set();
-		start();
-		Assert.True(done.Wait(Timeout), "the job did not end");
-	}
-
 	public static PridavexClient Authenticated()
 	{
 		PridavexClient client = StandIn.Client();
@@ -31,7 +21,7 @@ public class GameTests
 	private static string[] Games(PridavexClient client, GamesList list, Range range, out bool overLimit)
 	{
 		IGamesController controller = client.CreateGamesController();
-		Await(controller, set => controller.GamesLoaded += (s, e) => set(), () => controller.LoadGames(list, client.Session.User, range));
+		StandIn.Run(controller, set => controller.GamesLoaded += (s, e) => set(), () => controller.LoadGames(list, client.Session.User, range));
 		Assert.Null(controller.Error);
 		overLimit = controller.IsOverLimit;
 		return controller.Games.Select(game => game.ID).ToArray();
@@ -40,7 +30,7 @@ public class GameTests
 	public static IGameItemsController Items(PridavexClient client, GameItemsList list, string[] tags, TagSearchOperator op, string keyword = null)
 	{
 		IGameItemsController controller = client.CreateGameItemsController();
-		Await(controller, set => controller.GameItemsLoaded += (s, e) => set(), () => controller.LoadGameItems(list, tags, op, keyword));
+		StandIn.Run(controller, set => controller.GameItemsLoaded += (s, e) => set(), () => controller.LoadGameItems(list, tags, op, keyword));
 		return controller;
 	}
 
@@ -58,7 +48,7 @@ public class GameTests
 	public static IGameItemController Verify(PridavexClient client, GameItem item)
 	{
 		IGameItemController controller = client.CreateGameItemController();
-		Await(controller, set => controller.GameItemLoaded += (s, e) => set(), () => controller.VerifyPurchase(item));
+		StandIn.Run(controller, set => controller.GameItemLoaded += (s, e) => set(), () => controller.VerifyPurchase(item));
 		return controller;
 	}
 
@@ -88,7 +78,7 @@ public class GameTests
 		using (PridavexClient client = Authenticated())
 		{
 			IGameController controller = client.CreateGameController();
-			Await(controller, set => controller.GameLoaded += (s, e) => set(), () => controller.LoadGame());
+			StandIn.Run(controller, set => controller.GameLoaded += (s, e) => set(), () => controller.LoadGame());
 			Assert.Null(controller.Error);
 			Assert.Equal("example-game", controller.Game.ID);
 			Assert.Equal("Example Game", controller.Game.Name);
@@ -130,7 +120,7 @@ public class GameTests
 
 			standIn.Server.RecordPurchase(StandIn.GameId, "sword");
 			IGameItemController loaded = client.CreateGameItemController();
-			Await(loaded, set => loaded.GameItemLoaded += (s, e) => set(), () => loaded.LoadGameItem(sword));
+			StandIn.Run(loaded, set => loaded.GameItemLoaded += (s, e) => set(), () => loaded.LoadGameItem(sword));
 			Assert.Null(loaded.Error);
 			Assert.Equal("sword", loaded.GameItem.ID);
 
@@ -149,12 +139,12 @@ public class GameTests
 			{
 				GameItem shield = Item(client, "shield");
 				IGameItemController controller = client.CreateGameItemController();
-				Await(controller, set => controller.GameItemDownloaded += (s, e) => set(), () => controller.Download(shield));
+				StandIn.Run(controller, set => controller.GameItemDownloaded += (s, e) => set(), () => controller.Download(shield));
 				Assert.Equal(ErrorCode.GameItemNotPurchased, controller.Error.ErrorCode);
 
 				standIn.Server.RecordPurchase(StandIn.GameId, "shield");
 				GameItemDownloadedEventArgs downloaded = null;
-				Await(controller, set => controller.GameItemDownloaded += (s, e) => { downloaded = e; set(); }, () => controller.Download(shield));
+				StandIn.Run(controller, set => controller.GameItemDownloaded += (s, e) => { downloaded = e; set(); }, () => controller.Download(shield));
 				Assert.Null(controller.Error);
 				localPath = downloaded.LocalPath;
 				Assert.StartsWith(standIn.Storage, localPath);

@@ -51,7 +51,7 @@ public class PaymentTests
 	private static PaymentMethod[] Methods(PridavexClient client, GameItem item)
 	{
 		IPaymentMethodsController controller = client.CreatePaymentMethodsController();
-		GameTests.Await(controller, set => controller.PaymentMethodsLoaded += (s, e) => set(), () => controller.LoadPaymentMethods(item));
+		StandIn.Run(controller, set => controller.PaymentMethodsLoaded += (s, e) => set(), () => controller.LoadPaymentMethods(item));
 		Assert.Null(controller.Error);
 		return controller.PaymentMethods;
 	}
@@ -62,7 +62,7 @@ public class PaymentTests
 		IPaymentProviderController controller = client.CreatePaymentProviderController(Methods(client, item).Single(method => method.ID == methodId));
 		controller.WebBrowser = browser;
 		controller.PaymentBrowserPresenter += (s, e) => shown?.Add(e.Status);
-		GameTests.Await(controller, set => controller.PaymentSubmitted += (s, e) => set(), () => controller.Purchase(item));
+		StandIn.Run(controller, set => controller.PaymentSubmitted += (s, e) => set(), () => controller.Purchase(item));
 		return controller;
 	}
 

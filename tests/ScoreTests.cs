@@ -14,16 +14,6 @@ using Range = Pridavex.GarneMex.API.Model.Range;
 /// </summary>
 public class ScoreTests
 {
-	/// <summary>Starts a job and waits for its success event (hooked by subscribe) or its failure.</summary>
-	private static void Run(IRequestController controller, Action<Action> subscribe, Action start)
-	{
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		subscribe(done.Set);
-		controller.RequestFailed += (sender, e) => done.Set();
-		start();
-		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the job did not end");
-	}
-
 	/// <summary>A client of its own user: a fresh storage folder, authenticated through the licence.</summary>
 	private static PridavexClient NewUser(StandIn standIn, string name)
 	{
@@ -41,7 +31,7 @@ public class ScoreTests
 	private static IScoreController Submit(PridavexClient client, Score score)
 	{
 		IScoreController controller = client.CreateScoreController();
-		Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(score));
+		StandIn.Run(controller, set => controller.ScoreSubmitted += (sender, e) => set(), () => controller.Submit(score));
 		return controller;
 	}
 
@@ -66,7 +56,7 @@ public class ScoreTests
 	{
 		IScoresController controller = client.CreateScoresController();
 		ScoreSearchList global = client.CreateScoreSearchListProvider().GlobalSearchList;
-		Run(controller, set => controller.ScoresLoaded += (sender, e) => set(), () => controller.LoadScores(global, mode, range));
+		StandIn.Run(controller, set => controller.ScoresLoaded += (sender, e) => set(), () => controller.LoadScores(global, mode, range));
 		return controller;
 	}
 
@@ -74,7 +64,7 @@ public class ScoreTests
 	{
 		IRankingController controller = client.CreateRankingController();
 		ScoreSearchList global = client.CreateScoreSearchListProvider().GlobalSearchList;
-		Run(controller, set => controller.RankingLoaded += (sender, e) => set(), () => controller.LoadRanking(user, global, mode));
+		StandIn.Run(controller, set => controller.RankingLoaded += (sender, e) => set(), () => controller.LoadRanking(user, global, mode));
 		return controller;
 	}
 
@@ -131,12 +121,12 @@ public class ScoreTests
 				IRankingController byScore = first.CreateRankingController();
 				Score score = first.CreateScoreController().CreateScore(250, 0, 0, 1);
 				ScoreSearchList global = first.CreateScoreSearchListProvider().GlobalSearchList;
-				Run(byScore, set => byScore.RankingLoaded += (sender, e) => set(), () => byScore.LoadRanking(score, global));
+				StandIn.Run(byScore, set => byScore.RankingLoaded += (sender, e) => set(), () => byScore.LoadRanking(score, global));
 				Assert.Equal(2ul, byScore.Rank);
 				Assert.Equal(2ul, byScore.Score.Rank);
 
 				IScoresController around = first.CreateScoresController();
-				Run(around, set => around.ScoresLoaded += (sender, e) => set(), () => around.LoadScores(global, byScore.Score, new Range(0, 10)));
+				StandIn.Run(around, set => around.ScoresLoaded += (sender, e) => set(), () => around.LoadScores(global, byScore.Score, new Range(0, 10)));
 				Assert.Equal(new double[] { 300, 250, 200, 100 }, around.Scores.Select(s => s.Result));
 				Assert.Equal(new ulong[] { 1, 2, 3, 4 }, around.Scores.Select(s => s.Rank));
 			}
@@ -170,14 +160,14 @@ public class ScoreTests
 				IScoresController scores = Load(client, 0, new Range(0, 2));
 				Assert.True(scores.HasNextRange);
 				Assert.Equal(new double[] { 300, 200 }, scores.Scores.Select(s => s.Result));
-				Run(scores, set => { }, scores.LoadPreviousRange);
+				StandIn.Run(scores, set => { }, scores.LoadPreviousRange);
 				Assert.Equal(StatusCode.NoPreviousRange, scores.Error.Status);
 
-				Run(scores, set => scores.ScoresLoaded += (sender, e) => set(), scores.LoadNextRange);
+				StandIn.Run(scores, set => scores.ScoresLoaded += (sender, e) => set(), scores.LoadNextRange);
 				Assert.Equal(new double[] { 100 }, scores.Scores.Select(s => s.Result));
 				Assert.Equal(new ulong[] { 3 }, scores.Scores.Select(s => s.Rank));
 				Assert.False(scores.HasNextRange);
-				Run(scores, set => { }, scores.LoadNextRange);
+				StandIn.Run(scores, set => { }, scores.LoadNextRange);
 				Assert.Equal(StatusCode.NoNextRange, scores.Error.Status);
 			}
 		}

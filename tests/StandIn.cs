@@ -60,6 +60,17 @@ public sealed class StandIn : IDisposable
 		return controller;
 	}
 
+	/// <summary>Starts a job and waits until it raises its own event (hooked through onSuccess) or fails; returns the controller's error.</summary>
+	public static PridavexError Run(IRequestController controller, Action<Action> onSuccess, Action start)
+	{
+		ManualResetEventSlim done = new ManualResetEventSlim();
+		onSuccess(done.Set);
+		controller.RequestFailed += (sender, e) => done.Set();
+		start();
+		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the job did not end");
+		return controller.Error;
+	}
+
 	/// <summary>The innermost error: the registration wraps the failure of its element.</summary>
 	public static PridavexError Cause(PridavexError error)
 	{

@@ -134,24 +134,15 @@ public class UserTests
 	private static IUsersController Search(PridavexClient client, Action<IUsersController> load)
 	{
 		IUsersController controller = client.CreateUsersController();
-		Wait(controller, done => controller.UsersLoaded += (sender, e) => done.Set(), () => load(controller));
+		StandIn.Run(controller, set => controller.UsersLoaded += (sender, e) => set(), () => load(controller));
 		return controller;
 	}
 
 	private static IUserController Update(PridavexClient client, Action<IUserController> update)
 	{
 		IUserController controller = client.CreateUserController();
-		Wait(controller, done => controller.UserUpdated += (sender, e) => done.Set(), () => update(controller));
+		StandIn.Run(controller, set => controller.UserUpdated += (sender, e) => set(), () => update(controller));
 		return controller;
-	}
-
-	private static void Wait(IRequestController controller, Action<ManualResetEventSlim> onSuccess, Action start)
-	{
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		onSuccess(done);
-		controller.RequestFailed += (sender, e) => done.Set();
-		start();
-		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the request did not end");
 	}
 
 	/// <summary>Loads a URL as a game does, through the client's IHttpProvider.</summary>
