@@ -1,5 +1,6 @@
 // A short game-side use of the library: configure the game, start the client, answer the licence
-// prompt at the console, authenticate the session and print what the server assigned.
+// prompt at the console, authenticate the session, print what the server assigned, then submit a score
+// and print the previous best that the server answers.
 using System;
 using System.Threading;
 using Pridavex.GarneMex.API;
@@ -45,6 +46,19 @@ public static class Program
 			}
 			Console.WriteLine("Session " + client.Session.Status + " as user " + client.Session.User.ID + " (" + client.Session.User.Login + ")");
 			Console.WriteLine("Device " + client.Session.Device.ID + " (" + client.Session.Device.Name + ")");
+
+			IScoreController scores = client.CreateScoreController();
+			done.Reset();
+			scores.ScoreSubmitted += (sender, e) => done.Set();
+			scores.RequestFailed += (sender, e) => done.Set();
+			scores.Submit(scores.CreateScore(new Random().Next(100, 1000), 0, 0, 0));
+			done.Wait();
+			if (scores.Error != null)
+			{
+				Console.WriteLine("Score failed: " + scores.Error);
+				return 1;
+			}
+			Console.WriteLine("Submitted score " + scores.Score.Result + "; previous best " + scores.PreviousScore.Result);
 			return 0;
 		}
 	}
