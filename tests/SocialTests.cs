@@ -66,8 +66,9 @@ public class SocialTests
 
 			// The browser comes back with a token that the network never issued.
 			ISocialNetworkController refused = Connect(client, SocialNetwork.MySpace, new SignInBrowser("access_token", "forged", "identifier", "cy"), out _);
-			Assert.Equal(StatusCode.AuthenticationError, refused.Error.Status);
+			Assert.Equal(StatusCode.IncompatibleParameters, refused.Error.Status);
 			Assert.Equal(ErrorCode.SocialProviderDisconnected, refused.Error.ErrorCode);
+			Assert.Equal(SocialProviderErrorDetailsMask.MySpace, (SocialProviderErrorDetailsMask)refused.Error.ErrorDetail);
 			Assert.False(client.Status.IsConnectedToMySpace);
 			Assert.False(client.CreateSocialNetworkProvider().GetSocialNetwork(SocialNetwork.MySpace).IsConnected);
 		}

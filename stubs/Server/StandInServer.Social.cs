@@ -18,7 +18,8 @@ namespace Pridavex.StandIn
 
 		/// <summary>
 		/// The networks' sign-in and return pages (as the library's network classes name them) and
-		/// the key under which the library names the network in the connection request.
+		/// the key under which the library names the network in the connection request, in the order
+		/// of their SocialProviderErrorDetailsMask flags (1 &lt;&lt; index).
 		/// </summary>
 		private static readonly string[][] SignIns =
 		{
@@ -123,8 +124,9 @@ namespace Pridavex.StandIn
 				}
 				else
 				{
-					// 600: the network is not connected (ErrorCode.SocialProviderDisconnected).
-					x.Error(HttpStatusCode.Unauthorized, 600, "the network did not issue this token");
+					// 422 with 600 (ErrorCode.SocialProviderDisconnected) and the network's
+					// SocialProviderErrorDetailsMask flag as the detail.
+					x.Error((HttpStatusCode)422, 600, "the network did not issue this token", 1 << Array.IndexOf(SignIns, signIn));
 					return;
 				}
 			}
