@@ -24,9 +24,7 @@ internal sealed class ActivitiesRequest : ControllerRequest
         : base(objGame, objUser, objRequestController)
     {
         this.SetActivitiesKind(objActivitiesList);
-
-        // A null range falls back to Range.Zero, so WriteParameters always has a range to write.
-        this.SetRange(objRange ?? Range.Zero);
+        this.SetRange(objRange);
     }
 
     #endregion

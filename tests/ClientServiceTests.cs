@@ -222,7 +222,7 @@ public class ClientServiceTests
 					EncryptedFileStore.SaveAchievements(client.AchievementList, game);
 					EncryptedFileStore.SaveGameItems(client.GameItemList, game);
 					EncryptedFileStore.SavePayments(client.PaymentList, game);
-					EncryptedFileStore.SaveRecord(new NewsRecord(), game);
+					EncryptedFileStore.SaveRecord(new NewsFeedList(), game);
 					EncryptedFileStore.SaveCountedRecord(client.ScoreList, game);
 				}
 				c.Clear(new ConfigurationBuilder((string)null, new Version(1, 0), StandIn.GameId, StandIn.Secret, "USD"));
@@ -270,12 +270,6 @@ public class ClientServiceTests
 			Raised.Add(typeof(T));
 			eventHandler?.Invoke(sender, eventArgs);
 		}
-	}
-
-	/// <summary>A stored record of its own, for the news area's file.</summary>
-	private sealed class NewsRecord : StoredRecord
-	{
-		internal override void Write(TextWriter writer) { writer.Write("{}"); }
 	}
 
 	/// <summary>Collects what the library's log writes to the trace listeners.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the server's awards and achievements: a game's released award list (the "awards"
 // entry of the game in the data file) and each user's achievements per game, kept in memory.
-// A submitted achievement is checked against the released awards and kept at its highest value;
-// the user's awards path lists the user's achievements as the server has them.
+// A submitted achievement is checked against the released awards and kept at its highest value
+// (logged as the user's activity); the user's awards path lists the user's achievements as the
+// server has them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -106,6 +107,7 @@ namespace Pridavex.StandIn
 				next["user_id"] = userId;
 				next["achieving_score_alias"] = gameId;
 				held[alias] = kept = next;
+				RecordActivity(gameId, userId, "achievement", (string)next["id"], null);
 			}
 			x.Reply(new JsonObject { ["achievement"] = kept.DeepClone() });
 		}
