@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Xml;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
@@ -57,32 +56,18 @@ internal sealed class NewsFeedController : AuthControllerBase, INewsFeedControll
 		request.Loaded += delegate(object sender, HttpRequestEventArgs e)
 		{
 			NewsFeedList loaded = EncryptedFileStore.LoadNewsFeed(game);
-			try
-			{
-				loaded.SetItems(CollectionHelper.ParseNewsFeed(new StringReader(e.StringData ?? string.Empty), game.ID));
-			}
-			catch (XmlException exception)
-			{
-				// A reply that is not a feed fails the load, as a reply that is no envelope fails a request.
-				this.Fail(new PridavexError(exception.Message, StatusCode.InvalidServerOperation));
-				return;
-			}
+			loaded.SetItems(CollectionHelper.ParseNewsFeed(new StringReader(e.StringData ?? string.Empty), game.ID));
 			this.newsFeed = loaded;
 			this.RaiseEvent(this.newsFeedLoaded);
 		};
 		request.Failed += delegate(object sender, HttpRequestEventArgs e)
 		{
-			this.Fail(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
+			this.newsFeed = null;
+			this.SetError(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
+			this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
 		};
 		this.SetError(null);
 		request.Get();
-	}
-
-	private void Fail(PridavexError error)
-	{
-		this.newsFeed = null;
-		this.SetError(error);
-		this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
 	}
 
 	public void MarkAsRead(NewsFeedItem item)
