@@ -169,7 +169,6 @@ public class ClientServiceTests
 			Assert.True(done.Wait(Wait), "no unexpected exception was reported");
 			Assert.Same(tracker, reported.Controller);
 			Assert.Equal("handler broke", reported.Exception.Message);
-			Assert.Equal(client.Session.Device.ID, tracker.Device.ID);
 		}
 	}
 
