@@ -2,8 +2,9 @@
 // per game and mode, and answers from them the three score requests of the library: a submission
 // (ScoreSubmitRequest, answered with the user's previous best score in that mode), a range of the
 // ordered leaderboard (RangeScoreRequest) and a rank (ScoreListRequest). A search list's scopes
-// filter the scores by their submission time, by the requesting user and his buddies, and by the
-// users' nationality or location, as far as the users this server holds tell.
+// filter the scores by their submission time, by the requesting user and his buddies (the users who
+// exchanged messages with him), and by the users' nationality or location, as far as the users this
+// server holds tell.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,9 +27,6 @@ namespace Pridavex.StandIn
 		private static readonly string NationalityKey = Token(-1558455794);
 		private static readonly string LocationKey = Token(-1558455776);
 		private static readonly string CountryKey = Token(-1558455757);
-
-		/// <summary>The ids of a user's buddies on the server's user object (filled by the user routes).</summary>
-		internal const string BuddiesKey = "buddies";
 
 		/// <summary>The submitted scores: per game, then per mode, in the order they came in.</summary>
 		private readonly Dictionary<string, Dictionary<int, List<SubmittedScore>>> scores = new Dictionary<string, Dictionary<int, List<SubmittedScore>>>();
@@ -203,11 +201,9 @@ namespace Pridavex.StandIn
 			string friendsOf = (string)scopes[Token(-1558470336)];
 			if (friendsOf != null)
 			{
-				HashSet<string> circle = new HashSet<string> { friendsOf };
-				if (users.TryGetValue(friendsOf, out JsonObject user) && user[BuddiesKey] is JsonArray buddies)
-				{
-					circle.UnionWith(buddies.Select(b => (string)b));
-				}
+				// The user's buddies are those who exchanged messages with him (as for the buddies' activity log).
+				HashSet<string> circle = Buddies(friendsOf);
+				circle.Add(friendsOf);
 				found = found.Where(s => circle.Contains(s.UserId));
 			}
 			if (scopes[Token(-1558470260)] is JsonObject countryScope)
