@@ -419,12 +419,12 @@ internal static partial class EncryptedFileStore
    }
 
    /// <summary>
-   /// The queue is read from the game's stored-record file (SaveRecord).
+   /// No queue is stored (it holds only the submissions under way; a failed score is kept in the
+   /// score list): the client starts an empty one.
    /// </summary>
    public static ScoreSubmitQueue LoadScoreSubmitQueue(GameDescriptor game)
    {
-      ScoreSubmitQueue queue = new ScoreSubmitQueue(game);
-      return LoadObject(queue, balanceData, game) ? queue : null;
+      return null;
    }
 
    /// <summary>

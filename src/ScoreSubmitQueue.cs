@@ -4,11 +4,11 @@ using Pridavex.GarneMex.API.Model;
 
 /// <summary>
 /// Scores of one game whose submission has been started but has not finished yet. The score
-/// controller adds a score when it starts its ScoreSubmitRequest and removes it when the request
-/// finishes (a failed score then goes to the client's ScoreList, the FailedScores). The client
-/// creates one queue per game and may persist it through SaveTo/LoadFrom.
+/// controller adds a score when it starts its ScoreSubmitRequest (or ChallengeScoreRequest) and
+/// removes it when the request finishes (a failed score then goes to the client's ScoreList, the
+/// FailedScores). The client creates one queue per game at start; it is not stored.
 /// </summary>
-internal sealed class ScoreSubmitQueue : Entity, IPersistentState
+internal sealed class ScoreSubmitQueue : Entity
 {
     private readonly List<Score> _pendingScores;
 
@@ -82,15 +82,5 @@ internal sealed class ScoreSubmitQueue : Entity, IPersistentState
                 Enqueue(new Score(element));
             }
         }
-    }
-
-    internal override void SaveAll(IJsonWriter writer)
-    {
-        SaveTo(writer);
-    }
-
-    void IPersistentState.UpdateFromPersistentStorage(IJsonValue json)
-    {
-        LoadFrom(json);
     }
 }
