@@ -43,7 +43,7 @@ internal partial class GameItemRequest : ControllerRequest
         return gameItem;
     }
 
-    private void SetGameItem(GameItem value)
+    protected void SetGameItem(GameItem value)
     {
         gameItem = value;
     }

@@ -120,9 +120,12 @@ public class GameTests
 
 			standIn.Server.RecordPurchase(StandIn.GameId, "sword");
 			IGameItemController loaded = client.CreateGameItemController();
-			StandIn.Run(loaded, set => loaded.GameItemLoaded += (s, e) => set(), () => loaded.LoadGameItem(sword));
+			StandIn.Run(loaded, set => loaded.GameItemLoaded += (s, e) => set(), () => loaded.LoadGameItem(new GameItem(client.Game, "sword")));
 			Assert.Null(loaded.Error);
-			Assert.Equal("sword", loaded.GameItem.ID);
+			Assert.Equal("Sword", loaded.GameItem.Name);
+			Assert.Equal(new[] { "weapon", "metal" }, loaded.GameItem.Tags);
+			Assert.Equal(sword.DownloadURL, loaded.GameItem.DownloadURL);
+			Assert.NotEqual(DateTime.MaxValue, loaded.GameItem.PurchaseDate);
 
 			IGameItemController unknown = Verify(client, new GameItem(client.Game, "no-such-item"));
 			Assert.Equal(StatusCode.NotFound, unknown.Error.Status);
