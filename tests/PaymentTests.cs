@@ -116,7 +116,14 @@ public class PaymentTests
 		{
 			GameItem sword = GameTests.Item(client, "sword");
 			List<BrowserStatus> shown = new List<BrowserStatus>();
-			Assert.Null(Purchase(client, sword, "card", new Browser(standIn.Server.MarkPaid), shown).Error);
+			bool pendingWhenPaid = false;
+			Browser browser = new Browser(id =>
+			{
+				pendingWhenPaid = client.PaymentList.GetPendingPayments().Any(payment => payment.ID == id);
+				standIn.Server.MarkPaid(id);
+			});
+			Assert.Null(Purchase(client, sword, "card", browser, shown).Error);
+			Assert.True(pendingWhenPaid, "the purchase was not pending before the test marked it paid");
 			Assert.Equal(new[] { BrowserStatus.ShouldAppear, BrowserStatus.ShouldDisappear }, shown);
 			Assert.False(client.PaymentList.HasPendingPayments);
 			Assert.False(client.PaymentList.HasFailedPayments);
