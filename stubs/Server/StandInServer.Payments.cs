@@ -17,7 +17,7 @@ namespace Pridavex.StandIn
 		private static readonly string PaymentMethodsPath = Token(-1558447235);
 		private static readonly string MethodKey = Token(-1558447176);
 		private static readonly string ProviderKey = Token(-1558470095);
-				private static readonly string BuyPath = Token(-1558447332);
+		private static readonly string BuyPath = Token(-1558447332);
 		private static readonly string ConfirmPath = Token(-1558447252);
 		private static readonly string PaymentKey = Token(-1558467185);
 		private const string PagePath = "pay";
@@ -26,7 +26,7 @@ namespace Pridavex.StandIn
 		/// <summary>The payments made, by id: game, user, item, method and state.</summary>
 		private readonly Dictionary<string, JsonObject> payments = new Dictionary<string, JsonObject>();
 
-		/// <summary>The coins each user has been credited, by user id.</summary>
+		/// <summary>Each user's balance, by user id: paid coin packs credit it (challenges keep their stakes in it too).</summary>
 		private readonly Dictionary<string, JsonObject> balances = new Dictionary<string, JsonObject>();
 
 		/// <summary>
