@@ -275,8 +275,6 @@ namespace Pridavex.StandIn
 
 			public byte[] RequestBytes { get; }
 			public string Mac { get; }
-			public string Method => context.Request.HttpMethod;
-			public string Header(string name) => context.Request.Headers[name];
 			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
 
 			public void Reply(JsonNode body, JsonObject envelope = null)
