@@ -62,7 +62,7 @@ namespace Pridavex.GarneMex.API.Model
         }
 
         /// <summary>
-        /// Gets or sets the time, in seconds, that the underlying <see cref="System.Net.HttpWebRequest"/> waits for a response before timing out and an exception being thrown.
+        /// Gets or sets the time, in milliseconds, that the underlying <see cref="System.Net.HttpWebRequest"/> waits for a response before timing out and an exception being thrown.
         /// </summary>
         public int Timeout
         {
