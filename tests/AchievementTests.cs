@@ -14,9 +14,9 @@ public class AchievementTests
 	private static string T(int id) => StandInServer.Token(id);
 
 	/// <summary>The game's three released awards (game.json), as a JSON award bundle.</summary>
-	private static string JsonBundle(string listId = "example-awards")
+	private static string JsonBundle(string listId = "example-awards", int collectorMinimum = 0)
 	{
-		string Award(string id, int range, int position) => "{\"id\":\"" + id + "\",\"minimum_value\":0,\"counter_range\":" + range
+		string Award(string id, int range, int position) => "{\"id\":\"" + id + "\",\"minimum_value\":" + (id == "collector" ? collectorMinimum : 0) + ",\"counter_range\":" + range
 			+ ",\"position\":" + position + ",\"reward\":{\"amount\":100,\"currency\":\"USD\"}}";
 		return "{\"" + T(-1558466161) + "\":\"" + listId + "\",\"" + T(-1558466068) + "\":[" + Award("first-win", 1, 1) + ","
 			+ Award("ten-wins", 10, 2) + "," + Award("collector", 3, 3) + "]}";
@@ -112,6 +112,18 @@ public class AchievementTests
 		{
 			ConfigurationBuilder builder = Builder().SetAwardsContent(JsonBundle(), Checksum(JsonBundle() + " "));
 			Assert.Throws<InvalidOperationException>(() => new PridavexClient(builder));
+		}
+	}
+
+	[Fact]
+	public void UntouchedAchievementStartsAtItsAwardsInitialValue()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = Client(JsonBundle(collectorMinimum: 2)))
+		{
+			Assert.Equal(2u, client.AwardList["collector"].InitialValue);
+			Assert.Equal(2u, client.AchievementList["collector"].Value);
+			Assert.False(client.AchievementList["collector"].IsAchieved);
 		}
 	}
 

@@ -22,9 +22,10 @@ namespace Pridavex.GarneMex.API.Model
 				throw new ArgumentNullException(@"award");
 			}
 			// The award has to be set before LoadFrom, which reads Award.InitialValue as the
-			// default counter value.
+			// default counter value; without data the achievement starts at that value too.
 			_SetAward(award);
 			_needsSubmit = false;
+			_SetValue(award.InitialValue);
 			if (value != null)
 			{
 				LoadFrom(value);
