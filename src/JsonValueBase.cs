@@ -139,7 +139,7 @@ internal abstract class JsonValueBase : IJsonValue
 
 	public IJsonValue this[string name]
 	{
-		get { return Lookup(name, null); }
+		get { return Lookup(name, NullNode.Instance); }
 	}
 
 	private IJsonValue Lookup(string name, IJsonValue defaultValue)
@@ -149,7 +149,7 @@ internal abstract class JsonValueBase : IJsonValue
 		{
 			return value;
 		}
-		return defaultValue ?? NullNode.Instance;
+		return defaultValue;
 	}
 
 	IJsonValue IJsonLookup.this[string name, IJsonValue defaultValue]

@@ -108,6 +108,22 @@ public class GameTests
 	}
 
 	[Fact]
+	public void CatalogueItemWithoutPurchaseOrPriceTierHasNone()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = Authenticated())
+		{
+			standIn.Server.RecordPurchase(StandIn.GameId, "sword");
+			GameItem axe = Item(client, "axe");
+			Assert.Equal(DateTime.MaxValue, axe.PurchaseDate);
+			Assert.Null(axe.PriceTier);
+			GameItem sword = Item(client, "sword");
+			Assert.NotEqual(DateTime.MaxValue, sword.PurchaseDate);
+			Assert.Equal("tier-1", sword.PriceTier.ID);
+		}
+	}
+
+	[Fact]
 	public void PurchaseCheckPassesOnlyForAnOwnedItem()
 	{
 		using (StandIn standIn = new StandIn())
