@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 using Xunit;
@@ -56,6 +57,28 @@ public class SessionTests
 				Assert.False(prompted);
 				Assert.Equal(userId, second.Session.User.ID);
 			}
+		}
+	}
+
+	[Fact]
+	public void DeviceCreatedOnlyOnTheStartThatCreatesTheDevice()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			int created = 0;
+			ManualResetEventSlim seen = new ManualResetEventSlim();
+			using (PridavexClient first = StandIn.Client())
+			{
+				first.DeviceCreated += (sender, e) => { Interlocked.Increment(ref created); seen.Set(); };
+				Assert.Null(StandIn.Authenticate(first, true).Error);
+				Assert.True(seen.Wait(TimeSpan.FromSeconds(20)), "DeviceCreated did not come");
+			}
+			using (PridavexClient second = StandIn.Client())
+			{
+				second.DeviceCreated += (sender, e) => Interlocked.Increment(ref created);
+				Assert.Null(StandIn.Authenticate(second, null).Error);
+			}
+			Assert.Equal(1, created);
 		}
 	}
 

@@ -182,6 +182,8 @@ namespace Pridavex.StandIn
 			}
 		}
 
+		private const string CreatedState = "Created";
+
 		/// <summary>
 		/// A device is known by its unique id within a game: the first registration creates it (201),
 		/// later ones update its description and find it again (200).
@@ -199,7 +201,9 @@ namespace Pridavex.StandIn
 			bool created = !devices.TryGetValue(key, out JsonObject device);
 			if (created)
 			{
-				device = new JsonObject { ["id"] = "device-" + (++counter) };
+				// Created (a DeviceState name) until the device's session is authenticated, so the
+				// update that follows the create in the same registration reports it too.
+				device = new JsonObject { ["id"] = "device-" + (++counter), ["state"] = CreatedState };
 				devices[key] = device;
 			}
 			foreach (string field in new[] { "device_id", "name", "model", "system_name", "system_version" })
@@ -242,6 +246,10 @@ namespace Pridavex.StandIn
 				users[(string)user["id"]] = user;
 			}
 			UserAuthenticated(gameId, user);
+			if (devices.TryGetValue(gameId + "\n" + (string)x.Body?[DeviceKey]?["device_id"], out JsonObject device) && (string)device["state"] == CreatedState)
+			{
+				device.Remove("state");
+			}
 			JsonObject reply = new JsonObject
 			{
 				["client_id"] = Guid.NewGuid().ToString("N"),
