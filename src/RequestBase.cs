@@ -243,6 +243,12 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
 
     public User GetUser()
     {
+        // A user with no id that owns the current session is the session's anonymous user, which
+        // the authentication replaces: the session's user as it is now is sent for it.
+        if (user != null && !user.HasId() && user.OwnsCurrentSession && connection.GetSession() != null)
+        {
+            return connection.GetSession().User;
+        }
         return user;
     }
 

@@ -85,6 +85,22 @@ public class ScoreTests
 	}
 
 	[Fact]
+	public void ScoreSubmittedBeforeTheSessionIsLoadedGoesInUnderTheAuthenticatedUser()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = StandIn.Client())
+		{
+			client.LicenseRequiresAcceptance += (sender, e) => e.Guard.Accept();
+			IScoreController submitted = Submit(client, 42);
+			Assert.Null(submitted.Error);
+			Assert.Equal(SessionStatus.Authenticated, client.Session.Status);
+			Score listed = Assert.Single(Load(client, 0, Range.Zero).Scores);
+			Assert.Equal(42, listed.Result);
+			Assert.Equal(client.Session.User.ID, listed.User.ID);
+		}
+	}
+
+	[Fact]
 	public void LeaderboardPageListsScoresInOrder()
 	{
 		using (StandIn standIn = new StandIn())
