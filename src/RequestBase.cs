@@ -245,9 +245,10 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     {
         // A user with no id that owns the current session is the session's anonymous user, which
         // the authentication replaces: the session's user as it is now is sent for it.
-        if (user != null && !user.HasId() && user.OwnsCurrentSession && connection.GetSession() != null)
+        Session session = connection.GetSession();
+        if (user != null && !user.HasId() && user.OwnsCurrentSession && session != null)
         {
-            return connection.GetSession().User;
+            return session.User;
         }
         return user;
     }

@@ -237,7 +237,8 @@ namespace Pridavex.StandIn
 		/// </summary>
 		private void Authenticate(Exchange x, string gameId)
 		{
-			JsonObject sent = x.Body?[UserKey] as JsonObject;
+			JsonNode body = x.Body;
+			JsonObject sent = body?[UserKey] as JsonObject;
 			string userId = (string)sent?[IdKey];
 			if (userId == null || !users.TryGetValue(userId, out JsonObject user))
 			{
@@ -246,7 +247,7 @@ namespace Pridavex.StandIn
 				users[(string)user["id"]] = user;
 			}
 			UserAuthenticated(gameId, user);
-			if (devices.TryGetValue(gameId + "\n" + (string)x.Body?[DeviceKey]?["device_id"], out JsonObject device) && (string)device["state"] == CreatedState)
+			if (devices.TryGetValue(gameId + "\n" + (string)body?[DeviceKey]?["device_id"], out JsonObject device) && (string)device["state"] == CreatedState)
 			{
 				device.Remove("state");
 			}
