@@ -37,11 +37,11 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
     }
 
     /// <summary>
-    /// This always reports true, even when items are present.
+    /// Reports true only while no items are present.
     /// </summary>
     public bool IsNull
     {
-        get { return true; }
+        get { return this.items.Count == 0; }
     }
 
     bool IJsonNode.IsNull()

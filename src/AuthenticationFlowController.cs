@@ -27,8 +27,8 @@ internal sealed partial class AuthenticationFlowController : d, IRequestControll
             this.bdg().aey(new EventHandler<dx>(OnBrowserStateChanged));
             this.zs((ge)null);
             // Cancelled records SocialProviderConnectCancelled, asks the browser to disappear,
-            // then raises its event. Failed records SocialProviderNotConnected and raises a
-            // different event without ShouldDisappear.
+            // then raises its event. Failed records SocialProviderNotConnected, asks the same,
+            // and raises a different event.
             this.jr(new PridavexError("Authentication cancelled.", StatusCode.SocialProviderConnectCancelled));
             this.zs(SocialNetworkBrowserStatus.ShouldDisappear);
             this.__nbdcc92c951cb29313b47de01(new RequestControllerEventArgs<IRequestController>(this));
@@ -39,6 +39,7 @@ internal sealed partial class AuthenticationFlowController : d, IRequestControll
             this.bdg().aey(new EventHandler<dx>(OnBrowserStateChanged));
             this.zs((ge)null);
             this.jr(new PridavexError("Authentication failed.", StatusCode.SocialProviderNotConnected));
+            this.zs(SocialNetworkBrowserStatus.ShouldDisappear);
             this.__nd1dbfdae8ec915b09d890eee(new RequestControllerEventArgs<IRequestController>(this));
             break;
         case gd.Success:

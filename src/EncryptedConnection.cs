@@ -11,7 +11,7 @@ internal sealed class EncryptedConnection : SocialHttpConnection
         {
             using (ICryptoTransform decryptor = _Algorithm.CreateDecryptor(_Key, _Key))
             {
-                using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
+                using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read, true))
                 {
                     using (BinaryReader reader = new BinaryReader(cryptoStream))
                     {
@@ -34,7 +34,7 @@ internal sealed class EncryptedConnection : SocialHttpConnection
         {
             using (ICryptoTransform decryptor = _Algorithm.CreateDecryptor(_Key, _Key))
             {
-                using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read))
+                using (CryptoStream cryptoStream = new CryptoStream(stream, decryptor, CryptoStreamMode.Read, true))
                 {
                     using (StreamReader reader = new StreamReader(cryptoStream, encoding))
                     {

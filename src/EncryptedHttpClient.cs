@@ -34,7 +34,7 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
       ICryptoTransform transform = this.algorithm.CreateDecryptor(this.key, this.key);
       using (transform)
       {
-        using (CryptoStream cs = new CryptoStream(stream, transform, CryptoStreamMode.Read))
+        using (CryptoStream cs = new CryptoStream(stream, transform, CryptoStreamMode.Read, true))
         {
           using (BinaryReader reader = new BinaryReader(cs))
           {
@@ -66,7 +66,7 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
       ICryptoTransform transform2 = this.algorithm.CreateDecryptor(this.key, this.key);
       using (transform2)
       {
-        using (CryptoStream cs = new CryptoStream(stream, transform2, CryptoStreamMode.Read))
+        using (CryptoStream cs = new CryptoStream(stream, transform2, CryptoStreamMode.Read, true))
         {
           using (StreamReader reader = new StreamReader(cs, encoding))
           {

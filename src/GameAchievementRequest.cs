@@ -5,8 +5,8 @@ internal sealed class GameAchievementRequest : PaymentRequest
     private ISearchOptions searchOptions;
 
     /// <summary>
-    /// Passes null to the base for the payment argument; BuildRequestUrl and WriteRequestBody both
-    /// use GetPaymentInfo().
+    /// Passes userSession to the base as the payment info and null as the callback;
+    /// BuildRequestUrl and WriteRequestBody both use GetPaymentInfo().
     /// </summary>
     public GameAchievementRequest(Game game, User user, IUserSession userSession, ISearchOptions searchOptions, IGameConnection requestController) : base(game, user, userSession, null, requestController)
     {

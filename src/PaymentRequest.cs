@@ -90,21 +90,20 @@ abstract class PaymentRequest : RequestBase
 	{
 		RequestState state = RequestState.FinishedWithSuccess;
 		SetPaymentResult(new IUserSession(GetPaymentInfo(), response.GetBody()[StringTable.Get(-1558467185)]));
+		PaymentEventArgs args = new PaymentEventArgs(this, GetPaymentResult());
 		if (GetCallback() != null)
 		{
-			PaymentEventArgs args = new PaymentEventArgs(this, GetPaymentResult());
 			GetCallback()(this, args);
-			// A callback that does not accept turns a successful reply into a failure; completed
-			// handlers are raised only on this path.
+			// A callback that does not accept turns a successful reply into a failure.
 			if (!args.IsAccepted())
 			{
 				SetError(new PridavexError(StringTable.Get(-1558447299), StatusCode.InvalidPaymentCredential, ErrorCode.PaymentBookGeneralError));
-				EventDispatch.Raise<PaymentEventArgs>(CompletedHandlers, this, args);
 				state = RequestState.FinishedWithFailure;
 			}
 		}
-		// Handlers are cleared before the state changes so none are kept or raised again after
-		// completion.
+		// Completed handlers are raised for every reply, then cleared before the state changes so
+		// none are kept or raised again after completion.
+		EventDispatch.Raise<PaymentEventArgs>(CompletedHandlers, this, args);
 		CompletedHandlers = null;
 		SetState(state);
 	}

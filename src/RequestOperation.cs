@@ -163,9 +163,10 @@ abstract internal class RequestOperation : Operation, ICancelable
 
             TraceLog.WriteMessage("receiving canceling of " + GetName() + (StringResources.GetString(-602877051) + (context != null ? context.ToString() : "null") + StringResources.GetString(-602874291)));
 
+            bool wasExecuting = GetState() == OperationState.Executing;
             SetState(OperationState.Cancelling);
 
-            if (GetState() == OperationState.Executing)
+            if (wasExecuting)
             {
                 GetStateLock().CancelRequest();
             }

@@ -131,6 +131,7 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
         this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         this.SetError(new PridavexError(StringTable.Get(-1558446971), StatusCode.SocialProviderNotConnected));
+        this.SetBrowserStatus(BrowserStatus.ShouldDisappear);
         this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
         return;
 

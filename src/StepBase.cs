@@ -26,10 +26,11 @@ internal partial class StepBase : IDisposable
 		catch (RequestException exception)
 		{
 			OnFailure(new ConnectionArgs(this, response.GetStatusCode(), response.GetStatusDescription(), response.GetContent(), exception));
+			return;
 		}
 
-		// A body that yields no JSON cannot be dispatched. It is reported as NoContent instead of
-		// the real status.
+		// An empty body cannot be dispatched. It is reported as NoContent instead of the real
+		// status.
 		if (json == null)
 		{
 			Log.WriteError(StringTable.Get(-1558471943));
@@ -162,6 +163,7 @@ internal partial class StepBase : IDisposable
 		if (handler != null)
 		{
 			handler.ProcessResult(response);
+			return true;
 		}
 		else
 		{
@@ -490,7 +492,7 @@ internal partial class StepBase : IDisposable
 
 	private void OnUnhandledResponse(ConnectionArgs args)
 	{
-		Log.WriteDebug("reply handled " + (args.GetResponse() != null ? args.GetResponse().GetDescription() : string.Empty));
+		Log.WriteDebug("reply unhandled " + (args.GetResponse() != null ? args.GetResponse().GetDescription() : string.Empty));
 	}
 
 #endregion

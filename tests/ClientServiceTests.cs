@@ -44,6 +44,19 @@ public class ClientServiceTests
 	}
 
 	[Fact]
+	public void RepliesThatReachTheirRequestAreNotLoggedUnhandled()
+	{
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = StandIn.Client())
+		using (LogCapture log = new LogCapture())
+		{
+			StandIn.Authenticate(client, true);
+			Assert.Contains("reply 200", log.Text);
+			Assert.DoesNotContain("reply unhandled", log.Text);
+		}
+	}
+
+	[Fact]
 	public void ServedFilesDownloadAsTextAndBytes()
 	{
 		using (StandIn standIn = new StandIn())

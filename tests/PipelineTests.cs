@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Text;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 using Xunit;
@@ -35,6 +38,32 @@ public class PipelineTests
 		using (PridavexClient client = StandIn.Client(StandIn.GameId, "wrong-secret"))
 		{
 			Assert.Equal(StatusCode.AuthenticationError, RegistrationError(client).Status);
+		}
+	}
+
+	/// <summary>
+	/// A reply that is no JSON (a page put in the server's place) fails the connection once, with
+	/// the reply's status. The second attempt's reply is dispatched after the first one's is done.
+	/// </summary>
+	[Fact]
+	public void ReplyThatIsNoJsonFailsTheConnectionOnce()
+	{
+		using (StandIn standIn = new StandIn())
+		{
+			string games = Pridavex.StandIn.StandInServer.Token(-1558461868);
+			standIn.Server.Serve(StandIn.GameId, games + StandIn.GameId + "/device", Encoding.UTF8.GetBytes("<html>sign in to the network first</html>"), "text/html");
+			Environment.SetEnvironmentVariable("PRIDAVEX_SERVER_URL", standIn.Server.BaseUrl + games + StandIn.GameId + "/file/");
+			using (PridavexClient client = StandIn.Client())
+			{
+				List<HttpStatusCode> failures = new List<HttpStatusCode>();
+				client.GameConnection.DataFailed += (sender, e) => { lock (failures) failures.Add(e.GetHttpStatus()); };
+				Assert.NotNull(StandIn.Authenticate(client, true).Error);
+				Assert.NotNull(StandIn.Authenticate(client, null).Error);
+				lock (failures)
+				{
+					Assert.Equal(new[] { HttpStatusCode.OK, HttpStatusCode.OK }, failures.GetRange(0, 2));
+				}
+			}
 		}
 	}
 

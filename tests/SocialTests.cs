@@ -64,6 +64,11 @@ public class SocialTests
 			Assert.Equal(StatusCode.SocialProviderConnectCancelled, cancelled.Error.Status);
 			Assert.Equal(BrowserStatus.ShouldDisappear, statuses.Last());
 
+			// The network answers the sign-in with an error: the sign-in fails and the browser goes.
+			ISocialNetworkController failed = Connect(client, SocialNetwork.MySpace, new SignInBrowser("error", "access_denied"), out statuses);
+			Assert.Equal(StatusCode.SocialProviderNotConnected, failed.Error.Status);
+			Assert.Equal(BrowserStatus.ShouldDisappear, statuses.Last());
+
 			// The browser comes back with a token that the network never issued.
 			ISocialNetworkController refused = Connect(client, SocialNetwork.MySpace, new SignInBrowser("access_token", "forged", "identifier", "cy"), out _);
 			Assert.Equal(StatusCode.IncompatibleParameters, refused.Error.Status);
@@ -104,8 +109,8 @@ public class SocialTests
 
 	/// <summary>
 	/// The game's browser: it loads each page, follows redirects, tells where it arrived, and
-	/// answers a page's form with the user's answers. Answers with an access token skip the form
-	/// and return to the form's return page with them.
+	/// answers a page's form with the user's answers. Answers with an access token or an error skip
+	/// the form and return to the form's return page with them.
 	/// </summary>
 	private sealed class SignInBrowser : IWebBrowser
 	{
@@ -146,7 +151,7 @@ public class SocialTests
 			}
 			Dictionary<string, string> fields = Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]*)\" value=\"([^\"]*)\"")
 				.ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
-			if (answers.ContainsKey("access_token"))
+			if (answers.ContainsKey("access_token") || answers.ContainsKey("error"))
 			{
 				Open(new Uri(fields["redirect_uri"] + "#" + Query(answers)));
 				return;
