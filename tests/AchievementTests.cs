@@ -116,6 +116,19 @@ public class AchievementTests
 	}
 
 	[Fact]
+	public void BundleWhoseAwardsAreNoArrayGivesNoAwards()
+	{
+		string bundle = "{\"" + T(-1558472257) + "\":\"example-awards\",\"" + T(-1558465728) + "\":1,\"" + T(-1558466068) + "\":null}";
+		using (StandIn standIn = new StandIn())
+		using (PridavexClient client = Client(bundle))
+		{
+			Assert.Equal("example-awards", client.AwardList.ID);
+			Assert.Equal(0, client.AwardList.Count);
+			Assert.Empty(client.AchievementList.Achievements);
+		}
+	}
+
+	[Fact]
 	public void UntouchedAchievementStartsAtItsAwardsInitialValue()
 	{
 		using (StandIn standIn = new StandIn())
@@ -136,6 +149,7 @@ public class AchievementTests
 			{
 				IAchievementController controller = first.CreateAchievementController();
 				Assert.Equal(4u, controller.SetValue("ten-wins", 4).Value);
+				Assert.Throws<ArgumentException>(() => controller.SetValue("ten-wins", 3));
 				Assert.True(controller.SetAchieved("first-win").IsAchieved);
 				Assert.Throws<ArgumentOutOfRangeException>(() => controller.SetValue("ten-wins", 11));
 			}
@@ -182,6 +196,9 @@ public class AchievementTests
 				StandIn.Authenticate(first, true);
 				IAchievementsController synchronized = Synchronize(first);
 				Assert.Null(synchronized.Error);
+				Assert.False(first.AchievementList.NeedsSynchronization);
+				// Achieving an award already achieved and sent is no new change.
+				controller.SetAchieved("first-win");
 				Assert.False(first.AchievementList.NeedsSynchronization);
 			}
 			Builder().ClearAchievementsStorage();

@@ -15,6 +15,8 @@ public class ModelTests
 		Assert.True(sum == new Money(1734, "USD"));
 		Assert.Equal(17.0, (sum - new Money(34, "usd")).Value, 6);
 		Assert.True(new Money(100, "USD") < new Money(101, "usd"));
+		Assert.True((new Money(0, "USD") + 0.29) == new Money(29, "USD"));
+		Assert.True((new Money(100, "USD") - 0.29) == new Money(71, "USD"));
 	}
 
 	[Fact]
@@ -23,6 +25,19 @@ public class ModelTests
 		Assert.Throws<ArgumentOutOfRangeException>(() => new Money(100, "USD") + new Money(100, "EUR"));
 		Assert.Throws<ArgumentNullException>(() => (Money)null + 1);
 		Assert.Throws<ArgumentOutOfRangeException>(() => new Money(1, 100, "USD"));
+		Assert.False(new Money(0, "USD").Equals((object)null));
+		Assert.False(new Money(0, "USD").Equals((object)"none"));
+		Assert.True(new Money(150, "USD").Equals((object)1.5));
+	}
+
+	[Fact]
+	public void EntitiesWithIdsOfOtherCaseAreOneAndEntitiesWithoutIdsSortAlike()
+	{
+		Assert.Single(new System.Collections.Generic.HashSet<User> { new User("Player-7"), new User("player-7") });
+		User first = new User((string)null);
+		Assert.Equal(0, first.CompareTo(first));
+		Assert.Equal(0, first.CompareTo(new User((string)null)));
+		Assert.Equal(-1, first.CompareTo(new User("player-7")));
 	}
 
 	[Theory]
@@ -58,6 +73,7 @@ public class ModelTests
 			"_-1558470621=%m:%0s.%0q",
 			"_-1558469673=%t",
 			"_-1558469708=%l / %m",
+			"_-1558469747=%T",
 			"0=Easy",
 			"1=Hard",
 			"_-15584704680=Arcade");
@@ -68,6 +84,8 @@ public class ModelTests
 
 		Assert.Equal("1234 pts on Hard (Arcade)", formatter.Format(new Score(1234.4, 0, 0, 1)));
 		Assert.Equal("2:05.50", formatter.Format(new Score(125.5, 0, 1, 0), ScoreFormat.ScoreOnly));
+		// %T is the same pattern written verbose.
+		Assert.Equal("02:05.50", formatter.Format(new Score(125.5, 0, 1, 0), ScoreFormat.LevelOnly));
 		Assert.Equal("7 / 1", formatter.Format(new Score(3, 0, 1, 7), ScoreFormat.LevelAndMode));
 	}
 }

@@ -626,12 +626,13 @@ namespace Pridavex.GarneMex.API
 
         /// <summary>
         /// A missing URI resource comes back as null. For the content this throws in
-        /// SetAwardsContent; for the checksum it only means no check is done.
+        /// SetAwardsContent; for the checksum, as for no checksum URI, it only means no check is
+        /// done.
         /// </summary>
         public ConfigurationBuilder SetAwardsSource(Uri contentResourceUri, Uri checksumResourceUri)
         {
             using (Stream contentFile = GetContentResource(contentResourceUri))
-            using (Stream checksumFile = GetContentResource(checksumResourceUri))
+            using (Stream checksumFile = null == checksumResourceUri ? null : GetContentResource(checksumResourceUri))
                 return SetAwardsContent(contentFile, checksumFile);
         }
 

@@ -37,9 +37,8 @@ namespace Pridavex.GarneMex.API.Model
 		}
 
 		/// <summary>
-		/// Starts from the award's initial value and then applies progress, so _SetProgress
-		/// compares against InitialValue and not against the old value. Only the award and ID are
-		/// carried over from the source.
+		/// Starts from the source's value, date and submit flag and then applies progress, so
+		/// _SetProgress rejects a decrease and flags only a new achievement for submit.
 		/// </summary>
 		internal Achievement(Achievement value, uint progress) : base(value != null ? value.ID : null)
 		{
@@ -48,9 +47,9 @@ namespace Pridavex.GarneMex.API.Model
 				throw new ArgumentNullException(@"achievement");
 			}
 			_SetAward(value.Award);
-			_SetAchievedDate(DateTime.MinValue);
-			_needsSubmit = false;
-			_SetValue(value.Award.InitialValue);
+			_SetAchievedDate(value.AchievedDate);
+			_needsSubmit = value._needsSubmit;
+			_SetValue(value.Value);
 			_SetProgress(progress);
 			// The old date is kept only if both the new and old states are achieved. If the award
 			// is newly reached, _SetProgress has already stamped DateTime.Now and set
@@ -115,9 +114,8 @@ namespace Pridavex.GarneMex.API.Model
 		{
 			get
 			{
-				// Only an achievement without a server ID is reported as pending, so once an ID is
-				// assigned a set _needsSubmit flag no longer counts.
-				return _needsSubmit && !HasId();
+				// A server ID does not clear a local change: the flag alone tells.
+				return _needsSubmit;
 			}
 		}
 

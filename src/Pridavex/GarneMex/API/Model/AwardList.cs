@@ -355,9 +355,12 @@ namespace Pridavex.GarneMex.API.Model
         internal override void LoadFrom(IJsonValue jdata)
         {
             // The two-argument indexer returns null for a missing key, so a list without awards
-            // leaves the instance unchanged.
+            // leaves a loaded instance unchanged and gives a new one no awards.
             IJsonValue jawardListElem = jdata[StringTable.Get(-1558466068), (IJsonValue)null];
             if (jawardListElem == null || !jawardListElem.IsEnumerable) {
+                if (this.Awards == null) {
+                    this.InitializeFromValues(null, null);
+                }
                 return;
             }
 

@@ -596,7 +596,7 @@ namespace Pridavex.GarneMex.API.Model
             // The responding user takes the contender slot when that slot is theirs. A score then
             // opens the challenge; otherwise the contestant slot is filled, and a score completes
             // it. Throws ArgumentException if the user fits neither slot.
-            if (HasIdenticalID(Contender.ID) || (Contender.OwnsCurrentSession && contestant.OwnsCurrentSession)) {
+            if (contestant.HasIdenticalID(Contender.ID) || (Contender.OwnsCurrentSession && contestant.OwnsCurrentSession)) {
                 Challenge newChallenge = new Challenge(this);
                 newChallenge.Contender = contestant;
                 if (contestantScore != null) {
@@ -606,7 +606,7 @@ namespace Pridavex.GarneMex.API.Model
                 return newChallenge;
             }
 
-            if (Contestant == null || HasIdenticalID(Contestant.ID) || (Contestant.OwnsCurrentSession && contestant.OwnsCurrentSession)) {
+            if (Contestant == null || contestant.HasIdenticalID(Contestant.ID) || (Contestant.OwnsCurrentSession && contestant.OwnsCurrentSession)) {
                 Challenge newChallenge = new Challenge(this);
                 newChallenge.Contestant = contestant;
                 if (contestantScore != null) {

@@ -354,7 +354,7 @@ namespace Pridavex.GarneMex.API.Model
         }
 
         /// <summary>
-        /// Both parameters are ignored. Produces text such as "uid for id, name, model"; empty
+        /// Both parameters are ignored. Produces text such as "uid (for id, name, model)"; empty
         /// properties are skipped.
         /// </summary>
         internal string Format(string format, IFormatProvider provider)
@@ -379,15 +379,15 @@ namespace Pridavex.GarneMex.API.Model
             DescriptiveStringAppend(this.SystemVersion != null ? this.SystemVersion.ToString() : null, stringBuilder, ref parameters);
             DescriptiveStringAppend(this.GetState().ToString(), stringBuilder, ref parameters);
 
-            // A closing parenthesis is appended when at least one property was written, although
-            // no opening parenthesis is ever added.
+            // A closing parenthesis is appended when at least one property was written, to close
+            // the one that opened the first.
             this.ToDescriptiveStringAppendParameters(stringBuilder, parameters);
 
             return stringBuilder.ToString();
         }
 
         /// <summary>
-        /// The first non-empty property is prefixed with " for ", each later one with ", ";
+        /// The first non-empty property is prefixed with " (for ", each later one with ", ";
         /// parameters counts the properties written so far.
         /// </summary>
         private static void DescriptiveStringAppend(string property, System.Text.StringBuilder stringBuilder, ref int parameters)
@@ -400,7 +400,7 @@ namespace Pridavex.GarneMex.API.Model
             // Append first entry
             if (parameters == 0)
             {
-                stringBuilder.Append(" for ");
+                stringBuilder.Append(" (for ");
             }
             else
             {

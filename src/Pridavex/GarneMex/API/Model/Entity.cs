@@ -165,9 +165,8 @@ namespace Pridavex.GarneMex.API.Model
         /// </returns>
         public override int GetHashCode()
         {
-            // The default hash is case-sensitive while equality ignores case, so ids that differ
-            // only in case are equal but may hash differently.
-            return ID != null ? ID.GetHashCode() : base.GetHashCode();
+            // The hash ignores case as equality does, so ids that differ only in case hash alike.
+            return ID != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(ID) : base.GetHashCode();
         }
 
         /// <summary>
@@ -181,8 +180,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </returns>
         public virtual int CompareTo(Entity other)
         {
-            // Null entities and null ids sort before entities with ids; two null ids still give 1,
-            // so that ordering is not symmetric.
+            // Null entities and null ids sort before entities with ids; two null ids compare equal.
             if (other == null)
             {
                 return 1;
@@ -190,7 +188,7 @@ namespace Pridavex.GarneMex.API.Model
 
             if (other.ID == null)
             {
-                return 1;
+                return ID == null ? 0 : 1;
             }
 
             if (ID == null)

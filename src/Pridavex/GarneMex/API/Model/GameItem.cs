@@ -100,6 +100,7 @@ namespace Pridavex.GarneMex.API.Model
             }
 
             this.SetGame(game);
+            this.SetTags(new string[0]);
         }
 
         /// <summary>
@@ -296,7 +297,7 @@ namespace Pridavex.GarneMex.API.Model
             {
                 return true;
             }
-            return String.Compare(name, Name, StringComparison.Ordinal) == 0;
+            return String.Compare(name, Name, StringComparison.OrdinalIgnoreCase) == 0;
         }
 
         internal bool MatchesNameExact(string name)
@@ -305,9 +306,8 @@ namespace Pridavex.GarneMex.API.Model
             {
                 return true;
             }
-            // Despite the "Exact" name this match ignores case, while MatchesName is
-            // case-sensitive.
-            return String.Compare(name, Name, StringComparison.OrdinalIgnoreCase) == 0;
+            // Unlike MatchesName, the exact match is case-sensitive.
+            return String.Compare(name, Name, StringComparison.Ordinal) == 0;
         }
 
 
@@ -379,14 +379,10 @@ namespace Pridavex.GarneMex.API.Model
                 entityStore.WriteProperty("name", Name);
                 entityStore.WriteProperty("product_identifier", ProductID);
                 entityStore.WriteProperty("content_type", ContentType);
-                // content_size is written as a float, so large sizes lose precision when read back
-                // as UInt64.
-                entityStore.WriteProperty("content_size", (float)ContentSize);
+                entityStore.WriteProperty("content_size", (long)ContentSize);
                 entityStore.WriteProperty("meta_data", MetaData);
                 entityStore.WriteProperty("description", Description);
                 entityStore.WriteProperty("path", LocalPath);
-                // String.Join throws if Tags is null, which can happen for items created by the
-                // id-only constructor.
                 entityStore.WriteProperty("tags", String.Join(" ", Tags));
                 // MaxValue is the "not purchased" marker from LoadFrom, and MinValue is the
                 // default of an unset date; neither is saved.

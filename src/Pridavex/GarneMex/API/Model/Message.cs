@@ -21,15 +21,21 @@ namespace Pridavex.GarneMex.API.Model
         }
 
         /// <summary>
-        /// The receiver map is copied, but the user lists inside it are shared with the source.
-        /// Adding through either message would show in both, which is why copies are made
-        /// immutable.
+        /// The receiver map and the user lists inside it are copied, so adding through the source
+        /// later does not change the copy.
         /// </summary>
         internal Message(bool isMutable, IMessageTarget target, string text, Dictionary<IMessageReceiver, IList<User>> receivers)
         {
             _target = target;
             _text = text;
-            _receivers = (receivers != null && receivers.Count > 0) ? new Dictionary<IMessageReceiver, IList<User>>(receivers) : new Dictionary<IMessageReceiver, IList<User>>();
+            _receivers = new Dictionary<IMessageReceiver, IList<User>>();
+            if (receivers != null)
+            {
+                foreach (var pair in receivers)
+                {
+                    _receivers.Add(pair.Key, pair.Value != null ? new List<User>(pair.Value) : null);
+                }
+            }
             _isMutable = isMutable;
         }
         #endregion

@@ -121,9 +121,9 @@ namespace Pridavex.GarneMex.API.Model
                 throw new ArgumentNullException("money");
             }
 
-            // The double is rounded to two decimals and then cut to hundredths. For example, 0.125
-            // rounds to 0.12, half to even, and adds 12.
-            return new Money(money.Amount + (long)(Math.Round(value, 2) * 100), money.Currency);
+            // The double is rounded to two decimals and then taken in whole hundredths. For example,
+            // 0.125 rounds to 0.12, half to even, and adds 12; 0.29 adds 29.
+            return new Money(money.Amount + (long)Math.Round(Math.Round(value, 2) * 100), money.Currency);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Pridavex.GarneMex.API.Model
             {
                 throw new ArgumentNullException("money");
             }
-            return new Money(money.Amount - (long)(Math.Round(value, 2) * 100), money.Currency);
+            return new Money(money.Amount - (long)Math.Round(Math.Round(value, 2) * 100), money.Currency);
         }
 
         /// <summary>
@@ -226,7 +226,12 @@ namespace Pridavex.GarneMex.API.Model
                 return Equals((Money)obj);
             }
 
-            // if obj is not a <see cref="Money"/> object try to compare it with a double
+            // if obj is not a <see cref="Money"/> object, only a number is compared as a double;
+            // null and any other object are not equal
+            if (obj == null || Type.GetTypeCode(obj.GetType()) < TypeCode.SByte || Type.GetTypeCode(obj.GetType()) > TypeCode.Decimal)
+            {
+                return false;
+            }
             return Equals(Convert.ToDouble(obj));
         }
 

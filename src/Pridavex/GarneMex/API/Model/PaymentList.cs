@@ -152,8 +152,8 @@ added = true;
 }
 }
 
-// Saving happens outside the lock and only when something changed, so a call that neither removed
-// nor added a payment writes nothing.
+// Saving starts outside the lock (Serialize takes it while writing) and only when something changed,
+// so a call that neither removed nor added a payment writes nothing.
 if (added || removed)
 {
 this.NotifyChanged();
@@ -203,6 +203,10 @@ EncryptedFileStore.SavePayments(this, this.GetGame());
 /// <param name="writer">An object implementing IJsonWriter</param>
 void IJsonSerializable.Serialize(IJsonWriter writer)
 {
+// The lists are written under the lock that AddPayment changes them under, so the saved state is
+// never one that a concurrent change is halfway through.
+lock (this._lock)
+{
 using (((IValueWriter)writer).BeginObject())
 {
 // Empty lists are left out of the output entirely; loading treats a missing key the same as an
@@ -225,6 +229,7 @@ using (((IValueWriter)writer).BeginArray("failed_payments"))
 foreach (IUserSession failedPayment in this.GetFailedPayments())
 {
 failedPayment.SaveAll(writer);
+}
 }
 }
 }

@@ -19,7 +19,7 @@ namespace Pridavex.GarneMex.API.Model
 
 		private readonly int _modeCount;
 
-		private Dictionary<string, IScoreFormatter> _formatters;
+		private Dictionary<FormatToken, IScoreFormatter> _formatters;
 
 		private string[] _availableModes;
 
@@ -303,7 +303,7 @@ namespace Pridavex.GarneMex.API.Model
 				throw new ArgumentNullException(StringTable.Get(-1558465794));
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			// The formatter is built once per token key and then cached, so later changes to the
+			// The formatter is built once per token and then cached, so later changes to the
 			// settings do not reach an already cached formatter.
 			IScoreFormatter formatter = GetFormatter(format);
 			formatter.Format(this, score, stringBuilder);
@@ -329,9 +329,9 @@ namespace Pridavex.GarneMex.API.Model
 		{
 			string text = GetTokenKey(token);
 			IScoreFormatter value;
-			// Cached formatters are keyed by setting key, not by token; since Score and
-			// ScoreVerbose share a key, whichever is built first is returned for both.
-			if (_formatters != null && _formatters.TryGetValue(text, out value))
+			// Cached formatters are keyed by token, not by setting key, so Score and ScoreVerbose,
+			// which share a key, each keep their own formatter.
+			if (_formatters != null && _formatters.TryGetValue(token, out value))
 			{
 				return value;
 			}
@@ -349,17 +349,17 @@ namespace Pridavex.GarneMex.API.Model
 			}
 			if (_formatters == null)
 			{
-				_formatters = new Dictionary<string, IScoreFormatter>();
+				_formatters = new Dictionary<FormatToken, IScoreFormatter>();
 			}
 			// Guards the insert so a key already present is overwritten rather than making Add
 			// throw.
-			if (_formatters.ContainsKey(text))
+			if (_formatters.ContainsKey(token))
 			{
-				_formatters[text] = value;
+				_formatters[token] = value;
 			}
 			else
 			{
-				_formatters.Add(text, value);
+				_formatters.Add(token, value);
 			}
 			return value;
 		}

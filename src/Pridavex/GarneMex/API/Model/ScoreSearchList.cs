@@ -176,12 +176,11 @@ namespace Pridavex.GarneMex.API.Model
 		}
 
 		/// <summary>
-		/// The hash comes from the base entity while equality compares only the three scopes, so
-		/// two equal lists may hash differently when used as dictionary keys.
+		/// The hash comes from the three scopes that equality compares, so equal lists hash alike.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (int)TimeScope ^ ((int)SocialScope << 8) ^ ((int)CountryScope << 16);
 		}
 
 		public bool Equals(ScoreSearchList other)

@@ -116,8 +116,8 @@ namespace Pridavex.GarneMex.API.Model
             ChallengeStatisticsSet(user.ChallengeStatistics);
             DeviceIDSet(user.GetExternalId());
             // Null context keeps the copied user's context; otherwise the higher Version wins, and
-            // on a tie the supplied context is used.
-            this.Context = context == null ? user.Context : (context.Version >= user.Context.Version ? context : user.Context );
+            // on a tie, or when the copied user has none, the supplied context is used.
+            this.Context = context == null ? user.Context : (user.Context == null || context.Version >= user.Context.Version ? context : user.Context );
         }
         #endregion
 
