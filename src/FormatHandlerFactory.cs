@@ -195,7 +195,7 @@ internal static partial class FormatHandlerFactory
 				formatters.Add(new QueryCountItem(leadingZero, option));
 				break;
 			default:
-				Log.WriteInfo(string.Concat(StringTable.Get(-1558451012), text[0], StringTable.Get(-1558474533)));
+				Log.WriteInfo(string.Concat(StringTable.Get(-1558451012), current, StringTable.Get(-1558474533)));
 				formatters.Add(new UnknownFormatItem(text));
 				return;
 		}

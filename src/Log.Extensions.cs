@@ -85,7 +85,7 @@ static internal partial class SignatureTypeParser
                 result.Add(new FlagToken(zeroIsValue, emptyValue));
                 break;
             default:
-                TraceLog.WriteMessage(StringResources.GetString(-602870304) + transformation[0] + StringResources.GetString(-602874291));
+                TraceLog.WriteMessage(StringResources.GetString(-602870304) + actChar + StringResources.GetString(-602874291));
                 result.Add(new SymbolToken(transformation));
                 return;
         }

@@ -148,7 +148,7 @@ internal class ValueList : IWritable, IJsonValue
     Boolean IJsonValue.IsFalse
     {
         get
-        {return true;}
+        {return false;}
     }
 
     Boolean IJsonValue.IsEnumerable { get { return true; } }
