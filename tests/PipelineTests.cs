@@ -59,9 +59,11 @@ public class PipelineTests
 				client.GameConnection.DataFailed += (sender, e) => { lock (failures) failures.Add(e.GetHttpStatus()); };
 				Assert.NotNull(StandIn.Authenticate(client, true).Error);
 				Assert.NotNull(StandIn.Authenticate(client, null).Error);
+				// The client's own DataFailed handler, which ends the sign-in, runs before this one.
+				System.Threading.SpinWait.SpinUntil(() => { lock (failures) return failures.Count >= 2; }, 5000);
 				lock (failures)
 				{
-					Assert.Equal(new[] { HttpStatusCode.OK, HttpStatusCode.OK }, failures.GetRange(0, 2));
+					Assert.Equal(new[] { HttpStatusCode.OK, HttpStatusCode.OK }, failures);
 				}
 			}
 		}
