@@ -190,6 +190,15 @@ internal abstract class AuthControllerBase : IRequestController
 		this.RaiseEvent(this.requestFailed, args);
 	}
 
+	/// <summary>
+	/// Ends work that a controller does without a request (such as a download) with the error.
+	/// </summary>
+	protected void Fail(PridavexError error)
+	{
+		this.SetError(error);
+		this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
+	}
+
 	protected void RaiseRequestCancelled(RequestControllerEventArgs<IRequestController> args)
 	{
 		this.RaiseEvent(this.requestCancelled, args);

@@ -67,10 +67,8 @@ internal sealed class ChallengesRequest : ControllerRequest
 
     protected override void WriteParameters(IJsonWriter writer)
     {
-        using (writer.BeginObject())
-        {
-            this.WriteRange(writer, this.GetRange());
-        }
+        // The range; no search list is set for challenges.
+        this.WriteRangeAndSearchList(writer);
     }
 
     /// <summary>

@@ -148,12 +148,6 @@ internal sealed class ClientGameItemController : AuthControllerBase, IGameItemCo
 		download.Get();
 	}
 
-	private void Fail(PridavexError error)
-	{
-		this.SetError(error);
-		this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
-	}
-
 	private void OnDownloaded(GameItem downloaded, string localPath)
 	{
 		this.gameItem = downloaded;

@@ -125,11 +125,19 @@ internal abstract partial class ControllerRequest : RequestBase
         using (writer.BeginObject())
         {
             this.WriteRange(writer, this.GetRange());
-            if (this.GetSearchList() != null)
-            {
-                writer.WritePropertyName(StringTable.Get(-1558461307));
-                this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
-            }
+            this.WriteSearchList(writer);
+        }
+    }
+
+    /// <summary>
+    /// Writes the search list under its key, when one is set.
+    /// </summary>
+    protected void WriteSearchList(IJsonWriter writer)
+    {
+        if (this.GetSearchList() != null)
+        {
+            writer.WritePropertyName(StringTable.Get(-1558461307));
+            this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
         }
     }
 

@@ -63,8 +63,7 @@ internal sealed class NewsFeedController : AuthControllerBase, INewsFeedControll
 		request.Failed += delegate(object sender, HttpRequestEventArgs e)
 		{
 			this.newsFeed = null;
-			this.SetError(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
-			this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
+			this.Fail(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
 		};
 		this.SetError(null);
 		request.Get();

@@ -70,11 +70,7 @@ internal sealed partial class RangeScoreRequest : ControllerRequest
             {
                 writer.WriteProperty(StringTable.Get(-1558463463), GetUser().ID);
             }
-            if (GetSearchList() != null)
-            {
-                writer.WritePropertyName(StringTable.Get(-1558461307));
-                GetSearchList().WriteBody(writer, GetConnection().GetSession());
-            }
+            WriteSearchList(writer);
         }
     }
 

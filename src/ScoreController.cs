@@ -103,7 +103,7 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 	{
 		RequestBase request = args.GetRequest() as RequestBase;
 		ChallengeScoreRequest challengeRequest = request as ChallengeScoreRequest;
-		Score score = challengeRequest != null ? challengeRequest.GetScore() : request is ScoreSubmitRequest ? ((ScoreSubmitRequest) request).GetScore() : null;
+		Score score = challengeRequest != null ? challengeRequest.GetScore() : (request as ScoreSubmitRequest)?.GetScore();
 		if (!args.IsFinished() || score == null || !this.Client.ScoreSubmitQueue.Remove(score))
 		{
 			return;

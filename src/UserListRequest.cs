@@ -70,11 +70,7 @@ internal sealed partial class UserListRequest : ControllerRequest
     {
       writer.WriteProperty("query", this.GetPattern().Trim());
       this.WriteRange(writer, this.GetRange());
-      if (this.GetSearchList() != null)
-      {
-        writer.WritePropertyName(StringTable.Get(-1558461307));
-        this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
-      }
+      this.WriteSearchList(writer);
     }
   }
 }
