@@ -248,12 +248,7 @@ namespace Pridavex.StandIn
 			{
 				found = found.Where(c => c.ContenderId == userId || c.ContestantId == userId || (!history && c.ContestantId == null));
 			}
-			found = found.Reverse().Skip((int?)x.Body?["offset"] ?? 0);
-			if (x.Body?["length"] != null)
-			{
-				found = found.Take((int)x.Body["length"] + 1);
-			}
-			x.Reply(new JsonArray(found.Select(c => (JsonNode)new JsonObject { [ChallengeKeys.Challenge] = Describe(c) }).ToArray()));
+			x.Reply(new JsonArray(Page(found.Reverse(), x.Body).Select(c => (JsonNode)new JsonObject { [ChallengeKeys.Challenge] = Describe(c) }).ToArray()));
 		}
 
 		private void ReplyChallenge(Exchange x, StoredChallenge challenge)

@@ -123,14 +123,7 @@ namespace Pridavex.StandIn
 					? (game["lists"] as JsonArray ?? new JsonArray()).Any(l => (string)l == list)
 					: feature.All(pair => game[pair.Key] != null && game[pair.Key].ToJsonString() == pair.Value.ToJsonString()));
 			}
-			int offset = (int?)sent["offset"] ?? 0;
-			int? length = (int?)sent["length"];
-			IEnumerable<JsonObject> page = found.Skip(offset);
-			if (length.HasValue)
-			{
-				page = page.Take(length.Value + 1);
-			}
-			x.Reply(new JsonArray(page.Select(game => (JsonNode)new JsonObject { ["game"] = GameRecord(game) }).ToArray()));
+			x.Reply(new JsonArray(Page(found, sent).Select(game => (JsonNode)new JsonObject { ["game"] = GameRecord(game) }).ToArray()));
 		}
 
 		private JsonObject Item(string gameId, string itemId)

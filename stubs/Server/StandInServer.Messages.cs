@@ -89,8 +89,8 @@ namespace Pridavex.StandIn
 
 		/// <summary>
 		/// {activities}: the general log, or the log of the game the search names; {users}{user id}{activities}:
-		/// the log of the user's buddies, the users who exchanged messages with the user. From the
-		/// range's offset on, newest first.
+		/// the log of the user's buddies, the users who exchanged messages with the user. The range
+		/// asked (Page), newest first.
 		/// </summary>
 		private bool ListActivities(Exchange x, string gameId, string rest)
 		{
@@ -114,8 +114,7 @@ namespace Pridavex.StandIn
 			{
 				log = log.Where(a => (string)a["achieving_score_alias"] == game);
 			}
-			int offset = (int?)body?["offset"] ?? 0;
-			x.Reply(new JsonArray(log.Skip(offset).Select(a => (JsonNode)new JsonObject { [ActivityKey] = a.DeepClone() }).ToArray()));
+			x.Reply(new JsonArray(Page(log, body).Select(a => (JsonNode)new JsonObject { [ActivityKey] = a.DeepClone() }).ToArray()));
 			return true;
 		}
 

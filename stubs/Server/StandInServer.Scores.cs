@@ -138,14 +138,8 @@ namespace Pridavex.StandIn
 		private void ReplyRange(Exchange x, string gameId, JsonObject sent)
 		{
 			List<SubmittedScore> list = Search(gameId, (int?)sent[ModeKey] ?? 0, (string)sent[ScoreUserKey], sent[SearchListKey] as JsonObject);
-			int offset = Math.Max(0, (int?)sent["offset"] ?? 0);
-			IEnumerable<SubmittedScore> page = list.Skip(offset);
-			if (sent["length"] != null)
-			{
-				page = page.Take((int)sent["length"] + 1);
-			}
 			JsonArray items = new JsonArray();
-			foreach (SubmittedScore score in page)
+			foreach (SubmittedScore score in Page(list, sent))
 			{
 				items.Add(new JsonObject { [ScoreKey] = ScoreJson(score) });
 			}

@@ -99,12 +99,7 @@ namespace Pridavex.StandIn
 					string query = body.GetProperty("query").GetString();
 					found = found.Where(user => Played(user, gameId) && (StartsWith(user, LoginKey, query) || StartsWith(user, EmailKey, query)));
 				}
-				int offset = body.TryGetProperty("offset", out JsonElement start) ? start.GetInt32() : 0;
-				found = found.OrderBy(user => (string)user[LoginKey], StringComparer.Ordinal).Skip(offset);
-				if (body.TryGetProperty("length", out JsonElement length))
-				{
-					found = found.Take(length.GetInt32() + 1);
-				}
+				found = Page(found.OrderBy(user => (string)user[LoginKey], StringComparer.Ordinal), x.Body);
 				JsonArray list = new JsonArray(found.Select(user => (JsonNode)user.DeepClone()).ToArray());
 				x.Reply(new JsonObject { [UserKey] = new JsonObject { [UserListKey] = list } });
 			}

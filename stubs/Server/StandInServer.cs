@@ -182,6 +182,16 @@ namespace Pridavex.StandIn
 			}
 		}
 
+		/// <summary>
+		/// The range a list request sent: the items from its offset on and, when it sent a length, one
+		/// more than that (the client cuts it and so knows there is a next range).
+		/// </summary>
+		private static IEnumerable<T> Page<T>(IEnumerable<T> found, JsonNode sent)
+		{
+			found = found.Skip((int?)sent?["offset"] ?? 0);
+			return sent?["length"] != null ? found.Take((int)sent["length"] + 1) : found;
+		}
+
 		private const string CreatedState = "Created";
 
 		/// <summary>
@@ -282,9 +292,13 @@ namespace Pridavex.StandIn
 				Mac = context.Request.Headers[MacHeader];
 			}
 
+			private JsonNode body;
+
 			public byte[] RequestBytes { get; }
 			public string Mac { get; }
-			public JsonNode Body => RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null;
+
+			/// <summary>The request's JSON, parsed once, when a route first asks for it.</summary>
+			public JsonNode Body => body ?? (body = RequestBytes.Length > 0 ? JsonNode.Parse(RequestBytes) : null);
 
 			public void Reply(JsonNode body, JsonObject envelope = null)
 			{
