@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 using Pridavex.StandIn;
@@ -75,11 +74,7 @@ public class AchievementTests
 	private static IAchievementsController Synchronize(PridavexClient client)
 	{
 		IAchievementsController controller = client.CreateAchievementsController();
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		controller.AchievementsSynchronized += (sender, e) => done.Set();
-		controller.RequestFailed += (sender, e) => done.Set();
-		controller.Synchronize();
-		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the synchronisation did not end");
+		StandIn.Run(controller, set => controller.AchievementsSynchronized += (sender, e) => set(), controller.Synchronize);
 		return controller;
 	}
 
@@ -172,12 +167,7 @@ public class AchievementTests
 			StandIn.Authenticate(client, true);
 			IAchievementController controller = client.CreateAchievementController();
 			controller.SetAchieved("first-win");
-			ManualResetEventSlim done = new ManualResetEventSlim();
-			controller.AchievementSubmitted += (sender, e) => done.Set();
-			controller.RequestFailed += (sender, e) => done.Set();
-			controller.Submit("first-win");
-			Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the submit did not end");
-			Assert.Null(controller.Error);
+			Assert.Null(StandIn.Run(controller, set => controller.AchievementSubmitted += (sender, e) => set(), () => controller.Submit("first-win")));
 			Assert.True(controller.Achievement.IsAchieved);
 			Assert.False(controller.Achievement.NeedsSubmit);
 		}

@@ -67,11 +67,11 @@ public class ClientServiceTests
 			string binaryUrl = standIn.Server.Serve(StandIn.GameId, "picture.jpg", picture, "image/jpeg");
 			IHttpProvider provider = (IHttpProvider)client.GetService(typeof(IHttpProvider));
 
-			HttpRequestEventArgs text = Download(provider.CreateStringRequest(textUrl), true);
+			HttpRequestEventArgs text = StandIn.Download(provider.CreateStringRequest(textUrl), true);
 			Assert.Equal("grüße", text.StringData);
 			Assert.Equal(HttpStatusCode.OK, text.StatusCode);
 
-			HttpRequestEventArgs binary = Download(provider.CreateBinaryRequest(binaryUrl), true);
+			HttpRequestEventArgs binary = StandIn.Download(provider.CreateBinaryRequest(binaryUrl), true);
 			Assert.Equal(picture, binary.BinaryData);
 		}
 	}
@@ -85,10 +85,10 @@ public class ClientServiceTests
 			IHttpProvider provider = (IHttpProvider)client.GetService(typeof(IHttpProvider));
 			string goneUrl = standIn.Server.Serve(StandIn.GameId, "gone.txt", Encoding.UTF8.GetBytes("withdrawn"), "text/plain", 410);
 
-			HttpRequestEventArgs missing = Download(provider.CreateStringRequest(goneUrl.Replace("gone.txt", "missing.txt")), false);
+			HttpRequestEventArgs missing = StandIn.Download(provider.CreateStringRequest(goneUrl.Replace("gone.txt", "missing.txt")), false);
 			Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
 
-			HttpRequestEventArgs gone = Download(provider.CreateStringRequest(goneUrl), false);
+			HttpRequestEventArgs gone = StandIn.Download(provider.CreateStringRequest(goneUrl), false);
 			Assert.Equal(HttpStatusCode.Gone, gone.StatusCode);
 			Assert.False(string.IsNullOrEmpty(gone.StatusDescription));
 		}
@@ -245,18 +245,6 @@ public class ClientServiceTests
 				}
 			}
 		}
-	}
-
-	private static HttpRequestEventArgs Download(HttpRequest request, bool succeeds)
-	{
-		HttpRequestEventArgs loaded = null, failed = null;
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		request.Loaded += (sender, e) => { loaded = e; done.Set(); };
-		request.Failed += (sender, e) => { failed = e; done.Set(); };
-		request.Get();
-		Assert.True(done.Wait(Wait), "the download did not end");
-		Assert.Equal(succeeds, loaded != null);
-		return loaded ?? failed;
 	}
 
 	private static void Fetch(DeviceRequestController tracker)

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Pridavex.GarneMex.API;
+using Pridavex.GarneMex.API.Model;
 using Pridavex.StandIn;
 using Xunit;
 
@@ -69,6 +70,19 @@ public sealed class StandIn : IDisposable
 		start();
 		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the job did not end");
 		return controller.Error;
+	}
+
+	/// <summary>Loads a URL as a game does (HttpRequest.Get) and waits for its outcome, which must be the one expected.</summary>
+	public static HttpRequestEventArgs Download(HttpRequest request, bool succeeds)
+	{
+		HttpRequestEventArgs loaded = null, failed = null;
+		ManualResetEventSlim done = new ManualResetEventSlim();
+		request.Loaded += (sender, e) => { loaded = e; done.Set(); };
+		request.Failed += (sender, e) => { failed = e; done.Set(); };
+		request.Get();
+		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the download did not end");
+		Assert.Equal(succeeds, loaded != null);
+		return loaded ?? failed;
 	}
 
 	/// <summary>The innermost error: the registration wraps the failure of its element.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Media.Imaging;
 using Microsoft.Xna.Framework.Graphics;
 using Pridavex.GarneMex.API;
@@ -148,13 +147,7 @@ public class UserTests
 	/// <summary>Loads a URL as a game does, through the client's IHttpProvider.</summary>
 	private static byte[] Download(PridavexClient client, string url)
 	{
-		HttpRequest request = ((IHttpProvider)client.GetService(typeof(IHttpProvider))).CreateBinaryRequest(url);
-		byte[] data = null;
-		ManualResetEventSlim done = new ManualResetEventSlim();
-		request.Loaded += (sender, e) => { data = e.BinaryData; done.Set(); };
-		request.Failed += (sender, e) => done.Set();
-		request.Get();
-		Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the download did not end");
+		byte[] data = StandIn.Download(((IHttpProvider)client.GetService(typeof(IHttpProvider))).CreateBinaryRequest(url), true).BinaryData;
 		Assert.NotNull(data);
 		return data;
 	}
