@@ -75,7 +75,7 @@ internal sealed class AchievementController : AuthControllerBase, IAchievementCo
 		return current;
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		AchievementSubmitAction submitAction = request as AchievementSubmitAction;
 		if (submitAction != null)

@@ -25,7 +25,7 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 			if (achievement.NeedsSubmit)
 			{
 				AchievementSubmitAction submitAction = new AchievementSubmitAction(game, user, achievement, connection);
-				Remove(submitAction);
+				AddSubtask(submitAction);
 				Log.WriteInfo(StringTable.Get(-1558461707) + achievement.Award.ID + StringTable.Get(-1558471006));
 			}
 		}
@@ -35,7 +35,7 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 		AwardListAction awardAction = new AwardListLoader(game, user, achievementList.AwardList.HasId() ? achievementList.AwardList : null, connection);
 		// The award list is replaced only after this action finishes successfully.
 		awardAction.AddFinishedHandler(new EventHandler<DeviceRequestEventArgs>(OnAwardListFinished));
-		Remove(awardAction);
+		AddSubtask(awardAction);
 	}
 
 	private void OnAwardListFinished(object sender, DeviceRequestEventArgs args)
@@ -45,7 +45,7 @@ internal sealed partial class AchievementListSubmit : ControllerRequest
 		{
 			return;
 		}
-		AwardListAction awardAction = args.Error() as AwardListAction;
+		AwardListAction awardAction = args.GetChangedRequest() as AwardListAction;
 		if (awardAction != null && awardAction.GetAwardList() != null)
 		{
 			Log.WriteInfo(StringTable.Get(-1558461664));

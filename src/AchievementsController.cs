@@ -45,7 +45,7 @@ internal sealed class AchievementsController : AuthControllerBase, IAchievements
 		this.StartRequest(new AchievementListSubmit(this.Client.Game, this.Session.User, this.Client.AchievementList, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		AchievementListSubmit submit = request as AchievementListSubmit;
 		if (submit != null)

@@ -62,7 +62,7 @@ internal sealed class ActivitiesController : AuthControllerBase, IActivitiesCont
 		this.StartRequest(new ActivitiesRequest(user, game, list, range, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		ActivitiesRequest activitiesRequest = request as ActivitiesRequest;
 		if (activitiesRequest != null)

@@ -20,8 +20,8 @@ internal sealed class ActivitiesRequest : ControllerRequest
 
     #region Constructors
 
-    public ActivitiesRequest(User objUser, Game objGame, ActivitiesList objActivitiesList, Range objRange, IGameConnection objRequestController)
-        : base(objGame, objUser, objRequestController)
+    public ActivitiesRequest(User objUser, Game objGame, ActivitiesList objActivitiesList, Range objRange, IGameConnection connection)
+        : base(objGame, objUser, connection)
     {
         this.SetActivitiesKind(objActivitiesList);
         this.SetRange(objRange);
@@ -60,7 +60,7 @@ internal sealed class ActivitiesRequest : ControllerRequest
                 break;
             case ActivitiesList.Game:
                 SetContext(gamePath + "/activities");
-                SetSearchListQuery(new SearchQuery("game_activities").AddMatch("game_id", this.GetGame().ID));
+                SetSearchList(new SearchQuery("game_activities").AddMatch("game_id", this.GetGame().ID));
                 break;
             default:
                 throw new InvalidOperationException("unexpected Activities type: " + this.GetActivitiesKind());
@@ -76,13 +76,13 @@ internal sealed class ActivitiesRequest : ControllerRequest
     protected override IList ParseList(IResponse response)
     {
         List<Activity> objList = new List<Activity>();
-        IJsonValue objHashMap = response.GetBody();
+        IJsonValue body = response.GetBody();
 
         // A null result gives an empty list. Anything else is read as an array, and each item
         // wraps an activity under the key a user's last activity has.
-        if (objHashMap != null)
+        if (body != null)
         {
-            foreach (IJsonValue objItem in objHashMap.ArrayItems)
+            foreach (IJsonValue objItem in body.ArrayItems)
             {
                 objList.Add(new Activity(objItem[StringTable.Get(-1558469164)]));
             }

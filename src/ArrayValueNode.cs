@@ -171,7 +171,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
     /// A keyed Get appends when the key is null or empty, since array items carry no key, and
     /// returns the new node. Any other key throws.
     /// </summary>
-    IJsonNode IJsonAccessor.Get(string key, int value)
+    IJsonNode IJsonAccessor.GetOrAdd(string key, int value)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -180,7 +180,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         throw new InvalidOperationException();
     }
 
-    IJsonNode IJsonAccessor.Get(string key, string value)
+    IJsonNode IJsonAccessor.GetOrAdd(string key, string value)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -189,7 +189,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         throw new InvalidOperationException();
     }
 
-    IJsonNode IJsonAccessor.Get(string key, double value)
+    IJsonNode IJsonAccessor.GetOrAdd(string key, double value)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -198,7 +198,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         throw new InvalidOperationException();
     }
 
-    IJsonNode IJsonAccessor.Get(string key, byte[] value)
+    IJsonNode IJsonAccessor.GetOrAdd(string key, byte[] value)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -207,7 +207,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         throw new InvalidOperationException();
     }
 
-    IJsonNode IJsonAccessor.Get(string key, DateTime value)
+    IJsonNode IJsonAccessor.GetOrAdd(string key, DateTime value)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -216,7 +216,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         throw new InvalidOperationException();
     }
 
-    IJsonNode IJsonAccessor.Get(string key, bool value)
+    IJsonNode IJsonAccessor.GetOrAdd(string key, bool value)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -228,7 +228,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
     /// <summary>
     /// With no key, Get appends a new dictionary and GetObject appends a new array.
     /// </summary>
-    IJsonNode IJsonAccessor.Get(string key)
+    IJsonNode IJsonAccessor.GetOrAddDictionary(string key)
     {
         if (string.IsNullOrEmpty(key))
         {
@@ -237,7 +237,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
         throw new InvalidOperationException();
     }
 
-    IJsonNode IJsonAccessor.GetObject(string key)
+    IJsonNode IJsonAccessor.GetOrAddArray(string key)
     {
         if (string.IsNullOrEmpty(key))
         {

@@ -157,14 +157,14 @@ internal abstract class AuthControllerBase : IRequestController
 
 		if (request.GetState() == RequestState.FinishedWithSuccess)
 		{
-			this.HandleRequestFailure(request, null);
+			this.HandleRequestResult(request, null);
 			return;
 		}
 
 		// A request that ended without an error of its own still reports one.
 		PridavexError failure = request.GetError() ?? new PridavexError(String.Empty, StatusCode.Undefined);
 		this.SetError(failure);
-		this.HandleRequestFailure(null, failure);
+		this.HandleRequestResult(null, failure);
 
 		if (request.GetState() == RequestState.FinishedWithCancel)
 		{
@@ -181,7 +181,7 @@ internal abstract class AuthControllerBase : IRequestController
 	/// on failure or cancellation, which resets the controller's results. Controllers that keep
 	/// results override it and raise their own event on success.
 	/// </summary>
-	protected virtual void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected virtual void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 	}
 

@@ -60,9 +60,9 @@ internal class AwardListAction : RequestBase
 	/// <summary>
 	/// Runs request before this action (as its child), e.g. to load the game's awards first.
 	/// </summary>
-	protected void Start(RequestBase request)
+	protected void RunFirst(RequestBase request)
 	{
-		Remove((ICollectionNode)request);
+		AddSubtask((ICollectionNode)request);
 	}
 
 	protected override void Prepare()

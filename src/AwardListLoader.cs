@@ -3,7 +3,7 @@ using Pridavex.GarneMex.API.Model;
 
 internal sealed class AwardListLoader : AwardListAction
 {
-	public AwardListLoader(Game game, User user, AwardList list, IGameConnection session) : base(game, user, session)
+	public AwardListLoader(Game game, User user, AwardList list, IGameConnection connection) : base(game, user, connection)
 	{
 		if (game == null)
 		{
@@ -19,9 +19,9 @@ internal sealed class AwardListLoader : AwardListAction
 		// once that request succeeds.
 		if (list == null)
 		{
-			var awardsRequest = new GameAwardsRequest(game, user, session);
-			awardsRequest.Completed += AwardListAction_Completed;
-			Start(awardsRequest);
+			var awardsRequest = new GameAwardsRequest(game, user, connection);
+			awardsRequest.Completed += OnGameAwardsCompleted;
+			RunFirst(awardsRequest);
 		}
 		else
 		{
@@ -29,14 +29,14 @@ internal sealed class AwardListLoader : AwardListAction
 		}
 	}
 
-	void AwardListAction_Completed(object sender, DeviceRequestEventArgs e)
+	void OnGameAwardsCompleted(object sender, DeviceRequestEventArgs e)
 	{
 		if (e.HasSucceeded())
 		{
 			// The handler is attached only to a GameAwardsRequest, so the completing action can be
 			// cast to it.
 			GameAwardsRequest completingAction = (GameAwardsRequest)e.GetCompletingAction();
-			completingAction.Completed -= AwardListAction_Completed;
+			completingAction.Completed -= OnGameAwardsCompleted;
 
 			SetList(completingAction.GetAwards());
 		}

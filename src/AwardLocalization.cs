@@ -50,7 +50,7 @@ internal sealed class AwardLocalization
 		{
 			throw new FormatException(LanguageKey);
 		}
-		SetValuesFromJSON(awardID, language[StringTable.Get(-1558464851)].StringValue, language[StringTable.Get(-1558464847)].StringValue, true);
+		SetTexts(awardID, language[StringTable.Get(-1558464851)].StringValue, language[StringTable.Get(-1558464847)].StringValue, true);
 	}
 
 	private static string ReadAll(Stream content)
@@ -91,7 +91,7 @@ internal sealed class AwardLocalization
 	}
 
 	/// <summary>The language code.</summary>
-	internal string GetNameOrCode()
+	internal string GetLanguageId()
 	{
 		return _code;
 	}
@@ -107,7 +107,7 @@ internal sealed class AwardLocalization
 	}
 
 	/// <summary>The text for the key, or null when this language has none.</summary>
-	internal string ResolveImageNamePattern(string template)
+	internal string GetText(string template)
 	{
 		string text;
 		if (template != null && _texts.TryGetValue(template, out text))
@@ -121,7 +121,7 @@ internal sealed class AwardLocalization
 	/// Sets an award's name and description. A null text is skipped; an existing text is replaced
 	/// only when replace is set.
 	/// </summary>
-	internal void SetValuesFromJSON(string awardID, string name, string description, bool replace)
+	internal void SetTexts(string awardID, string name, string description, bool replace)
 	{
 		if (string.IsNullOrEmpty(awardID))
 		{
@@ -132,7 +132,7 @@ internal sealed class AwardLocalization
 	}
 
 	/// <summary>Merges the other language's texts into this one, with the same replace rule.</summary>
-	internal void SetValuesFromJSON(AwardLocalization other, bool replace)
+	internal void MergeFrom(AwardLocalization other, bool replace)
 	{
 		if (other == null)
 		{

@@ -36,12 +36,12 @@ sealed class BinaryDataValue : ScalarValue, IJsonNode
 		throw new InvalidOperationException();
 	}
 
-	protected override DateTime OnGetDateTimeValue()
+	protected override DateTime ReadDateTime()
 	{
 		throw new InvalidOperationException();
 	}
 
-	protected override bool OnGetBooleanValue()
+	protected override bool ReadBoolean()
 	{
 		throw new InvalidOperationException();
 	}

@@ -114,7 +114,7 @@ internal class BooleanNode : NumericValueBase, IWritable
     /// <summary>
     /// Unwraps to the plain boolean.
     /// </summary>
-    protected override Object toSupported()
+    protected override Object GetObject()
     {
         return _value;
     }

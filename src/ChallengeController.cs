@@ -86,7 +86,7 @@ internal sealed class ChallengeController : AuthControllerBase, IChallengeContro
 		this.StartRequest(new ChallengeAcceptAction(this.Client.Game, this.Session.User, this.Session.Device, challenge, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		ChallengeAcceptAction acceptAction = request as ChallengeAcceptAction;
 		if (acceptAction != null)

@@ -63,7 +63,7 @@ internal sealed class ChallengesController : AuthControllerBase, IChallengesCont
 		this.StartRequest(new ChallengesRequest(this.Client.Game, user, list, range, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		ChallengesRequest challengesRequest = request as ChallengesRequest;
 		if (challengesRequest != null)

@@ -19,8 +19,8 @@ internal sealed class ChallengesRequest : ControllerRequest
 
     #region Constructors
 
-    public ChallengesRequest(Game objGame, User objUser, ChallengesList objChallengesList, Range objRange, IGameConnection objRequestController)
-        : base(objGame, objUser, objRequestController)
+    public ChallengesRequest(Game objGame, User objUser, ChallengesList objChallengesList, Range objRange, IGameConnection connection)
+        : base(objGame, objUser, connection)
     {
         if (objGame == null)
         {
@@ -75,14 +75,14 @@ internal sealed class ChallengesRequest : ControllerRequest
     /// A null result gives an empty list. Each item must wrap a challenge entry; the session's user
     /// takes its own place in the challenges.
     /// </summary>
-    protected override IList ParseGames(IResponse response)
+    protected override IList ParseItems(IResponse response)
     {
         List<Challenge> objList = new List<Challenge>();
-        IJsonValue objHashMap = response.GetBody();
+        IJsonValue body = response.GetBody();
 
-        if (objHashMap != null)
+        if (body != null)
         {
-            foreach (IJsonValue objItem in objHashMap.ArrayItems)
+            foreach (IJsonValue objItem in body.ArrayItems)
             {
                 objList.Add(new Challenge(objItem[StringTable.Get(-1558465903)], this.GetGame(), this.GetConnection().GetSession().User));
             }

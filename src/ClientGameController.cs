@@ -56,7 +56,7 @@ internal sealed class ClientGameController : AuthControllerBase, IGameController
 		this.StartRequest(new GameRequest(game, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		GameRequest gameRequest = request as GameRequest;
 		if (gameRequest != null)

@@ -98,7 +98,7 @@ internal sealed class ClientGameItemController : AuthControllerBase, IGameItemCo
 		this.StartRequest(new GameItemDetailRequest(gameItem, this.Session.User, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		GameItemDetailRequest itemRequest = request as GameItemDetailRequest;
 		if (itemRequest == null)

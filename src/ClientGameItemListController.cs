@@ -60,7 +60,7 @@ internal sealed class ClientGameItemListController : AuthControllerBase, IGameIt
 		this.StartRequest(new GameItemsRequest(this.Client.Game, this.Session.User, this.Session.Device, list, keyword, tags, tagSearchOperator, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		GameItemsRequest itemsRequest = request as GameItemsRequest;
 		if (itemsRequest != null)

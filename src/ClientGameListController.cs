@@ -62,7 +62,7 @@ internal sealed class ClientGameListController : AuthControllerBase, IGamesContr
 		this.StartRequest(new UserGamesRequest(user, list, range, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		UserGamesRequest gamesRequest = request as UserGamesRequest;
 		if (gamesRequest != null)

@@ -93,7 +93,7 @@ internal sealed class ClientSettings : IHttpSettings
 	/// Resolves a named value of the application: "version" (the application's version), "name"
 	/// (its name) or "agent" (the user agent). Other names give null.
 	/// </summary>
-	public string ResolveAppId(string value)
+	public string ResolveAppValue(string value)
 	{
 		switch ((value ?? string.Empty).ToLowerInvariant())
 		{

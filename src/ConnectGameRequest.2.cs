@@ -8,9 +8,9 @@ internal sealed partial class ConnectGameRequest : RequestBase
     /// Handlers are attached before Connect so that an early Connected or ConnectionFailed is not
     /// missed.
     /// </summary>
-    public override void Add(IObservableSource source)
+    public override void ExecuteRequest(IObservableSource source)
     {
-        Log.WriteInfo(StringTable.Get(-1558459195) + Remove() + StringTable.Get(-1558474533));
+        Log.WriteInfo(StringTable.Get(-1558459195) + GetLogName() + StringTable.Get(-1558474533));
         if (GetConnection().IsConnected())
         {
             SetState(RequestState.FinishedWithSuccess);

@@ -34,7 +34,7 @@ internal sealed class ContentWriterFactory : global::IHttpConfiguration
 	/// <summary>
 	/// Ignores its argument and returns the type name from the default ToString.
 	/// </summary>
-	public string ResolveAppId(string a)
+	public string ResolveAppValue(string a)
 	{
 
 		return this.ToString();

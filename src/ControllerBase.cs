@@ -111,17 +111,17 @@ internal abstract class ControllerBase : AuthControllerBase, IRequestListControl
 		}
 	}
 
-	protected void SetResult(ScoreSearchList value)
+	protected void SetSearchList(ScoreSearchList value)
 	{
 		this.searchList = value;
 	}
 
-	protected void SetResult(Score value)
+	protected void SetScore(Score value)
 	{
 		this.score = value;
 	}
 
-	protected void SetResult(int value)
+	protected void SetMode(int value)
 	{
 		this.mode = value;
 	}
@@ -157,10 +157,10 @@ internal abstract class ControllerBase : AuthControllerBase, IRequestListControl
 		}
 
 		RangeScoreRequest request = new RangeScoreRequest(this.Client.Game, this.Session.User, this.Client.GameConnection);
-		request.SetRank(mode);
+		request.SetMode(mode);
 		request.SetScore(score);
 		request.SetRange(range);
-		request.SetSearchListQuery(searchList);
+		request.SetSearchList(searchList);
 		this.StartRequest(request);
 	}
 
@@ -192,7 +192,7 @@ internal abstract class ControllerBase : AuthControllerBase, IRequestListControl
 		this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
 	}
 
-	protected sealed override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected sealed override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		this.ApplyScoreSearchResult(request, error);
 		if (request != null)

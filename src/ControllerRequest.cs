@@ -9,7 +9,7 @@ internal abstract partial class ControllerRequest : RequestBase
 {
     protected override void HandleResponse(IResponse response)
     {
-        Log.WriteInfo(string.Format(StringTable.Get(-1558461900), Remove()));
+        Log.WriteInfo(string.Format(StringTable.Get(-1558461900), GetLogName()));
 
         IList list = CreateItemList(response);
 
@@ -98,7 +98,7 @@ internal abstract partial class ControllerRequest : RequestBase
         return searchList;
     }
 
-    public void SetSearchListQuery(SearchList value)
+    public void SetSearchList(SearchList value)
     {
         searchList = value;
     }
@@ -144,7 +144,7 @@ internal abstract partial class ControllerRequest : RequestBase
     /// <summary>
     /// Writes the range still wanted: with items already held, it starts after them.
     /// </summary>
-    protected void WriteItems(IJsonWriter writer, IList held)
+    protected void WriteRemainingRange(IJsonWriter writer, IList held)
     {
         if (held == null || held.Count == 0 || GetRange() == Range.Zero)
         {
@@ -165,15 +165,15 @@ internal abstract partial class ControllerRequest : RequestBase
 
     protected virtual IList ParseList(IResponse response)
     {
-        return ParseGames(response);
+        return ParseItems(response);
     }
 
-    protected virtual IList ParseGames(IResponse response)
+    protected virtual IList ParseItems(IResponse response)
     {
-        return ParseUserList(response);
+        return ParseBodyArray(response);
     }
 
-    protected virtual IList ParseUserList(IResponse response)
+    protected virtual IList ParseBodyArray(IResponse response)
     {
         List<IJsonValue> list = new List<IJsonValue>();
         if (response.GetBody() != null && response.GetBody().IsEnumerable)
@@ -188,6 +188,6 @@ internal abstract partial class ControllerRequest : RequestBase
     /// </summary>
     protected virtual void OnItemsProcessed(IResponse response)
     {
-        Log.WriteDebug(Remove() + (HasMoreItems() ? " has more items" : " has all items"));
+        Log.WriteDebug(GetLogName() + (HasMoreItems() ? " has more items" : " has all items"));
     }
 }

@@ -30,12 +30,12 @@ sealed class DateValue : ScalarValue
 		return mValue.ToUniversalTime().Ticks;
 	}
 	
-	protected override DateTime OnGetDateTimeValue()
+	protected override DateTime ReadDateTime()
 	{
 		return mValue;
 	}
 	
-	protected override bool OnGetBooleanValue()
+	protected override bool ReadBoolean()
 	{
 		// The minimum and maximum dates read as false; every other date reads as true.
 		return !(mValue == DateTime.MinValue || mValue == DateTime.MaxValue);

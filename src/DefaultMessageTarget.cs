@@ -38,12 +38,12 @@ internal sealed class DefaultMessageTarget : global::Pridavex.GarneMex.API.Model
 		}
 	}
 	
-	internal override void SaveTo(global::IJsonWriter a)
+	internal override void SaveTo(global::IJsonWriter writer)
 	{
 		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
-	internal override void LoadFrom(global::IJsonValue a)
+	internal override void LoadFrom(global::IJsonValue value)
 	{
 		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}

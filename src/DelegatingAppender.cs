@@ -28,9 +28,9 @@ internal sealed class DelegatingAppender : IScoreFormatter
     /// </summary>
     public void Format(IScoreDefinitions configuration, Score score, StringBuilder builder)
     {
-        var token =configuration != null ? configuration.GetToken(_token) : null;
-        if(token != null)
-            token.Format(configuration, score, builder);
+        var formatter =configuration != null ? configuration.GetFormatter(_token) : null;
+        if(formatter != null)
+            formatter.Format(configuration, score, builder);
     }
 
     #endregion

@@ -6,18 +6,18 @@
 /// </summary>
 internal sealed class DeviceRequestController : global::AuthControllerBase, global::IRequestTracker, global::Pridavex.GarneMex.API.IRequestController
 {
-	private global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> requested;
-	
-	private global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> deviceLocked;
-	
 	private global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> deviceFetched;
+	
+	private global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> deviceUpdated;
+	
+	private global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> deviceRegistered;
 	
 	private global::Pridavex.GarneMex.API.Model.Device device;
 	
-	public DeviceRequestController(global::Pridavex.GarneMex.API.PridavexClient a) : base(a)
+	public DeviceRequestController(global::Pridavex.GarneMex.API.PridavexClient client) : base(client)
 	{
 
-		this.SetDevice(a.Session.Device);
+		this.SetDevice(client.Session.Device);
 
 	}
 	
@@ -26,51 +26,7 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	/// event; Resume/Retry for the device request event. Each pair changes one delegate under a
 	/// lock on this.
 	/// </summary>
-	public void Start(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
-	{
-		lock (this)
-		{
-
-			this.requested += value;
-
-		}
-
-	}
-	
-	public void Stop(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
-	{
-		lock (this)
-		{
-
-			this.requested -= value;
-
-		}
-
-	}
-	
-	public void Abort(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
-	{
-		lock (this)
-		{
-
-			this.deviceLocked += value;
-
-		}
-
-	}
-	
-	public void Pause(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
-	{
-		lock (this)
-		{
-
-			this.deviceLocked -= value;
-
-		}
-
-	}
-	
-	public void Resume(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
+	public void AddDeviceFetchedHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
 	{
 		lock (this)
 		{
@@ -81,12 +37,56 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 
 	}
 	
-	public void Retry(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
+	public void RemoveDeviceFetchedHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
 	{
 		lock (this)
 		{
 
 			this.deviceFetched -= value;
+
+		}
+
+	}
+	
+	public void AddDeviceUpdatedHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
+	{
+		lock (this)
+		{
+
+			this.deviceUpdated += value;
+
+		}
+
+	}
+	
+	public void RemoveDeviceUpdatedHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
+	{
+		lock (this)
+		{
+
+			this.deviceUpdated -= value;
+
+		}
+
+	}
+	
+	public void AddDeviceRegisteredHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
+	{
+		lock (this)
+		{
+
+			this.deviceRegistered += value;
+
+		}
+
+	}
+	
+	public void RemoveDeviceRegisteredHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
+	{
+		lock (this)
+		{
+
+			this.deviceRegistered -= value;
 
 		}
 
@@ -100,10 +100,10 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 		}
 	}
 	
-	private void SetDevice(global::Pridavex.GarneMex.API.Model.Device a)
+	private void SetDevice(global::Pridavex.GarneMex.API.Model.Device value)
 	{
 
-		this.device = a;
+		this.device = value;
 
 	}
 	
@@ -111,20 +111,20 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	/// Called with the finished request on success: the record takes GetDevice(), falling back to GetRequestDevice(). The session device is touched only
 	/// when the returned device has the session's unique ID.
 	/// </summary>
-	protected override void HandleRequestFailure(global::RequestBase a, global::Pridavex.GarneMex.API.PridavexError b)
+	protected override void HandleRequestResult(global::RequestBase request, global::Pridavex.GarneMex.API.PridavexError error)
 	{
-		global::DeviceRequest c = (global::DeviceRequest) a;
+		global::DeviceRequest deviceRequest = (global::DeviceRequest) request;
 
-		if (c != null)
+		if (deviceRequest != null)
 		{
 
-			this.SetDevice(c.GetDevice() ?? c.GetRequestDevice());
+			this.SetDevice(deviceRequest.GetDevice() ?? deviceRequest.GetRequestDevice());
 
-			if (c.GetDevice() != null && this.Client.Session.Device.HasIdenticalUniqueID(c.GetDevice().GetUniqueId()))
+			if (deviceRequest.GetDevice() != null && this.Client.Session.Device.HasIdenticalUniqueID(deviceRequest.GetDevice().GetUniqueId()))
 			{
 				// A freed device for this session goes to Client.OnAppStatusOff() rather than being stored in
 				// the session.
-				if (c.GetDevice().GetState() == global::Pridavex.GarneMex.API.Model.DeviceState.Freed)
+				if (deviceRequest.GetDevice().GetState() == global::Pridavex.GarneMex.API.Model.DeviceState.Freed)
 				{
 
 					this.Client.OnAppStatusOff();
@@ -133,7 +133,7 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 				else
 				{
 
-					this.Client.Session.SetDevice(c.GetDevice());
+					this.Client.Session.SetDevice(deviceRequest.GetDevice());
 
 				}
 
@@ -151,24 +151,24 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 
 	}
 	
-	public void Start()
+	public void FetchDevice()
 	{
-		global::DeviceFetchRequest a = new global::DeviceFetchRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
+		global::DeviceFetchRequest request = new global::DeviceFetchRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
 
-		a.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnFetchRequestCompleted));
+		request.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnFetchRequestCompleted));
 
-		this.StartRequest(a);
+		this.StartRequest(request);
 
 	}
 	
-	private void OnFetchRequestCompleted(object a, global::CollectionEventArgs b)
+	private void OnFetchRequestCompleted(object sender, global::CollectionEventArgs args)
 	{
 		// Completion handlers see every state change; the event is raised once, at the end, after the result is handled.
-		if (b.IsFinished())
+		if (args.IsFinished())
 		{
-			this.OnRequestFinished((global::RequestBase) b.GetRequest());
+			this.OnRequestFinished((global::RequestBase) args.GetRequest());
 
-			this.RaiseEvent(this.requested);
+			this.RaiseEvent(this.deviceFetched);
 
 		}
 	}
@@ -176,10 +176,10 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	/// <summary>
 	/// Stop() updates the session's own device, because Start treats null as that device.
 	/// </summary>
-	public void Stop()
+	public void UpdateDevice()
 	{
 
-		this.Start((global::Pridavex.GarneMex.API.Model.Device) null);
+		this.UpdateDevice((global::Pridavex.GarneMex.API.Model.Device) null);
 
 	}
 	
@@ -187,49 +187,49 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	/// Throws ArgumentException when the device has no unique ID, and ArgumentOutOfRangeException
 	/// when the ID differs from the session device. Only the session's own device can be updated.
 	/// </summary>
-	public void Start(global::Pridavex.GarneMex.API.Model.Device a)
+	public void UpdateDevice(global::Pridavex.GarneMex.API.Model.Device device)
 	{
-		if (a == null)
+		if (device == null)
 		{
 
-			a = this.Client.Session.Device;
+			device = this.Client.Session.Device;
 
 		}
-		if (!a.HasUniqueId())
+		if (!device.HasUniqueId())
 		{
 
 			throw new global::System.ArgumentException(global::StringTable.Get(-1558459479));
 
 		}
-		if (!this.Client.Session.Device.HasIdenticalUniqueID(a.GetUniqueId()))
+		if (!this.Client.Session.Device.HasIdenticalUniqueID(device.GetUniqueId()))
 		{
 
 			throw new global::System.ArgumentOutOfRangeException(global::StringTable.Get(-1558467606));
 
 		}
-		global::DeviceRequest b = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
+		global::DeviceRequest deviceRequest = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
 
-		global::DeviceUpdateRequest c = new global::DeviceUpdateRequest(this.Client.Game, this.Client.Session.Device, a, this.Client.GameConnection);
+		global::DeviceUpdateRequest updateRequest = new global::DeviceUpdateRequest(this.Client.Game, this.Client.Session.Device, device, this.Client.GameConnection);
 
-		b.AddStateChanged(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
+		deviceRequest.AddStateChangedHandler(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
 
 		// The child DeviceRequest is attached to the update request here. Its handler is
 		// registered first so it sees the child's result.
-		c.Remove((global::ICollectionNode) b);
-		c.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnUpdateRequestCompleted));
+		updateRequest.AddSubtask((global::ICollectionNode) deviceRequest);
+		updateRequest.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnUpdateRequestCompleted));
 
-		this.StartRequest(c);
+		this.StartRequest(updateRequest);
 
 	}
 	
-	private void OnUpdateRequestCompleted(object a, global::CollectionEventArgs b)
+	private void OnUpdateRequestCompleted(object sender, global::CollectionEventArgs args)
 	{
 		// Completion handlers see every state change; the event is raised once, at the end, after the result is handled.
-		if (b.IsFinished())
+		if (args.IsFinished())
 		{
-			this.OnRequestFinished((global::RequestBase) b.GetRequest());
+			this.OnRequestFinished((global::RequestBase) args.GetRequest());
 
-			this.RaiseEvent(this.deviceLocked);
+			this.RaiseEvent(this.deviceUpdated);
 
 		}
 	}
@@ -238,45 +238,45 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	/// The handler removes itself once the event args report true, so it runs only once per child
 	/// request.
 	/// </summary>
-	private void OnChildDeviceRequestCompleted(object a, global::CollectionEventArgs b)
+	private void OnChildDeviceRequestCompleted(object sender, global::CollectionEventArgs args)
 	{
-		if (b.IsFinished())
+		if (args.IsFinished())
 		{
-			global::DeviceRequest c = (global::DeviceRequest) b.GetRequest();
+			global::DeviceRequest deviceRequest = (global::DeviceRequest) args.GetRequest();
 
-			c.RemoveStateChanged(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
+			deviceRequest.RemoveStateChangedHandler(new global::System.EventHandler<global::DeviceRequestEventArgs>(this.OnChildDeviceRequestCompleted));
 
 			// The session is updated only for a device with a matching ID, but the record is
 			// always set, even to null.
-			if (c.GetDevice() != null && this.Client.Session.Device.HasIdenticalUniqueID(c.GetDevice().GetUniqueId()))
+			if (deviceRequest.GetDevice() != null && this.Client.Session.Device.HasIdenticalUniqueID(deviceRequest.GetDevice().GetUniqueId()))
 			{
 
-				this.Client.Session.SetDevice(c.GetDevice());
+				this.Client.Session.SetDevice(deviceRequest.GetDevice());
 
 			}
-			this.SetDevice(c.GetDevice());
+			this.SetDevice(deviceRequest.GetDevice());
 
 		}
 	}
 	
-	public void Abort()
+	public void RegisterDevice()
 	{
-		global::DeviceRequest a = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
+		global::DeviceRequest request = new global::DeviceRequest(this.Client.Game, this.Client.Session.Device, this.Client.GameConnection);
 
-		a.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnDeviceRequestCompleted));
+		request.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnDeviceRequestCompleted));
 
-		this.StartRequest(a);
+		this.StartRequest(request);
 
 	}
 	
-	private void OnDeviceRequestCompleted(object a, global::CollectionEventArgs b)
+	private void OnDeviceRequestCompleted(object sender, global::CollectionEventArgs args)
 	{
 		// Completion handlers see every state change; the event is raised once, at the end, after the result is handled.
-		if (b.IsFinished())
+		if (args.IsFinished())
 		{
-			this.OnRequestFinished((global::RequestBase) b.GetRequest());
+			this.OnRequestFinished((global::RequestBase) args.GetRequest());
 
-			this.RaiseEvent(this.deviceFetched);
+			this.RaiseEvent(this.deviceRegistered);
 
 		}
 	}

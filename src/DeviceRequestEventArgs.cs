@@ -16,7 +16,7 @@ internal sealed class DeviceRequestEventArgs : CollectionEventArgs
         SetRequest(request);
     }
     
-    public RequestBase Error()
+    public RequestBase GetChangedRequest()
     {
         return _request;
     }
@@ -28,10 +28,10 @@ internal sealed class DeviceRequestEventArgs : CollectionEventArgs
     
     public PridavexError GetPridavexError()
     {
-        if(Error() == null)
+        if(GetChangedRequest() == null)
         {
             return null;
         }
-        return Error().GetError();
+        return GetChangedRequest().GetError();
     }
 }

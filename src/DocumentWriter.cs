@@ -38,7 +38,7 @@ internal sealed class DocumentWriter : IJsonWriter
 	/// <summary>
 	/// With the option set, every character outside printable ASCII is written as a \u escape.
 	/// </summary>
-	public void SetOption(bool asciiOnly)
+	public void SetAsciiOnly(bool asciiOnly)
 	{
 		mAsciiOnly = asciiOnly;
 	}

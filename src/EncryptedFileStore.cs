@@ -7,40 +7,40 @@ using Pridavex.GarneMex.API.Model;
 
 internal static partial class EncryptedFileStore
 {
-   public static void SaveUserData()
+   public static void ClearSession()
    {
       Log.WriteInfo(StringTable.Get(-1558454888));
-      Save(userData);
+      DeleteFiles(sessionFiles);
    }
 
-   public static void SaveGameData()
+   public static void ClearAchievements()
    {
       Log.WriteInfo(StringTable.Get(-1558454842));
-      Save(gameData);
+      DeleteFile(achievementsFile);
    }
 
-   public static void SaveScoreData()
+   public static void ClearGameItems()
    {
       Log.WriteInfo(StringTable.Get(-1558457823));
-      Save(scoreData);
+      DeleteFile(gameItemsFile);
    }
 
-   public static void SaveAchievementData()
+   public static void ClearPayments()
    {
       Log.WriteInfo(StringTable.Get(-1558457846));
-      Save(achievementData);
+      DeleteFile(paymentsFile);
    }
 
-   public static void SaveBalanceData()
+   public static void ClearNews()
    {
       Log.WriteInfo(StringTable.Get(-1558457751));
-      Save(balanceData);
+      DeleteFile(newsFeedFile);
    }
 
-   public static void SaveProfileData()
+   public static void ClearFailedScores()
    {
       Log.WriteInfo(StringTable.Get(-1558457784));
-      Save(profileData);
+      DeleteFile(scoreListFile);
    }
 
    public static void SaveSession(Session session)
@@ -171,12 +171,12 @@ internal static partial class EncryptedFileStore
    // credentials, the achievements, the game items, the payments, the stored record and the
    // failed scores.
    private static readonly object fileLock = new object();
-   private static readonly string[] userData = new string[] { StringTable.Get(-1558457715), StringTable.Get(-1558457715) + CredentialsSuffix };
-   private static readonly string gameData = StringTable.Get(-1558457354);
-   private static readonly string scoreData = StringTable.Get(-1558458367);
-   private static readonly string achievementData = StringTable.Get(-1558458273);
-   private static readonly string balanceData = StringTable.Get(-1558458185);
-   private static readonly string profileData = StringTable.Get(-1558458150);
+   private static readonly string[] sessionFiles = new string[] { StringTable.Get(-1558457715), StringTable.Get(-1558457715) + CredentialsSuffix };
+   private static readonly string achievementsFile = StringTable.Get(-1558457354);
+   private static readonly string gameItemsFile = StringTable.Get(-1558458367);
+   private static readonly string paymentsFile = StringTable.Get(-1558458273);
+   private static readonly string newsFeedFile = StringTable.Get(-1558458185);
+   private static readonly string scoreListFile = StringTable.Get(-1558458150);
 
    /// <summary>
    /// The credentials of a session (SaveUserData(Session)) are kept beside its file.
@@ -188,7 +188,7 @@ internal static partial class EncryptedFileStore
    /// <summary>
    /// Clears stored data: the file is deleted from the folders of all games.
    /// </summary>
-   private static void Save(string fileName)
+   private static void DeleteFile(string fileName)
    {
       lock (fileLock)
       {
@@ -196,11 +196,11 @@ internal static partial class EncryptedFileStore
       }
    }
 
-   private static void Save(string[] fileNames)
+   private static void DeleteFiles(string[] fileNames)
    {
       foreach (string fileName in fileNames)
       {
-         Save(fileName);
+         DeleteFile(fileName);
       }
    }
 
@@ -208,7 +208,7 @@ internal static partial class EncryptedFileStore
    /// Stores the session's credentials (authentication name and secret) for its game, so the
    /// next start can restore them together with the session.
    /// </summary>
-   public static void SaveUserData(Session session)
+   public static void SaveCredentials(Session session)
    {
       if (session == null)
       {
@@ -218,7 +218,7 @@ internal static partial class EncryptedFileStore
       string name = session.GetAuthenticationName();
       string secret = session.GetAuthenticationSecret();
       Log.WriteInfo("saving session credentials");
-      WriteEncrypted(BuildFileName(game.ID, userData[1]), game, delegate(TextWriter writer)
+      WriteEncrypted(BuildFileName(game.ID, sessionFiles[1]), game, delegate(TextWriter writer)
       {
          using (DocumentWriter json = new DocumentWriter(false))
          {
@@ -350,7 +350,7 @@ internal static partial class EncryptedFileStore
       }
       string name = null;
       string secret = null;
-      ReadEncrypted(BuildFileName(game.ID, userData[1]), game, delegate(TextReader reader)
+      ReadEncrypted(BuildFileName(game.ID, sessionFiles[1]), game, delegate(TextReader reader)
       {
          IJsonValue json = Parse(reader);
          if (json == null)
@@ -363,7 +363,7 @@ internal static partial class EncryptedFileStore
       });
 
       Session session = null;
-      ReadEncrypted(BuildFileName(game.ID, userData[0]), game, delegate(TextReader reader)
+      ReadEncrypted(BuildFileName(game.ID, sessionFiles[0]), game, delegate(TextReader reader)
       {
          IJsonValue json = Parse(reader);
          if (json == null)
@@ -403,19 +403,19 @@ internal static partial class EncryptedFileStore
    public static AchievementList LoadAchievements(AwardList awardList, GameDescriptor game)
    {
       AchievementList achievements = new AchievementList(awardList);
-      return LoadObject(achievements, gameData, game) ? achievements : null;
+      return LoadObject(achievements, achievementsFile, game) ? achievements : null;
    }
 
    public static GameItemList LoadGameItems(GameDescriptor game)
    {
       GameItemList gameItems = new GameItemList(game);
-      return LoadObject(gameItems, scoreData, game) ? gameItems : null;
+      return LoadObject(gameItems, gameItemsFile, game) ? gameItems : null;
    }
 
    public static PaymentList LoadPayments(GameDescriptor game, PaymentMethodFactory paymentMethods)
    {
       PaymentList payments = new PaymentList(game, paymentMethods);
-      return LoadObject(payments, achievementData, game) ? payments : null;
+      return LoadObject(payments, paymentsFile, game) ? payments : null;
    }
 
    /// <summary>
@@ -434,7 +434,7 @@ internal static partial class EncryptedFileStore
    public static NewsFeedList LoadNewsFeed(GameDescriptor game)
    {
       NewsFeedList news = new NewsFeedList();
-      LoadObject(news, balanceData, game);
+      LoadObject(news, newsFeedFile, game);
       return news;
    }
 
@@ -445,7 +445,7 @@ internal static partial class EncryptedFileStore
          return null;
       }
       ScoreList scores = new ScoreList(session);
-      return LoadObject(scores, profileData, session.GetGame()) ? scores : null;
+      return LoadObject(scores, scoreListFile, session.GetGame()) ? scores : null;
    }
 
    /// <summary>
@@ -455,7 +455,7 @@ internal static partial class EncryptedFileStore
    {
       GameDescriptor game = new GameDescriptor(gameId, null);
       string formatter = null;
-      ReadEncrypted(BuildFileName(gameId, userData[0]), game, delegate(TextReader reader)
+      ReadEncrypted(BuildFileName(gameId, sessionFiles[0]), game, delegate(TextReader reader)
       {
          IJsonValue json = Parse(reader);
          if (json == null)

@@ -63,10 +63,10 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
       {
         return null;
       }
-      ICryptoTransform transform2 = this.algorithm.CreateDecryptor(this.key, this.key);
-      using (transform2)
+      ICryptoTransform transform = this.algorithm.CreateDecryptor(this.key, this.key);
+      using (transform)
       {
-        using (CryptoStream cs = new CryptoStream(stream, transform2, CryptoStreamMode.Read, true))
+        using (CryptoStream cs = new CryptoStream(stream, transform, CryptoStreamMode.Read, true))
         {
           using (StreamReader reader = new StreamReader(cs, encoding))
           {
@@ -85,9 +85,9 @@ internal sealed partial class EncryptedHttpClient : HttpRequestClient
       }
       return null;
     }
-    catch (Exception exception2)
+    catch (Exception exception)
     {
-      Log.WriteError(exception2);
+      Log.WriteError(exception);
       return null;
     }
   }

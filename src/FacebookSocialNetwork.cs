@@ -8,7 +8,7 @@ internal sealed class FacebookSocialNetwork : global::SocialNetworkBase
 {
 	private static readonly global::System.Version NetworkVersion = new global::System.Version(1, 0);
 
-	internal FacebookSocialNetwork(global::Pridavex.GarneMex.API.Model.Session a) : base(global::StringTable.Get(-1558449836), a, global::Pridavex.GarneMex.API.Model.SocialNetwork.Facebook, global::Pridavex.GarneMex.API.Model.UserImageSource.Facebook, global::StringTable.Get(-1558449746), global::StringTable.Get(-1558449743), global::FacebookSocialNetwork.NetworkVersion, global::StringTable.Get(-1558449792))
+	internal FacebookSocialNetwork(global::Pridavex.GarneMex.API.Model.Session session) : base(global::StringTable.Get(-1558449836), session, global::Pridavex.GarneMex.API.Model.SocialNetwork.Facebook, global::Pridavex.GarneMex.API.Model.UserImageSource.Facebook, global::StringTable.Get(-1558449746), global::StringTable.Get(-1558449743), global::FacebookSocialNetwork.NetworkVersion, global::StringTable.Get(-1558449792))
 	{
 
 	}
@@ -44,7 +44,7 @@ internal sealed class FacebookSocialNetwork : global::SocialNetworkBase
 	/// <summary>
 	/// Completion is handled by doing nothing.
 	/// </summary>
-	private void OnActionCompleted(object a, global::ActionEventArgs b)
+	private void OnActionCompleted(object sender, global::ActionEventArgs args)
 	{
 	}
 	

@@ -36,15 +36,15 @@ sealed class FetchUsersRequest : ControllerRequest
 		// user must exist before Start.
 		IImageUploader uploader = GetConnection().GetSession().GetRequestEndpoint().CreateUploader(GetConnection().GetSession().User.ID, (Encoding)null, (string)null, GetConnection().GetSession().GetGame());
 		// Handlers are attached before the transfer begins so a fast reply is not missed.
-		uploader.Upload(new EventHandler<HttpResponse>(OnRequestCompleted));
-		uploader.Caption(new EventHandler<HttpResponse>(OnRequestFailed));
+		uploader.AddCompletedHandler(new EventHandler<HttpResponse>(OnRequestCompleted));
+		uploader.AddFailedHandler(new EventHandler<HttpResponse>(OnRequestFailed));
 		// The HTTP method chooses between download and upload on the same address.
 		if (((RequestBase)this).UsesGetMethod())
 		{
-			uploader.Download(StringTable.Get(-1558476183), BodyFormat.Default);
+			uploader.SendAsync(StringTable.Get(-1558476183), BodyFormat.Default);
 			return;
 		}
-		uploader.Upload(StringTable.Get(-1558476183), BodyFormat.Default);
+		uploader.Send(StringTable.Get(-1558476183), BodyFormat.Default);
 	}
 
 	private void OnRequestFailed(object sender, HttpResponse response)

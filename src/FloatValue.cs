@@ -29,13 +29,13 @@ sealed class FloatValue : ScalarValue
 		return mValue;
 	}
 
-	protected override DateTime OnGetDateTimeValue()
+	protected override DateTime ReadDateTime()
 	{
 		// The number is taken as ticks, not seconds, so 10000000 is one second after year 1.
 		return new DateTime((long) mValue, DateTimeKind.Utc);
 	}
 	
-	protected override bool OnGetBooleanValue()
+	protected override bool ReadBoolean()
 	{
 		return mValue != 0;
 	}

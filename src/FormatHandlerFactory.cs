@@ -7,15 +7,15 @@ internal static partial class FormatHandlerFactory
 	/// Builds the formatter for a result time pattern (%h %m %s %q, each optionally as %0h ...), written
 	/// between the Prefix and Suffix texts. option asks for the verbose form (every part two digits).
 	/// </summary>
-	internal static IScoreFormatter Create(string text, IScoreDefinitions definitions, bool option)
+	internal static IScoreFormatter CreateTimeFormatter(string text, IScoreDefinitions definitions, bool verbose)
 	{
-		return Build(text, definitions, option, true);
+		return Build(text, definitions, verbose, true);
 	}
 
 	/// <summary>
 	/// Builds the formatter for a score pattern (%r %R %q %Q %l %L %m %M %S %t %T).
 	/// </summary>
-	internal static IScoreFormatter Create(string text, IScoreDefinitions definitions)
+	internal static IScoreFormatter CreateScoreFormatter(string text, IScoreDefinitions definitions)
 	{
 		return Build(text, definitions, false, false);
 	}
@@ -24,7 +24,7 @@ internal static partial class FormatHandlerFactory
 	/// A pattern is literal text with directives: '%' followed by a letter, the rest of the text up to the
 	/// next '%' being literal again. "%%" writes one '%'.
 	/// </summary>
-	private static IScoreFormatter Build(string text, IScoreDefinitions definitions, bool option, bool time)
+	private static IScoreFormatter Build(string text, IScoreDefinitions definitions, bool verbose, bool time)
 	{
 		List<IScoreFormatter> formatters = new List<IScoreFormatter>();
 		if (time)
@@ -34,7 +34,7 @@ internal static partial class FormatHandlerFactory
 		if (!string.IsNullOrEmpty(text))
 		{
 			string[] parts = text.Split('%');
-			AddFormatters(parts[0], 0, formatters);
+			AddLiteral(parts[0], 0, formatters);
 			for (int i = 1; i < parts.Length; i++)
 			{
 				if (parts[i].Length == 0)
@@ -43,17 +43,17 @@ internal static partial class FormatHandlerFactory
 					if (i + 1 < parts.Length)
 					{
 						i++;
-						AddFormatters(parts[i], 0, formatters);
+						AddLiteral(parts[i], 0, formatters);
 					}
 					continue;
 				}
 				if (time)
 				{
-					AddTimeFormatter(parts[i], definitions, option, formatters);
+					AddTimeFormatter(parts[i], definitions, verbose, formatters);
 				}
 				else
 				{
-					AddScoreFormatter(parts[i], definitions, option, formatters);
+					AddScoreFormatter(parts[i], definitions, verbose, formatters);
 				}
 			}
 		}
@@ -84,7 +84,7 @@ internal static partial class FormatHandlerFactory
 	/// <summary>
 	/// Adds the rest of text from index on as literal text.
 	/// </summary>
-	private static void AddFormatters(string text, int index, IList<IScoreFormatter> formatters)
+	private static void AddLiteral(string text, int index, IList<IScoreFormatter> formatters)
 	{
 		if (text != null && index < text.Length)
 		{
@@ -115,7 +115,7 @@ internal static partial class FormatHandlerFactory
 	/// text must be non-empty, and its first character picks the formatter. Lower-case letters add
 	/// a value item and upper-case ones a symbol for the same token, as with 'q' and 'Q'.
 	/// </summary>
-	private static void AddScoreFormatter(string text, IScoreDefinitions definitions, bool option, IList<IScoreFormatter> formatters)
+	private static void AddScoreFormatter(string text, IScoreDefinitions definitions, bool verbose, IList<IScoreFormatter> formatters)
 	{
 		switch (text[0])
 		{
@@ -158,10 +158,10 @@ internal static partial class FormatHandlerFactory
 				formatters.Add(new UnknownFormatItem(text));
 				return;
 		}
-		AddFormatters(text, 1, formatters);
+		AddLiteral(text, 1, formatters);
 	}
 
-	private static void AddTimeFormatter(string text, IScoreDefinitions definitions, bool option, IList<IScoreFormatter> formatters)
+	private static void AddTimeFormatter(string text, IScoreDefinitions definitions, bool verbose, IList<IScoreFormatter> formatters)
 	{
 		int index = 0;
 		char current = text[index];
@@ -183,22 +183,22 @@ internal static partial class FormatHandlerFactory
 		switch (current)
 		{
 			case 'h':
-				formatters.Add(new HexItem(leadingZero, option));
+				formatters.Add(new HexItem(leadingZero, verbose));
 				break;
 			case 'm':
-				formatters.Add(new MemberItem(leadingZero, option));
+				formatters.Add(new MemberItem(leadingZero, verbose));
 				break;
 			case 's':
-				formatters.Add(new ScalingItem(leadingZero, option));
+				formatters.Add(new ScalingItem(leadingZero, verbose));
 				break;
 			case 'q':
-				formatters.Add(new QueryCountItem(leadingZero, option));
+				formatters.Add(new QueryCountItem(leadingZero, verbose));
 				break;
 			default:
 				Log.WriteInfo(string.Concat(StringTable.Get(-1558451012), current, StringTable.Get(-1558474533)));
 				formatters.Add(new UnknownFormatItem(text));
 				return;
 		}
-		AddFormatters(text, index + 1, formatters);
+		AddLiteral(text, index + 1, formatters);
 	}
 }

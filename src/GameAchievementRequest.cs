@@ -8,7 +8,7 @@ internal sealed class GameAchievementRequest : PaymentRequest
     /// Passes userSession to the base as the payment info and null as the callback;
     /// BuildRequestUrl and WriteRequestBody both use GetPaymentInfo().
     /// </summary>
-    public GameAchievementRequest(Game game, User user, IUserSession userSession, ISearchOptions searchOptions, IGameConnection requestController) : base(game, user, userSession, null, requestController)
+    public GameAchievementRequest(Game game, User user, IUserSession paymentInfo, ISearchOptions searchOptions, IGameConnection connection) : base(game, user, paymentInfo, null, connection)
     {
         SetSearchOptions(searchOptions);
         SetName(StringTable.Get(-1558462328));

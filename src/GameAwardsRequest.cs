@@ -16,8 +16,8 @@ internal sealed class GameAwardsRequest : ServerRequest
 
     #region Constructors
 
-    public GameAwardsRequest(Game game, User user, IGameConnection objRequestController)
-        : base(game, user, false, objRequestController)
+    public GameAwardsRequest(Game game, User user, IGameConnection connection)
+        : base(game, user, false, connection)
     {
 
     }
@@ -44,32 +44,32 @@ internal sealed class GameAwardsRequest : ServerRequest
         this.SetContext(StringTable.Get(-1558461868) + this.GetGame().ID + StringTable.Get(-1558461193));
     }
 
-    protected override void ParseAwards(IResponse request)
+    protected override void ParseAwards(IResponse response)
     {
-        IJsonValue objHashMap = request.GetBody();
+        IJsonValue body = response.GetBody();
 
         // A null result or one without the awards key leaves the awards null, yet the request
         // still finishes with success.
-        if (objHashMap != null && objHashMap.Contains(StringTable.Get(-1558461243)))
+        if (body != null && body.Contains(StringTable.Get(-1558461243)))
         {
-            this.SetAwards(new AwardList(objHashMap[StringTable.Get(-1558461243)]));
+            this.SetAwards(new AwardList(body[StringTable.Get(-1558461243)]));
         }
 
         Exit(RequestState.FinishedWithSuccess);
     }
 
-    protected override RequestStepResult HandleError(IResponse request, ref ServerError observer)
+    protected override RequestStepResult HandleError(IResponse response, ref ServerError serverError)
     {
         // A game with no released achievement list counts as success and yields an award list with
         // null entries rather than an error.
-        if (observer.GetStatusCode() == StatusCode.IncompatibleParameters && observer.GetErrorCode() == ErrorCode.GameWithoutReleasedAchievementList)
+        if (serverError.GetStatusCode() == StatusCode.IncompatibleParameters && serverError.GetErrorCode() == ErrorCode.GameWithoutReleasedAchievementList)
         {
             this.SetAwards(new AwardList(StringTable.Get(-1558461243), (List<Award>)null, (IList<AwardLocalization>)null));
 
             return RequestStepResult.FinishWithSuccess;
         }
 
-        return base.HandleError(request, ref observer);
+        return base.HandleError(response, ref serverError);
     }
 
     #endregion

@@ -7,8 +7,8 @@ using Pridavex.GarneMex.API.Model;
 /// </summary>
 internal sealed class GameDescriptor : Game
 {
-    private string token;
-    private string authKey;
+    private string secret;
+    private string currency;
     private System.Globalization.CultureInfo locale;
     private GameIcon icon;
     private object metadata;
@@ -25,11 +25,11 @@ internal sealed class GameDescriptor : Game
     /// Creates a new instance using the specified game identifier and auth key. No casts or checks will be performed.
     /// </summary>
     /// <param name="gameIdentifier">The game identifier. May be null.</param>
-    /// <param name="authKey">The auth key. May be null.</param>
-    internal GameDescriptor(string gameIdentifier, string authKey)
+    /// <param name="currency">The auth key. May be null.</param>
+    internal GameDescriptor(string gameIdentifier, string currency)
         : base(gameIdentifier)
     {
-        SetAuthKey(authKey);
+        SetCurrency(currency);
     }
 
     /// <summary>
@@ -38,8 +38,8 @@ internal sealed class GameDescriptor : Game
     /// <param name="name">The name.</param>
     /// <param name="version">The game version.</param>
     /// <param name="gameIdentifier">The game identifier. May not be null.</param>
-    /// <param name="token">The token. May not be null.</param>
-    /// <param name="authKey">The auth key. May be null.</param>
+    /// <param name="secret">The token. May not be null.</param>
+    /// <param name="currency">The auth key. May be null.</param>
     /// <param name="cultureInfo">The culture info.</param>
     /// <param name="scoreFormatter">The score formatter. May be null.</param>
     /// <param name="publisher">The publisher.</param>
@@ -50,7 +50,7 @@ internal sealed class GameDescriptor : Game
     /// <param name="icon">The icon.</param>
     /// <param name="metadata">The metadata.</param>
     /// <exception cref="System.ArgumentNullException">Thrown if an agument is not given.</exception>
-    internal GameDescriptor(string name, Version version, string gameIdentifier, string token, string authKey,
+    internal GameDescriptor(string name, Version version, string gameIdentifier, string secret, string currency,
         System.Globalization.CultureInfo cultureInfo, ScoreFormatter scoreFormatter, string publisher, string description,
         int modeCount, string imageURL, string downloadURL, GameIcon icon, object metadata)
         : base(name, version, gameIdentifier, publisher, description, modeCount, imageURL, downloadURL)
@@ -61,12 +61,12 @@ internal sealed class GameDescriptor : Game
         {
             throw new ArgumentNullException(StringTable.Get(-1558472257));
         }
-        if (token == null)
+        if (secret == null)
         {
             throw new ArgumentNullException(StringTable.Get(-1558477356));
         }
-        SetToken(token);
-        SetAuthKey(authKey);
+        SetSecret(secret);
+        SetCurrency(currency);
         // A null culture falls back to the current culture, so SaveAll can read the locale name.
         SetLocale(cultureInfo != null ? cultureInfo : System.Globalization.CultureInfo.CurrentCulture);
         ScoreFormatter = scoreFormatter;
@@ -80,13 +80,13 @@ internal sealed class GameDescriptor : Game
     /// This overload passes a null identifier and a mode count of zero to the base, and performs no
     /// null checks on the token.
     /// </summary>
-    internal GameDescriptor(string name, Version version, string token, string authKey, System.Globalization.CultureInfo
+    internal GameDescriptor(string name, Version version, string secret, string currency, System.Globalization.CultureInfo
         cultureInfo, string publisher, string description, string imageURL, string downloadURL, GameIcon icon, object metadata)
         :
         base(name, version, null, publisher, description, 0, imageURL, downloadURL)
     {
-        SetToken(token);
-        SetAuthKey(authKey);
+        SetSecret(secret);
+        SetCurrency(currency);
         SetLocale(cultureInfo != null ? cultureInfo : System.Globalization.CultureInfo.CurrentCulture);
         SetIcon(icon != null ? icon : GameIcon.CreateDefault());
         SetMetadata(metadata);
@@ -95,8 +95,8 @@ internal sealed class GameDescriptor : Game
     /// <summary>
     /// Chains to the checked constructor, so a null identifier or token still throws.
     /// </summary>
-    internal GameDescriptor(Version version, string gameIdentifier, string token, string authKey) : this(null, version, gameIdentifier,
-        token, authKey, null, null, null, null, 0, null, null, null, null)
+    internal GameDescriptor(Version version, string gameIdentifier, string secret, string currency) : this(null, version, gameIdentifier,
+        secret, currency, null, null, null, null, 0, null, null, null, null)
     {
     }
     
@@ -124,32 +124,32 @@ internal sealed class GameDescriptor : Game
 
         // Session-only values (token, metadata, icon, auth key, locale) come from the stored
         // descriptor, while the descriptive fields come from the freshly supplied game.
-        SetToken(storedSessionInformation.GetToken());
+        SetSecret(storedSessionInformation.GetSecret());
         SetMetadata(storedSessionInformation.GetMetadata());
         SetIcon(storedSessionInformation.GetIcon());
-        SetAuthKey(storedSessionInformation.GetAuthKey());
+        SetCurrency(storedSessionInformation.GetCurrency());
         SetLocale(storedSessionInformation.GetLocale());
         ScoreFormatterContent = game.ScoreFormatterContent;
     }
 
-    internal string GetToken()
+    internal string GetSecret()
     {
-        return token;
+        return secret;
     }
 
-    private void SetToken(string value)
+    private void SetSecret(string value)
     {
-        token = value;
+        secret = value;
     }
 
-    public string GetAuthKey()
+    public string GetCurrency()
     {
-        return authKey;
+        return currency;
     }
 
-    private void SetAuthKey(string value)
+    private void SetCurrency(string value)
     {
-        authKey = value;
+        currency = value;
     }
 
     /// <summary>
@@ -179,9 +179,9 @@ internal sealed class GameDescriptor : Game
     /// <summary>
     /// A token counts as present only when it is neither null nor empty.
     /// </summary>
-    internal bool HasToken()
+    internal bool HasSecret()
     {
-        return !string.IsNullOrEmpty(GetToken());
+        return !string.IsNullOrEmpty(GetSecret());
     }
 
     public object GetMetadata()
@@ -209,9 +209,9 @@ internal sealed class GameDescriptor : Game
             {
                 writer.WriteProperty(StringTable.Get(-1558472257), ID);
             }
-            if (GetToken() != null)
+            if (GetSecret() != null)
             {
-                writer.WriteProperty(StringTable.Get(-1558477356), GetToken());
+                writer.WriteProperty(StringTable.Get(-1558477356), GetSecret());
             }
         }
     }
@@ -226,8 +226,8 @@ internal sealed class GameDescriptor : Game
         {
             writer.WriteProperty(StringTable.Get(-1558472257), ID);
             writer.WriteProperty(StringTable.Get(-1558473998), Name);
-            writer.WriteProperty(StringTable.Get(-1558477356), GetToken());
-            writer.WriteProperty(StringTable.Get(-1558477351), GetAuthKey());
+            writer.WriteProperty(StringTable.Get(-1558477356), GetSecret());
+            writer.WriteProperty(StringTable.Get(-1558477351), GetCurrency());
             writer.WriteProperty(StringTable.Get(-1558467618), PublisherName);
             writer.WriteProperty(StringTable.Get(-1558464847), Description);
             writer.WriteProperty(StringTable.Get(-1558471610), ((object)Version).ToString());

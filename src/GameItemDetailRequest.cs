@@ -5,8 +5,8 @@ internal sealed partial class GameItemDetailRequest : GameItemRequest
 {
     #region Constructors
 
-    internal GameItemDetailRequest(GameItem objGameItem, User objUser, IGameConnection objRequestController)
-        : base(objGameItem, objUser, null, null, objRequestController)
+    internal GameItemDetailRequest(GameItem objGameItem, User objUser, IGameConnection connection)
+        : base(objGameItem, objUser, null, null, connection)
     {
         // Currency comes from the string table, not the fixed code item lists use.
         this.SetLocalCurrency(StringTable.Get(-1558461590));

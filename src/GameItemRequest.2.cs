@@ -23,7 +23,7 @@ internal partial class GameItemRequest : ControllerRequest
             {
                 if (value.Contains(StringTable.Get(-1558447176)))
                 {
-                    paymentMethod = GetConnection().GetSession().GetSessionCache().CreatePaymentMethod(GetGameItem(), value[StringTable.Get(-1558447176)]);
+                    paymentMethod = GetConnection().GetSession().GetPaymentMethodFactory().CreatePaymentMethod(GetGameItem(), value[StringTable.Get(-1558447176)]);
                     if (paymentMethod != null && paymentMethod.Prices.Length > 0)
                     {
                         paymentMethods.Add(paymentMethod);

@@ -15,8 +15,8 @@ internal partial class GameItemRequest : ControllerRequest
     /// The base call receives the item's game, or null; the null checks below run after the base
     /// constructor.
     /// </summary>
-    internal GameItemRequest(GameItem gameItem, User user, Device device, string referenceId, IGameConnection requestController) : base((gameItem != null) ? gameItem.Game : null,
-        user, device, requestController)
+    internal GameItemRequest(GameItem gameItem, User user, Device device, string referenceId, IGameConnection connection) : base((gameItem != null) ? gameItem.Game : null,
+        user, device, connection)
     {
         if (gameItem == null)
         {

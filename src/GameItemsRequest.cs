@@ -10,7 +10,7 @@ internal sealed partial class GameItemsRequest : ControllerRequest
     private GameItemsList itemsList;
     private string[] tags;
     private TagSearchOperator tagSearch;
-    private string id;
+    private string keyword;
     private string localCurrency;
 
     #endregion
@@ -21,8 +21,8 @@ internal sealed partial class GameItemsRequest : ControllerRequest
     /// The game must be non-null, valid and versioned. The tags must be non-null but may be empty.
     /// The list kind must not be Unknown.
     /// </summary>
-    public GameItemsRequest(Game objGame, User objUser, Device objDevice, GameItemsList objItemList, string objID, String[] objTags, TagSearchOperator tagSearchOperator, IGameConnection objRequestController)
-        : base(objGame, objUser, objRequestController)
+    public GameItemsRequest(Game objGame, User objUser, Device objDevice, GameItemsList objItemList, string keyword, String[] objTags, TagSearchOperator tagSearchOperator, IGameConnection connection)
+        : base(objGame, objUser, connection)
     {
         if (objGame == null)
         {
@@ -49,7 +49,7 @@ internal sealed partial class GameItemsRequest : ControllerRequest
         this.SetRange(Range.Zero);
 
         this.SetItemsList(objItemList);
-        this.SetID(objID);
+        this.SetKeyword(keyword);
         this.SetTags(objTags);
         this.SetTagSearch(tagSearchOperator);
     }
@@ -87,11 +87,11 @@ internal sealed partial class GameItemsRequest : ControllerRequest
 
     public String GetKeyword()
     {
-        return this.id;
+        return this.keyword;
     }
-    private void SetID(String id)
+    private void SetKeyword(String keyword)
     {
-        this.id = id;
+        this.keyword = keyword;
     }
 
     /// <summary>
@@ -125,16 +125,16 @@ internal sealed partial class GameItemsRequest : ControllerRequest
         switch (this.GetListKind())
         {
             case GameItemsList.CoinPacks:
-                this.SetSearchListQuery(this.SearchListQuery(StringTable.Get(-1558460478), StringTable.Get(-1558460451)));
+                this.SetSearchList(this.SearchListQuery(StringTable.Get(-1558460478), StringTable.Get(-1558460451)));
                 break;
             // Only this kind reads Version. The constructor still requires a version for every
             // kind.
             case GameItemsList.DownloadableContent:
-                this.SetSearchListQuery(this.SearchListQuery(StringTable.Get(-1558461389), StringTable.Get(-1558460451))
+                this.SetSearchList(this.SearchListQuery(StringTable.Get(-1558461389), StringTable.Get(-1558460451))
                 .AddFilter(StringTable.Get(-1558461430), this.GetTargetGame().Version.ToString()));
                 break;
             case GameItemsList.DownloadableContentForAllGameVersions:
-                this.SetSearchListQuery(this.SearchListQuery(StringTable.Get(-1558461389), StringTable.Get(-1558460451)));
+                this.SetSearchList(this.SearchListQuery(StringTable.Get(-1558461389), StringTable.Get(-1558460451)));
                 break;
             // Unknown kinds fail when the path is built, not at construction.
             default:
@@ -169,25 +169,25 @@ internal sealed partial class GameItemsRequest : ControllerRequest
         return objSearchListQuery;
     }
 
-    protected override void WriteParameters(IJsonWriter objParameters)
+    protected override void WriteParameters(IJsonWriter writer)
     {
-        using (objParameters.BeginObject())
+        using (writer.BeginObject())
         {
-            objParameters.WriteProperty(StringTable.Get(-1558463463), this.GetUser().ID);
-            objParameters.WriteProperty(StringTable.Get(-1558469969), this.GetSessionGame().ID);
+            writer.WriteProperty(StringTable.Get(-1558463463), this.GetUser().ID);
+            writer.WriteProperty(StringTable.Get(-1558469969), this.GetSessionGame().ID);
 
             // The keyword is sent only when non-empty. Null and empty are both left out.
             if (!string.IsNullOrEmpty(this.GetKeyword()))
             {
-                objParameters.WriteProperty(StringTable.Get(-1558477351), this.GetKeyword());
+                writer.WriteProperty(StringTable.Get(-1558477351), this.GetKeyword());
             }
 
             // Every kind BuildPath accepts sets a search query, so unlike UserGamesRequest this
             // writes it without a null check.
-            objParameters.WritePropertyName(StringTable.Get(-1558461307));
-            this.GetSearchList().WriteBody(objParameters, this.GetConnection().GetSession());
-            objParameters.WritePropertyName(StringTable.Get(-1558460675));
-            this.GetConnection().GetSession().GetDeviceInfo().SaveTo(objParameters);
+            writer.WritePropertyName(StringTable.Get(-1558461307));
+            this.GetSearchList().WriteBody(writer, this.GetConnection().GetSession());
+            writer.WritePropertyName(StringTable.Get(-1558460675));
+            this.GetConnection().GetSession().GetDeviceInfo().SaveTo(writer);
         }
     }
     #endregion

@@ -11,8 +11,8 @@ internal sealed class GameRequest : ControllerRequest
 {
     #region Constructors
 
-    public GameRequest(Game objGame, IGameConnection objRequestController)
-        : base(objGame, (User)null, objRequestController)
+    public GameRequest(Game objGame, IGameConnection connection)
+        : base(objGame, (User)null, connection)
     {
         if (objGame == null)
         {
@@ -33,7 +33,7 @@ internal sealed class GameRequest : ControllerRequest
         SetContext(StringTable.Get(-1558461868) + this.GetGame().ID);
     }
 
-    protected override IList ParseGames(IResponse response)
+    protected override IList ParseItems(IResponse response)
     {
         List<Game> objList = new List<Game>();
         objList.Add(new Game(response.GetBody()["game"]));

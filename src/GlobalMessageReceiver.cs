@@ -37,12 +37,12 @@ internal sealed class GlobalMessageReceiver : global::Pridavex.GarneMex.API.Mode
 		}
 	}
 	
-	internal override void SaveTo(global::IJsonWriter a)
+	internal override void SaveTo(global::IJsonWriter writer)
 	{
 		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
-	internal override void LoadFrom(global::IJsonValue a)
+	internal override void LoadFrom(global::IJsonValue value)
 	{
 		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}

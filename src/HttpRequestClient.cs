@@ -82,9 +82,9 @@ internal partial class HttpRequestClient : IImageUploader
         binaryArgs[0] = postString.Length;
         binaryArgs[1] = now;
         binaryArgs[2] = webRequest.RequestUri.AbsoluteUri;
-        binaryArgs[3] = Download();
+        binaryArgs[3] = GetContentType();
         Log.WriteDebug(string.Format(binariCulture, binaryStrFormat, binaryArgs));
-        Trace2(Download(), postString);
+        TraceRequestBody(GetContentType(), postString);
         if (this.WritePostData(webRequest, null, postBytes, postBytesLength))
         {
           return;
@@ -100,7 +100,7 @@ internal partial class HttpRequestClient : IImageUploader
         Log.WriteDebug(string.Format(nonBinariCulture, nonBinaryStrFormat, args));
       }
 
-      bool flag = true;
+      bool handleReply = true;
       Exception exception = null;
       HttpWebResponse response;
       try
@@ -119,12 +119,12 @@ internal partial class HttpRequestClient : IImageUploader
       }
       catch (WebException exc7)
       {
-        flag = exc7.Status != WebExceptionStatus.RequestCanceled;
+        handleReply = exc7.Status != WebExceptionStatus.RequestCanceled;
         response = (HttpWebResponse) exc7.Response;
         exception = exc7;
       }
 
-      if (flag)
+      if (handleReply)
       {
         this.HandleResponse(webRequest, response, format, exception);
       }
@@ -132,19 +132,19 @@ internal partial class HttpRequestClient : IImageUploader
   }
 
   [Conditional("TRACE")]
-  private static void Trace2(string s, string msg)
+  private static void TraceRequestBody(string contentType, string msg)
   {
     if (string.IsNullOrEmpty(msg))
     {
       return;
     }
-    string str = StringTable.Get(-1558474070) + StringTable.Get(-1558475975) + (string.IsNullOrEmpty(s) ? string.Empty : StringTable.Get(-1558476004)) + s;
+    string str = StringTable.Get(-1558474070) + StringTable.Get(-1558475975) + (string.IsNullOrEmpty(contentType) ? string.Empty : StringTable.Get(-1558476004)) + contentType;
 
     Log.Write(str, msg);
   }
 
   [Conditional("TRACE")]
-  private static void Trace(string s, string msg, bool isBinary)
+  private static void TraceResponseBody(string contentType, string msg, bool isBinary)
   {
     if (!isBinary && string.IsNullOrEmpty(msg))
     {
@@ -152,7 +152,7 @@ internal partial class HttpRequestClient : IImageUploader
     }
     string str = StringTable.Get(-1558474070)
       + StringTable.Get(-1558475932) +
-      (string.IsNullOrEmpty(s) ? string.Empty : StringTable.Get(-1558476004)) + s;
+      (string.IsNullOrEmpty(contentType) ? string.Empty : StringTable.Get(-1558476004)) + contentType;
     if (isBinary)
     {
       Log.Write(str, StringTable.Get(-1558473223));
@@ -182,7 +182,7 @@ internal partial class HttpRequestClient : IImageUploader
     }
 
     HttpWebRequest webRequest = state.GetRequest();
-    string postSecretString = state.GetPostSecretString();
+    string postString = state.GetPostString();
 
     DateTime now = DateTime.Now;
     if (this.WritePostData(webRequest, asyncResult, state.GetPostBytes(), state.GetPostBytesLength()))
@@ -193,12 +193,12 @@ internal partial class HttpRequestClient : IImageUploader
     CultureInfo invariantCulture = CultureInfo.InvariantCulture;
     string strFormat = StringTable.Get(-1558476038);
     object[] args = new object[4];
-    args[0] = (postSecretString != null) ? postSecretString.Length : 0;
+    args[0] = (postString != null) ? postString.Length : 0;
     args[1] = now;
     args[2] = webRequest.RequestUri.AbsoluteUri;
-    args[3] = Download();
+    args[3] = GetContentType();
     Log.WriteDebug(string.Format(invariantCulture, strFormat, args));
-    Trace2(Download(), postSecretString);
+    TraceRequestBody(GetContentType(), postString);
     try
     {
       webRequest.BeginGetResponse(new AsyncCallback(this.OnResponse), state);
@@ -245,7 +245,7 @@ internal partial class HttpRequestClient : IImageUploader
       try
       {
         ReadResponse(response, format, out postString, out postData, out responseStream);
-        Trace(response.ContentType, postString, (postData != null) || (responseStream != null));
+        TraceResponseBody(response.ContentType, postString, (postData != null) || (responseStream != null));
       }
       catch
       {
@@ -280,7 +280,7 @@ internal partial class HttpRequestClient : IImageUploader
       args2[6] = string.IsNullOrEmpty(response.ContentType) ? StringTable.Get(-1558476789) : response.ContentType;
       Log.WriteDebug(string.Format(invCulture, failureStr, args2));
 
-      Trace(response.ContentType, postString, (postData != null) || (responseStream != null));
+      TraceResponseBody(response.ContentType, postString, (postData != null) || (responseStream != null));
     }
     catch (Exception ex)
     {
@@ -362,8 +362,8 @@ internal partial class HttpRequestClient : IImageUploader
   private readonly Encoding encoding;
   private readonly GameDescriptor game;
   private string contentType;
-  private string caption;
-  private string location;
+  private string messageName;
+  private string requestId;
   private int timeout;
   private object tag;
   private NetworkCredential credential;
@@ -403,11 +403,11 @@ internal partial class HttpRequestClient : IImageUploader
   /// </summary>
   private string CalculateMacForData(byte[] data, int length)
   {
-    if (game == null || string.IsNullOrEmpty(game.GetToken()))
+    if (game == null || string.IsNullOrEmpty(game.GetSecret()))
     {
       return null;
     }
-    using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(game.GetToken())))
+    using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(game.GetSecret())))
     {
       byte[] hash = hmac.ComputeHash(data ?? new byte[0], 0, data != null ? length : 0);
       return Convert.ToBase64String(hash);
@@ -424,13 +424,13 @@ internal partial class HttpRequestClient : IImageUploader
     {
       webRequest.ContentType = contentType;
     }
-    if (!string.IsNullOrEmpty(caption))
+    if (!string.IsNullOrEmpty(messageName))
     {
-      webRequest.Headers[StringTable.Get(-1558472077)] = caption;
+      webRequest.Headers[StringTable.Get(-1558472077)] = messageName;
     }
-    if (!string.IsNullOrEmpty(location))
+    if (!string.IsNullOrEmpty(requestId))
     {
-      webRequest.Headers[StringTable.Get(-1558472257)] = location;
+      webRequest.Headers[StringTable.Get(-1558472257)] = requestId;
     }
     if (credential != null)
     {
@@ -640,22 +640,22 @@ internal partial class HttpRequestClient : IImageUploader
 
   #region IImageUploader
 
-  public void Upload(EventHandler<HttpResponse> handler)
+  public void AddCompletedHandler(EventHandler<HttpResponse> handler)
   {
     this.requestCompleted += handler;
   }
 
-  public void Download(EventHandler<HttpResponse> handler)
+  public void RemoveCompletedHandler(EventHandler<HttpResponse> handler)
   {
     this.requestCompleted -= handler;
   }
 
-  public void Caption(EventHandler<HttpResponse> handler)
+  public void AddFailedHandler(EventHandler<HttpResponse> handler)
   {
     this.requestFailed += handler;
   }
 
-  public void Location(EventHandler<HttpResponse> handler)
+  public void RemoveFailedHandler(EventHandler<HttpResponse> handler)
   {
     this.requestFailed -= handler;
   }
@@ -663,53 +663,53 @@ internal partial class HttpRequestClient : IImageUploader
   // Upload sends and handles the reply before it returns; Download sends in the background.
   // The first argument is the HTTP method; the address is the one the client was made for.
 
-  public void Upload(string method, string body)
+  public void Send(string method, string body)
   {
-    this.Upload(method, body, null, BodyFormat.Default);
+    this.Send(method, body, null, BodyFormat.Default);
   }
 
-  public void Upload(string method)
+  public void Send(string method)
   {
-    this.Upload(method, BodyFormat.Default);
+    this.Send(method, BodyFormat.Default);
   }
 
-  public void Upload(string method, BodyFormat format)
+  public void Send(string method, BodyFormat format)
   {
     this.Send(method, string.Empty, null, 0, null, false, format);
   }
 
-  public void Upload(string method, byte[] data, string contentType, BodyFormat format)
+  public void Send(string method, byte[] data, string contentType, BodyFormat format)
   {
     this.Send(method, string.Empty, data, data != null ? data.Length : 0, contentType, false, format);
   }
 
-  public void Upload(string method, byte[] data, int length, string contentType, BodyFormat format)
+  public void Send(string method, byte[] data, int length, string contentType, BodyFormat format)
   {
     this.Send(method, string.Empty, data, length, contentType, false, format);
   }
 
-  public void Upload(string method, string body, string contentType, BodyFormat format)
+  public void Send(string method, string body, string contentType, BodyFormat format)
   {
     byte[] data = this.encoding.GetBytes(body ?? string.Empty);
     this.Send(method, body ?? string.Empty, data, data.Length, contentType, false, format);
   }
 
-  public void Download(string method, BodyFormat format)
+  public void SendAsync(string method, BodyFormat format)
   {
     this.Send(method, string.Empty, null, 0, null, true, format);
   }
 
-  public void Download(string method, byte[] data, string contentType, BodyFormat format)
+  public void SendAsync(string method, byte[] data, string contentType, BodyFormat format)
   {
     this.Send(method, string.Empty, data, data != null ? data.Length : 0, contentType, true, format);
   }
 
-  public void Download(string method, byte[] data, int length, string contentType, BodyFormat format)
+  public void SendAsync(string method, byte[] data, int length, string contentType, BodyFormat format)
   {
     this.Send(method, string.Empty, data, length, contentType, true, format);
   }
 
-  public void Download(string method, string body, string contentType, BodyFormat format)
+  public void SendAsync(string method, string body, string contentType, BodyFormat format)
   {
     byte[] data = this.encoding.GetBytes(body ?? string.Empty);
     this.Send(method, body ?? string.Empty, data, data.Length, contentType, true, format);
@@ -724,12 +724,12 @@ internal partial class HttpRequestClient : IImageUploader
     this.Request(null, postString, data, length, method, isAsync, format);
   }
 
-  public void Upload(int timeout)
+  public void SetTimeout(int timeout)
   {
     this.Timeout = timeout;
   }
 
-  public void Upload(NetworkCredential credential)
+  public void SetCredential(NetworkCredential credential)
   {
     this.NetworkCredential = credential;
   }
@@ -737,17 +737,17 @@ internal partial class HttpRequestClient : IImageUploader
   /// <summary>
   /// Sets the content type of the request body; Download() reads it back.
   /// </summary>
-  public void Download(string value)
+  public void SetContentType(string value)
   {
     this.contentType = value;
   }
 
-  public void Upload(object state)
+  public void SetTag(object state)
   {
     this.Tag = state;
   }
 
-  public string Download()
+  public string GetContentType()
   {
     return this.contentType;
   }
@@ -755,22 +755,22 @@ internal partial class HttpRequestClient : IImageUploader
   /// <summary>
   /// The name of the message sent, carried in the envelope's type header.
   /// </summary>
-  public void Caption(string value)
+  public void SetMessageName(string value)
   {
-    this.caption = value;
+    this.messageName = value;
   }
 
-  public string Caption()
+  public string GetMessageName()
   {
-    return this.caption;
+    return this.messageName;
   }
 
   /// <summary>
   /// The id of the request sent, carried in the envelope's id header.
   /// </summary>
-  public void Location(string value)
+  public void SetRequestId(string value)
   {
-    this.location = value;
+    this.requestId = value;
   }
 
   /// <summary>
@@ -818,15 +818,15 @@ internal partial class HttpRequestClient : IImageUploader
   private sealed class RequestState
   {
     private readonly HttpWebRequest request;
-    private readonly string postSecretString;
+    private readonly string postString;
     private readonly byte[] postBytes;
     private readonly int postBytesLength;
     private readonly BodyFormat format;
 
-    public RequestState(HttpWebRequest request, string postSecretString, byte[] postBytes, int postBytesLength, BodyFormat format)
+    public RequestState(HttpWebRequest request, string postString, byte[] postBytes, int postBytesLength, BodyFormat format)
     {
       this.request = request;
-      this.postSecretString = postSecretString;
+      this.postString = postString;
       this.postBytes = postBytes;
       this.postBytesLength = postBytesLength;
       this.format = format;
@@ -837,9 +837,9 @@ internal partial class HttpRequestClient : IImageUploader
       return request;
     }
 
-    public string GetPostSecretString()
+    public string GetPostString()
     {
-      return postSecretString;
+      return postString;
     }
 
     public byte[] GetPostBytes()

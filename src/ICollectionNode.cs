@@ -5,19 +5,19 @@ using System;
 /// detaches it again, and Add(node) puts this node under another.
 /// </summary>
 internal interface ICollectionNode {
-	void Add(EventHandler<CollectionEventArgs> handler);
-	void Remove(EventHandler<CollectionEventArgs> handler);
-	void Add(ICollectionNode node);
-	string Remove();
-	void Add(object item);
-	void Remove(ICollectionNode node);
-	void MoveTo(ICollectionNode target);
-	void Add(IObservableSource source);
-	void Remove(object item);
+	void AddStateChangedHandler(EventHandler<CollectionEventArgs> handler);
+	void RemoveStateChangedHandler(EventHandler<CollectionEventArgs> handler);
+	void AttachTo(ICollectionNode node);
+	string GetLogName();
+	void SetTag(object item);
+	void AddSubtask(ICollectionNode node);
+	void RemoveSubtask(ICollectionNode target);
+	void Run(IObservableSource source);
+	void Cancel(object item);
 	/// <summary>
 	/// True once the node has started: it then finishes through its state change, not on return
 	/// from Add.
 	/// </summary>
-	bool IsAsync();
+	bool IsStarted();
 	ICollectionNode Parent { get; set; }
 }

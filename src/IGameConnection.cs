@@ -12,8 +12,8 @@ internal interface IGameConnection: IDisposable {
 	/// <summary>
 	/// Every Send overload takes a force flag.
 	/// </summary>
-	void Send(Game game, bool force);
-	void Send(bool force);
+	void EnsureConnected(Game game, bool force);
+	void EnsureConnected(bool force);
 	void Send(RequestBase request, bool force);
 	void Send(RequestBase request, string data, bool force);
 	void Cancel();

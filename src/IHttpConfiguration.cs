@@ -8,5 +8,5 @@ internal interface IHttpConfiguration {
 	string GetUserAgent();
 	string GetBaseUrl();
 	IImageUploader CreateUploader(string url, Encoding encoding, string contentType, GameDescriptor game);
-	string ResolveAppId(string value);
+	string ResolveAppValue(string value);
 }

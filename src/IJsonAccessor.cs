@@ -22,14 +22,14 @@ internal interface IJsonAccessor {
 	/// <summary>
 	/// Get overloads take a fallback value, so a missing key need not be an error.
 	/// </summary>
-	IJsonNode Get(string key, int defaultValue);
-	IJsonNode Get(string key, string defaultValue);
-	IJsonNode Get(string key, double defaultValue);
-	IJsonNode Get(string key, byte[] defaultValue);
-	IJsonNode Get(string key, DateTime defaultValue);
-	IJsonNode Get(string key, bool defaultValue);
-	IJsonNode Get(string key);
-	IJsonNode GetObject(string key);
+	IJsonNode GetOrAdd(string key, int defaultValue);
+	IJsonNode GetOrAdd(string key, string defaultValue);
+	IJsonNode GetOrAdd(string key, double defaultValue);
+	IJsonNode GetOrAdd(string key, byte[] defaultValue);
+	IJsonNode GetOrAdd(string key, DateTime defaultValue);
+	IJsonNode GetOrAdd(string key, bool defaultValue);
+	IJsonNode GetOrAddDictionary(string key);
+	IJsonNode GetOrAddArray(string key);
 	IJsonNode GetArray(string key);
 	ICollection<string> GetKeys();
 	bool ContainsKey(string key);

@@ -42,7 +42,7 @@ internal interface IJsonValue : IJsonLookup {
 	/// <summary>
 	/// The extra bool flag changes lookup behaviour in a way this interface leaves unspecified.
 	/// </summary>
-	IJsonValue this[string name, string defaultValue, bool flag] { get; }
+	IJsonValue this[string name, string defaultValue, bool emptyIsAbsent] { get; }
 	IJsonValue this[string name, int defaultValue] { get; }
 	IJsonValue this[string name, uint defaultValue] { get; }
 	IJsonValue this[string name, long defaultValue] { get; }
@@ -66,5 +66,5 @@ internal interface IJsonValue : IJsonLookup {
 	IMutableJsonValue AsMutable { get; }
 	IMutableJsonValue CreateMutableClone();
 	IJsonValue CreateImmutableClone();
-	string GetStringOrDefault(string name);
+	string ToJsonString(string name);
 }

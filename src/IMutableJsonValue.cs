@@ -69,7 +69,7 @@ internal interface IMutableJsonValue: IJsonValue {
 	/// <summary>
 	/// Named IJsonValue setter is SetValue2, not a SetValue overload.
 	/// </summary>
-	void SetValue2(string name, IJsonValue value);
+	void SetJsonValue(string name, IJsonValue value);
 	void SetNull(string name);
 	IMutableJsonValue SetArray(string name);
 	IMutableJsonValue SetDictionary(string name);

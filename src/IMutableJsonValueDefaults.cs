@@ -287,7 +287,7 @@ internal interface IMutableJsonValueDefaults : IMutableJsonValue
 		throw new InvalidOperationException();
 	}
 
-	void IMutableJsonValue.SetValue2(string name, IJsonValue value)
+	void IMutableJsonValue.SetJsonValue(string name, IJsonValue value)
 	{
 		throw new InvalidOperationException();
 	}

@@ -6,24 +6,24 @@ using System.Collections.Generic;
 /// items.
 /// </summary>
 internal interface IObservableSource {
-	void Subscribe(EventHandler<ItemEventArgs> handler);
-	void Unsubscribe(EventHandler<ItemEventArgs> handler);
-	void Subscribe(EventHandler<ErrorEventArgs> handler);
-	void Unsubscribe(EventHandler<ErrorEventArgs> handler);
-	void Subscribe(EventHandler<ProgressEventArgs> handler);
-	void Unsubscribe(EventHandler<ProgressEventArgs> handler);
+	void AddBusyHandler(EventHandler<ItemEventArgs> handler);
+	void RemoveBusyHandler(EventHandler<ItemEventArgs> handler);
+	void AddIdleHandler(EventHandler<ErrorEventArgs> handler);
+	void RemoveIdleHandler(EventHandler<ErrorEventArgs> handler);
+	void AddTaskFailedHandler(EventHandler<ProgressEventArgs> handler);
+	void RemoveTaskFailedHandler(EventHandler<ProgressEventArgs> handler);
 	/// <summary>
 	/// Only the three handler kinds have matching Unsubscribe overloads; one more Unsubscribe takes
 	/// a plain object item.
 	/// </summary>
-	void Subscribe(ICollectionNode node);
-	void Subscribe(Action<IObservableSource> action);
-	void Subscribe(IEnumerable<ICollectionNode> nodes);
-	void Subscribe(object item);
-	void Subscribe(ICollectionNode node, object item);
-	void Unsubscribe(object item);
-	void Subscribe(bool flag);
-	void Subscribe(bool flag, object item);
+	void Enqueue(ICollectionNode node);
+	void RunLocked(Action<IObservableSource> action);
+	void Enqueue(IEnumerable<ICollectionNode> nodes);
+	void Enqueue(object item);
+	void Enqueue(ICollectionNode node, object item);
+	void CancelAll(object item);
+	void Stop(bool flag);
+	void Stop(bool flag, object item);
 	void Start();
 	ICollectionNode GetActiveRequest();
 }

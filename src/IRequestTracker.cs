@@ -7,16 +7,16 @@ using Pridavex.GarneMex.API.Model;
 /// without one.
 /// </summary>
 internal interface IRequestTracker : IRequestController {
-	void Start(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
-	void Stop(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
-	void Abort(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
-	void Pause(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
-	void Resume(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
-	void Retry(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
+	void AddDeviceFetchedHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
+	void RemoveDeviceFetchedHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
+	void AddDeviceUpdatedHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
+	void RemoveDeviceUpdatedHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
+	void AddDeviceRegisteredHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
+	void RemoveDeviceRegisteredHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
 	/// <summary>
 	/// Start without a handler takes the target device directly.
 	/// </summary>
-	void Start(Device device);
-	void Stop();
-	void Abort();
+	void UpdateDevice(Device device);
+	void UpdateDevice();
+	void RegisterDevice();
 }

@@ -5,6 +5,6 @@ internal interface IScoreDefinitions
 {
 	string GetModeOrNull(int mode);
 	string GetLevelOrNull(int level);
-	IScoreFormatter GetToken(FormatToken token);
+	IScoreFormatter GetFormatter(FormatToken token);
 	string GetSymbol(FormatToken token);
 }

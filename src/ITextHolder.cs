@@ -2,6 +2,6 @@
 /// Getter and setter share the name Text, distinguished only by parameters.
 /// </summary>
 internal interface ITextHolder {
-	string Text();
-	void Text(TextContent content);
+	string GetText();
+	void SetText(TextContent content);
 }

@@ -52,7 +52,7 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 	/// <summary>
 	/// Each call builds a new request from the matching network.
 	/// </summary>
-	public NetworkRequest GetNetworkAccount(SocialNetwork type)
+	public NetworkRequest CreateRequest(SocialNetwork type)
 	{
 		NetworkRequest result;
 		SocialNetworkBase[] socialNetworks = this.GetSocialNetworks();
@@ -80,7 +80,7 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 			SocialNetworkBase socialNetworkBase = socialNetworks[i];
 			if (type == socialNetworkBase.Type)
 			{
-				result = socialNetworkBase.GetApiSecret();
+				result = socialNetworkBase.GetIdentifier();
 				return result;
 			}
 		}
@@ -131,17 +131,17 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 		for (int i = 0; i < socialNetworks.Length; i++)
 		{
 			SocialNetworkBase socialNetworkBase = socialNetworks[i];
-			ImageSourceConverter.GetSocialProviderData(list, value, socialNetworkBase.GetApiSecret(), socialNetworkBase.Type);
+			ImageSourceConverter.AddConnection(list, value, socialNetworkBase.GetIdentifier(), socialNetworkBase.Type);
 		}
 		// Returns an array so callers cannot add to the internal list.
 		return list.ToArray();
 	}
-	private static SocialNetworkConnection GetSocialProviderData(IList<SocialNetworkConnection> list, IJsonValue value, string path, SocialNetwork type)
+	private static SocialNetworkConnection AddConnection(IList<SocialNetworkConnection> list, IJsonValue value, string identifier, SocialNetwork type)
 	{
 		SocialNetworkConnection result = null;
-		if (value.Contains(path))
+		if (value.Contains(identifier))
 		{
-			result = new SocialNetworkConnection(value[path], path, type);
+			result = new SocialNetworkConnection(value[identifier], identifier, type);
 			list.Add(result);
 		}
 		return result;
@@ -162,31 +162,31 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 		}
 		return list.ToArray();
 	}
-	internal void Serialize(IJsonWriter valueSetter, IEnumerable<SocialNetworkConnection> socialProviderDataList)
+	internal void Serialize(IJsonWriter writer, IEnumerable<SocialNetworkConnection> socialProviderDataList)
 	{
 		if (socialProviderDataList == null)
 		{
 			throw new ArgumentNullException("socialProviderDataList");
 		}
-		if (valueSetter == null)
+		if (writer == null)
 		{
 			throw new ArgumentNullException("valueSetter");
 		}
 		// The value writer is opened before any entry is written. The finally block closes it even
 		// if an entry's Write throws.
-		IPrimitiveWriter writer = ((IValueWriter)valueSetter).WriteArray();
+		IPrimitiveWriter array = ((IValueWriter)writer).WriteArray();
 		try
 		{
 			foreach (SocialNetworkConnection current in socialProviderDataList)
 			{
-				current.SaveTo(valueSetter);
+				current.SaveTo(writer);
 			}
 		}
 		finally
 		{
-			if (writer != null)
+			if (array != null)
 			{
-				writer.Dispose();
+				array.Dispose();
 			}
 		}
 	}

@@ -9,8 +9,8 @@ internal sealed class ImageSourceInfo
 {
     #region Fields
 
-    readonly String _originUrl;
-    readonly UserImageSource _compare;
+    readonly String _key;
+    readonly UserImageSource _source;
 
     #endregion
 
@@ -20,26 +20,26 @@ internal sealed class ImageSourceInfo
     /// The origin URL is required because it serves as the key, and null or empty throws. The
     /// source may be null.
     /// </summary>
-    public ImageSourceInfo(String originUrl, UserImageSource compare)
+    public ImageSourceInfo(String key, UserImageSource source)
     {
-        if(String.IsNullOrEmpty(originUrl))
+        if(String.IsNullOrEmpty(key))
         {
             throw new ArgumentNullException("originUrl");
         }
 
-        _originUrl = originUrl;
-        _compare = compare;
+        _key = key;
+        _source = source;
     }
 
     #endregion
 
     public String GetKey()
     {
-        return _originUrl;
+        return _key;
     }
 
     public UserImageSource GetSource()
     {
-        return _compare;
+        return _source;
     }
 }

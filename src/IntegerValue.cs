@@ -29,14 +29,14 @@ sealed class IntegerValue : ScalarValue
         return mValue;
     }
 
-    protected override DateTime OnGetDateTimeValue()
+    protected override DateTime ReadDateTime()
     {
         // The number is taken as ticks, so any int value lies within the first few minutes of year
         // 1.
         return new DateTime((long) mValue, DateTimeKind.Utc);
     }
 
-    protected override bool OnGetBooleanValue()
+    protected override bool ReadBoolean()
     {
         // Any non-zero value, negative included, reads as true.
         return mValue != 0;

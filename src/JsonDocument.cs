@@ -97,44 +97,44 @@ internal sealed partial class JsonDocument : IJsonAccessor
         return Root().Set(key, value);
     }
 
-    public IJsonNode Get(string key, int defaultValue)
+    public IJsonNode GetOrAdd(string key, int defaultValue)
     {
-        return Root().Get(key, defaultValue);
+        return Root().GetOrAdd(key, defaultValue);
     }
 
-    public IJsonNode Get(string key, string defaultValue)
+    public IJsonNode GetOrAdd(string key, string defaultValue)
     {
-        return Root().Get(key, defaultValue);
+        return Root().GetOrAdd(key, defaultValue);
     }
 
-    public IJsonNode Get(string key, double defaultValue)
+    public IJsonNode GetOrAdd(string key, double defaultValue)
     {
-        return Root().Get(key, defaultValue);
+        return Root().GetOrAdd(key, defaultValue);
     }
 
-    public IJsonNode Get(string key, byte[] defaultValue)
+    public IJsonNode GetOrAdd(string key, byte[] defaultValue)
     {
-        return Root().Get(key, defaultValue);
+        return Root().GetOrAdd(key, defaultValue);
     }
 
-    public IJsonNode Get(string key, DateTime defaultValue)
+    public IJsonNode GetOrAdd(string key, DateTime defaultValue)
     {
-        return Root().Get(key, defaultValue);
+        return Root().GetOrAdd(key, defaultValue);
     }
 
-    public IJsonNode Get(string key, bool defaultValue)
+    public IJsonNode GetOrAdd(string key, bool defaultValue)
     {
-        return Root().Get(key, defaultValue);
+        return Root().GetOrAdd(key, defaultValue);
     }
 
-    public IJsonNode Get(string key)
+    public IJsonNode GetOrAddDictionary(string key)
     {
-        return Root().Get(key);
+        return Root().GetOrAddDictionary(key);
     }
 
-    public IJsonNode GetObject(string key)
+    public IJsonNode GetOrAddArray(string key)
     {
-        return Root().GetObject(key);
+        return Root().GetOrAddArray(key);
     }
 
     public IJsonNode GetArray(string key)
@@ -246,7 +246,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // which is null inside an array. It is pushed only when it has
                                 // content, since XmlReader reports no end tag for an empty
                                 // element.
-                                IJsonNode dictionary = ((IJsonAccessor)stack.Peek()).Get(key);
+                                IJsonNode dictionary = ((IJsonAccessor)stack.Peek()).GetOrAddDictionary(key);
                                 if (!xmlReader.IsEmptyElement)
                                 {
                                     stack.Push(dictionary);
@@ -276,7 +276,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 }
                                 // Same rules as the dictionary branch: keyed from the parent, and
                                 // pushed only when it has content.
-                                IJsonNode array = stack.Peek().GetObject(key);
+                                IJsonNode array = stack.Peek().GetOrAddArray(key);
                                 if (!xmlReader.IsEmptyElement)
                                 {
                                     stack.Push(array);
@@ -294,7 +294,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // The value is the text node that follows the start tag.
                                 if (xmlReader.Read())
                                 {
-                                    ((IJsonAccessor)stack.Peek()).Get(key, xmlReader.Value);
+                                    ((IJsonAccessor)stack.Peek()).GetOrAdd(key, xmlReader.Value);
                                 }
                                 key = null;
                             }
@@ -310,7 +310,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                    // text.
                                    if (TypeUtils.TryParseInt32(xmlReader.Value, out intValue))
                                    {
-                                       ((IJsonAccessor)stack.Peek()).Get(key, intValue); 
+                                       ((IJsonAccessor)stack.Peek()).GetOrAdd(key, intValue); 
                                    }
                                    else
                                    {
@@ -331,7 +331,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                     // exponent, so "-1.5e3" gives -1500.
                                     if (TypeUtils.TryParseDouble(xmlReader.Value, NumberStyles.Float, out doubleValue))
                                     {
-                                        ((IJsonAccessor)stack.Peek()).Get(key, doubleValue);
+                                        ((IJsonAccessor)stack.Peek()).GetOrAdd(key, doubleValue);
                                     }
                                     else
                                     {
@@ -348,7 +348,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 {
                                     throw new FormatException(StringTable.Get(-1558474386));
                                 }
-                                ((IJsonAccessor)stack.Peek()).Get(key, true);
+                                ((IJsonAccessor)stack.Peek()).GetOrAdd(key, true);
                                 key = null;
                             }
                             else if (xmlReader.Name == StringTable.Get(-1558474402))
@@ -357,7 +357,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 {
                                     throw new FormatException(StringTable.Get(-1558474386));
                                 }
-                                ((IJsonAccessor)stack.Peek()).Get(key, false);
+                                ((IJsonAccessor)stack.Peek()).GetOrAdd(key, false);
                                 key = null;
                             }
                             else if (xmlReader.Name == StringTable.Get(-1558474334))
@@ -370,7 +370,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // device locale. Unparseable text throws FormatException.
                                 if (xmlReader.Read())
                                 {
-                                    ((IJsonAccessor)stack.Peek()).Get(key, DateTime.Parse(xmlReader.Value, CultureInfo.InvariantCulture));
+                                    ((IJsonAccessor)stack.Peek()).GetOrAdd(key, DateTime.Parse(xmlReader.Value, CultureInfo.InvariantCulture));
                                 }
                                 key = null;
                             }
@@ -383,7 +383,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // Invalid base64 throws FormatException.
                                 if (xmlReader.Read())
                                 {
-                                    ((IJsonAccessor)stack.Peek()).Get(key, Convert.FromBase64String(xmlReader.Value));
+                                    ((IJsonAccessor)stack.Peek()).GetOrAdd(key, Convert.FromBase64String(xmlReader.Value));
                                 }
                                 key = null;
                             }

@@ -109,17 +109,17 @@ internal static class JsonText
     /// </summary>
     public static ParseResult SkipWhitespace(CharSource input)
     {
-        int linesSkipped;
-        return SkipWhitespaceCounted(input, out linesSkipped);
+        int whitespaceCount;
+        return SkipWhitespaceCounted(input, out whitespaceCount);
     }
 
     /// <summary>
     /// The count goes up for every whitespace character read, not just line breaks. EOT is checked
     /// after each Read, so the value read at end of text is never taken as whitespace.
     /// </summary>
-    public static ParseResult SkipWhitespaceCounted(CharSource input, out int linesSkipped)
+    public static ParseResult SkipWhitespaceCounted(CharSource input, out int whitespaceCount)
     {
-        linesSkipped = 0;
+        whitespaceCount = 0;
 
         for(; ;)
         {
@@ -131,7 +131,7 @@ internal static class JsonText
 
             if(Char.IsWhiteSpace(next))
             {
-                ++linesSkipped;
+                ++whitespaceCount;
                 continue;
             }
             break;
@@ -179,28 +179,28 @@ internal static class JsonText
     /// Requires exactly four hex digits. Example: "00e9" appends the single character with value
     /// 0xE9. The digit buffer is cleared only when forceProcessing is true.
     /// </summary>
-    private static ParseResult Unescape(StringBuilder unescape, StringBuilder unicode, bool forceProcessing)
+    private static ParseResult Unescape(StringBuilder output, StringBuilder hexDigits, bool clearDigits)
     {
-        if (unicode.Length < 4)
+        if (hexDigits.Length < 4)
         {
             return ParseResult.UnicodeSequenceTooShort;
         }
-        else if (unicode.Length > 4)
+        else if (hexDigits.Length > 4)
         {
             return ParseResult.UnicodeSequenceTooLong;
         }
         
         int value;
-        if (!HexConverter.TryParse(unicode.ToString(), out value))
+        if (!HexConverter.TryParse(hexDigits.ToString(), out value))
         {
             return ParseResult.InvalidEscapeSequence;
         }
 
-        unescape.Append(Convert.ToChar(value));
+        output.Append(Convert.ToChar(value));
         
-        if (forceProcessing)
+        if (clearDigits)
         {
-            unicode.Remove(0, unicode.Length);
+            hexDigits.Remove(0, hexDigits.Length);
         }
 
         return ParseResult.None;            
@@ -212,34 +212,34 @@ internal static class JsonText
     /// the sequence early and is not appended. With fewer than four digits that gives
     /// UnicodeSequenceTooShort.
     /// </summary>
-    private static ParseResult ProcessEscapedMatching(char nextChar, StringBuilder unescape, StringBuilder unicode, out bool forceProcessing)
+    private static ParseResult ProcessUnicodeDigit(char nextChar, StringBuilder output, StringBuilder hexDigits, out bool moreDigits)
     {
         if ("0123456789ABCDEFabcdef".IndexOf(nextChar) >= 0)
         {
-            unicode.Append(nextChar);
+            hexDigits.Append(nextChar);
             
-            if (unicode.Length == 4)
+            if (hexDigits.Length == 4)
             {
-                forceProcessing = false;
-                return Unescape(unescape, unicode, true);
+                moreDigits = false;
+                return Unescape(output, hexDigits, true);
             }
 
-            forceProcessing = true;     // keep collecting in unicode
+            moreDigits = true;     // keep collecting in unicode
             return ParseResult.None;
         }
 
-        forceProcessing = false;
-        return Unescape(unescape, unicode, true); 
+        moreDigits = false;
+        return Unescape(output, hexDigits, true); 
     }
     
-    public static ParseResult ReadStringBody(CharSource input, StringBuilder builder, StringBuilder unescape, bool expectQuotationMark)
+    public static ParseResult ReadStringBody(CharSource input, StringBuilder builder, StringBuilder hexDigits, bool expectQuotationMark)
     {
         bool escaped = false;
         bool processUnicode = false;
         
-        if (unescape == null)
+        if (hexDigits == null)
         {
-            unescape = new StringBuilder();
+            hexDigits = new StringBuilder();
         }
         for(; ;)
         {
@@ -258,7 +258,7 @@ internal static class JsonText
             
             if (processUnicode)
             {
-                ParseResult tok = ProcessEscapedMatching(next, builder, unescape, out processUnicode);
+                ParseResult tok = ProcessUnicodeDigit(next, builder, hexDigits, out processUnicode);
                 if (tok == ParseResult.None)
                 {
                     continue;
@@ -324,7 +324,7 @@ internal static class JsonText
         
         if(processUnicode)
         {
-            return Unescape(builder, unescape, false);
+            return Unescape(builder, hexDigits, false);
         }
         
         return ParseResult.None;

@@ -244,12 +244,12 @@ internal abstract class JsonValueBase : IJsonValue
 	/// <summary>
 	/// The JSON text of this value; the style works as in ValueList.GetStringOrDefault.
 	/// </summary>
-	public string GetStringOrDefault(string style)
+	public string ToJsonString(string style)
 	{
 		bool indent = ValueConverter.ToBoolean(style);
 		using (DocumentWriter writer = new DocumentWriter(indent))
 		{
-			writer.SetOption(style == StringTable.Get(-1558475193));
+			writer.SetAsciiOnly(style == StringTable.Get(-1558475193));
 			writer.WriteValue((object)this);
 			return writer.ToString();
 		}
@@ -257,7 +257,7 @@ internal abstract class JsonValueBase : IJsonValue
 
 	public override string ToString()
 	{
-		return GetStringOrDefault(null);
+		return ToJsonString(null);
 	}
 
 	#region Wrapping plain values

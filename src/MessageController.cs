@@ -48,7 +48,7 @@ internal sealed class MessageController : AuthControllerBase, IMessageController
 		this.StartRequest(new SendMessageRequest(this.Client.Game, this.Session.User, this.message.Copy(), this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		if (request != null)
 		{

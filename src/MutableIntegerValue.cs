@@ -243,67 +243,67 @@ internal sealed class MutableIntegerValue : ValueBase, IJsonValue, IMutableJsonV
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, string value)
+	void IMutableJsonValue.SetValue(string name, string value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, int value)
+	void IMutableJsonValue.SetValue(string name, int value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, uint value)
+	void IMutableJsonValue.SetValue(string name, uint value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, long value)
+	void IMutableJsonValue.SetValue(string name, long value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, ulong value)
+	void IMutableJsonValue.SetValue(string name, ulong value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, float value)
+	void IMutableJsonValue.SetValue(string name, float value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, double value)
+	void IMutableJsonValue.SetValue(string name, double value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, DateTime value)
+	void IMutableJsonValue.SetValue(string name, DateTime value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, TimeSpan value)
+	void IMutableJsonValue.SetValue(string name, TimeSpan value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, bool value)
+	void IMutableJsonValue.SetValue(string name, bool value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue(string path, Guid value)
+	void IMutableJsonValue.SetValue(string name, Guid value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetValue2(string path, IJsonValue value)
+	void IMutableJsonValue.SetJsonValue(string name, IJsonValue value)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.SetNull(string path)
+	void IMutableJsonValue.SetNull(string name)
 	{
 		throw new System.InvalidOperationException();
 	}
-	IMutableJsonValue IMutableJsonValue.SetArray(string path)
+	IMutableJsonValue IMutableJsonValue.SetArray(string name)
 	{
 		throw new System.InvalidOperationException();
 	}
-	IMutableJsonValue IMutableJsonValue.SetDictionary(string path)
+	IMutableJsonValue IMutableJsonValue.SetDictionary(string name)
 	{
 		throw new System.InvalidOperationException();
 	}
-	void IMutableJsonValue.Remove(string path)
+	void IMutableJsonValue.Remove(string name)
 	{
 		throw new System.InvalidOperationException();
 	}

@@ -10,9 +10,9 @@ internal sealed partial class NotifyingRequest : RequestBase
     /// Finishes at once when the license is already accepted. Otherwise it stays Executing after
     /// raising completed, until OnTermsAccepted or OnTermsCancelled is called.
     /// </summary>
-    public override void Add(IObservableSource source)
+    public override void ExecuteRequest(IObservableSource source)
     {
-        Log.WriteInfo(StringTable.Get(-1558459195) + Remove() + StringTable.Get(-1558474533));
+        Log.WriteInfo(StringTable.Get(-1558459195) + GetLogName() + StringTable.Get(-1558474533));
         if (GetConnection().GetCredentials().IsLicenseAccepted)
         {
             Log.WriteInfo(StringTable.Get(-1558461055));

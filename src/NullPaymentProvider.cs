@@ -6,12 +6,12 @@
 internal sealed class NullPaymentProvider : global::Pridavex.GarneMex.API.Model.PaymentProvider
 {
 
-	public NullPaymentProvider(global::IJsonValue a, global::PaymentProviderFactory b) : base(a, b)
+	public NullPaymentProvider(global::IJsonValue data, global::PaymentProviderFactory factory) : base(data, factory)
 	{
 
 	}
 	
-	internal override global::Pridavex.GarneMex.API.IPaymentProviderController CreateController(global::Pridavex.GarneMex.API.PridavexClient a, global::Pridavex.GarneMex.API.Model.PaymentMethod b)
+	internal override global::Pridavex.GarneMex.API.IPaymentProviderController CreateController(global::Pridavex.GarneMex.API.PridavexClient client, global::Pridavex.GarneMex.API.Model.PaymentMethod paymentMethod)
 	{
 		return null;
 	}

@@ -69,7 +69,7 @@ internal class NumericValue : NumericValueBase, IWritable
 	{
 		return Math.Abs(this._value) > 0.1;
 	}
-	protected override object toSupported()
+	protected override object GetObject()
 	{
 		return this._value;
 	}

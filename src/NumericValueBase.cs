@@ -20,7 +20,7 @@ internal abstract class NumericValueBase : JsonValueBase
 	protected abstract float GetSingle();
 	protected abstract double GetDouble();
 	protected abstract bool GetBoolean();
-	protected abstract object toSupported();
+	protected abstract object GetObject();
 
 	public override string StringValue
 	{
@@ -64,7 +64,7 @@ internal abstract class NumericValueBase : JsonValueBase
 
 	public override object ObjectValue
 	{
-		get { return toSupported(); }
+		get { return GetObject(); }
 	}
 
 	/// <summary>

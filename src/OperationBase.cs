@@ -14,7 +14,7 @@ internal abstract class OperationBase : ICollectionNode
 
     public event EventHandler<CollectionEventArgs> StateChanged;
 
-    public abstract void Add(IObservableSource source);
+    public abstract void Run(IObservableSource source);
 
     /// <summary>
     /// Every operation starts out in Waiting.
@@ -116,7 +116,7 @@ internal abstract class OperationBase : ICollectionNode
     /// Attaches child and makes this its Parent. A child already in the list is ignored, and the
     /// list is created on first use.
     /// </summary>
-    public void Remove(ICollectionNode child)
+    public void AddSubtask(ICollectionNode child)
     {
         if(child == null)
         {
@@ -136,7 +136,7 @@ internal abstract class OperationBase : ICollectionNode
     /// <summary>
     /// Detaches child from the list; its Parent is left unchanged.
     /// </summary>
-    public void MoveTo(ICollectionNode child)
+    public void RemoveSubtask(ICollectionNode child)
     {
         if(child == null)
         {
@@ -148,12 +148,12 @@ internal abstract class OperationBase : ICollectionNode
         }
     }
 
-    public void Add(EventHandler<CollectionEventArgs> handler)
+    public void AddStateChangedHandler(EventHandler<CollectionEventArgs> handler)
     {
         StateChanged += handler;
     }
 
-    public void Remove(EventHandler<CollectionEventArgs> handler)
+    public void RemoveStateChangedHandler(EventHandler<CollectionEventArgs> handler)
     {
         StateChanged -= handler;
     }
@@ -161,25 +161,25 @@ internal abstract class OperationBase : ICollectionNode
     /// <summary>
     /// Attaches this operation under node.
     /// </summary>
-    public void Add(ICollectionNode node)
+    public void AttachTo(ICollectionNode node)
     {
-        node.Remove((ICollectionNode)this);
+        node.AddSubtask((ICollectionNode)this);
     }
 
     /// <summary>
     /// The operation as the logs name it.
     /// </summary>
-    public string Remove()
+    public string GetLogName()
     {
         return Name;
     }
 
-    public void Add(object item)
+    public void SetTag(object item)
     {
         Tag = item;
     }
 
-    public bool IsAsync()
+    public bool IsStarted()
     {
         return State != RequestState.Waiting;
     }
@@ -187,7 +187,7 @@ internal abstract class OperationBase : ICollectionNode
     /// <summary>
     /// Moves to FinishedWithCancel; sender is not used.
     /// </summary>
-    public void Remove(object sender)
+    public void Cancel(object error)
     {
         SetState(RequestState.FinishedWithCancel);
     }

@@ -52,7 +52,7 @@ internal sealed class PaymentMethodsController : AuthControllerBase, IPaymentMet
 		this.StartRequest(new GameItemRequest(gameItem, this.Session.User, this.Session.Device, null, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		GameItemRequest itemRequest = request as GameItemRequest;
 		if (itemRequest != null)

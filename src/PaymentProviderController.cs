@@ -131,7 +131,7 @@ internal sealed class PaymentProviderController : AuthControllerBase, IPaymentPr
 		}
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		if (request == null)
 		{

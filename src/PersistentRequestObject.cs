@@ -13,7 +13,7 @@ internal static class PersistentRequestObject
 		/// <summary>
 		/// Holds the message target object (its type and id).
 		/// </summary>
-		internal const string MessageReceivers = "target";
+		internal const string MessageTarget = "target";
 
 		/// <summary>
 		/// Id of the message target.

@@ -30,12 +30,12 @@ sealed class PropertyListBoolean : ScalarValue
 	/// <summary>
 	/// A boolean has no date form.
 	/// </summary>
-	protected override DateTime OnGetDateTimeValue()
+	protected override DateTime ReadDateTime()
 	{
 		throw new InvalidOperationException();
 	}
 
-	protected override bool OnGetBooleanValue()
+	protected override bool ReadBoolean()
 	{
 		return mValue;
 	}

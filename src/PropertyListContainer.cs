@@ -198,42 +198,42 @@ internal sealed class PropertyListContainer : IJsonAccessor, IJsonNode
 		return Put(key, new PropertyListBoolean(key, value));
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, int value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, int value)
 	{
 		return Find(key) ?? ((IJsonAccessor)this).Set(key, value);
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, string value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, string value)
 	{
 		return Find(key) ?? ((IJsonAccessor)this).Set(key, value);
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, double value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, double value)
 	{
 		return Find(key) ?? ((IJsonAccessor)this).Set(key, value);
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, byte[] value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, byte[] value)
 	{
 		return Find(key) ?? ((IJsonAccessor)this).Set(key, value);
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, DateTime value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, DateTime value)
 	{
 		return Find(key) ?? ((IJsonAccessor)this).Set(key, value);
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, bool value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, bool value)
 	{
 		return Find(key) ?? ((IJsonAccessor)this).Set(key, value);
 	}
 
-	IJsonNode IJsonAccessor.Get(string key)
+	IJsonNode IJsonAccessor.GetOrAddDictionary(string key)
 	{
 		return Find(key) ?? Put(key, new PropertyListContainer(key));
 	}
 
-	IJsonNode IJsonAccessor.GetObject(string key)
+	IJsonNode IJsonAccessor.GetOrAddArray(string key)
 	{
 		return Find(key) ?? Put(key, new ArrayValueNode(key));
 	}

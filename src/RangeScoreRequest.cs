@@ -7,15 +7,15 @@ using Range = Pridavex.GarneMex.API.Model.Range;
 /// </summary>
 internal sealed partial class RangeScoreRequest : ControllerRequest
 {
-    private int rank;
+    private int mode;
     private Score score;
 
     /// <summary>Creates a new instance for the specified game and user.</summary>
     /// <param name="game">The game. May not be null. Must be a valid game.</param>
     /// <param name="user">The user.</param>
-    /// <param name="requestController">The request controller. May not be null.</param>
-    public RangeScoreRequest(Game game, User user, IGameConnection requestController)
-        : base(game, user, requestController)
+    /// <param name="connection">The request controller. May not be null.</param>
+    public RangeScoreRequest(Game game, User user, IGameConnection connection)
+        : base(game, user, connection)
     {
         // This check runs after the base constructor has already received the game.
         if (game == null || !game.HasId())
@@ -24,14 +24,14 @@ internal sealed partial class RangeScoreRequest : ControllerRequest
         }
     }
 
-    public int GetRank()
+    public int GetMode()
     {
-        return rank;
+        return mode;
     }
 
-    public void SetRank(int value)
+    public void SetMode(int value)
     {
-        rank = value;
+        mode = value;
     }
 
     public Score GetScore()
@@ -63,9 +63,9 @@ internal sealed partial class RangeScoreRequest : ControllerRequest
     {
         using (writer.BeginObject())
         {
-            WriteItems(writer, GetItems());
+            WriteRemainingRange(writer, GetItems());
             // The rank is always sent, while the user is sent only when it has an identifier.
-            writer.WriteProperty(StringTable.Get(-1558464537), GetRank());
+            writer.WriteProperty(StringTable.Get(-1558464537), GetMode());
             if (GetUser() != null && GetUser().HasId())
             {
                 writer.WriteProperty(StringTable.Get(-1558463463), GetUser().ID);

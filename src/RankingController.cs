@@ -83,7 +83,7 @@ internal sealed class RankingController : AuthControllerBase, IRankingController
 		this.StartRequest(new ScoreListRequest(this.Client.Game, this.Session.User, searchList, score, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		ScoreListRequest rankRequest = request as ScoreListRequest;
 		if (rankRequest != null)
@@ -92,7 +92,7 @@ internal sealed class RankingController : AuthControllerBase, IRankingController
 			this.offset = rankRequest.GetOffset();
 			this.score = rankRequest.GetScore();
 			// The request keeps the mode in its rank field.
-			this.mode = rankRequest.GetRank();
+			this.mode = rankRequest.GetMode();
 			this.RaiseEvent(this.rankingLoaded);
 			return;
 		}

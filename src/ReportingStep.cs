@@ -16,7 +16,7 @@ internal sealed class ReportingStep : StepBase, IDisposable, IGameConnection
   protected override bool ReportAndRun(StepContext context, IResponse response)
   {
     Log.WriteInfo(string.Format(StringTable.Get(-1558456535), response.GetDescription()));
-    this.StoreResponse(response);
+    this.KeepAcceptedTerms(response);
     return base.ReportAndRun(context, response);
   }
 
@@ -24,7 +24,7 @@ internal sealed class ReportingStep : StepBase, IDisposable, IGameConnection
   /// Keeps the terms of the first reply that carries any: they are the terms the connection
   /// accepted, and a later reply with other terms fails its request.
   /// </summary>
-  private void StoreResponse(IResponse response)
+  private void KeepAcceptedTerms(IResponse response)
   {
     if (GetAcceptedTerms() == null && response.GetTerms() != null)
     {

@@ -18,7 +18,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
             GetState() == RequestState.FinishedWithFailure ||
             GetState() == RequestState.FinishedWithSuccess)
         {
-            Log.WriteInfo(StringTable.Get(-1558458630) + Remove() + StringTable.Get(-1558458576));
+            Log.WriteInfo(StringTable.Get(-1558458630) + GetLogName() + StringTable.Get(-1558458576));
             return;
         }
 
@@ -127,13 +127,13 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
         SetState(RequestState.FinishedWithFailure);
     }
 
-    public virtual void Add(IObservableSource source)
+    public virtual void ExecuteRequest(IObservableSource source)
     {
         if (GetState() == RequestState.Cancelling)
         {
             return;
         }
-        Log.WriteInfo(StringTable.Get(-1558459195) + Remove() + StringTable.Get(-1558474533));
+        Log.WriteInfo(StringTable.Get(-1558459195) + GetLogName() + StringTable.Get(-1558474533));
 
         Prepare();
         // The request may finish here without contacting the server. A failure without an error
@@ -145,13 +145,13 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
             {
                 SetError(new PridavexError(StringTable.Get(-1558459182), StatusCode.InvalidServerRequest, ErrorCode.ClientInternalError));
             }
-            Log.WriteInfo(StringTable.Get(-1558459087) + Remove() + StringTable.Get(-1558459128) + GetError().ToString() + StringTable.Get(-1558458376));
+            Log.WriteInfo(StringTable.Get(-1558459087) + GetLogName() + StringTable.Get(-1558459128) + GetError().ToString() + StringTable.Get(-1558458376));
             SetState(RequestState.FinishedWithFailure);
             return;
         }
         if (result == RequestStepResult.FinishWithSuccess)
         {
-            Log.WriteInfo(StringTable.Get(-1558459087) + Remove() + StringTable.Get(-1558459050));
+            Log.WriteInfo(StringTable.Get(-1558459087) + GetLogName() + StringTable.Get(-1558459050));
             SetState(RequestState.FinishedWithSuccess);
             return;
         }
@@ -168,7 +168,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
         }
     }
 
-    public void Remove(object arg)
+    public void Cancel(object arg)
     {
         lock (GetConnection())
         {
@@ -177,7 +177,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
             {
                 return;
             }
-            Log.WriteInfo(StringTable.Get(-1558458985) + Remove() + (StringTable.Get(-1558458901) + (arg != null ? arg.ToString() : StringTable.Get(-1558469420)) + StringTable.Get(-1558474533)));
+            Log.WriteInfo(StringTable.Get(-1558458985) + GetLogName() + (StringTable.Get(-1558458901) + (arg != null ? arg.ToString() : StringTable.Get(-1558469420)) + StringTable.Get(-1558474533)));
 
             // The connection is cancelled only when the request was executing; in any earlier
             // state nothing has been sent.
@@ -194,8 +194,8 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
             {
                 foreach (ICollectionNode subtask in subtasks)
                 {
-                    subtask.Remove(new EventHandler<CollectionEventArgs>(OnSubtaskCancelled));
-                    subtask.Remove(arg);
+                    subtask.RemoveStateChangedHandler(new EventHandler<CollectionEventArgs>(OnSubtaskStateChanged));
+                    subtask.Cancel(arg);
                 }
             }
         }
@@ -219,7 +219,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     private List<ICollectionNode> subtasks;
     private int finishedSubtasks;
     private EventHandler<DeviceRequestEventArgs> stateChanged;
-    private EventHandler<CollectionEventArgs> nodeChanged;
+    private EventHandler<CollectionEventArgs> nodeStateChanged;
 
     protected RequestBase(User user, IGameConnection connection) : this(user, (Device)null, connection)
     {
@@ -280,7 +280,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
         state = value;
         DeviceRequestEventArgs args = new DeviceRequestEventArgs(this);
         EventDispatch.Raise<DeviceRequestEventArgs>(stateChanged, this, args);
-        EventDispatch.Raise<CollectionEventArgs>(nodeChanged, this, args);
+        EventDispatch.Raise<CollectionEventArgs>(nodeStateChanged, this, args);
     }
 
     public bool IsFinished()
@@ -488,7 +488,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// </summary>
     protected virtual RequestStepResult HandleServerErrorTraced(IResponse response, ref ServerError serverError)
     {
-        Log.WriteDebug(Remove() + ": " + (int)serverError.GetStatusCode() + "/" + serverError.GetErrorCode() + " " + serverError.GetMessage());
+        Log.WriteDebug(GetLogName() + ": " + (int)serverError.GetStatusCode() + "/" + serverError.GetErrorCode() + " " + serverError.GetMessage());
         return HandleServerError(response, ref serverError);
     }
 
@@ -529,7 +529,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// </summary>
     public virtual void Execute(IObservableSource source)
     {
-        Add(source);
+        ExecuteRequest(source);
     }
 
     /// <summary>
@@ -549,7 +549,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
 
     #region Queue node
 
-    public bool IsAsync()
+    public bool IsStarted()
     {
         return GetState() != RequestState.Waiting;
     }
@@ -563,50 +563,50 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// <summary>
     /// The request as the logs name it.
     /// </summary>
-    public string Remove()
+    public string GetLogName()
     {
         return GetType().Name + "(" + GetRequestId() + ")";
     }
 
-    public void Add(EventHandler<CollectionEventArgs> handler)
+    public void AddStateChangedHandler(EventHandler<CollectionEventArgs> handler)
     {
-        nodeChanged += handler;
+        nodeStateChanged += handler;
     }
 
-    public void Remove(EventHandler<CollectionEventArgs> handler)
+    public void RemoveStateChangedHandler(EventHandler<CollectionEventArgs> handler)
     {
-        nodeChanged -= handler;
+        nodeStateChanged -= handler;
     }
 
-    public void AddStateChanged(EventHandler<DeviceRequestEventArgs> handler)
+    public void AddStateChangedHandler(EventHandler<DeviceRequestEventArgs> handler)
     {
         stateChanged += handler;
     }
 
-    public void RemoveStateChanged(EventHandler<DeviceRequestEventArgs> handler)
+    public void RemoveStateChangedHandler(EventHandler<DeviceRequestEventArgs> handler)
     {
         stateChanged -= handler;
     }
 
     public void AddCompletedHandler(EventHandler<CollectionEventArgs> handler)
     {
-        Add(handler);
+        AddStateChangedHandler(handler);
     }
 
     public void RemoveCompletedHandler(EventHandler<CollectionEventArgs> handler)
     {
-        Remove(handler);
+        RemoveStateChangedHandler(handler);
     }
 
     public void AddFinishedHandler(EventHandler<DeviceRequestEventArgs> handler)
     {
-        AddStateChanged(handler);
+        AddStateChangedHandler(handler);
     }
 
     /// <summary>
     /// Keeps a caller's object with the request.
     /// </summary>
-    public void Add(object item)
+    public void SetTag(object item)
     {
         tag = item;
     }
@@ -619,15 +619,15 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// <summary>
     /// Puts this request under node, as its subtask.
     /// </summary>
-    public void Add(ICollectionNode node)
+    public void AttachTo(ICollectionNode node)
     {
-        node.Remove((ICollectionNode)this);
+        node.AddSubtask((ICollectionNode)this);
     }
 
     /// <summary>
     /// Attaches node as the last subtask. Subtasks run, in order, before the request itself.
     /// </summary>
-    public void Remove(ICollectionNode node)
+    public void AddSubtask(ICollectionNode node)
     {
         Insert(subtasks != null ? subtasks.Count : 0, node);
     }
@@ -652,7 +652,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// <summary>
     /// Detaches a subtask that has not run yet.
     /// </summary>
-    public void MoveTo(ICollectionNode node)
+    public void RemoveSubtask(ICollectionNode node)
     {
         if (subtasks != null && subtasks.IndexOf(node) >= finishedSubtasks)
         {
@@ -665,7 +665,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// request (so each is the queue's active request while it runs); the request itself runs when
     /// the queue comes back to it with all of them succeeded. Meanwhile it counts as Executing.
     /// </summary>
-    void ICollectionNode.Add(IObservableSource source)
+    void ICollectionNode.Run(IObservableSource source)
     {
         if (subtasks == null || finishedSubtasks >= subtasks.Count)
         {
@@ -678,22 +678,22 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
         }
         SetState(RequestState.Executing);
         ICollectionNode next = subtasks[finishedSubtasks];
-        next.Add(new EventHandler<CollectionEventArgs>(OnSubtaskCancelled));
-        source.Subscribe(next, this);
+        next.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(OnSubtaskStateChanged));
+        source.Enqueue(next, this);
     }
 
     /// <summary>
     /// A finished subtask: on success the queue runs this request again, for its next step;
     /// failure or cancel ends this request with the subtask's error.
     /// </summary>
-    private void OnSubtaskCancelled(object sender, CollectionEventArgs args)
+    private void OnSubtaskStateChanged(object sender, CollectionEventArgs args)
     {
         if (!args.IsFinished())
         {
             return;
         }
         ICollectionNode subtask = args.GetRequest();
-        subtask.Remove(new EventHandler<CollectionEventArgs>(OnSubtaskCancelled));
+        subtask.RemoveStateChangedHandler(new EventHandler<CollectionEventArgs>(OnSubtaskStateChanged));
         if (GetState() == RequestState.Cancelling || IsFinished())
         {
             return;

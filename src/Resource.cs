@@ -3,8 +3,8 @@ using System;
 internal sealed partial class ConfigSettings : IWritable
 {
     private SettingNode _node;
-    private int _state;
-    private IJsonValue _mergeData;
+    private int _errorCode;
+    private IJsonValue _jsonData;
 
     public ConfigSettings(IJsonValue jsonData)
     {
@@ -30,7 +30,7 @@ internal sealed partial class ConfigSettings : IWritable
 
     private void SetError(int code)
     {
-        _state = code;
+        _errorCode = code;
     }
 
     /// <summary>
@@ -59,7 +59,7 @@ internal sealed partial class ConfigSettings : IWritable
 
     private void SetJson(IJsonValue jsonData)
     {
-        _mergeData = jsonData;
+        _jsonData = jsonData;
         // The data is kept as settings only when it holds more than the error keys.
         int errorKeys = (jsonData.Contains("error") ? 1 : 0) + (jsonData.Contains("error_code") ? 1 : 0);
         _node = (jsonData.Count > errorKeys) ? new SettingNode(jsonData) : null;
@@ -67,7 +67,7 @@ internal sealed partial class ConfigSettings : IWritable
 
     public void WriteTo(IJsonWriter writer)
     {
-        new SettingNode(_mergeData).WriteTo(writer);
+        new SettingNode(_jsonData).WriteTo(writer);
     }
 }
 

@@ -87,23 +87,23 @@ abstract class ScalarValue : IJsonAccessor, IJsonNode
 		}
 	}
 	
-	protected abstract DateTime OnGetDateTimeValue();
+	protected abstract DateTime ReadDateTime();
 
 	DateTime IJsonNode.DateTimeValue
 	{
 		get
 		{
-			return OnGetDateTimeValue();
+			return ReadDateTime();
 		}
 	}
 	
-	protected abstract bool OnGetBooleanValue();
+	protected abstract bool ReadBoolean();
 
 	bool IJsonNode.BooleanValue
 	{
 		get
 		{
-			return OnGetBooleanValue();
+			return ReadBoolean();
 		}
 	}
 
@@ -177,42 +177,42 @@ abstract class ScalarValue : IJsonAccessor, IJsonNode
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, int value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, int value)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, string value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, string value)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, double value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, double value)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, byte[] value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, byte[] value)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, DateTime value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, DateTime value)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key, bool value)
+	IJsonNode IJsonAccessor.GetOrAdd(string key, bool value)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.Get(string key)
+	IJsonNode IJsonAccessor.GetOrAddDictionary(string key)
 	{
 		throw new InvalidOperationException();
 	}
 
-	IJsonNode IJsonAccessor.GetObject(string key)
+	IJsonNode IJsonAccessor.GetOrAddArray(string key)
 	{
 		throw new InvalidOperationException();
 	}

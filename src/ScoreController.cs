@@ -124,7 +124,7 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 		}
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		ChallengeScoreRequest challengeRequest = request as ChallengeScoreRequest;
 		if (challengeRequest != null)

@@ -7,7 +7,7 @@ using Pridavex.GarneMex.API.Model;
 internal sealed class ScoreListRequest : RequestBase
 {
     private ScoreSearchList searchList;
-    private int rank;
+    private int mode;
     private Score score;
     private Game game;
     private ulong total;
@@ -18,14 +18,14 @@ internal sealed class ScoreListRequest : RequestBase
     /// <param name="user">The user. May not be null.</param>
     /// <param name="searchList">The search list representing the target list over which the highscore will be loaded. May not be null.</param>
     /// <param name="mode">The mode of the score.</param>
-    /// <param name="requestController">The request controller. May not be null.</param>
+    /// <param name="connection">The request controller. May not be null.</param>
     /// <exception cref="System.ArgumentNullException">
     ///if there is a null argument that is not allowed.
     /// </exception>
     /// <exception cref="System.ArgumentOutOfRangeException">
     ///if the game is invalid.
     /// </exception>
-    public ScoreListRequest(Game game, User user, ScoreSearchList searchList, int mode, IGameConnection requestController) : base(user, requestController)
+    public ScoreListRequest(Game game, User user, ScoreSearchList searchList, int mode, IGameConnection connection) : base(user, connection)
     {
         // Argument checks run after the base constructor, which has already received user.
         if (searchList == null)
@@ -47,7 +47,7 @@ internal sealed class ScoreListRequest : RequestBase
         SetTotal(0ul);
         SetGame(game);
         // The mode is stored in the rank field; int.MinValue means no mode is sent in the body.
-        SetRank(mode);
+        SetMode(mode);
         SetSearchList(searchList);
     }
 
@@ -55,9 +55,9 @@ internal sealed class ScoreListRequest : RequestBase
     /// The base call reads score.User before score is null-checked, so a null score throws a
     /// NullReferenceException there.
     /// </summary>
-    public ScoreListRequest(Game game, User user, ScoreSearchList searchList, Score score, IGameConnection requestController) : base(score.User != null
+    public ScoreListRequest(Game game, User user, ScoreSearchList searchList, Score score, IGameConnection connection) : base(score.User != null
             ? score.User
-            : user, requestController)
+            : user, connection)
     {
         if (searchList == null)
         {
@@ -76,7 +76,7 @@ internal sealed class ScoreListRequest : RequestBase
         // The total starts at the score's rank.
         SetTotal(GetScore().Rank);
         SetGame(game);
-        SetRank(score.Mode);
+        SetMode(score.Mode);
         SetSearchList(searchList);
     }
 
@@ -90,14 +90,14 @@ internal sealed class ScoreListRequest : RequestBase
         searchList = value;
     }
 
-    public int GetRank()
+    public int GetMode()
     {
-        return rank;
+        return mode;
     }
 
-    private void SetRank(int value)
+    private void SetMode(int value)
     {
-        rank = value;
+        mode = value;
     }
 
     public Score GetScore()
@@ -166,9 +166,9 @@ internal sealed class ScoreListRequest : RequestBase
             else
             {
                 writer.WriteProperty(StringTable.Get(-1558463463), GetUser().ID);
-                if (GetRank() != int.MinValue)
+                if (GetMode() != int.MinValue)
                 {
-                    writer.WriteProperty(StringTable.Get(-1558464537), GetRank());
+                    writer.WriteProperty(StringTable.Get(-1558464537), GetMode());
                 }
             }
         }

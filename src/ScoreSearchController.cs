@@ -12,11 +12,11 @@ internal sealed class ScoreSearchController : ControllerBase, IRequestController
     base.ApplyScoreSearchResult(request, error);
     if (request != null)
     {
-      RangeScoreRequest scoresUpdate = (RangeScoreRequest) request;
-      this.SetResult((ScoreSearchList) scoresUpdate.GetSearchList());
-      this.SetResult(scoresUpdate.GetScore());
-      this.SetResult(scoresUpdate.GetRank());
-      if (!scoresUpdate.IsFinished())
+      RangeScoreRequest rangeRequest = (RangeScoreRequest) request;
+      this.SetSearchList((ScoreSearchList) rangeRequest.GetSearchList());
+      this.SetScore(rangeRequest.GetScore());
+      this.SetMode(rangeRequest.GetMode());
+      if (!rangeRequest.IsFinished())
       {
         Log.WriteInfo(StringTable.Get(-1558446306));
         return;
@@ -24,9 +24,9 @@ internal sealed class ScoreSearchController : ControllerBase, IRequestController
     }
     else
     {
-      this.SetResult((ScoreSearchList) null);
-      this.SetResult((Score) null);
-      this.SetResult(int.MinValue);
+      this.SetSearchList((ScoreSearchList) null);
+      this.SetScore((Score) null);
+      this.SetMode(int.MinValue);
     }
   }
 }

@@ -15,14 +15,14 @@ internal sealed class SearchQuery : SearchList
     private string _mode;
     private SearchQuery.QueryValue _modeValue;
     
-    private IDictionary<string, string> _features;
-    private IDictionary<string, IEnumerable<string>> _league;
+    private IDictionary<string, string> _parameters;
+    private IDictionary<string, IEnumerable<string>> _parameterValues;
     
-    private IDictionary<string, string> _userFeature;
+    private IDictionary<string, string> _extras;
 
     private IDictionary<string, QueryValue> _conditions;
     
-    private long _current;
+    private long _limit;
     
     public SearchQuery(string searchType) : base (searchType) 
     {
@@ -54,12 +54,12 @@ internal sealed class SearchQuery : SearchList
     /// </summary>
     public long Limit()
     {
-        return _current;
+        return _limit;
     }
     
     public void SetLimit(long value)
     {
-        _current = value;
+        _limit = value;
     }
     
     private bool IsModifiedByMode()
@@ -69,12 +69,12 @@ internal sealed class SearchQuery : SearchList
     
     private bool IsModifiedByFeature()
     {
-        return _features != null || _league != null || _conditions != null;
+        return _parameters != null || _parameterValues != null || _conditions != null;
     }
     
-    private bool IsModifiedByUserFeature()
+    private bool HasExtras()
     {
-        return _userFeature != null;
+        return _extras != null;
     }
     
     public SearchQuery WithLimit(long value)
@@ -89,18 +89,18 @@ internal sealed class SearchQuery : SearchList
     /// </summary>
     public SearchQuery WithParameter(string key, string val)
     {
-        if(_features == null)
+        if(_parameters == null)
         {
-            _features = new Dictionary<String, String>();
+            _parameters = new Dictionary<String, String>();
         }
         
-        if(_features.ContainsKey(key))
+        if(_parameters.ContainsKey(key))
         {
-            _features[key] = val;
+            _parameters[key] = val;
         }
         else
         {
-            _features.Add(key, val);
+            _parameters.Add(key, val);
         }
         return this;
     }
@@ -110,18 +110,18 @@ internal sealed class SearchQuery : SearchList
     /// </summary>
     public SearchQuery WithParameterValues(string key, IEnumerable<string> val)
     {
-        if(_league == null)
+        if(_parameterValues == null)
         {
-            _league = new Dictionary<String, IEnumerable<String>>();
+            _parameterValues = new Dictionary<String, IEnumerable<String>>();
         }
         
-        if(_league.ContainsKey(key))
+        if(_parameterValues.ContainsKey(key))
         {
-            _league[key] = val;
+            _parameterValues[key] = val;
         }
         else
         {
-            _league.Add(key, val);
+            _parameterValues.Add(key, val);
         }
         return this;
     }
@@ -184,18 +184,18 @@ internal sealed class SearchQuery : SearchList
     /// </summary>
     public SearchQuery WithExtra(string key, string value)
     {
-        if(_userFeature == null)
+        if(_extras == null)
         {
-            _userFeature = new Dictionary<String, String>();
+            _extras = new Dictionary<String, String>();
         }
         
-        if(_userFeature.ContainsKey(key))
+        if(_extras.ContainsKey(key))
         {
-            _userFeature[key] = value;
+            _extras[key] = value;
         }
         else
         {
-            _userFeature.Add(key, value);
+            _extras.Add(key, value);
         }
         return this;
     }
@@ -218,9 +218,9 @@ internal sealed class SearchQuery : SearchList
             {
                 writer.WriteProperty("name", Name);
             }
-            if(IsModifiedByUserFeature())
+            if(HasExtras())
             {
-                foreach(KeyValuePair<String, String> pair in _userFeature)
+                foreach(KeyValuePair<String, String> pair in _extras)
                 {
                     writer.WriteProperty(pair.Key, pair.Value);    
                 }
@@ -257,9 +257,9 @@ internal sealed class SearchQuery : SearchList
                             IObjectWriter feature = writer.WriteObject("feature");
                             try
                             {
-                                if(_features != null)
+                                if(_parameters != null)
                                 {
-                                    foreach(KeyValuePair<String, String> pair in _features)
+                                    foreach(KeyValuePair<String, String> pair in _parameters)
                                     {
                                         writer.WriteProperty(pair.Key, pair.Value);    
                                     }
@@ -286,9 +286,9 @@ internal sealed class SearchQuery : SearchList
                                     }
                                 }
 
-                                if(_league != null)
+                                if(_parameterValues != null)
                                 {
-                                    foreach(KeyValuePair<String, IEnumerable<String>> pair in _league)
+                                    foreach(KeyValuePair<String, IEnumerable<String>> pair in _parameterValues)
                                     {
                                         // Each multi-valued entry becomes an array named by its
                                         // key, holding bare values.

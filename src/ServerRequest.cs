@@ -24,7 +24,7 @@ internal abstract class ServerRequest : RequestBase
 
 		mGame = game;
 		mHasBody = hasBody;
-		AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnStateChanged));
+		AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnStateChanged));
 	}
 
 	public Game GetGame()

@@ -47,7 +47,7 @@ internal sealed class SessionController : AuthControllerBase, ISessionController
 		this.StartRequest(new AuthenticationData(this.Client.Game, this.Session, this.Client.GameConnection));
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		if (request != null)
 		{

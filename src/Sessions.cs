@@ -10,7 +10,7 @@ using Pridavex.GarneMex.API.Model;
 /// </summary>
 internal sealed class Sessions : Entity, IMessageReceiver
 {
-    private static Sessions _sharedToken;
+    private static Sessions _instance;
 
     Sessions()
         : base(StringTable.Get(-1558462114))
@@ -22,9 +22,9 @@ internal sealed class Sessions : Entity, IMessageReceiver
     /// </summary>
     static public IMessageReceiver GetInstance()
     {
-        if (_sharedToken == null)
-            _sharedToken = new Sessions();
-        return _sharedToken;
+        if (_instance == null)
+            _instance = new Sessions();
+        return _instance;
     }
 
     public bool IsConnected

@@ -13,16 +13,16 @@ internal sealed partial class SocialAuthBrowser : NetworkRequest
 	/// </summary>
 	private void OnRequestTokenFailed(object sender, HttpResponse response)
 	{
-		response.GetSource().Download(new EventHandler<HttpResponse>(OnRequestTokenReceived));
-		response.GetSource().Location(new EventHandler<HttpResponse>(OnRequestTokenFailed));
+		response.GetSource().RemoveCompletedHandler(new EventHandler<HttpResponse>(OnRequestTokenReceived));
+		response.GetSource().RemoveFailedHandler(new EventHandler<HttpResponse>(OnRequestTokenFailed));
 		SetSource(null);
 		SetAuthenticationState(AuthenticationState.Failed);
 	}
 
 	private void OnRequestTokenReceived(object sender, HttpResponse response)
 	{
-		response.GetSource().Download(new EventHandler<HttpResponse>(OnRequestTokenReceived));
-		response.GetSource().Location(new EventHandler<HttpResponse>(OnRequestTokenFailed));
+		response.GetSource().RemoveCompletedHandler(new EventHandler<HttpResponse>(OnRequestTokenReceived));
+		response.GetSource().RemoveFailedHandler(new EventHandler<HttpResponse>(OnRequestTokenFailed));
 		SetSource(null);
 
 		// Listeners get the parsed response even without a browser. Without one, the flow ends

@@ -46,7 +46,7 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
     {
       throw new ArgumentOutOfRangeException("socialNetwork");
     }
-    if (this.GetAuthenticator() != null)
+    if (this.GetPendingRequest() != null)
     {
       this.SetError(new PridavexError(String.Empty, StatusCode.RequestAlreadyProcessing));
       this.RaiseRequestFailed(new RequestControllerEventArgs<IRequestController>(this));
@@ -62,7 +62,7 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
     authenticator.Start();
   }
 
-  private NetworkRequest GetAuthenticator()
+  private NetworkRequest GetPendingRequest()
   {
     return this.pendingRequest;
   }
@@ -118,7 +118,7 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
 
       case AuthenticationState.Cancelled:
         Log.WriteInfo(StringTable.Get(-1558447046) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
-        this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
+        this.GetPendingRequest().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         this.SetError(new PridavexError(StringTable.Get(-1558446999), StatusCode.SocialProviderConnectCancelled));
         this.SetBrowserStatus(BrowserStatus.ShouldDisappear);
@@ -128,7 +128,7 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
       case AuthenticationState.Failed:
         Log.WriteInfo(StringTable.Get(-1558447019) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
         Log.WriteInfo(e.GetError());
-        this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
+        this.GetPendingRequest().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         this.SetError(new PridavexError(StringTable.Get(-1558446971), StatusCode.SocialProviderNotConnected));
         this.SetBrowserStatus(BrowserStatus.ShouldDisappear);
@@ -137,20 +137,20 @@ internal sealed partial class SocialAuthController : AuthControllerBase, IReques
 
       case AuthenticationState.Success:
         Log.WriteInfo(StringTable.Get(-1558446951));
-        this.GetAuthenticator().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
+        this.GetPendingRequest().RemoveStateChangedHandler(new EventHandler<AuthStateEventArgs>(this.OnAuthenticationStateChanged));
         this.SetPendingRequest(null);
         if (!string.IsNullOrEmpty(e.GetToken()))
         {
           Log.WriteInfo(StringTable.Get(-1558446904) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558446811) + e);
-          SocialConnectRequest session = new SocialConnectRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), e.GetToken(), e.GetTokenSecret(), e.GetUserIdentifier(), Client.GameConnection);
-          session.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnSessionRequestCompleted));
-          this.StartRequest(session);
+          SocialConnectRequest request = new SocialConnectRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), e.GetToken(), e.GetTokenSecret(), e.GetUserIdentifier(), Client.GameConnection);
+          request.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnSessionRequestCompleted));
+          this.StartRequest(request);
           return;
         }
         Log.WriteInfo(StringTable.Get(-1558446793) + Session.ResolveSocialNetwork(e.GetNetwork()).Name + StringTable.Get(-1558474533));
-        SocialConnectRequest ws2 = new SocialConnectRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), string.Empty, string.Empty, string.Empty, Client.GameConnection);
-        ws2.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnEmptySessionRequestCompleted));
-        this.StartRequest(ws2);
+        SocialConnectRequest emptyRequest = new SocialConnectRequest(Client.Game, Session.Device, Session.User, e.GetNetwork(), string.Empty, string.Empty, string.Empty, Client.GameConnection);
+        emptyRequest.AddCompletedHandler(new EventHandler<CollectionEventArgs>(this.OnEmptySessionRequestCompleted));
+        this.StartRequest(emptyRequest);
         return;
 
       case AuthenticationState.Initialized:

@@ -76,7 +76,7 @@ internal sealed class SocialConnectRequest : RequestWriterBase
         if (body != null && body.Contains(StringTable.Get(-1558470902)))
         {
             Session session = GetConnection().GetSession();
-            session.SetSocialNetworks(session.GetSocialNetworkRegistry().GetMatchingEntries(body[StringTable.Get(-1558470902)]));
+            session.SetSocialNetworkConnections(session.GetSocialNetworkRegistry().GetMatchingEntries(body[StringTable.Get(-1558470902)]));
         }
         base.HandleResponse(response);
     }

@@ -16,7 +16,7 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	
 	private readonly string name;
 	
-	private readonly string displayName;
+	private readonly string identifier;
 	
 	private readonly string url;
 	
@@ -28,9 +28,9 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	/// Rejects a null session or version, and null or empty name, e or id. The enum values c and d
 	/// are not checked. The id argument is stored as URL.
 	/// </summary>
-	protected SocialNetworkBase(string a, global::Pridavex.GarneMex.API.Model.Session b, global::Pridavex.GarneMex.API.Model.SocialNetwork c, global::Pridavex.GarneMex.API.Model.UserImageSource d, string name, string e, global::System.Version f, string id) : base(a)
+	protected SocialNetworkBase(string id, global::Pridavex.GarneMex.API.Model.Session session, global::Pridavex.GarneMex.API.Model.SocialNetwork type, global::Pridavex.GarneMex.API.Model.UserImageSource imageSource, string name, string identifier, global::System.Version version, string url) : base(id)
 	{
-		if (b == null)
+		if (session == null)
 		{
 
 			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558468273));
@@ -42,37 +42,37 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558473998));
 
 		}
-		if (global::System.String.IsNullOrEmpty(e))
+		if (global::System.String.IsNullOrEmpty(identifier))
 		{
 
 			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558473918));
 
 		}
-		if (f == null)
+		if (version == null)
 		{
 
 			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558471610));
 
 		}
-		if (global::System.String.IsNullOrEmpty(id))
+		if (global::System.String.IsNullOrEmpty(url))
 		{
 
 			throw new global::System.ArgumentNullException(global::StringTable.Get(-1558449852));
 
 		}
-		this.session = b;
+		this.session = session;
 
-		this.type = c;
+		this.type = type;
 
-		this.imageSource = d;
+		this.imageSource = imageSource;
 
 		this.name = name;
 
-		this.displayName = e;
+		this.identifier = identifier;
 
-		this.version = f;
+		this.version = version;
 
-		this.url = id;
+		this.url = url;
 
 	}
 	
@@ -89,10 +89,10 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	/// <summary>
 	/// Returns the value passed as e, which is the field named displayName.
 	/// </summary>
-	public string GetApiSecret()
+	public string GetIdentifier()
 	{
 		
-		return this.displayName;
+		return this.identifier;
 
 	}
 	
@@ -141,9 +141,9 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 		get
 		{
 
-			global::SocialNetworkConnection a = this.session.FindSocialNetworkInfo(this.Type);
+			global::SocialNetworkConnection connection = this.session.FindSocialNetworkInfo(this.Type);
 
-			return a != null && a.HasId2();
+			return connection != null && connection.IsConnected();
 
 		}
 	}
@@ -152,17 +152,17 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	/// Despite its name, this returns the session's fallback HTTP configuration and creates
 	/// nothing.
 	/// </summary>
-	protected global::IHttpConfiguration CreateController()
+	protected global::IHttpConfiguration GetFallbackEndpoint()
 	{
 		return this.session.GetFallbackEndpoint();
 	}
 	
-	internal override void SaveTo(global::IJsonWriter a)
+	internal override void SaveTo(global::IJsonWriter writer)
 	{
 		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}
 
-	internal override void LoadFrom(global::IJsonValue a)
+	internal override void LoadFrom(global::IJsonValue value)
 	{
 		throw new global::System.InvalidOperationException(global::StringTable.Get(-1558449802));
 	}

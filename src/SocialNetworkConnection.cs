@@ -39,7 +39,7 @@ internal sealed class SocialNetworkConnection : Entity
         }
     }
     
-    public string SocialId()
+    public string GetIdentifier()
     {
         return _identifier;
     }
@@ -49,7 +49,7 @@ internal sealed class SocialNetworkConnection : Entity
         return _network;
     }
     
-    public bool HasId2()
+    public bool IsConnected()
     {
         return !String.IsNullOrEmpty(ID);
     }
@@ -75,7 +75,7 @@ internal sealed class SocialNetworkConnection : Entity
         using(writer.WriteObject())
         {
             writer.WriteProperty("id", ID);
-            writer.WriteProperty("identifier", SocialId());
+            writer.WriteProperty("identifier", GetIdentifier());
             writer.WriteProperty("type", (int)GetProvider());
         }
     }
@@ -90,10 +90,10 @@ internal sealed class SocialNetworkConnection : Entity
     /// </summary>
     public override string ToString()
     {
-        if(HasId2())
+        if(IsConnected())
         {
-            return SocialId() + " (connected)";
+            return GetIdentifier() + " (connected)";
         }
-        return SocialId() + " (no id)";
+        return GetIdentifier() + " (no id)";
     }
 }

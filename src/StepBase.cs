@@ -307,7 +307,7 @@ internal partial class StepBase : IDisposable
 		Connect((Game)null, state);
 	}
 
-	public void Send(Game game, bool force)
+	public void EnsureConnected(Game game, bool force)
 	{
 		if (force || !IsConnected())
 		{
@@ -315,9 +315,9 @@ internal partial class StepBase : IDisposable
 		}
 	}
 
-	public void Send(bool force)
+	public void EnsureConnected(bool force)
 	{
-		Send((Game)null, force);
+		EnsureConnected((Game)null, force);
 	}
 
 	public void Send(RequestBase request, bool force)
@@ -338,20 +338,20 @@ internal partial class StepBase : IDisposable
 			Connect(RequestState.Executing);
 			if (!IsConnected())
 			{
-				throw new InvalidOperationException("not connected: " + request.Remove());
+				throw new InvalidOperationException("not connected: " + request.GetLogName());
 			}
 		}
 		IImageUploader uploader = GetEndpoint().CreateUploader((sandbox ?? string.Empty) + request.GetUrl(), Encoding.UTF8, null, session.GetGame());
 		uploader.Timeout = timeout;
-		uploader.Caption(request.GetName());
-		uploader.Location(request.GetRequestId());
-		uploader.Upload(delegate(object sender, HttpResponse reply) { OnReply(uploader, request, reply); });
-		uploader.Caption(delegate(object sender, HttpResponse reply) { OnReply(uploader, request, reply); });
+		uploader.SetMessageName(request.GetName());
+		uploader.SetRequestId(request.GetRequestId());
+		uploader.AddCompletedHandler(delegate(object sender, HttpResponse reply) { OnReply(uploader, request, reply); });
+		uploader.AddFailedHandler(delegate(object sender, HttpResponse reply) { OnReply(uploader, request, reply); });
 		lock (inFlight)
 		{
 			inFlight.Add(uploader);
 		}
-		uploader.Download(string.IsNullOrEmpty(data) ? GetMethod : PostMethod, data ?? string.Empty, null, BodyFormat.String);
+		uploader.SendAsync(string.IsNullOrEmpty(data) ? GetMethod : PostMethod, data ?? string.Empty, null, BodyFormat.String);
 	}
 
 	/// <summary>
@@ -370,13 +370,13 @@ internal partial class StepBase : IDisposable
 			}
 			completion(sender, reply);
 		};
-		uploader.Upload(done);
-		uploader.Caption(done);
+		uploader.AddCompletedHandler(done);
+		uploader.AddFailedHandler(done);
 		lock (inFlight)
 		{
 			inFlight.Add(uploader);
 		}
-		uploader.Download(GetMethod, BodyFormat.String);
+		uploader.SendAsync(GetMethod, BodyFormat.String);
 	}
 
 	/// <summary>

@@ -18,13 +18,13 @@ internal sealed class SymbolAppender : IScoreFormatter
 		}
 		this._type = type;
 	}
-	public void Format(IScoreDefinitions valueCode, Score score, System.Text.StringBuilder stringBuilder)
+	public void Format(IScoreDefinitions definitions, Score score, System.Text.StringBuilder stringBuilder)
 	{
 		// Null definitions, or a token with no symbol, append nothing instead of failing.
-		string @string = (valueCode != null) ? valueCode.GetSymbol(this._type) : null;
-		if (@string != null)
+		string symbol = (definitions != null) ? definitions.GetSymbol(this._type) : null;
+		if (symbol != null)
 		{
-			stringBuilder.Append(@string);
+			stringBuilder.Append(symbol);
 		}
 	}
 }

@@ -16,11 +16,11 @@ internal abstract class TaskQueueBase : IObservableSource
 
    public abstract void Start();
 
-   public abstract void Subscribe(ICollectionNode node, object before);
+   public abstract void Enqueue(ICollectionNode node, object before);
 
-   public abstract void Subscribe(bool drain);
+   public abstract void Stop(bool drain);
 
-   public abstract void Subscribe(bool drain, object by);
+   public abstract void Stop(bool drain, object by);
 
    /// <summary>
    /// Puts node just before the queued task before, at the end when before is not queued; false
@@ -46,32 +46,32 @@ internal abstract class TaskQueueBase : IObservableSource
       return this.currentTask;
    }
 
-   public void Subscribe(EventHandler<ItemEventArgs> handler)
+   public void AddBusyHandler(EventHandler<ItemEventArgs> handler)
    {
       this.busyHandler += handler;
    }
 
-   public void Unsubscribe(EventHandler<ItemEventArgs> handler)
+   public void RemoveBusyHandler(EventHandler<ItemEventArgs> handler)
    {
       this.busyHandler -= handler;
    }
 
-   public void Subscribe(EventHandler<ErrorEventArgs> handler)
+   public void AddIdleHandler(EventHandler<ErrorEventArgs> handler)
    {
       this.idleHandler += handler;
    }
 
-   public void Unsubscribe(EventHandler<ErrorEventArgs> handler)
+   public void RemoveIdleHandler(EventHandler<ErrorEventArgs> handler)
    {
       this.idleHandler -= handler;
    }
 
-   public void Subscribe(EventHandler<ProgressEventArgs> handler)
+   public void AddTaskFailedHandler(EventHandler<ProgressEventArgs> handler)
    {
       this.taskFailedHandler += handler;
    }
 
-   public void Unsubscribe(EventHandler<ProgressEventArgs> handler)
+   public void RemoveTaskFailedHandler(EventHandler<ProgressEventArgs> handler)
    {
       this.taskFailedHandler -= handler;
    }
@@ -79,28 +79,28 @@ internal abstract class TaskQueueBase : IObservableSource
    /// <summary>
    /// Queues a task at the end.
    /// </summary>
-   public void Subscribe(ICollectionNode node)
+   public void Enqueue(ICollectionNode node)
    {
-      this.Subscribe(node, null);
+      this.Enqueue(node, null);
    }
 
-   public void Subscribe(IEnumerable<ICollectionNode> nodes)
+   public void Enqueue(IEnumerable<ICollectionNode> nodes)
    {
       foreach (ICollectionNode node in nodes)
       {
-         this.Subscribe(node);
+         this.Enqueue(node);
       }
    }
 
-   public void Subscribe(object item)
+   public void Enqueue(object item)
    {
-      this.Subscribe((ICollectionNode) item);
+      this.Enqueue((ICollectionNode) item);
    }
 
    /// <summary>
    /// Runs action with the queue held: no task is added, removed or started meanwhile.
    /// </summary>
-   public void Subscribe(Action<IObservableSource> action)
+   public void RunLocked(Action<IObservableSource> action)
    {
       lock (this.tasks)
       {
@@ -112,7 +112,7 @@ internal abstract class TaskQueueBase : IObservableSource
    /// Cancels every queued task with item (the error they end with). A subtask whose parent is
    /// queued too is left to the parent, which cancels its subtasks with the same item.
    /// </summary>
-   public void Unsubscribe(object item)
+   public void CancelAll(object item)
    {
       ICollectionNode[] queued;
       lock (this.tasks)
@@ -123,7 +123,7 @@ internal abstract class TaskQueueBase : IObservableSource
       {
          if (Array.IndexOf(queued, task.Parent) < 0)
          {
-            task.Remove(item);
+            task.Cancel(item);
          }
       }
    }

@@ -12,7 +12,7 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
       if (this.tasks.Count > 0)
       {
          ICollectionNode task = this.tasks[0];
-         if (!task.IsAsync())
+         if (!task.IsStarted())
          {
             this.ExecuteTask(task);
             return;
@@ -30,9 +30,9 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
    {
       try
       {
-         Log.WriteDebug(StringTable.Get(-1558475327) + task.Remove() + StringTable.Get(-1558474533));
+         Log.WriteDebug(StringTable.Get(-1558475327) + task.GetLogName() + StringTable.Get(-1558474533));
          this.currentTask = task;
-         task.Add(this);
+         task.Run(this);
       }
       catch (Exception exception)
       {
@@ -62,7 +62,7 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
       {
          return;
       }
-      e.GetRequest().Remove(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
+      e.GetRequest().RemoveStateChangedHandler(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
       lock (this.tasks)
       {
          this.tasks.Remove(e.GetRequest());
@@ -73,7 +73,7 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
    /// <summary>
    /// Queues a task just before the queued task before; at the end when before is not queued.
    /// </summary>
-   public override void Subscribe(ICollectionNode node, object before)
+   public override void Enqueue(ICollectionNode node, object before)
    {
       lock (this.tasks)
       {
@@ -81,7 +81,7 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
          {
             return;
          }
-         node.Add(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
+         node.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
          EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs());
          this.ProcessNext();
       }
@@ -90,12 +90,12 @@ internal sealed partial class TaskQueueDispatcher : IObservableSource
    /// <summary>
    /// Stops starting tasks; with drain, the queued ones still run first.
    /// </summary>
-   public override void Subscribe(bool drain)
+   public override void Stop(bool drain)
    {
-      this.Subscribe(drain, null);
+      this.Stop(drain, null);
    }
 
-   public override void Subscribe(bool drain, object by)
+   public override void Stop(bool drain, object by)
    {
       lock (this.tasks)
       {

@@ -6,12 +6,12 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
 {
    private void ProcessQueue()
    {
-      bool flag = false;
+      bool ranTask = false;
       while (true)
       {
-         if (flag && (this.idleHandler != null) && (this.pendingCount == 0))
+         if (ranTask && (this.idleHandler != null) && (this.pendingCount == 0))
          {
-            flag = false;
+            ranTask = false;
             EventDispatch.Raise<ErrorEventArgs>(this.idleHandler, this, new ErrorEventArgs(this, false));
          }
          if (!this.signal.WaitOne() || (this.stopping && (this.owner == null)) || (this.stopping && (this.pendingCount == 0)))
@@ -26,12 +26,12 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
             continue;
          }
 
-         if (command.IsAsync())
+         if (command.IsStarted())
          {
             if (command != this.currentTask)
             {
                this.ExecuteTask(command);
-               flag = true;
+               ranTask = true;
             }
             continue;
          }
@@ -39,8 +39,8 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
          while (command != null)
          {
             this.ExecuteTask(command);
-            flag = true;
-            if (command.IsAsync())
+            ranTask = true;
+            if (command.IsStarted())
             {
                break;
             }
@@ -65,7 +65,7 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
       try
       {
          this.currentTask = task;
-         task.Add(this);
+         task.Run(this);
       }
       catch (Exception exception)
       {
@@ -127,7 +127,7 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
          }
          this.pendingCount = this.tasks.Count;
       }
-      task.Remove(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
+      task.RemoveStateChangedHandler(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
    }
 
    /// <summary>
@@ -145,7 +145,7 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
    /// <summary>
    /// Queues a task just before the queued task before; at the end when before is not queued.
    /// </summary>
-   public override void Subscribe(ICollectionNode node, object before)
+   public override void Enqueue(ICollectionNode node, object before)
    {
       lock (this.tasks)
       {
@@ -155,7 +155,7 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
          }
          this.pendingCount = this.tasks.Count;
       }
-      node.Add(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
+      node.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(this.OnTaskChanged));
       EventDispatch.Raise<ItemEventArgs>(this.busyHandler, this, new ItemEventArgs());
       this.signal.Set();
    }
@@ -163,12 +163,12 @@ internal sealed partial class TaskQueueProcessor : IObservableSource
    /// <summary>
    /// Stops the queue: with drain, after the queued tasks have run; without, at once.
    /// </summary>
-   public override void Subscribe(bool drain)
+   public override void Stop(bool drain)
    {
-      this.Subscribe(drain, this);
+      this.Stop(drain, this);
    }
 
-   public override void Subscribe(bool drain, object by)
+   public override void Stop(bool drain, object by)
    {
       this.owner = drain ? by : null;
       this.stopping = true;

@@ -30,13 +30,13 @@ sealed class TextValue : ScalarValue
 	    return Double.Parse(mValue, NumberStyles.Float, CultureInfo.InvariantCulture);
 	}
 
-	protected override DateTime OnGetDateTimeValue()
+	protected override DateTime ReadDateTime()
 	{
 		// Text without a zone is read as UTC.
 		return DateTime.Parse(mValue, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
 	}
 	
-	protected override bool OnGetBooleanValue()
+	protected override bool ReadBoolean()
 	{
 		// Only "true" or "false", in any letter case, parse; other text throws.
 		return Boolean.Parse(mValue);

@@ -8,14 +8,14 @@ internal sealed class UrlTemplateRequest : RequestBase
 {
     private readonly string urlTemplate;
 
-    public UrlTemplateRequest(string URL, IGameConnection requestController) : base(null, null, requestController)
+    public UrlTemplateRequest(string urlTemplate, IGameConnection connection) : base(null, null, connection)
     {
         // An empty template is rejected as well as a null one.
-        if (string.IsNullOrEmpty(URL))
+        if (string.IsNullOrEmpty(urlTemplate))
         {
             throw new ArgumentNullException(StringTable.Get(-1558472450));
         }
-        urlTemplate = URL;
+        this.urlTemplate = urlTemplate;
     }
 
     protected override void BuildRequestUrl()

@@ -67,7 +67,7 @@ internal sealed class UserController : AuthControllerBase, IUserController
 		return new UserRequestWriter(this.Client.Game, this.Session.Device, this.Session.User, imageSource, this.Client.GameConnection);
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		UserRequestWriter userRequest = request as UserRequestWriter;
 		if (userRequest != null)

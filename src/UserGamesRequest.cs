@@ -18,8 +18,8 @@ internal sealed class UserGamesRequest : ControllerRequest
 
     #region Constructors
     
-    public UserGamesRequest(User objUser, GamesList objGamesList, Range objRange, IGameConnection objRequestController)
-        : base((Game)null, objUser, objRequestController)
+    public UserGamesRequest(User objUser, GamesList objGamesList, Range objRange, IGameConnection connection)
+        : base((Game)null, objUser, connection)
     {
         this.SetGamesKind(objGamesList);
         
@@ -55,24 +55,24 @@ internal sealed class UserGamesRequest : ControllerRequest
         switch (this.GetGamesKind())
         {
             case GamesList.All:
-                SetSearchListQuery(new SearchQuery(StringTable.Get(-1558461133))
+                SetSearchList(new SearchQuery(StringTable.Get(-1558461133))
                     .AddMatch("is_lca_game", SearchQuery.QueryValue.True)
                     .AddMatch("platform", "iPhone"));
                 break;
             case GamesList.FeaturedForMyDevice:
-                SetSearchListQuery(new SearchQuery("featured_for_device", StringTable.Get(-1558461133))
+                SetSearchList(new SearchQuery("featured_for_device", StringTable.Get(-1558461133))
                     .AddMatch("device_id", this.GetConnection().GetSession().Device.ID));
                 break;
             case GamesList.FriendsWithTheSameDevice:
-                SetSearchListQuery(new SearchQuery("friends_with_device", StringTable.Get(-1558461133))
+                SetSearchList(new SearchQuery("friends_with_device", StringTable.Get(-1558461133))
                     .AddMatch("device_id", this.GetConnection().GetSession().Device.ID));
                 break;
             case GamesList.NewForMyDevice:
-                SetSearchListQuery(new SearchQuery("new_for_device", StringTable.Get(-1558461133))
+                SetSearchList(new SearchQuery("new_for_device", StringTable.Get(-1558461133))
                     .AddMatch("device_id", this.GetConnection().GetSession().Device.ID));
                 break;
             case GamesList.PopularForMyDevice:
-                SetSearchListQuery(new SearchQuery("popular_for_device", StringTable.Get(-1558461133))
+                SetSearchList(new SearchQuery("popular_for_device", StringTable.Get(-1558461133))
                     .AddMatch("device_id", this.GetConnection().GetSession().Device.ID));
                 break;
             case GamesList.UserGames:
@@ -88,18 +88,18 @@ internal sealed class UserGamesRequest : ControllerRequest
         this.WriteRangeAndSearchList(writer);
     }
 
-    protected override IList ParseGames(IResponse response)
+    protected override IList ParseItems(IResponse response)
     {
         List<Game> objList = new List<Game>();
-        IJsonValue objHashMap = response.GetBody();
+        IJsonValue body = response.GetBody();
 
         // A null result gives an empty list. A result with a "game" key is one game. Anything else
         // is read as an array, and each item must wrap a "game" entry.
-        if (objHashMap != null)
+        if (body != null)
         {
-            if (objHashMap.Contains("game"))
+            if (body.Contains("game"))
             {
-                objList.Add(new Game(objHashMap["game"]));
+                objList.Add(new Game(body["game"]));
             }
             else
             {

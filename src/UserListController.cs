@@ -113,12 +113,12 @@ internal sealed class UserListController : AuthControllerBase, IUsersController
 		UserListRequest request = new UserListRequest(this.Client.Game, this.Session.User, queryText, new Range(0, limit), this.Client.GameConnection);
 		if (searchList != null)
 		{
-			request.SetSearchListQuery(searchList);
+			request.SetSearchList(searchList);
 		}
 		this.StartRequest(request);
 	}
 
-	protected override void HandleRequestFailure(RequestBase request, PridavexError error)
+	protected override void HandleRequestResult(RequestBase request, PridavexError error)
 	{
 		UserListRequest listRequest = request as UserListRequest;
 		if (listRequest != null)

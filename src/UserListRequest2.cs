@@ -24,12 +24,12 @@ internal sealed class UserListRequest2 : ControllerRequest
         {
             if (response.GetBody().Contains(StringTable.Get(-1558470902)))
             {
-                IJsonValue desc = response.GetBody()[StringTable.Get(-1558470902)][StringTable.Get(-1558460768), (IJsonValue)null];
-                if (desc != null && desc.IsEnumerable)
+                IJsonValue usersNode = response.GetBody()[StringTable.Get(-1558470902)][StringTable.Get(-1558460768), (IJsonValue)null];
+                if (usersNode != null && usersNode.IsEnumerable)
                 {
-                    foreach (IJsonValue link in desc.ArrayItems)
+                    foreach (IJsonValue entry in usersNode.ArrayItems)
                     {
-                        User user = new User(link, false);
+                        User user = new User(entry, false);
 
                         // An entry with the current user's ID is replaced by GetUser(), so the
                         // list holds that same instance rather than a new copy.

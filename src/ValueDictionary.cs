@@ -253,7 +253,7 @@ internal sealed class ValueDictionary : JsonValueBase, IWritable, IMutableJsonVa
 		Put(name, JsonValueBase.Wrap(value));
 	}
 
-	void IMutableJsonValue.SetValue2(string name, IJsonValue value)
+	void IMutableJsonValue.SetJsonValue(string name, IJsonValue value)
 	{
 		Put(name, JsonValueBase.Wrap(value));
 	}

@@ -226,7 +226,7 @@ internal class ValueList : IWritable, IJsonValue
         {throw new InvalidOperationException();}
     }
 
-    IJsonValue IJsonValue.this[String name, String format, Boolean first]
+    IJsonValue IJsonValue.this[String name, String fallback, Boolean emptyIsAbsent]
     {
         get
         {throw new InvalidOperationException();}
@@ -346,12 +346,12 @@ internal class ValueList : IWritable, IJsonValue
     /// The style does two jobs: its boolean conversion picks indentation, and an exact match with a
     /// table string switches the writer option.
     /// </summary>
-    public String GetStringOrDefault(String style)
+    public String ToJsonString(String style)
     {
         bool indentpart = ValueConverter.ToBoolean(style);
         using (DocumentWriter coder = new DocumentWriter(indentpart))
         {
-            coder.SetOption(style == StringTable.Get(-1558475193));
+            coder.SetAsciiOnly(style == StringTable.Get(-1558475193));
             coder.WriteValue((IEnumerable)this.list);
             return coder.ToString();
         }
@@ -381,6 +381,6 @@ internal class ValueList : IWritable, IJsonValue
     /// </summary>
     public override String ToString()
     {
-        return GetStringOrDefault(null);
+        return ToJsonString(null);
     }
 }

@@ -111,8 +111,8 @@ public class ClientServiceTests
 
 			Device renamed = new Device(session.GetUniqueId(), "renamed phone", session.Model, session.SystemName, new Version(9, 1), false);
 			AutoResetEvent updated = new AutoResetEvent(false);
-			tracker.Abort((sender, e) => updated.Set());
-			tracker.Start(renamed);
+			tracker.AddDeviceUpdatedHandler((sender, e) => updated.Set());
+			tracker.UpdateDevice(renamed);
 			Assert.True(updated.WaitOne(Wait), "the update did not end");
 			Assert.Null(tracker.Error);
 			Assert.Equal("renamed phone", client.Session.Device.Name);
@@ -177,8 +177,8 @@ public class ClientServiceTests
 			ManualResetEventSlim done = new ManualResetEventSlim();
 			client.UnexpectedExceptionUnhandled += (sender, e) => { reported = e; done.Set(); };
 			DeviceRequestController tracker = (DeviceRequestController)client.GetService(typeof(IRequestTracker));
-			tracker.Start((sender, e) => { throw new InvalidOperationException("handler broke"); });
-			tracker.Start();
+			tracker.AddDeviceFetchedHandler((sender, e) => { throw new InvalidOperationException("handler broke"); });
+			tracker.FetchDevice();
 			Assert.True(done.Wait(Wait), "no unexpected exception was reported");
 			Assert.Same(tracker, reported.Controller);
 			Assert.Equal("handler broke", reported.Exception.Message);
@@ -230,7 +230,7 @@ public class ClientServiceTests
 				{
 					GameDescriptor game = client.Session.GetGame();
 					EncryptedFileStore.SaveSession(client.Session);
-					EncryptedFileStore.SaveUserData(client.Session);
+					EncryptedFileStore.SaveCredentials(client.Session);
 					EncryptedFileStore.SaveAchievements(client.AchievementList, game);
 					EncryptedFileStore.SaveGameItems(client.GameItemList, game);
 					EncryptedFileStore.SavePayments(client.PaymentList, game);
@@ -250,8 +250,8 @@ public class ClientServiceTests
 	private static void Fetch(DeviceRequestController tracker)
 	{
 		ManualResetEventSlim done = new ManualResetEventSlim();
-		tracker.Start((sender, e) => done.Set());
-		tracker.Start();
+		tracker.AddDeviceFetchedHandler((sender, e) => done.Set());
+		tracker.FetchDevice();
 		Assert.True(done.Wait(Wait), "the fetch did not end");
 		Assert.Null(tracker.Error);
 	}

@@ -61,7 +61,7 @@ namespace Pridavex.GarneMex.API
         private ScoreFormatter m_scoreFormatter;
 
         private IEventDispatcher m_dispatcher;
-        private IHttpConfiguration m_defaultStorage;
+        private IHttpConfiguration m_fallbackEndpoint;
 
         // Awards
         private readonly AwardList m_awardList;
@@ -71,16 +71,16 @@ namespace Pridavex.GarneMex.API
         private string m_awardsContentChecksum;
 
         private int m_timeout;
-        private bool m_usesDefaults;
+        private bool m_persistenceEnabled;
 
         // Storages
-        private IHttpConfiguration m_sessionStorage;
-        private IHttpConfiguration m_cacheStorage;
-        private IHttpConfiguration m_offlineStorage;
+        private IHttpConfiguration m_mainEndpoint;
+        private IHttpConfiguration m_statsEndpoint;
+        private IHttpConfiguration m_requestEndpoint;
 
         // General services.
         private bool m_sandboxEnabled;
-        private string m_languageId;
+        private string m_userAgent;
         private bool m_autoSubmit;
         private bool m_skipCredentials;
 
@@ -94,8 +94,8 @@ namespace Pridavex.GarneMex.API
         /// </summary>
         public ConfigurationBuilder()
         {
-            SetUsesDefaults(true);
-            SetLanguageId(PridavexManager.DefaultUserAgent);
+            SetPersistenceEnabled(true);
+            SetUserAgent(PridavexManager.DefaultUserAgent);
             SetAutoSubmit(true);
         }
 
@@ -113,8 +113,8 @@ namespace Pridavex.GarneMex.API
             (string name, Version version, string gameID, string secret, string currency,
              CultureInfo cultureInfo)
         {
-            SetUsesDefaults(true);
-            SetLanguageId(PridavexManager.DefaultUserAgent);
+            SetPersistenceEnabled(true);
+            SetUserAgent(PridavexManager.DefaultUserAgent);
             SetAutoSubmit(true);
 
             SetGame(name, version, gameID, secret, currency, 0, cultureInfo);
@@ -126,16 +126,16 @@ namespace Pridavex.GarneMex.API
         /// </summary>
         internal ConfigurationBuilder
             (GameDescriptor configuration, AwardList awardList, IEventDispatcher eventDispatcher,
-             int timeout, string languageId, bool autoSubmit)
+             int timeout, string userAgent, bool autoSubmit)
         {
             m_configuration = configuration;
             m_awardList = awardList;
             SetDispatcherInternal(eventDispatcher);
             Timeout = timeout;
-            SetUsesDefaults(true);
+            SetPersistenceEnabled(true);
             // An empty or null language ID falls back to the same default as the public
             // constructors.
-            SetLanguageId(string.IsNullOrEmpty(languageId) ? PridavexManager.DefaultUserAgent : languageId);
+            SetUserAgent(string.IsNullOrEmpty(userAgent) ? PridavexManager.DefaultUserAgent : userAgent);
             SetAutoSubmit(autoSubmit);
         }
 
@@ -393,13 +393,13 @@ namespace Pridavex.GarneMex.API
             {
                 // Metadata only accepts a GameOptions instance; any other type is treated like
                 // null.
-                GameOptions release = value as GameOptions;
-                if (null == release)
+                GameOptions gameOptions = value as GameOptions;
+                if (null == gameOptions)
                 {
                     throw new ArgumentNullException
                         (Dispatcher.GetMessage(DispatcherMessage.InvalidConfigurationValue), "value");
                 }
-                m_userMetadata = new GameIcon((object) release);
+                m_userMetadata = new GameIcon((object) gameOptions);
                 return this;
             }
             if (IsSameName(ConfigurationOptionName.DisableUserCreation, name))
@@ -429,16 +429,16 @@ namespace Pridavex.GarneMex.API
             }
             if (IsSameName("CacheDoNotCheckForNewHttpResponseVersion", name))
             {
-                string[] cacheDoNotCheckForHttpResponseVersion = value as string[];
+                string[] bundleLocalizations = value as string[];
                 // A null or zero-length array is rejected, so the probe list is never left empty.
-                if (null == cacheDoNotCheckForHttpResponseVersion ||
-                    0 == cacheDoNotCheckForHttpResponseVersion.Length)
+                if (null == bundleLocalizations ||
+                    0 == bundleLocalizations.Length)
                 {
                     throw new ArgumentNullException
                         (Dispatcher.GetMessage(DispatcherMessage.InvalidConfigurationValue),
                          "cacheDoNotCheckForHttpResponseVersion");
                 }
-                s_defaultBundleLocalizations = cacheDoNotCheckForHttpResponseVersion;
+                s_defaultBundleLocalizations = bundleLocalizations;
                 return this;
             }
             if (IsSameName("UnityDisableImeiAndAndroidID", name))
@@ -528,32 +528,32 @@ namespace Pridavex.GarneMex.API
 
         public void ClearSessionPersistentStorage()
         {
-            EncryptedFileStore.SaveUserData();
+            EncryptedFileStore.ClearSession();
         }
 
         public void ClearAchievementsStorage()
         {
-            EncryptedFileStore.SaveGameData();
+            EncryptedFileStore.ClearAchievements();
         }
 
         public void ClearGameItemsStorage()
         {
-            EncryptedFileStore.SaveScoreData();
+            EncryptedFileStore.ClearGameItems();
         }
 
         public void ClearPaymentsStorage()
         {
-            EncryptedFileStore.SaveAchievementData();
+            EncryptedFileStore.ClearPayments();
         }
 
         public void ClearNewsStorage()
         {
-            EncryptedFileStore.SaveBalanceData();
+            EncryptedFileStore.ClearNews();
         }
 
         public void ClearFailedScores()
         {
-            EncryptedFileStore.SaveProfileData();
+            EncryptedFileStore.ClearFailedScores();
         }
 
         #endregion
@@ -1147,61 +1147,61 @@ namespace Pridavex.GarneMex.API
             m_dispatcher = dispatcher;
         }
 
-        internal bool GetUsesDefaults()
+        internal bool GetPersistenceEnabled()
         {
-            return m_usesDefaults;
+            return m_persistenceEnabled;
         }
 
-        private void SetUsesDefaults(bool usesDefaults)
+        private void SetPersistenceEnabled(bool persistenceEnabled)
         {
-            m_usesDefaults = usesDefaults;
+            m_persistenceEnabled = persistenceEnabled;
         }
 
-        internal IHttpConfiguration GetSessionStorage()
+        internal IHttpConfiguration GetMainEndpoint()
         {
-            return m_sessionStorage;
+            return m_mainEndpoint;
         }
 
-        private void SetSessionStorage(IHttpConfiguration sessionStorage)
+        private void SetMainEndpoint(IHttpConfiguration mainEndpoint)
         {
-            m_sessionStorage = sessionStorage;
+            m_mainEndpoint = mainEndpoint;
         }
 
         /// <summary>
         /// The default storage is created on first request and kept afterwards.
         /// </summary>
-        internal IHttpConfiguration GetDefaultStorage()
+        internal IHttpConfiguration GetFallbackEndpoint()
         {
-            if (m_defaultStorage == null)
+            if (m_fallbackEndpoint == null)
             {
-                m_defaultStorage = new ContentWriterFactory();
+                m_fallbackEndpoint = new ContentWriterFactory();
             }
-            return m_defaultStorage;
+            return m_fallbackEndpoint;
         }
 
-        private void SetDefaultStorage(IHttpConfiguration defaultStorage)
+        private void SetFallbackEndpoint(IHttpConfiguration fallbackEndpoint)
         {
-            m_defaultStorage = defaultStorage;
+            m_fallbackEndpoint = fallbackEndpoint;
         }
 
-        internal IHttpConfiguration GetCacheStorage()
+        internal IHttpConfiguration GetStatsEndpoint()
         {
-            return m_cacheStorage;
+            return m_statsEndpoint;
         }
 
-        private void SetCacheStorage(IHttpConfiguration cacheStorage)
+        private void SetStatsEndpoint(IHttpConfiguration statsEndpoint)
         {
-            m_cacheStorage = cacheStorage;
+            m_statsEndpoint = statsEndpoint;
         }
 
-        internal IHttpConfiguration GetOfflineStorage()
+        internal IHttpConfiguration GetRequestEndpoint()
         {
-            return m_offlineStorage;
+            return m_requestEndpoint;
         }
 
-        private void SetOfflineStorage(IHttpConfiguration offlineStorage)
+        private void SetRequestEndpoint(IHttpConfiguration requestEndpoint)
         {
-            m_offlineStorage = offlineStorage;
+            m_requestEndpoint = requestEndpoint;
         }
 
         internal bool GetSandboxEnabled()
@@ -1214,14 +1214,14 @@ namespace Pridavex.GarneMex.API
             m_sandboxEnabled = sandboxEnabled;
         }
 
-        internal string GetLanguageId()
+        internal string GetUserAgent()
         {
-            return m_languageId;
+            return m_userAgent;
         }
 
-        private void SetLanguageId(string languageId)
+        private void SetUserAgent(string userAgent)
         {
-            m_languageId = languageId;
+            m_userAgent = userAgent;
         }
 
         internal bool GetAutoSubmit()

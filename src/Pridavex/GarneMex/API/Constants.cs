@@ -19,14 +19,14 @@ namespace Pridavex.GarneMex.API {
     public const string ClientPlatform = "XNA";
 
     // Messages and parameter names of the exceptions and errors PridavexClient raises.
-    internal const string ClientLaunchStatisticsNotAllowed = "The configuration has no game ID; the client cannot start without one.";
-    internal const string ClientPaymentStatisticsNotAllowed = "The configuration has no game secret; the client cannot start without one.";
-    internal const string ClientGenericControllerNotExists = "The payment method has no payment provider.";
+    internal const string ClientGameIdMissing = "The configuration has no game ID; the client cannot start without one.";
+    internal const string ClientGameSecretMissing = "The configuration has no game secret; the client cannot start without one.";
+    internal const string ClientPaymentProviderMissing = "The payment method has no payment provider.";
     internal const string ClientPaymentProviderNotSupported = "The payment provider of this payment method is not supported.";
-    internal const string ThrowArgumentNil = "dispatcher";
+    internal const string DispatcherParameterName = "dispatcher";
     internal const string ClientCircularReference = "A PridavexClient cannot be its own dispatcher.";
     internal const string ClientHasBeenDisposed = "The PridavexClient has been disposed.";
-    internal const string ClientExtendableErrors = "Registering the device failed.";
+    internal const string ClientRegistrationFailed = "Registering the device failed.";
     internal const string ClientConnectionLost = "The connection to the server was lost.";
   }
 }

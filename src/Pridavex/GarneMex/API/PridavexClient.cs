@@ -82,7 +82,7 @@ namespace Pridavex.GarneMex.API
         /// <summary>
         /// Holds the current IsProcessing value, not a "has changed" flag.
         /// </summary>
-        private bool processingChanged;
+        private bool isProcessing;
         private object tag;
         private Session session;
         private AchievementList achievementList;
@@ -119,8 +119,8 @@ namespace Pridavex.GarneMex.API
         /// <summary>
         /// A timeout of zero or less falls back to 30000 ms (30 s) in Initialize.
         /// </summary>
-        internal PridavexClient(GameDescriptor game, AwardList awardList, IEventDispatcher dispatcher, int timeout, string device, bool suppressLaunchStatistics)
-            : this(new ConfigurationBuilder(game, awardList, dispatcher, timeout, device, suppressLaunchStatistics))
+        internal PridavexClient(GameDescriptor game, AwardList awardList, IEventDispatcher dispatcher, int timeout, string userAgent, bool autoSubmit)
+            : this(new ConfigurationBuilder(game, awardList, dispatcher, timeout, userAgent, autoSubmit))
         {
         }
 
@@ -164,11 +164,11 @@ namespace Pridavex.GarneMex.API
             // do checks if permissions match. Illegal configuration throws 
             if (!game.HasId() && !configuration.GetSkipCredentials())
             {
-                throw new ArgumentException(Constants.ClientLaunchStatisticsNotAllowed);
+                throw new ArgumentException(Constants.ClientGameIdMissing);
             }
-            if (!game.HasToken() && !configuration.GetSkipCredentials())
+            if (!game.HasSecret() && !configuration.GetSkipCredentials())
             {
-                throw new ArgumentException(Constants.ClientPaymentStatisticsNotAllowed);
+                throw new ArgumentException(Constants.ClientGameSecretMissing);
             }
 
             // Null only when both the stored and the configured award lists are null.
@@ -187,29 +187,29 @@ namespace Pridavex.GarneMex.API
 
             // Stays true only when a persisted session was loaded. It is cleared when a fresh
             // Session is created below.
-            bool startSession = true;
+            bool sessionRestored = true;
 
             // A session storage from the configuration is used as is. Otherwise one is built from
             // the language id and the auto-submit setting.
-            IHttpConfiguration httpConfiguration = configuration.GetSessionStorage() ?? DateFormatter.CreateHttpConfiguration(configuration.GetLanguageId(), configuration.GetAutoSubmit());
+            IHttpConfiguration mainEndpoint = configuration.GetMainEndpoint() ?? DateFormatter.CreateHttpConfiguration(configuration.GetUserAgent(), configuration.GetAutoSubmit());
 
-            IHttpConfiguration defaultStorage = configuration.GetDefaultStorage();
-            IHttpConfiguration cacheStorage = configuration.GetCacheStorage();
-            IHttpConfiguration offlineStorage = configuration.GetOfflineStorage();
+            IHttpConfiguration fallbackEndpoint = configuration.GetFallbackEndpoint();
+            IHttpConfiguration statsEndpoint = configuration.GetStatsEndpoint();
+            IHttpConfiguration requestEndpoint = configuration.GetRequestEndpoint();
 
             // A null result from LoadSession leaves Session null, which the next block handles.
-            this.Initialize(EncryptedFileStore.LoadSession(this, httpConfiguration, defaultStorage, cacheStorage, offlineStorage, game));
+            this.SetSession(EncryptedFileStore.LoadSession(this, mainEndpoint, fallbackEndpoint, statsEndpoint, requestEndpoint, game));
 
             // now provide the session
             if (this.Session == null)
             {
-                this.Initialize(new Session(this, httpConfiguration, defaultStorage, cacheStorage, offlineStorage, game));
+                this.SetSession(new Session(this, mainEndpoint, fallbackEndpoint, statsEndpoint, requestEndpoint, game));
 
                 // Persistence is set only for a freshly created session; a restored one keeps what
                 // was stored.
-                this.Session.SetPersistenceEnabled(configuration.GetUsesDefaults());
+                this.Session.SetPersistenceEnabled(configuration.GetPersistenceEnabled());
 
-                startSession = false;
+                sessionRestored = false;
             }
 
             // Attached for both restored and new sessions.
@@ -217,38 +217,38 @@ namespace Pridavex.GarneMex.API
 
             // Each cached list is loaded first, and a fresh one is created only when loading
             // yields null. Order matters: the payment and score lists need the session set above.
-            this.Initialize(EncryptedFileStore.LoadAchievements(awardList, game));
+            this.SetAchievementList(EncryptedFileStore.LoadAchievements(awardList, game));
             if (this.AchievementList == null)
             {
-                this.Initialize(new AchievementList(awardList));
+                this.SetAchievementList(new AchievementList(awardList));
             }
 
-            this.Initialize(EncryptedFileStore.LoadGameItems(game));
+            this.SetGameItemList(EncryptedFileStore.LoadGameItems(game));
             if (this.GameItemList == null)
             {
-                this.Initialize(new GameItemList(game));
+                this.SetGameItemList(new GameItemList(game));
             }
 
-            this.Initialize(EncryptedFileStore.LoadPayments(game, this.Session.GetSessionCache()));
+            this.SetPaymentList(EncryptedFileStore.LoadPayments(game, this.Session.GetPaymentMethodFactory()));
             if (this.PaymentList == null)
             {
-                this.Initialize(new PaymentList(game, this.Session.GetSessionCache()));
+                this.SetPaymentList(new PaymentList(game, this.Session.GetPaymentMethodFactory()));
             }
 
-            this.Initialize(EncryptedFileStore.LoadScoreSubmitQueue(game));
+            this.SetScoreSubmitQueue(EncryptedFileStore.LoadScoreSubmitQueue(game));
             if (this.ScoreSubmitQueue == null)
             {
-                this.Initialize(new ScoreSubmitQueue(game));
+                this.SetScoreSubmitQueue(new ScoreSubmitQueue(game));
             }
 
-            this.Initialize(EncryptedFileStore.LoadScoreList(this.Session));
+            this.SetScoreList(EncryptedFileStore.LoadScoreList(this.Session));
             if (this.ScoreList == null)
             {
-                this.Initialize(new ScoreList(this.Session));
+                this.SetScoreList(new ScoreList(this.Session));
             }
 
             // With sandbox enabled the connection gets a string from the table, otherwise null.
-            this.Initialize((IGameConnection) new ReportingStep(this.Session, configuration.GetSandboxEnabled() ? StringTable.Get(-1558456215) : null));
+            this.SetGameConnection((IGameConnection) new ReportingStep(this.Session, configuration.GetSandboxEnabled() ? StringTable.Get(-1558456215) : null));
 
             // Dispose detaches both handlers before disposing the connection.
             this.GameConnection.DataFailed += new EventHandler<ConnectionArgs>(OnConnectionDataFailed);
@@ -264,20 +264,20 @@ namespace Pridavex.GarneMex.API
             // request-error handler, ErrorEventArgs marks the client idle and ItemEventArgs marks
             // it busy. All three are attached before Start so no notification from the first
             // request is missed.
-            this.requestQueue.Subscribe(new EventHandler<ProgressEventArgs>(OnRequestControllerRequestError));
-            this.requestQueue.Subscribe(new EventHandler<ErrorEventArgs>(busyCounter_Idle));
-            this.requestQueue.Subscribe(new EventHandler<ItemEventArgs>(busyCounter_Busy));
+            this.requestQueue.AddTaskFailedHandler(new EventHandler<ProgressEventArgs>(OnRequestControllerRequestError));
+            this.requestQueue.AddIdleHandler(new EventHandler<ErrorEventArgs>(OnRequestQueueIdle));
+            this.requestQueue.AddBusyHandler(new EventHandler<ItemEventArgs>(OnRequestQueueBusy));
 
             this.requestQueue.Start();
 
             object[] @params = new Object[11];
             @params[0] = "Client Initialized (ClientVersion: ";
             // "n/a" when no session storage was configured, since the version is read from it.
-            @params[1] = (configuration.GetSessionStorage() != null ? configuration.GetSessionStorage().ResolveAppId("version") : "n/a");
+            @params[1] = (configuration.GetMainEndpoint() != null ? configuration.GetMainEndpoint().ResolveAppValue("version") : "n/a");
             @params[2] = "; APIVersion: ";
             @params[3] = ApiVersion;
             @params[4] = "; Session: ";
-            @params[5] = startSession ? "new" : "restored";
+            @params[5] = sessionRestored ? "new" : "restored";
             @params[6] = "; Device: ";
             @params[7] = this.Session.Device.ToString();
             @params[8] = "; Game: ";
@@ -286,12 +286,12 @@ namespace Pridavex.GarneMex.API
             Log.WriteInfo(String.Concat(@params));
         }
 
-        void busyCounter_Busy(object sender, ItemEventArgs e)
+        void OnRequestQueueBusy(object sender, ItemEventArgs e)
         {
             IsProcessing = true;
         }
 
-        void busyCounter_Idle(object sender, ErrorEventArgs e)
+        void OnRequestQueueIdle(object sender, ErrorEventArgs e)
         {
             IsProcessing = false;
         }
@@ -318,7 +318,7 @@ namespace Pridavex.GarneMex.API
                     // error was not handled -- we need to handle it by firing the error 
                     if (!eventArgs.IsHandled())
                     {
-                        eventArgs.GetSource().Unsubscribe((object) new PridavexError(eventArgs.GetStatusCode()));
+                        eventArgs.GetSource().CancelAll((object) new PridavexError(eventArgs.GetStatusCode()));
                     }
                 }
             }
@@ -481,7 +481,7 @@ namespace Pridavex.GarneMex.API
         }
 
 
-        private void Initialize(Session session)
+        private void SetSession(Session session)
         {
             this.session = session;
         }
@@ -511,7 +511,7 @@ namespace Pridavex.GarneMex.API
             }
         }
 
-        private void Initialize(AchievementList achievementList)
+        private void SetAchievementList(AchievementList achievementList)
         {
             this.achievementList = achievementList;
         }
@@ -527,7 +527,7 @@ namespace Pridavex.GarneMex.API
             }
         }
 
-        private void Initialize(GameItemList gameItemList)
+        private void SetGameItemList(GameItemList gameItemList)
         {
             this.gameItemList = gameItemList;
         }
@@ -543,7 +543,7 @@ namespace Pridavex.GarneMex.API
             }
         }
 
-        private void Initialize(PaymentList paymentList)
+        private void SetPaymentList(PaymentList paymentList)
         {
             this.paymentList = paymentList;
         }
@@ -580,7 +580,7 @@ namespace Pridavex.GarneMex.API
             }
         }
 
-        private void Initialize(ScoreSubmitQueue scoreSubmitQueue)
+        private void SetScoreSubmitQueue(ScoreSubmitQueue scoreSubmitQueue)
         {
             this.scoreSubmitQueue = scoreSubmitQueue;
         }
@@ -594,7 +594,7 @@ namespace Pridavex.GarneMex.API
             }
         }
 
-        private void Initialize(ScoreList scoreList)
+        private void SetScoreList(ScoreList scoreList)
         {
             this.scoreList = scoreList;
         }
@@ -620,7 +620,7 @@ namespace Pridavex.GarneMex.API
             }
         }
 
-        private void Initialize(IGameConnection gameConnection)
+        private void SetGameConnection(IGameConnection gameConnection)
         {
             this.gameConnection = gameConnection;
         }
@@ -636,7 +636,7 @@ namespace Pridavex.GarneMex.API
         public ISessionController CreateSessionController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new SessionController(this));
+            return this.RaiseControllerCreated(new SessionController(this));
         }
 
 
@@ -647,7 +647,7 @@ namespace Pridavex.GarneMex.API
         public IGameController CreateGameController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ClientGameController(this));
+            return this.RaiseControllerCreated(new ClientGameController(this));
         }
 
 
@@ -658,7 +658,7 @@ namespace Pridavex.GarneMex.API
         public IGamesController CreateGamesController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ClientGameListController(this));
+            return this.RaiseControllerCreated(new ClientGameListController(this));
         }
 
         /// <summary>
@@ -668,7 +668,7 @@ namespace Pridavex.GarneMex.API
         public IGameItemsController CreateGameItemsController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ClientGameItemListController(this));
+            return this.RaiseControllerCreated(new ClientGameItemListController(this));
         }
 
         /// <summary>
@@ -678,7 +678,7 @@ namespace Pridavex.GarneMex.API
         public IGameItemController CreateGameItemController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ClientGameItemController(this));
+            return this.RaiseControllerCreated(new ClientGameItemController(this));
         }
 
         /// <summary>
@@ -688,7 +688,7 @@ namespace Pridavex.GarneMex.API
         public IScoresController CreateScoresController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ScoreSearchController(this));
+            return this.RaiseControllerCreated(new ScoreSearchController(this));
         }
 
         /// <summary>
@@ -711,7 +711,7 @@ namespace Pridavex.GarneMex.API
         public IActivitiesController CreateActivitiesController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ActivitiesController(this));
+            return this.RaiseControllerCreated(new ActivitiesController(this));
         }
 
 
@@ -722,7 +722,7 @@ namespace Pridavex.GarneMex.API
         public IRankingController CreateRankingController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new RankingController(this));
+            return this.RaiseControllerCreated(new RankingController(this));
         }
 
 
@@ -733,7 +733,7 @@ namespace Pridavex.GarneMex.API
         public IScoreController CreateScoreController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ScoreController(this));
+            return this.RaiseControllerCreated(new ScoreController(this));
         }
 
 
@@ -744,7 +744,7 @@ namespace Pridavex.GarneMex.API
         public IUsersController CreateUsersController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new UserListController(this));
+            return this.RaiseControllerCreated(new UserListController(this));
         }
 
 
@@ -755,7 +755,7 @@ namespace Pridavex.GarneMex.API
         public IUserController CreateUserController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new UserController(this));
+            return this.RaiseControllerCreated(new UserController(this));
         }
 
 
@@ -766,7 +766,7 @@ namespace Pridavex.GarneMex.API
         internal IRequestTracker CreateDeviceRequestController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new DeviceRequestController(this));
+            return this.RaiseControllerCreated(new DeviceRequestController(this));
         }
 
 
@@ -777,7 +777,7 @@ namespace Pridavex.GarneMex.API
         public IChallengeController CreateChallengeController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ChallengeController(this));
+            return this.RaiseControllerCreated(new ChallengeController(this));
         }
 
         /// <summary>
@@ -787,7 +787,7 @@ namespace Pridavex.GarneMex.API
         public IChallengesController CreateChallengesController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new ChallengesController(this));
+            return this.RaiseControllerCreated(new ChallengesController(this));
         }
 
         /// <summary>
@@ -797,7 +797,7 @@ namespace Pridavex.GarneMex.API
         public IAchievementController CreateAchievementController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new AchievementController(this));
+            return this.RaiseControllerCreated(new AchievementController(this));
         }
 
         /// <summary>
@@ -807,7 +807,7 @@ namespace Pridavex.GarneMex.API
         public IAchievementsController CreateAchievementsController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new AchievementsController(this));
+            return this.RaiseControllerCreated(new AchievementsController(this));
         }
 
         /// <summary>
@@ -817,7 +817,7 @@ namespace Pridavex.GarneMex.API
         public IMessageController CreateMessageController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new MessageController(this));
+            return this.RaiseControllerCreated(new MessageController(this));
         }
 
 
@@ -828,7 +828,7 @@ namespace Pridavex.GarneMex.API
         public ISocialNetworkController CreateSocialNetworkController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new SocialAuthController(this));
+            return this.RaiseControllerCreated(new SocialAuthController(this));
         }
 
         /// <summary>
@@ -850,7 +850,7 @@ namespace Pridavex.GarneMex.API
         public INewsFeedController CreateNewsFeedController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new NewsFeedController(this));
+            return this.RaiseControllerCreated(new NewsFeedController(this));
         }
 
 
@@ -861,7 +861,7 @@ namespace Pridavex.GarneMex.API
         public IPaymentMethodsController CreatePaymentMethodsController()
         {
             this.EnsureNotDisposed();
-            return this.CreateRequestController(new PaymentMethodsController(this));
+            return this.RaiseControllerCreated(new PaymentMethodsController(this));
         }
 
         /// <summary>
@@ -880,7 +880,7 @@ namespace Pridavex.GarneMex.API
             }
             else if (paymentMethod.PaymentProvider == null)
             {
-                throw new ArgumentOutOfRangeException("paymentMethod", Constants.ClientGenericControllerNotExists);
+                throw new ArgumentOutOfRangeException("paymentMethod", Constants.ClientPaymentProviderMissing);
             }
 
             // The controller comes from the payment method itself. A method that has a provider
@@ -894,7 +894,7 @@ namespace Pridavex.GarneMex.API
             else
             {
                 // return the specific request controller
-                return this.CreateRequestController<IPaymentProviderController>(controller);
+                return this.RaiseControllerCreated<IPaymentProviderController>(controller);
             }
         }
 
@@ -911,13 +911,13 @@ namespace Pridavex.GarneMex.API
             // Rejecting null keeps Invoke from dereferencing a null dispatcher after construction.
             if (dispatcher == null)
             {
-                throw new ArgumentNullException(Constants.ThrowArgumentNil);
+                throw new ArgumentNullException(Constants.DispatcherParameterName);
             }
 
             // make sure we do not end up in a circular reference 
             if (dispatcher is PridavexClient)
             {
-                throw new ArgumentException(Constants.ClientCircularReference, Constants.ThrowArgumentNil);
+                throw new ArgumentException(Constants.ClientCircularReference, Constants.DispatcherParameterName);
             }
 
             this.dispatcher = dispatcher;
@@ -995,7 +995,7 @@ namespace Pridavex.GarneMex.API
                 Log.WriteInfo(exception);
 
                 // fire unhandled exception with sender as controller
-                this.FireUnhandledExceptionUnhandled(sender as IRequestController, exception);
+                this.RaiseUnexpectedExceptionUnhandled(sender as IRequestController, exception);
             }
         }
 
@@ -1057,7 +1057,7 @@ namespace Pridavex.GarneMex.API
                         // Accept or Reject is called on the ILicenseGuard from GetService.
                         licenseRequest = new NotifyingRequest(this.GameConnection);
                         licenseRequest.AddCompleted(new EventHandler<EventArgs>(OnLicenseAcceptanceCompletion));
-                        licenseRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                        licenseRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
                         if (this.LicenseRequiresAcceptance == null)
                         {
                             Log.WriteInfo("License needs to be accepted; but SLLicenseguard is not assigned. Waiting for onLicenseNeedsAcceptance callback installed.");
@@ -1066,29 +1066,29 @@ namespace Pridavex.GarneMex.API
 
                     // construct the request stack
                     ConnectGameRequest connectRequest = new ConnectGameRequest(this.Game, this.GameConnection);
-                    connectRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                    connectRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
 
                     if (licenseRequest != null)
                     {
-                        connectRequest.Remove((ICollectionNode) licenseRequest);
+                        connectRequest.AddSubtask((ICollectionNode) licenseRequest);
                     }
 
                     DeviceRequest deviceRequest = new DeviceRequest(this.Game, this.Session.Device, this.GameConnection);
-                    deviceRequest.Remove((ICollectionNode) connectRequest);
-                    deviceRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                    deviceRequest.AddSubtask((ICollectionNode) connectRequest);
+                    deviceRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
 
                     DeviceUpdateRequest updateRequest = new DeviceUpdateRequest(this.Game, this.Session.Device, this.Session.Device, this.GameConnection);
-                    updateRequest.Remove((ICollectionNode) deviceRequest);
-                    updateRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
-                    updateRequest.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnUserUpdateControllerQueuedEvent));
+                    updateRequest.AddSubtask((ICollectionNode) deviceRequest);
+                    updateRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                    updateRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnDeviceUpdateStateChanged));
 
                     AuthenticationData authentication = parentController as AuthenticationData;
                     if (authentication != null)
                     {
                         // Index 0 puts registration ahead of the parent's own work.
                         authentication.Insert(0, (ICollectionNode) updateRequest); // insert at first position
-                        authentication.Add(new EventHandler<CollectionEventArgs>(OnInitializeControllerRequestCompletion));
-                        authentication.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                        authentication.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(OnAuthenticationCompleted));
+                        authentication.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
                     }
                     else
                     {
@@ -1096,14 +1096,14 @@ namespace Pridavex.GarneMex.API
                         // AuthenticationData carrying the stack. That request is queued here,
                         // before the parent itself is queued at the end of this method.
                         authentication = new AuthenticationData(this.Game, this.Session, this.GameConnection);
-                        authentication.Remove((ICollectionNode) updateRequest);
-                        authentication.Add(new EventHandler<CollectionEventArgs>(OnInitializeControllerRequestCompletion));
-                        authentication.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                        authentication.AddSubtask((ICollectionNode) updateRequest);
+                        authentication.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(OnAuthenticationCompleted));
+                        authentication.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
 
                         Log.WriteInfo("CreateDevice received another parent than IInitializeRequestController");
 
                         // queue the authentication request
-                        this.requestQueue.Subscribe((ICollectionNode) authentication);
+                        this.requestQueue.Enqueue((ICollectionNode) authentication);
                     }
 
                     // Set only after the stack is in place. From here until it succeeds or fails,
@@ -1118,18 +1118,18 @@ namespace Pridavex.GarneMex.API
                 AuthenticationData authentication = parentController as AuthenticationData;
                 if (authentication != null)
                 {
-                    authentication.Add(new EventHandler<CollectionEventArgs>(OnInitializeControllerRequestCompletion));
+                    authentication.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(OnAuthenticationCompleted));
                 }
-                parentController.AddStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRequestControllerQueued));
+                parentController.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRequestStateChanged));
             }
 
-            Log.WriteInfo(String.Concat("Device Created for REST Controller : '", parentController.Remove()));
+            Log.WriteInfo(String.Concat("Device Created for REST Controller : '", parentController.GetLogName()));
 
             // queue the request
-            this.requestQueue.Subscribe((ICollectionNode) parentController);
+            this.requestQueue.Enqueue((ICollectionNode) parentController);
         }
 
-        private void OnRequestControllerQueued(object sender, DeviceRequestEventArgs eventArgs)
+        private void OnRequestStateChanged(object sender, DeviceRequestEventArgs eventArgs)
         {
             if (this.IsDisposed)
             {
@@ -1141,7 +1141,7 @@ namespace Pridavex.GarneMex.API
             if (eventArgs.IsFinished())
             {
                 // unregister the callback
-                eventArgs.Error().RemoveStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRequestControllerQueued));
+                eventArgs.GetChangedRequest().RemoveStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRequestStateChanged));
 
                 if (eventArgs.GetState() == RequestState.FinishedWithSuccess)
                 {
@@ -1153,7 +1153,7 @@ namespace Pridavex.GarneMex.API
         /// <summary>
         /// Attached only to AuthenticationData in RegisterDevice; the cast below depends on that.
         /// </summary>
-        private void OnInitializeControllerRequestCompletion(object sender, CollectionEventArgs eventArgs)
+        private void OnAuthenticationCompleted(object sender, CollectionEventArgs eventArgs)
         {
             if (IsDisposed)
             {
@@ -1163,7 +1163,7 @@ namespace Pridavex.GarneMex.API
             if (eventArgs.IsFinished())
             {
                 AuthenticationData authentication = (AuthenticationData) eventArgs.GetRequest();
-                authentication.Remove(new EventHandler<CollectionEventArgs>(OnInitializeControllerRequestCompletion));
+                authentication.RemoveStateChangedHandler(new EventHandler<CollectionEventArgs>(OnAuthenticationCompleted));
 
                 if (eventArgs.GetState() == RequestState.FinishedWithSuccess)
                 {
@@ -1199,7 +1199,7 @@ namespace Pridavex.GarneMex.API
             {
                 // Detaches itself once the element finishes, so each element reports its final
                 // state only once. The failure handling below still runs for that final state.
-                eventArgs.Error().RemoveStateChanged(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
+                eventArgs.GetChangedRequest().RemoveStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
             }
 
             // Failure or cancellation of any stack element drops the connection, forgets the
@@ -1221,23 +1221,23 @@ namespace Pridavex.GarneMex.API
                     // A cancellation is passed on unchanged. Any other failure is wrapped as an
                     // AuthenticationError with ErrorCode.RegistrationFailed, keeping the original
                     // error inside.
-                    if (eventArgs.Error().GetLastError().Status == StatusCode.RequestCancelled)
+                    if (eventArgs.GetChangedRequest().GetLastError().Status == StatusCode.RequestCancelled)
                     {
-                        this.requestQueue.Unsubscribe((object) eventArgs.Error().GetLastError());
+                        this.requestQueue.CancelAll((object) eventArgs.GetChangedRequest().GetLastError());
                         return;
                     }
 
-                    this.requestQueue.Unsubscribe((object) new PridavexError(
-                        Constants.ClientExtendableErrors, 
+                    this.requestQueue.CancelAll((object) new PridavexError(
+                        Constants.ClientRegistrationFailed, 
                         StatusCode.AuthenticationError, 
                         ErrorCode.RegistrationFailed, 
-                        eventArgs.Error().GetLastError()));
+                        eventArgs.GetChangedRequest().GetLastError()));
                 }
             }
         }
 
 
-        private void OnUserUpdateControllerQueuedEvent(object sender, CollectionEventArgs eventArgs)
+        private void OnDeviceUpdateStateChanged(object sender, CollectionEventArgs eventArgs)
         {
             if (this.IsDisposed)
             {
@@ -1251,7 +1251,7 @@ namespace Pridavex.GarneMex.API
                 DeviceUpdateRequest request = (DeviceUpdateRequest) eventArgs.GetRequest();
 
                 // unregister the callback
-                request.RemoveStateChanged(new EventHandler<DeviceRequestEventArgs>(OnUserUpdateControllerQueuedEvent));
+                request.RemoveStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnDeviceUpdateStateChanged));
 
                 // store the updated device
                 this.Session.SetDevice(request.GetDevice());
@@ -1317,7 +1317,7 @@ namespace Pridavex.GarneMex.API
 
             if (this.requestQueue != null)
             {
-                this.requestQueue.Unsubscribe((object) new PridavexError("Session expired", eventArgs.GetStatus()));
+                this.requestQueue.CancelAll((object) new PridavexError("Session expired", eventArgs.GetStatus()));
             }
         }
 
@@ -1339,7 +1339,7 @@ namespace Pridavex.GarneMex.API
 
             if (this.requestQueue != null)
             {
-                this.requestQueue.Unsubscribe((object) new PridavexError(Constants.ClientConnectionLost, StatusCode.AuthenticationError));
+                this.requestQueue.CancelAll((object) new PridavexError(Constants.ClientConnectionLost, StatusCode.AuthenticationError));
             }
         }
 
@@ -1404,16 +1404,16 @@ namespace Pridavex.GarneMex.API
         {
             get
             {
-                return this.processingChanged;
+                return this.isProcessing;
             }
             // The setter is public. ProcessingChanged is raised through the dispatcher only when
             // the value actually changes, so repeated busy or idle notifications collapse into one
             // event.
             set 
             {
-                if (this.processingChanged != value)
+                if (this.isProcessing != value)
                 {
-                    this.processingChanged = value;
+                    this.isProcessing = value;
 
                     this.InvokeEventHandler(this.ProcessingChanged, this, EventArgs.Empty);
                 }
@@ -1439,18 +1439,18 @@ namespace Pridavex.GarneMex.API
         {
             if (disposing)
             {
-                this.status.SubscribeNetworkStatus();
+                this.status.UnsubscribeNetworkStatus();
 
                 if (this.requestQueue != null)
                 {
                     // Detached first so the cancellations issued next are not routed back through
                     // this handler.
-                    this.requestQueue.Unsubscribe(new EventHandler<ProgressEventArgs>(OnRequestControllerRequestError));
+                    this.requestQueue.RemoveTaskFailedHandler(new EventHandler<ProgressEventArgs>(OnRequestControllerRequestError));
 
                     // at this point, all queued requests must be cancelled
-                    this.requestQueue.Unsubscribe((object) new PridavexError(String.Empty, StatusCode.RequestCancelled));
+                    this.requestQueue.CancelAll((object) new PridavexError(String.Empty, StatusCode.RequestCancelled));
 
-                    this.requestQueue.Subscribe(false);
+                    this.requestQueue.Stop(false);
 
                     // This assignment is the disposed flag. IsDisposed reads requestQueue == null,
                     // and the controller factories, RegisterDevice and the connection handlers all
@@ -1467,7 +1467,7 @@ namespace Pridavex.GarneMex.API
 
                     this.GameConnection.Dispose();
 
-                    this.Initialize((IGameConnection) null);
+                    this.SetGameConnection((IGameConnection) null);
                 }
 
                 Log.WriteInfo("PridavexClient " + this.Game + " disposed");
@@ -1672,7 +1672,7 @@ namespace Pridavex.GarneMex.API
         /// before the caller does. A throwing subscriber is caught in InvokeEventHandler and does
         /// not stop creation.
         /// </summary>
-        private TComtroller CreateRequestController<TComtroller>(TComtroller controller) where TComtroller : class, IRequestController
+        private TComtroller RaiseControllerCreated<TComtroller>(TComtroller controller) where TComtroller : class, IRequestController
         {
             this.InvokeEventHandler<RequestControllerEventArgs<IRequestController>>(
                 this.ControllerCreated,
@@ -1682,7 +1682,7 @@ namespace Pridavex.GarneMex.API
             return controller;
         }
 
-        private void FireUnhandledExceptionUnhandled(IRequestController controller, Exception exception)
+        private void RaiseUnexpectedExceptionUnhandled(IRequestController controller, Exception exception)
         {
             this.InvokeEventHandler<UnexpectedExceptionEventArgs>(
                 this.UnexpectedExceptionUnhandled, 

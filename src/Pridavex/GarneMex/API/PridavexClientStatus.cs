@@ -50,7 +50,7 @@ namespace Pridavex.GarneMex.API
         {
             get {
                 SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(SocialNetwork.Facebook);
-                return socialProvider != null && socialProvider.HasId2();
+                return socialProvider != null && socialProvider.IsConnected();
             }
         }
 
@@ -58,7 +58,7 @@ namespace Pridavex.GarneMex.API
         {
             get {
                 SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(SocialNetwork.MySpace);
-                return socialProvider != null && socialProvider.HasId2();
+                return socialProvider != null && socialProvider.IsConnected();
             }
         }
 
@@ -66,7 +66,7 @@ namespace Pridavex.GarneMex.API
         {
             get {
                 SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(SocialNetwork.Twitter);
-                return socialProvider != null && socialProvider.HasId2();
+                return socialProvider != null && socialProvider.IsConnected();
             }
         }
 
@@ -77,7 +77,7 @@ namespace Pridavex.GarneMex.API
         public bool IsConnected(SocialNetwork socialNetwork)
         {
             SocialNetworkConnection socialProvider = this.GetClient().Session.FindSocialNetworkInfo(socialNetwork);
-            return socialProvider != null && socialProvider.HasId2();
+            return socialProvider != null && socialProvider.IsConnected();
         }
 
         public bool IsProcessing => this.GetClient().IsProcessing;
@@ -93,7 +93,7 @@ namespace Pridavex.GarneMex.API
 
         public int ExpectedProfileImageHeight { get { return 144; } }
 
-        internal void SubscribeNetworkStatus()
+        internal void UnsubscribeNetworkStatus()
         {
             // Despite the name, this removes the handler. Delegates built from the same method and
             // target compare equal, so this drops an earlier registration.
@@ -103,7 +103,7 @@ namespace Pridavex.GarneMex.API
         internal void StartNetworkMonitoring() {
             // Removing first means repeated calls leave one registration rather than stacking
             // duplicates that would raise NetworkStatusChanged more than once per change.
-            this.SubscribeNetworkStatus();
+            this.UnsubscribeNetworkStatus();
             this._networkMonitor.Subscribe(new EventHandler<NetworkStatusEventArgs>(this.OnNetworkStatusChanged));
         }
 

@@ -40,23 +40,23 @@ namespace Pridavex.GarneMex.API.Model
 		/// Starts from the source's value, date and submit flag and then applies progress, so
 		/// _SetProgress rejects a decrease and flags only a new achievement for submit.
 		/// </summary>
-		internal Achievement(Achievement value, uint progress) : base(value != null ? value.ID : null)
+		internal Achievement(Achievement achievement, uint progress) : base(achievement != null ? achievement.ID : null)
 		{
-			if (value == null)
+			if (achievement == null)
 			{
 				throw new ArgumentNullException(@"achievement");
 			}
-			_SetAward(value.Award);
-			_SetAchievedDate(value.AchievedDate);
-			_needsSubmit = value._needsSubmit;
-			_SetValue(value.Value);
+			_SetAward(achievement.Award);
+			_SetAchievedDate(achievement.AchievedDate);
+			_needsSubmit = achievement._needsSubmit;
+			_SetValue(achievement.Value);
 			_SetProgress(progress);
 			// The old date is kept only if both the new and old states are achieved. If the award
 			// is newly reached, _SetProgress has already stamped DateTime.Now and set
 			// _needsSubmit.
-			if (IsAchieved && (value.IsAchieved))
+			if (IsAchieved && (achievement.IsAchieved))
 			{
-				_SetAchievedDate(value.AchievedDate);
+				_SetAchievedDate(achievement.AchievedDate);
 			}
 		}
 
@@ -65,16 +65,16 @@ namespace Pridavex.GarneMex.API.Model
 		/// The defaults in LoadFrom mean missing keys reset the value to InitialValue, the date to
 		/// MinValue and the submit flag to false.
 		/// </summary>
-		internal Achievement(Achievement value, IJsonValue subject) : base(value != null ? value.ID : null)
+		internal Achievement(Achievement achievement, IJsonValue subject) : base(achievement != null ? achievement.ID : null)
 		{
-			if (value == null)
+			if (achievement == null)
 			{
 				throw new ArgumentNullException(@"achievement");
 			}
-			_SetAward(value.Award);
-			_SetAchievedDate(value.AchievedDate);
-			_needsSubmit = value.NeedsSubmit;
-			_SetValue(value.Value);
+			_SetAward(achievement.Award);
+			_SetAchievedDate(achievement.AchievedDate);
+			_needsSubmit = achievement.NeedsSubmit;
+			_SetValue(achievement.Value);
 			if (subject != null)
 			{
 				LoadFrom(subject);
@@ -301,16 +301,16 @@ namespace Pridavex.GarneMex.API.Model
 				// ArgumentNullException.
 				throw new ArgumentException(@"user");
 			}
-			var id = value[@"achievement_id", null].StringValue;
+			var awardListID = value[@"achievement_id", null].StringValue;
 			var userID = value[@"user_id", null].StringValue;
-			var scoreID = value[@"achieving_score_alias", null].StringValue;
+			var gameID = value[@"achieving_score_alias", null].StringValue;
 			// Entries for another list, game or user are dropped by returning null, so callers
 			// must skip null results.
-			if (!list.HasIdenticalID(id))
+			if (!list.HasIdenticalID(awardListID))
 			{
 				return null;
 			}
-			if (!game.HasIdenticalID(scoreID))
+			if (!game.HasIdenticalID(gameID))
 			{
 				return null;
 			}
@@ -324,12 +324,12 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				return null;
 			}
-			var control = value[@"counter_range", null].StringValue;
+			var counterRange = value[@"counter_range", null].StringValue;
 			// If the server tells us that the counter range of the achievement does not match the
 			// award's counter range, the returned achievement becomes unusable.
-			if (control == null || string.Compare(control, award.GetAwardType(), StringComparison.InvariantCultureIgnoreCase) != 0)
+			if (counterRange == null || string.Compare(counterRange, award.GetAwardType(), StringComparison.InvariantCultureIgnoreCase) != 0)
 			{
-				Log.WriteFailure(@"Achievement counter range " + control + @" object");
+				Log.WriteFailure(@"Achievement counter range " + counterRange + @" object");
 				return null;
 			}
 			return new Achievement(award, value);

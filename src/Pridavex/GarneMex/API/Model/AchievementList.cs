@@ -103,7 +103,7 @@ namespace Pridavex.GarneMex.API.Model
 		/// <summary>
 		/// Counts downstream updates. It is increased in Merge and restored from storage.
 		/// </summary>
-		internal int GetVersion()
+		internal int GetUpdatesSinceLastSynchronization()
 		{
 			return _updatesSinceLastSync;
 		}
@@ -200,7 +200,7 @@ namespace Pridavex.GarneMex.API.Model
 					if (didUpdateUsingDownstream)
 					{
 						_SetLastSynchronizationDate(DateTime.Now);
-						_SetUpdatesSinceLastSynchronization(GetVersion() + 1);
+						_SetUpdatesSinceLastSynchronization(GetUpdatesSinceLastSynchronization() + 1);
 					}
 					Achievements = after;
 					Persist(game);
@@ -213,7 +213,7 @@ namespace Pridavex.GarneMex.API.Model
 		/// is true (then before is changed in place). Adjustees for unknown awards are ignored. A
 		/// null adjustee throws, even if some entries have already been replaced.
 		/// </summary>
-		internal static Achievement[] MergeAchievements(Achievement[] before, Achievement[] adjustes, bool shouldCopy)
+		internal static Achievement[] MergeAchievements(Achievement[] before, Achievement[] adjustes, bool inPlace)
 		{
 			if (before == null)
 			{
@@ -235,7 +235,7 @@ namespace Pridavex.GarneMex.API.Model
 				{
 					if (after == null)
 					{
-						after = _GetAdjustmentsAfterCopying(before, shouldCopy);
+						after = _GetAdjustmentsAfterCopying(before, inPlace);
 					}
 					after[adjusteIndex] = adjuste;
 				}
@@ -243,11 +243,11 @@ namespace Pridavex.GarneMex.API.Model
 			return after ?? before;
 		}
 
-		private static Achievement[] _GetAdjustmentsAfterCopying(Achievement[] list, bool shouldCopy)
+		private static Achievement[] _GetAdjustmentsAfterCopying(Achievement[] list, bool inPlace)
 		{
 			// shouldCopy set to true means the caller's array is reused and written into. Only
 			// false makes a copy.
-			if (shouldCopy)
+			if (inPlace)
 			{
 				return list;
 			}
@@ -280,7 +280,7 @@ namespace Pridavex.GarneMex.API.Model
 			using (((IValueWriter)writer).BeginObject())
 			{
 				((IObjectWriter)writer).WriteProperty(@"last_sync_date", LastSynchronizationDate);
-				((IObjectWriter)writer).WriteProperty(@"updates_since", GetVersion());
+				((IObjectWriter)writer).WriteProperty(@"updates_since", GetUpdatesSinceLastSynchronization());
 				var achievementsBag = ((IValueWriter)writer).BeginArray(@"achievements");
 				try
 				{

@@ -50,9 +50,9 @@ namespace Pridavex.GarneMex.API.Model
 		/// This reads the id through the accessor's Get. LoadFromResponse then fills all fields and
 		/// throws if there is no reward.
 		/// </summary>
-		internal Award(IJsonNode kvp, int importance, bool hasImageURLs) : base(((IJsonAccessor)kvp).Get(@"id", (string)null).StringValue)
+		internal Award(IJsonNode subject, int importance, bool hasImageURLs) : base(((IJsonAccessor)subject).GetOrAdd(@"id", (string)null).StringValue)
 		{
-			LoadFromResponse(kvp);
+			LoadFromResponse(subject);
 			_InitializeWithImportance(importance, hasImageURLs);
 		}
 
@@ -278,7 +278,7 @@ namespace Pridavex.GarneMex.API.Model
 			return AwardLocalization.TitleKeyFor(ID);
 		}
 
-		internal string GetDescription(string value)
+		internal string GetDescription(string languageID)
 		{
 			// Titles and descriptions need the owning list for localisation, so an award without a
 			// list throws here, including from Title, Description and ToString.
@@ -286,16 +286,16 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				throw new InvalidOperationException(@"award is not related to any award list");
 			}
-			return GetAwardList().GetLocalizedName(value, GetDescriptionKey());
+			return GetAwardList().GetLocalizedName(languageID, GetDescriptionKey());
 		}
 
-		internal string GetTitle(string value)
+		internal string GetTitle(string languageID)
 		{
 			if (GetAwardList() == null)
 			{
 				throw new InvalidOperationException(@"award is not related to any award list");
 			}
-			return GetAwardList().GetLocalizedName(value, GetTitleKey());
+			return GetAwardList().GetLocalizedName(languageID, GetTitleKey());
 		}
 
 		internal bool IsAchievedValue(uint value)
@@ -343,16 +343,16 @@ namespace Pridavex.GarneMex.API.Model
 		internal void LoadFromResponse(IJsonNode subject)
 		{
 			// The default "0:0" is passed to Range.Parse when no counter range is given.
-			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).Get(@"counter_range", @"0:0").StringValue));
+			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).GetOrAdd(@"counter_range", @"0:0").StringValue));
 			// old "importance" is "position" now
-			_SetImportance(((IJsonAccessor)subject).Get(@"position", 0).Int32Value);
+			_SetImportance(((IJsonAccessor)subject).GetOrAdd(@"position", 0).Int32Value);
 			_SetAchievedImageName(Award.GetAchievedImageName(ID));
-			_SetAchievedImageURL(((IJsonAccessor)subject).Get(@"achieved_image_url", (string)null).StringValue);
+			_SetAchievedImageURL(((IJsonAccessor)subject).GetOrAdd(@"achieved_image_url", (string)null).StringValue);
 			_SetUnachievedImageName(Award.GetUnachievedImageName(ID));
-			_SetUnachievedImageURL(((IJsonAccessor)subject).Get(@"unachieved_image_url", (string)null).StringValue);
+			_SetUnachievedImageURL(((IJsonAccessor)subject).GetOrAdd(@"unachieved_image_url", (string)null).StringValue);
 			if (((IJsonAccessor)subject).ContainsKey(@"reward"))
 			{
-				_SetReward(new Money(((IJsonAccessor)subject).Get(@"reward")));
+				_SetReward(new Money(((IJsonAccessor)subject).GetOrAddDictionary(@"reward")));
 			}
 			else
 			{

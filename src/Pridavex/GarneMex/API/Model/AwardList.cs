@@ -32,8 +32,8 @@ namespace Pridavex.GarneMex.API.Model
         /// yields a null type and an empty award list.
         /// </summary>
         internal AwardList(JsonDocument response, IList<AwardLocalization> languages) :
-            this(response != null ? response.Get(StringTable.Get(-1558466209)).StringValue : null,
-                 response != null ? ParseAwards(response.Get(StringTable.Get(-1558466116))) : null,
+            this(response != null ? response.GetOrAddDictionary(StringTable.Get(-1558466209)).StringValue : null,
+                 response != null ? ParseAwards(response.GetOrAddDictionary(StringTable.Get(-1558466116))) : null,
                  languages)
         { }
 
@@ -97,7 +97,7 @@ namespace Pridavex.GarneMex.API.Model
             if (languages != null && languages.Count > 0)
             {
                 foreach (AwardLocalization l in languages) {
-                    _availableLanguages.Add(l.GetNameOrCode(), l);
+                    _availableLanguages.Add(l.GetLanguageId(), l);
                 }
 
                 // The first language given becomes the default; LanguageIDs keeps the order of the
@@ -105,7 +105,7 @@ namespace Pridavex.GarneMex.API.Model
                 _defaultLanguage = languages[0];
                 string[] ids = new string[languages.Count];
                 for (int i = 0; i < ids.Length; i++) {
-                    ids[i] = languages[i].GetNameOrCode();
+                    ids[i] = languages[i].GetLanguageId();
                 }
                 LanguageIDs = ids;
             }
@@ -115,9 +115,9 @@ namespace Pridavex.GarneMex.API.Model
                 // created. This way DefaultLanguageID and GetLocalizedName always have a default
                 // to use.
                 _defaultLanguage = new AwardLocalization(StringTable.Get(-1558466063), string.Empty);
-                _availableLanguages.Add(_defaultLanguage.GetNameOrCode(), _defaultLanguage);
+                _availableLanguages.Add(_defaultLanguage.GetLanguageId(), _defaultLanguage);
                 string[] ids = new string[1];
-                ids[0] = _defaultLanguage.GetNameOrCode();
+                ids[0] = _defaultLanguage.GetLanguageId();
                 LanguageIDs = ids;
             }
         }
@@ -156,7 +156,7 @@ namespace Pridavex.GarneMex.API.Model
                     return null;
                 }
 
-                return _defaultLanguage.GetNameOrCode();
+                return _defaultLanguage.GetLanguageId();
             }
 
             set
@@ -266,10 +266,10 @@ namespace Pridavex.GarneMex.API.Model
             // Null or empty selects the default language; any other ID must be in LanguageIDs or
             // KeyNotFoundException is thrown.
             if (string.IsNullOrEmpty(languageID)) {
-                return _defaultLanguage.ResolveImageNamePattern(template);
+                return _defaultLanguage.GetText(template);
             }
 
-            return _availableLanguages[languageID].ResolveImageNamePattern(template);
+            return _availableLanguages[languageID].GetText(template);
         }
 
         /// <summary>
@@ -377,11 +377,11 @@ namespace Pridavex.GarneMex.API.Model
                 // languages
                 if (availableLanguageListElem != null && availableLanguageListElem.IsEnumerable) {
                     foreach (IJsonValue availableLanguageElem in availableLanguageListElem.ArrayItems) {
-                        CheckAvailableLanguage(languageList, availableLanguageElem, a.ID);
+                        MergeAvailableLanguage(languageList, availableLanguageElem, a.ID);
                     }
                 }
                 // default name and description
-                CheckDefaultLanguage(languageList, awd, a.ID);
+                MergeDefaultLanguage(languageList, awd, a.ID);
 
                 awardList.Add(a);
             }
@@ -391,7 +391,7 @@ namespace Pridavex.GarneMex.API.Model
             this.InitializeFromValues(awardList, languageList);
         }
 
-        void CheckDefaultLanguage(List<AwardLocalization> languageList, IJsonValue jawardElem, string awardID)
+        void MergeDefaultLanguage(List<AwardLocalization> languageList, IJsonValue jawardElem, string awardID)
         {
             if (string.IsNullOrEmpty(awardID)) {
                 // no awards -> no languages
@@ -410,16 +410,16 @@ namespace Pridavex.GarneMex.API.Model
 
             // The last argument is true here and false in CheckAvailableLanguage; it is the only
             // difference between the two merge paths.
-            l.SetValuesFromJSON(awardID, name, description, true);
+            l.SetTexts(awardID, name, description, true);
         }
 
-        static void CheckAvailableLanguage(List<AwardLocalization> languageList, IJsonValue jlang, string awardID)
+        static void MergeAvailableLanguage(List<AwardLocalization> languageList, IJsonValue jlang, string awardID)
         {
             AwardLocalization l = new AwardLocalization(jlang, awardID);
 
-            AwardLocalization notEmpty = GetLanguage(languageList, l.GetNameOrCode());
-            if (notEmpty != null) {
-                notEmpty.SetValuesFromJSON(l, false);
+            AwardLocalization existing = GetLanguage(languageList, l.GetLanguageId());
+            if (existing != null) {
+                existing.MergeFrom(l, false);
                 return;
             }
 

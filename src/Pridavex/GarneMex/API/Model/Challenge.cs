@@ -24,26 +24,26 @@ namespace Pridavex.GarneMex.API.Model
         /// When limitToContender matches either participant by ID, that participant and its score
         /// are rebound to the given User object. An empty contender slot is always filled with it.
         /// </summary>
-        internal Challenge(IJsonValue jdata, Game game, User limitToContender)
+        internal Challenge(IJsonValue jdata, Game game, User localUser)
             : base(jdata)
         {
             if (game == null) {
                 throw new ArgumentNullException(StringTable.Get(-1558463415));
             }
 
-            if (limitToContender != null)
+            if (localUser != null)
             {
-                if (Contender == null || Contender.HasIdenticalID(limitToContender.ID)) {
-                    Contender = limitToContender;
+                if (Contender == null || Contender.HasIdenticalID(localUser.ID)) {
+                    Contender = localUser;
                     if (ContenderScore != null) {
-                        ContenderScore = new Score(ContenderScore, limitToContender, 0);
+                        ContenderScore = new Score(ContenderScore, localUser, 0);
                     }
                 }
 
-                if (Contestant != null && Contestant.HasIdenticalID(limitToContender.ID)) {
-                    Contestant = limitToContender;
+                if (Contestant != null && Contestant.HasIdenticalID(localUser.ID)) {
+                    Contestant = localUser;
                     if (ContestantScore != null) {
-                        ContestantScore = new Score(ContestantScore, limitToContender, 0);
+                        ContestantScore = new Score(ContestantScore, localUser, 0);
                     }
                 }
             }
@@ -322,8 +322,8 @@ namespace Pridavex.GarneMex.API.Model
         public bool IsLoser
         {
             get {
-                User w = Loser;
-                return w != null && w.OwnsCurrentSession;
+                User loser = Loser;
+                return loser != null && loser.OwnsCurrentSession;
             }
         }
 
@@ -583,34 +583,34 @@ namespace Pridavex.GarneMex.API.Model
         /// The given user joins as contestant. The state becomes Assigned if play has started, else
         /// Accepted.
         /// </summary>
-        internal Challenge CreateAnswer(User contender, bool started)
+        internal Challenge CreateAnswer(User contestant, bool started)
         {
             Challenge newChallenge = new Challenge(this);
-            newChallenge.Contestant = contender;
+            newChallenge.Contestant = contestant;
             newChallenge.State = started ? ChallengeState.Assigned : ChallengeState.Accepted;
             return newChallenge;
         }
 
-        internal Challenge CreateResponse(User contestant, Score contestantScore)
+        internal Challenge CreateResponse(User user, Score score)
         {
             // The responding user takes the contender slot when that slot is theirs. A score then
             // opens the challenge; otherwise the contestant slot is filled, and a score completes
             // it. Throws ArgumentException if the user fits neither slot.
-            if (contestant.HasIdenticalID(Contender.ID) || (Contender.OwnsCurrentSession && contestant.OwnsCurrentSession)) {
+            if (user.HasIdenticalID(Contender.ID) || (Contender.OwnsCurrentSession && user.OwnsCurrentSession)) {
                 Challenge newChallenge = new Challenge(this);
-                newChallenge.Contender = contestant;
-                if (contestantScore != null) {
-                    newChallenge.ContenderScore = new Score(contestantScore, contestant, 0);
+                newChallenge.Contender = user;
+                if (score != null) {
+                    newChallenge.ContenderScore = new Score(score, user, 0);
                     newChallenge.State = ChallengeState.Opened;
                 }
                 return newChallenge;
             }
 
-            if (Contestant == null || contestant.HasIdenticalID(Contestant.ID) || (Contestant.OwnsCurrentSession && contestant.OwnsCurrentSession)) {
+            if (Contestant == null || user.HasIdenticalID(Contestant.ID) || (Contestant.OwnsCurrentSession && user.OwnsCurrentSession)) {
                 Challenge newChallenge = new Challenge(this);
-                newChallenge.Contestant = contestant;
-                if (contestantScore != null) {
-                    newChallenge.ContestantScore = new Score(contestantScore, contestant, 0);
+                newChallenge.Contestant = user;
+                if (score != null) {
+                    newChallenge.ContestantScore = new Score(score, user, 0);
                     newChallenge.State = ChallengeState.Completed;
                 }
                 return newChallenge;

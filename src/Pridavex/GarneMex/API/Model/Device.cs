@@ -56,7 +56,7 @@ namespace Pridavex.GarneMex.API.Model
                 this.SetFingerprint(device.GetFingerprint());
                 // The byte array is shared, not cloned, so both devices see any change made to its
                 // contents.
-                this.SetCertificateBytes(device.GetPublicKeyBytes());
+                this.SetCertificateBytes(device.GetCertificateBytes());
                 this.SetIsActive(device.IsActive());
             }
 
@@ -167,7 +167,7 @@ namespace Pridavex.GarneMex.API.Model
 
         internal string GetStateName() { return this.GetState().ToString(); }
 
-        internal byte[] GetPublicKeyBytes() { return this.certificate; }
+        internal byte[] GetCertificateBytes() { return this.certificate; }
 
         private void SetCertificateBytes(byte[] certificate) { this.certificate = certificate; }
 
@@ -272,7 +272,7 @@ namespace Pridavex.GarneMex.API.Model
         /// When hasProperties is false only the descriptive fields are written; SaveAll passes true
         /// to add state, fingerprint, certificate and license flag.
         /// </summary>
-        internal void SaveInternal(IJsonWriter entityStore, bool hasProperties)
+        internal void SaveInternal(IJsonWriter entityStore, bool includeBackendAttributes)
         {
             using (entityStore.BeginObject())
             {
@@ -297,13 +297,13 @@ namespace Pridavex.GarneMex.API.Model
                     entityStore.WriteProperty("system_version", this.SystemVersion.ToString());
                 }
 
-                if (hasProperties)
+                if (includeBackendAttributes)
                 {
                     entityStore.WriteProperty("state", this.GetStateName());
                     entityStore.WriteProperty("verified", this.GetFingerprint());
-                    if (this.GetPublicKeyBytes() != null)
+                    if (this.GetCertificateBytes() != null)
                     {
-                        entityStore.WriteProperty("certificate", Convert.ToBase64String(this.GetPublicKeyBytes()));
+                        entityStore.WriteProperty("certificate", Convert.ToBase64String(this.GetCertificateBytes()));
                     }
                     // The activation flag is written under "has_pro_license", mirroring the key
                     // LoadFrom reads it from.

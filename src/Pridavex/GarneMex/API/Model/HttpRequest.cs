@@ -26,8 +26,8 @@ namespace Pridavex.GarneMex.API.Model
             _format = format;
             // Success and failure from the uploader are passed on through the Loaded and Failed
             // events, with this request as sender.
-            _request.Upload(new EventHandler<HttpResponse>(HandleRequestFinished));
-            _request.Caption(new EventHandler<HttpResponse>(HandleRequestFailed));
+            _request.AddCompletedHandler(new EventHandler<HttpResponse>(HandleRequestFinished));
+            _request.AddFailedHandler(new EventHandler<HttpResponse>(HandleRequestFailed));
         }
 
         #endregion
@@ -101,7 +101,7 @@ namespace Pridavex.GarneMex.API.Model
         public void Get()
         {
             // Only (HTTP)GET requests are allowed for media content.
-            _request.Download(StringTable.Get(-1558476183), _format);
+            _request.SendAsync(StringTable.Get(-1558476183), _format);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Pridavex.GarneMex.API.Model
                 throw new ArgumentNullException("eventSource");
             }
             Request = request;
-            EventSource = eventSource;
+            Response = eventSource;
         }
 
 
@@ -40,7 +40,7 @@ namespace Pridavex.GarneMex.API.Model
         /// Gets the <see cref="HttpRequest"/> associated with the event.
         /// </summary>
         public HttpRequest Request { get; private set; }
-        HttpResponse EventSource { get; set; }
+        HttpResponse Response { get; set; }
 
         /// <summary>
         /// Gets the string data received from an Internet source in a <see cref="Loaded"/> event.
@@ -49,7 +49,7 @@ namespace Pridavex.GarneMex.API.Model
         {
             // The string, bytes and status all come from the same reply object, so they always
             // describe the same response.
-            get { return EventSource.StringContent; }
+            get { return Response.StringContent; }
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         public Byte[] BinaryData
         {
-            get { return EventSource.RawContent; }
+            get { return Response.RawContent; }
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         public HttpStatusCode StatusCode
         {
-            get { return EventSource.HttpStatusCode; }
+            get { return Response.HttpStatusCode; }
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         public String StatusDescription
         {
-            get { return EventSource.HttpStatusDescription; }
+            get { return Response.HttpStatusDescription; }
         }
 
         #endregion

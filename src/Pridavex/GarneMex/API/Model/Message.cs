@@ -401,13 +401,13 @@ namespace Pridavex.GarneMex.API.Model
         /// <summary>
         /// This looks through the receiver keys, not the target, despite what the name says.
         /// </summary>
-        bool TargetHasID(string toSearch)
+        bool HasReceiverWithID(string toSearch)
         {
             if (_receivers != null)
             {
-                foreach (var items in _receivers)
+                foreach (var pair in _receivers)
                 {
-                    if (items.Key.ID == toSearch)
+                    if (pair.Key.ID == toSearch)
                     {
                         return true;
                     }
@@ -478,11 +478,11 @@ namespace Pridavex.GarneMex.API.Model
                 }
                 // The receivers key is written first, and the target object written next becomes
                 // its value.
-                writer.WritePropertyName(PersistentRequestObject.Keys.MessageReceivers);
+                writer.WritePropertyName(PersistentRequestObject.Keys.MessageTarget);
                 SaveTargetTypeAndID(writer);
                 // This extra field is written only when the target is a User and Anyone is among
                 // the receivers.
-                if ((Target is User) && TargetHasID(Sessions.GetInstance().ID))
+                if ((Target is User) && HasReceiverWithID(Sessions.GetInstance().ID))
                 {
                     writer.WriteProperty(StringTable.Get(-1558466740), "Pridavex::GarneMex::Anyone");
                 }

@@ -442,8 +442,8 @@ namespace Pridavex.GarneMex.API.Model
         {
             // This format reads amount_dec as Int32, so the amount is limited to the int range,
             // and it uses a different key than the other ReadFrom.
-            Amount = dictionary.Get("amount_dec").Int32Value;
-            Currency = dictionary.Get("currency").StringValue;
+            Amount = dictionary.GetOrAddDictionary("amount_dec").Int32Value;
+            Currency = dictionary.GetOrAddDictionary("currency").StringValue;
 
             // Only a missing or empty currency is rejected. A zero amount is accepted, whatever
             // the message says.

@@ -12,25 +12,25 @@ private readonly object _lock;
 private IList<IUserSession> _pendingPayments;
 private IList<IUserSession> _failedPayments;
 private GameDescriptor _game;
-private PaymentMethodFactory _session;
+private PaymentMethodFactory _paymentMethodFactory;
 
 /// <summary>PaymentList.PaymentList</summary>
 /// <param name="game">A GameDescriptor value</param>
-/// <param name="session">A PaymentMethodFactory value</param>
-internal PaymentList(GameDescriptor game, PaymentMethodFactory session)
+/// <param name="paymentMethodFactory">A PaymentMethodFactory value</param>
+internal PaymentList(GameDescriptor game, PaymentMethodFactory paymentMethodFactory)
 {
 if (game == null)
 {
 throw new ArgumentNullException("anObject");
 }
 
-if (session == null)
+if (paymentMethodFactory == null)
 {
 throw new ArgumentNullException("aSession");
 }
 
 this.SetGame(game);
-this.SetSession(session);
+this.SetPaymentMethodFactory(paymentMethodFactory);
 this._lock = new object();
 this.SetPendingPayments(new List<IUserSession>());
 this.SetFailedPayments(new List<IUserSession>());
@@ -94,16 +94,16 @@ this._game = game;
 }
 
 /// <summary>PaymentList.GetSession</summary>
-internal PaymentMethodFactory GetSession()
+internal PaymentMethodFactory GetPaymentMethodFactory()
 {
-return this._session;
+return this._paymentMethodFactory;
 }
 
 /// <summary>PaymentList.SetSession</summary>
 /// <param name="session">A PaymentMethodFactory value</param>
-private void SetSession(PaymentMethodFactory session)
+private void SetPaymentMethodFactory(PaymentMethodFactory session)
 {
-this._session = session;
+this._paymentMethodFactory = session;
 }
 
 /// <summary>PaymentList.AddPayment</summary>
@@ -264,7 +264,7 @@ private IUserSession CreatePayment(IJsonValue data)
 {
 // A missing acquisition_id gives a null identifier; the rest of the state comes from Restore.
 IUserSession payment = new IUserSession(data["acquisition_id", (string)null].StringValue);
-payment.Restore((Game)this.GetGame(), this.GetSession(), data);
+payment.Restore((Game)this.GetGame(), this.GetPaymentMethodFactory(), data);
 return payment;
 }
 }

@@ -97,22 +97,22 @@ namespace Pridavex.GarneMex.API.Model
 		{
 		}
 
-		internal ScoreFormatter(string s, int count)
+		internal ScoreFormatter(string content, int modeCount)
 		{
-			_modeCount = count;
+			_modeCount = modeCount;
 			_settings = new FormatSettings();
 			LoadDefaults();
-			if (!string.IsNullOrEmpty(s))
+			if (!string.IsNullOrEmpty(content))
 			{
 				// An empty or null string leaves only the defaults in place.
-				FormatSettings settings = FormatSettings.Parse(s);
+				FormatSettings settings = FormatSettings.Parse(content);
 				MergeSettings(settings);
 			}
 		}
 
-		internal ScoreFormatter(Stream stream, int count)
+		internal ScoreFormatter(Stream stream, int modeCount)
 		{
-			_modeCount = count;
+			_modeCount = modeCount;
 			_settings = new FormatSettings();
 			LoadDefaults();
 			// Stream length is read before reading, so the stream must support seeking; an empty
@@ -322,12 +322,12 @@ namespace Pridavex.GarneMex.API.Model
 
 		private IScoreFormatter GetFormatter(ScoreFormat format)
 		{
-			return ((IScoreDefinitions)this).GetToken(GetFormatToken(format));
+			return ((IScoreDefinitions)this).GetFormatter(GetFormatToken(format));
 		}
 
-		IScoreFormatter IScoreDefinitions.GetToken(FormatToken token)
+		IScoreFormatter IScoreDefinitions.GetFormatter(FormatToken token)
 		{
-			string text = GetTokenKey(token);
+			string key = GetTokenKey(token);
 			IScoreFormatter value;
 			// Cached formatters are keyed by token, not by setting key, so Score and ScoreVerbose,
 			// which share a key, each keep their own formatter.
@@ -338,13 +338,13 @@ namespace Pridavex.GarneMex.API.Model
 			switch (token)
 			{
 			case FormatToken.Score:
-				value = FormatHandlerFactory.Create(_settings.Get(text), this, false);
+				value = FormatHandlerFactory.CreateTimeFormatter(_settings.Get(key), this, false);
 				break;
 			case FormatToken.ScoreVerbose:
-				value = FormatHandlerFactory.Create(_settings.Get(text), this, true);
+				value = FormatHandlerFactory.CreateTimeFormatter(_settings.Get(key), this, true);
 				break;
 			default:
-				value = FormatHandlerFactory.Create(_settings.Get(text), this);
+				value = FormatHandlerFactory.CreateScoreFormatter(_settings.Get(key), this);
 				break;
 			}
 			if (_formatters == null)

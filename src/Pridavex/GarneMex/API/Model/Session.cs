@@ -24,7 +24,7 @@ namespace Pridavex.GarneMex.API.Model {
     private readonly IEventDispatcher _eventDispatcher;
     private readonly ImageSourceConverter _socialNetworkController;
     private IEnumerable<SocialNetworkConnection> _socialProvidersInfo;
-    private readonly PaymentMethodFactory _sessionCache;
+    private readonly PaymentMethodFactory _paymentMethodFactory;
     private GameDescriptor _game;
     private Device _device;
     private User _user;
@@ -82,7 +82,7 @@ namespace Pridavex.GarneMex.API.Model {
       // MinValue keeps the Status getter reporting Expired until RenewExpiration sets a real time.
       _expires = DateTime.MinValue;
       _socialNetworkController = new ImageSourceConverter(this);
-      _sessionCache = new PaymentMethodFactory();
+      _paymentMethodFactory = new PaymentMethodFactory();
       UpdateLocaleNames();
       // _saveEnabled is never set here and stays false, so every Save() before the first
       // SetSaveEnabled(true) is skipped.
@@ -321,7 +321,7 @@ namespace Pridavex.GarneMex.API.Model {
     /// (optional) Returns the currency of the current session.
     /// </summary>
     public string Currency {
-      get { return _game.GetAuthKey(); }
+      get { return _game.GetCurrency(); }
     }
 
     internal ScoreSearchList[] GetScoreSearchLists() {
@@ -604,7 +604,7 @@ namespace Pridavex.GarneMex.API.Model {
     ///Clears the saved session so it will no longer be restored on the next start
     ///</summary>
     public void ClearPersistedState() {
-      EncryptedFileStore.SaveUserData();
+      EncryptedFileStore.ClearSession();
     }
 
     private void Save() {
@@ -615,42 +615,42 @@ namespace Pridavex.GarneMex.API.Model {
       }
     }
 
-    internal void SaveCredentials(string login, string loginEmail) {
-      SetAuthenticationName(login);
-      SetAuthenticationSecret(loginEmail);
-      EncryptedFileStore.SaveUserData(this);
+    internal void SaveCredentials(string authenticationName, string authenticationSecret) {
+      SetAuthenticationName(authenticationName);
+      SetAuthenticationSecret(authenticationSecret);
+      EncryptedFileStore.SaveCredentials(this);
     }
 
-    void IJsonSerializable.Serialize(IJsonWriter context) {
-      using (((IValueWriter)context).BeginObject()) {
-        ((IObjectWriter)context).WriteProperty("time", DateTime.Now);
-        ((IObjectWriter)context).WriteProperty("elapsed", GetExpirationPeriod());
-        ((IObjectWriter)context).WriteProperty("expires", _expires);
-        ((IObjectWriter)context).WriteProperty("status", Status.ToString().ToLowerInvariant());
-        ((IObjectWriter)context).WriteProperty("licenseAccepted", IsLicenseAccepted);
-        ((IObjectWriter)context).WriteProperty("imagesSupportedUpTo", IsSerializable());
-        ((IObjectWriter)context).WritePropertyName("balance");
+    void IJsonSerializable.Serialize(IJsonWriter writer) {
+      using (((IValueWriter)writer).BeginObject()) {
+        ((IObjectWriter)writer).WriteProperty("time", DateTime.Now);
+        ((IObjectWriter)writer).WriteProperty("elapsed", GetExpirationPeriod());
+        ((IObjectWriter)writer).WriteProperty("expires", _expires);
+        ((IObjectWriter)writer).WriteProperty("status", Status.ToString().ToLowerInvariant());
+        ((IObjectWriter)writer).WriteProperty("licenseAccepted", IsLicenseAccepted);
+        ((IObjectWriter)writer).WriteProperty("imagesSupportedUpTo", IsSerializable());
+        ((IObjectWriter)writer).WritePropertyName("balance");
         // Balance, game, device and user are written without null checks, so all must be set
         // before serializing.
-        Balance.WriteTo(context);
-        ((IObjectWriter)context).WritePropertyName("game");
-        GetGame().SaveAll(context);
-        ((IObjectWriter)context).WritePropertyName("device");
-        this.Device.SaveAll(context);
-        ((IObjectWriter)context).WritePropertyName("user");
-        this.User.SaveAll(context);
+        Balance.WriteTo(writer);
+        ((IObjectWriter)writer).WritePropertyName("game");
+        GetGame().SaveAll(writer);
+        ((IObjectWriter)writer).WritePropertyName("device");
+        this.Device.SaveAll(writer);
+        ((IObjectWriter)writer).WritePropertyName("user");
+        this.User.SaveAll(writer);
         if (this.Challenge != null) {
-          ((IObjectWriter)context).WritePropertyName("challenge");
-          this.Challenge.SaveAll(context);
+          ((IObjectWriter)writer).WritePropertyName("challenge");
+          this.Challenge.SaveAll(writer);
         }
-        if (GetSocialNetworks() != null) {
-          ((IObjectWriter)context).WritePropertyName("socialProvidersInfo");
-          GetSocialNetworkRegistry().Serialize(context, GetSocialNetworks());
+        if (GetSocialNetworkConnections() != null) {
+          ((IObjectWriter)writer).WritePropertyName("socialProvidersInfo");
+          GetSocialNetworkRegistry().Serialize(writer, GetSocialNetworkConnections());
         }
       }
     }
 
-    internal void RestoreState(IJsonValue dictionary, string loginEmail, string login) {
+    internal void RestoreState(IJsonValue dictionary, string authenticationName, string authenticationSecret) {
       // A missing "time" key gives MaxValue, which makes the check below return and skip
       // restoring.
       DateTime time = dictionary["time", DateTime.MaxValue].DateTimeValue;
@@ -660,8 +660,8 @@ namespace Pridavex.GarneMex.API.Model {
       // Saving stays off until the end, so replaying the stored values does not save them again
       // one by one.
       SetSaveEnabled(false);
-      SetAuthenticationName(loginEmail);
-      SetAuthenticationSecret(login);
+      SetAuthenticationName(authenticationName);
+      SetAuthenticationSecret(authenticationSecret);
       SetExpirationPeriod(dictionary["elapsed"].TimeSpanValue);
       _expires = dictionary["expires"].DateTimeValue;
       // The status is stored lower-case, so it is parsed ignoring case.
@@ -680,7 +680,7 @@ namespace Pridavex.GarneMex.API.Model {
         SetChallenge(new Challenge(dictionary["challenge"], (Game)GetGame(), this.User), false);
       }
       if (dictionary.Contains("socialProvidersInfo")) {
-        SetSocialNetworks(GetSocialNetworkRegistry().Deserialize(dictionary["socialProvidersInfo"]));
+        SetSocialNetworkConnections(GetSocialNetworkRegistry().Deserialize(dictionary["socialProvidersInfo"]));
       }
       // Locale names are recomputed because the game data was just replaced.
       UpdateLocaleNames();
@@ -716,11 +716,11 @@ namespace Pridavex.GarneMex.API.Model {
 
     internal ISocialNetwork ResolveSocialNetwork(SocialNetwork socialNetwork) { return _socialNetworkController.GetSocialNetwork(socialNetwork); }
 
-    internal IEnumerable<SocialNetworkConnection> GetSocialNetworks() {
+    internal IEnumerable<SocialNetworkConnection> GetSocialNetworkConnections() {
       return _socialProvidersInfo;
     }
 
-    internal void SetSocialNetworks(IEnumerable<SocialNetworkConnection> socialProvidersInfo) {
+    internal void SetSocialNetworkConnections(IEnumerable<SocialNetworkConnection> socialProvidersInfo) {
       Log.Write("socialProvidersInfo=" + DebugGetSocialProvidersInfoDescription(socialProvidersInfo));
       _socialProvidersInfo = socialProvidersInfo;
       Save();
@@ -742,8 +742,8 @@ namespace Pridavex.GarneMex.API.Model {
       return sb.ToString();
     }
 
-    internal PaymentMethodFactory GetSessionCache() {
-      return _sessionCache;
+    internal PaymentMethodFactory GetPaymentMethodFactory() {
+      return _paymentMethodFactory;
     }
 
     /// <summary>

@@ -685,7 +685,7 @@ namespace Pridavex.GarneMex.API.Model
     {
         private IWebBrowser _browser;
         private Uri         _url;
-        private string      _redirectUrl;
+        private string      _sourceUrl;
 
         /// <summary>
         /// Browser and url are required; sourceUrl may be null.
@@ -702,7 +702,7 @@ namespace Pridavex.GarneMex.API.Model
             }
             BrowserSet(browser);
             UrlSet(url);
-            RedirectUrlSet(sourceUrl);
+            SourceUrlSet(sourceUrl);
         }
 
         public IWebBrowser Browser
@@ -727,12 +727,12 @@ namespace Pridavex.GarneMex.API.Model
 
         public string SourceUrl
         {
-            get { return this._redirectUrl; }
+            get { return this._sourceUrl; }
         }
 
-        private void RedirectUrlSet(string aSourceUrl)
+        private void SourceUrlSet(string aSourceUrl)
         {
-            this._redirectUrl = aSourceUrl;
+            this._sourceUrl = aSourceUrl;
         }
     }
 }
