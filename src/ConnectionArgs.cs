@@ -51,7 +51,7 @@ internal sealed class ConnectionArgs : EventArgs
 	/// </summary>
 	public StatusCode GetStatus()
 	{
-		return (StatusCode)(int)httpStatus;
+		return (StatusCode)httpStatus;
 	}
 
 	public string GetMessage()

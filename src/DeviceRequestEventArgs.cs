@@ -8,7 +8,7 @@ internal sealed class DeviceRequestEventArgs : CollectionEventArgs
     private RequestBase _request;
     
     /// <summary>
-    /// Error() returns this request itself. GetPridavexError gives null without a request, otherwise
+    /// GetChangedRequest() returns this request itself. GetPridavexError gives null without a request, otherwise
     /// the request's own error.
     /// </summary>
     public DeviceRequestEventArgs(RequestBase request) : base(request)

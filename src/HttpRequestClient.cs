@@ -45,12 +45,10 @@ internal partial class HttpRequestClient : IImageUploader
       }
       else
       {
-        CultureInfo invariantCulture = CultureInfo.InvariantCulture;
-        string strFormat = StringTable.Get(-1558476137);
         object[] args = new object[2];
         args[0] = now;
         args[1] = webRequest.RequestUri.AbsoluteUri;
-        Log.WriteDebug(string.Format(invariantCulture, strFormat, args));
+        Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558476137), args));
         try
         {
           webRequest.BeginGetResponse(new AsyncCallback(this.OnResponse), asyncState);
@@ -76,14 +74,12 @@ internal partial class HttpRequestClient : IImageUploader
     {
       if ((postBytes != null) && (postBytes.Length > 0) && (postBytesLength > 0))
       {
-        CultureInfo binariCulture = CultureInfo.InvariantCulture;
-        string binaryStrFormat = StringTable.Get(-1558476038);
         object[] binaryArgs = new object[4];
         binaryArgs[0] = postString.Length;
         binaryArgs[1] = now;
         binaryArgs[2] = webRequest.RequestUri.AbsoluteUri;
         binaryArgs[3] = GetContentType();
-        Log.WriteDebug(string.Format(binariCulture, binaryStrFormat, binaryArgs));
+        Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558476038), binaryArgs));
         TraceRequestBody(GetContentType(), postString);
         if (this.WritePostData(webRequest, null, postBytes, postBytesLength))
         {
@@ -92,12 +88,10 @@ internal partial class HttpRequestClient : IImageUploader
       }
       else
       {
-        CultureInfo nonBinariCulture = CultureInfo.InvariantCulture;
-        string nonBinaryStrFormat = StringTable.Get(-1558476137);
         object[] args = new object[2];
         args[0] = now;
         args[1] = webRequest.RequestUri.AbsoluteUri;
-        Log.WriteDebug(string.Format(nonBinariCulture, nonBinaryStrFormat, args));
+        Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558476137), args));
       }
 
       bool handleReply = true;
@@ -190,14 +184,12 @@ internal partial class HttpRequestClient : IImageUploader
       return;
     }
 
-    CultureInfo invariantCulture = CultureInfo.InvariantCulture;
-    string strFormat = StringTable.Get(-1558476038);
     object[] args = new object[4];
     args[0] = (postString != null) ? postString.Length : 0;
     args[1] = now;
     args[2] = webRequest.RequestUri.AbsoluteUri;
     args[3] = GetContentType();
-    Log.WriteDebug(string.Format(invariantCulture, strFormat, args));
+    Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558476038), args));
     TraceRequestBody(GetContentType(), postString);
     try
     {
@@ -230,8 +222,6 @@ internal partial class HttpRequestClient : IImageUploader
 
     if (IsErrorStatus(statusCode))
     {
-      CultureInfo invCulture = CultureInfo.InvariantCulture;
-      string statusStr = StringTable.Get(-1558475877);
       object[] args = new object[7];
       args[0] = GetContentLength(response);
       args[1] = DateTime.Now;
@@ -240,7 +230,7 @@ internal partial class HttpRequestClient : IImageUploader
       args[4] = (int) statusCode;
       args[5] = text;
       args[6] = string.IsNullOrEmpty(response.ContentType) ? StringTable.Get(-1558476789) : response.ContentType;
-      Log.WriteDebug(string.Format(invCulture, statusStr, args));
+      Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558475877), args));
 
       try
       {
@@ -268,8 +258,6 @@ internal partial class HttpRequestClient : IImageUploader
       ReadResponse(response, format, out postString, out postData, out responseStream);
       long length = postString != null ? postString.Length : (postData != null ? postData.Length : GetContentLength(response));
 
-      CultureInfo invCulture = CultureInfo.InvariantCulture;
-      string failureStr = StringTable.Get(-1558475877);
       object[] args2 = new object[7];
       args2[0] = length;
       args2[1] = DateTime.Now;
@@ -278,7 +266,7 @@ internal partial class HttpRequestClient : IImageUploader
       args2[4] = (int) statusCode;
       args2[5] = text;
       args2[6] = string.IsNullOrEmpty(response.ContentType) ? StringTable.Get(-1558476789) : response.ContentType;
-      Log.WriteDebug(string.Format(invCulture, failureStr, args2));
+      Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558475877), args2));
 
       TraceResponseBody(response.ContentType, postString, (postData != null) || (responseStream != null));
     }
@@ -309,12 +297,10 @@ internal partial class HttpRequestClient : IImageUploader
   {
     if (IsCurrentRequest(request))
     {
-      CultureInfo invCulture = CultureInfo.InvariantCulture;
-      string s = StringTable.Get(-1558476659);
       object[] args = new object[2];
       args[0] = DateTime.Now;
       args[1] = (DateTime.Now - GetRequestStartTime(request)).TotalSeconds;
-      Log.WriteDebug(string.Format(invCulture, s, args));
+      Log.WriteDebug(string.Format(CultureInfo.InvariantCulture, StringTable.Get(-1558476659), args));
       EventDispatch.Raise<HttpResponse>(requestFailed, this, new HttpResponse(this, statusCode, description));
     }
     else
@@ -415,8 +401,8 @@ internal partial class HttpRequestClient : IImageUploader
   }
 
   /// <summary>
-  /// Sets what the caller configured: content type, the message name (Caption) and request id
-  /// (Location) under the envelope's own type and id keys, credentials and timeout.
+  /// Sets what the caller configured: content type, the message name (SetMessageName) and request id
+  /// (SetRequestId) under the envelope's own type and id keys, credentials and timeout.
   /// </summary>
   private void SetupWebRequest(HttpWebRequest webRequest)
   {
@@ -660,7 +646,7 @@ internal partial class HttpRequestClient : IImageUploader
     this.requestFailed -= handler;
   }
 
-  // Upload sends and handles the reply before it returns; Download sends in the background.
+  // Send sends and handles the reply before it returns; SendAsync sends in the background.
   // The first argument is the HTTP method; the address is the one the client was made for.
 
   public void Send(string method, string body)
@@ -735,7 +721,7 @@ internal partial class HttpRequestClient : IImageUploader
   }
 
   /// <summary>
-  /// Sets the content type of the request body; Download() reads it back.
+  /// Sets the content type of the request body; GetContentType() reads it back.
   /// </summary>
   public void SetContentType(string value)
   {

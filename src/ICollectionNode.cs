@@ -1,8 +1,8 @@
 using System;
 
 /// <summary>
-/// Tree of collection nodes with change events: Remove(node) attaches a child, MoveTo(node)
-/// detaches it again, and Add(node) puts this node under another.
+/// Tree of collection nodes with change events: AddSubtask(node) attaches a child, RemoveSubtask(node)
+/// detaches it again, and AttachTo(node) puts this node under another.
 /// </summary>
 internal interface ICollectionNode {
 	void AddStateChangedHandler(EventHandler<CollectionEventArgs> handler);
@@ -16,7 +16,7 @@ internal interface ICollectionNode {
 	void Cancel(object item);
 	/// <summary>
 	/// True once the node has started: it then finishes through its state change, not on return
-	/// from Add.
+	/// from Run.
 	/// </summary>
 	bool IsStarted();
 	ICollectionNode Parent { get; set; }

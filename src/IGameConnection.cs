@@ -10,7 +10,7 @@ internal interface IGameConnection: IDisposable {
 	event EventHandler<ConnectionArgs> Disconnected;
 	event EventHandler<ConnectionArgs> DataFailed;
 	/// <summary>
-	/// Every Send overload takes a force flag.
+	/// Every Send and EnsureConnected overload takes a force flag.
 	/// </summary>
 	void EnsureConnected(Game game, bool force);
 	void EnsureConnected(bool force);

@@ -2,10 +2,10 @@ using System;
 using System.Net;
 
 /// <summary>
-/// Handler overloads register callbacks (Upload/Caption add the completed/failed handler,
-/// Download/Location remove it); string overloads set targets, payload and options. In the
+/// Handler methods register callbacks (AddCompletedHandler/AddFailedHandler add the completed/failed handler,
+/// RemoveCompletedHandler/RemoveFailedHandler remove it); the setters set headers and options. In the
 /// transfer overloads the first string is the HTTP method: the address is the one the uploader
-/// was made for. Upload transfers before it returns, Download in the background.
+/// was made for. Send transfers before it returns, SendAsync in the background.
 /// </summary>
 internal interface IImageUploader {
 	void AddCompletedHandler(EventHandler<HttpResponse> handler);
@@ -33,7 +33,7 @@ internal interface IImageUploader {
 	void SetContentType(string value);
 	void SetTag(object state);
 	/// <summary>
-	/// The parameterless Download and Caption overloads read back values set by their one-argument
+	/// GetContentType and GetMessageName read back values set by their one-argument
 	/// counterparts.
 	/// </summary>
 	string GetContentType();

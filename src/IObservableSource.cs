@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Subscribe is overloaded for item, error and progress events, plus nodes, sources and plain
+/// A task queue: busy, idle and task-failed handlers, plus Enqueue, CancelAll and Stop for queued
 /// items.
 /// </summary>
 internal interface IObservableSource {
@@ -13,8 +13,8 @@ internal interface IObservableSource {
 	void AddTaskFailedHandler(EventHandler<ProgressEventArgs> handler);
 	void RemoveTaskFailedHandler(EventHandler<ProgressEventArgs> handler);
 	/// <summary>
-	/// Only the three handler kinds have matching Unsubscribe overloads; one more Unsubscribe takes
-	/// a plain object item.
+	/// The Enqueue overloads queue a node (at the end, or before another queued task); CancelAll
+	/// cancels every queued task with the given error.
 	/// </summary>
 	void Enqueue(ICollectionNode node);
 	void RunLocked(Action<IObservableSource> action);

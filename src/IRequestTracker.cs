@@ -3,8 +3,8 @@ using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
-/// Each lifecycle operation exists twice: with an event handler and, for Start, Stop and Abort,
-/// without one.
+/// Add/Remove handler pairs for the device fetched, updated and registered events, plus
+/// UpdateDevice and RegisterDevice.
 /// </summary>
 internal interface IRequestTracker : IRequestController {
 	void AddDeviceFetchedHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
@@ -14,7 +14,7 @@ internal interface IRequestTracker : IRequestController {
 	void AddDeviceRegisteredHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
 	void RemoveDeviceRegisteredHandler(EventHandler<RequestControllerEventArgs<IRequestTracker>> handler);
 	/// <summary>
-	/// Start without a handler takes the target device directly.
+	/// UpdateDevice takes the target device directly.
 	/// </summary>
 	void UpdateDevice(Device device);
 	void UpdateDevice();

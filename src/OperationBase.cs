@@ -163,7 +163,7 @@ internal abstract class OperationBase : ICollectionNode
     /// </summary>
     public void AttachTo(ICollectionNode node)
     {
-        node.AddSubtask((ICollectionNode)this);
+        node.AddSubtask(this);
     }
 
     /// <summary>
@@ -185,7 +185,7 @@ internal abstract class OperationBase : ICollectionNode
     }
 
     /// <summary>
-    /// Moves to FinishedWithCancel; sender is not used.
+    /// Moves to FinishedWithCancel; error is not used.
     /// </summary>
     public void Cancel(object error)
     {

@@ -156,7 +156,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
             return;
         }
 
-        // State is checked again under the connection lock that Remove also takes. A cancel that
+        // State is checked again under the connection lock that Cancel also takes. A cancel that
         // lands between the checks therefore stops the send.
         lock (GetConnection())
         {
@@ -188,7 +188,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
                 GetConnection().Cancel();
             }
 
-            // Subtasks are cancelled with the same arg, after OnSubtaskCancelled is passed to each
+            // Subtasks are cancelled with the same arg, after OnSubtaskStateChanged is detached from each
             // one.
             if (subtasks != null)
             {
@@ -621,7 +621,7 @@ internal abstract partial class RequestBase : RequestHandler, ICollectionNode
     /// </summary>
     public void AttachTo(ICollectionNode node)
     {
-        node.AddSubtask((ICollectionNode)this);
+        node.AddSubtask(this);
     }
 
     /// <summary>

@@ -24,13 +24,13 @@ internal sealed class ServerError
 		if (isError)
 		{
 			message = response.GetErrorMessage() ?? response.GetHttpStatusText();
-			statusCode = badStatus ? (StatusCode)(int)httpStatus : StatusCode.InvalidServerOperation;
+			statusCode = badStatus ? (StatusCode)httpStatus : StatusCode.InvalidServerOperation;
 			errorCode = (ErrorCode)response.GetErrorCode();
 			errorDetail = response.GetErrorDetail();
 		}
 		else
 		{
-			statusCode = (StatusCode)(int)httpStatus;
+			statusCode = (StatusCode)httpStatus;
 			errorCode = ErrorCode.Undefined;
 		}
 	}
@@ -50,7 +50,7 @@ internal sealed class ServerError
 	public ServerError(PridavexError error)
 	{
 		isError = error != null;
-		httpStatus = error != null ? (HttpStatusCode)(int)error.Status : HttpStatusCode.OK;
+		httpStatus = error != null ? (HttpStatusCode)error.Status : HttpStatusCode.OK;
 		message = error != null ? error.Message : null;
 		statusCode = error != null ? error.Status : StatusCode.Success;
 		errorCode = error != null ? error.ErrorCode : ErrorCode.Undefined;
