@@ -168,7 +168,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
     }
 
     /// <summary>
-    /// A keyed Get appends when the key is null or empty, since array items carry no key, and
+    /// GetOrAdd appends when the key is null or empty, since array items carry no key, and
     /// returns the new node. Any other key throws.
     /// </summary>
     IJsonNode IJsonAccessor.GetOrAdd(string key, int value)
@@ -226,7 +226,7 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
     }
 
     /// <summary>
-    /// With no key, Get appends a new dictionary and GetObject appends a new array.
+    /// With no key, GetOrAddDictionary appends a new dictionary and GetOrAddArray appends a new array.
     /// </summary>
     IJsonNode IJsonAccessor.GetOrAddDictionary(string key)
     {
@@ -276,50 +276,42 @@ internal sealed class ArrayValueNode : IJsonAccessor, IJsonNode
     IJsonNode IJsonNode.Add(int value)
     {
         // Items are made with a null key, because only their position identifies them.
-        IntegerValue node = new IntegerValue(null, value);
-        return this.AddItem(node);
+        return this.AddItem(new IntegerValue(null, value));
     }
 
     IJsonNode IJsonNode.Add(string value)
     {
-        TextValue node = new TextValue(null, value);
-        return this.AddItem(node);
+        return this.AddItem(new TextValue(null, value));
     }
 
     IJsonNode IJsonNode.Add(double value)
     {
-        FloatValue node = new FloatValue(null, value);
-        return this.AddItem(node);
+        return this.AddItem(new FloatValue(null, value));
     }
 
     IJsonNode IJsonNode.Add(byte[] value)
     {
-        BinaryDataValue node = new BinaryDataValue(null, value);
-        return this.AddItem(node);
+        return this.AddItem(new BinaryDataValue(null, value));
     }
 
     IJsonNode IJsonNode.Add(DateTime value)
     {
-        DateValue node = new DateValue(null, value);
-        return this.AddItem(node);
+        return this.AddItem(new DateValue(null, value));
     }
 
     IJsonNode IJsonNode.Add(bool value)
     {
-        PropertyListBoolean node = new PropertyListBoolean(null, value);
-        return this.AddItem(node);
+        return this.AddItem(new PropertyListBoolean(null, value));
     }
 
     IJsonNode IJsonNode.AddNewDictionary()
     {
-        PropertyListContainer node = new PropertyListContainer(null);
-        return this.AddItem(node);
+        return this.AddItem(new PropertyListContainer(null));
     }
 
     IJsonNode IJsonNode.AddNewArray()
     {
-        ArrayValueNode node = new ArrayValueNode(null);
-        return this.AddItem(node);
+        return this.AddItem(new ArrayValueNode(null));
     }
 
     /// <summary>

@@ -68,42 +68,42 @@ internal class BooleanNode : NumericValueBase, IWritable
     protected override uint GetUInt32()
     {
         if(!_value)
-            return (uint)0;
+            return 0;
 
-        return (uint)1;
+        return 1;
     }
 
 
     protected override Int64 GetInt64()
     {
         if(!_value)
-            return (Int64)0;
+            return 0;
 
-        return (Int64)1;
+        return 1;
     }
 
     protected override UInt64 GetUInt64()
     {
         if(!_value)
-            return (UInt64)0;
+            return 0;
 
-        return (UInt64)1;
+        return 1;
     }
 
     protected override Single GetSingle()
     {
         if(!_value)
-            return (Single)0;
+            return 0;
 
-        return (Single)1;
+        return 1;
     }
 
     protected override Double GetDouble()
     {
         if(!_value)
-            return (Double)0;
+            return 0;
 
-        return (Double)1;
+        return 1;
     }
 
     protected override Boolean GetBoolean()
@@ -123,6 +123,6 @@ internal class BooleanNode : NumericValueBase, IWritable
 
     void IWritable.WriteTo(IJsonWriter writer)
     {
-        ((IPrimitiveWriter)writer).WriteValue(_value);
+        writer.WriteValue(_value);
     }
 }

@@ -45,62 +45,62 @@ sealed class DictionaryWriter : IDisposable, IValueWriter, IObjectWriter
 	/// </summary>
 	public void WriteProperty(string key, DBNull value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, String value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, int value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, long value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, float value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, double value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, DateTime value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
     public void WriteProperty(string key, TimeSpan value)
     {
-        ((IObjectWriter)mKernel).WriteProperty(key, value);
+        mKernel.WriteProperty(key, value);
     }
 
 	public void WriteProperty(string key, bool value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key, Guid value)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key, value);
+		mKernel.WriteProperty(key, value);
 	}
 
 	public void WriteProperty(string key)
 	{
-		((IObjectWriter)mKernel).WriteProperty(key);
+		mKernel.WriteProperty(key);
 	}
 
 	public void WritePropertyName(string key)
 	{
-		((IObjectWriter)mKernel).WritePropertyName(key);
+		mKernel.WritePropertyName(key);
 	}
 
 	#endregion
@@ -112,52 +112,52 @@ sealed class DictionaryWriter : IDisposable, IValueWriter, IObjectWriter
 	/// </summary>
 	public IObjectWriter WriteObject()
 	{
-		return ((IValueWriter)mKernel).WriteObject();
+		return mKernel.WriteObject();
 	}
 
 	public IObjectWriter WriteObject(String key)
 	{
-		return ((IValueWriter)mKernel).WriteObject(key);
+		return mKernel.WriteObject(key);
 	}
 
 	public IPrimitiveWriter WriteArray()
 	{
-		return ((IValueWriter)mKernel).WriteArray();
+		return mKernel.WriteArray();
 	}
 
 	public IPrimitiveWriter WriteArray(string key)
 	{
-		return ((IValueWriter)mKernel).WriteArray(key);
+		return mKernel.WriteArray(key);
 	}
 
 	public IDisposable BeginObject()
 	{
-		return ((IValueWriter)mKernel).BeginObject();
+		return mKernel.BeginObject();
 	}
 
 	public IDisposable BeginArray(string key)
 	{
-		return ((IValueWriter)mKernel).BeginArray(key);
+		return mKernel.BeginArray(key);
 	}
 
 	public void WriteValue(IEnumerable value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(IDictionary value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(IWritable value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(object value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	#endregion

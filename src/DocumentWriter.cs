@@ -36,7 +36,7 @@ internal sealed class DocumentWriter : IJsonWriter
 	}
 
 	/// <summary>
-	/// With the option set, every character outside printable ASCII is written as a \u escape.
+	/// With asciiOnly set, every character outside printable ASCII is written as a \u escape.
 	/// </summary>
 	public void SetAsciiOnly(bool asciiOnly)
 	{

@@ -20,7 +20,7 @@ internal interface IJsonAccessor {
 	IJsonNode Set(string key, DateTime value);
 	IJsonNode Set(string key, bool value);
 	/// <summary>
-	/// Get overloads take a fallback value, so a missing key need not be an error.
+	/// GetOrAdd returns the member under the key, storing the given value first when it is absent.
 	/// </summary>
 	IJsonNode GetOrAdd(string key, int defaultValue);
 	IJsonNode GetOrAdd(string key, string defaultValue);

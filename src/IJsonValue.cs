@@ -40,7 +40,7 @@ internal interface IJsonValue : IJsonLookup {
 	/// </summary>
 	IJsonValue this[string name, string defaultValue] { get; }
 	/// <summary>
-	/// The extra bool flag changes lookup behaviour in a way this interface leaves unspecified.
+	/// With emptyIsAbsent set, a null or empty-text member also gives the default.
 	/// </summary>
 	IJsonValue this[string name, string defaultValue, bool emptyIsAbsent] { get; }
 	IJsonValue this[string name, int defaultValue] { get; }

@@ -67,7 +67,7 @@ internal interface IMutableJsonValue: IJsonValue {
 	void SetValue(string name, bool value);
 	void SetValue(string name, Guid value);
 	/// <summary>
-	/// Named IJsonValue setter is SetValue2, not a SetValue overload.
+	/// Named IJsonValue setter is SetJsonValue, not a SetValue overload.
 	/// </summary>
 	void SetJsonValue(string name, IJsonValue value);
 	void SetNull(string name);

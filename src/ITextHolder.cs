@@ -1,5 +1,5 @@
 /// <summary>
-/// Getter and setter share the name Text, distinguished only by parameters.
+/// GetText reads the text; SetText replaces it.
 /// </summary>
 internal interface ITextHolder {
 	string GetText();

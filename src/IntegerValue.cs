@@ -33,7 +33,7 @@ sealed class IntegerValue : ScalarValue
     {
         // The number is taken as ticks, so any int value lies within the first few minutes of year
         // 1.
-        return new DateTime((long) mValue, DateTimeKind.Utc);
+        return new DateTime(mValue, DateTimeKind.Utc);
     }
 
     protected override bool ReadBoolean()

@@ -246,7 +246,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // which is null inside an array. It is pushed only when it has
                                 // content, since XmlReader reports no end tag for an empty
                                 // element.
-                                IJsonNode dictionary = ((IJsonAccessor)stack.Peek()).GetOrAddDictionary(key);
+                                IJsonNode dictionary = stack.Peek().GetOrAddDictionary(key);
                                 if (!xmlReader.IsEmptyElement)
                                 {
                                     stack.Push(dictionary);
@@ -294,7 +294,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // The value is the text node that follows the start tag.
                                 if (xmlReader.Read())
                                 {
-                                    ((IJsonAccessor)stack.Peek()).GetOrAdd(key, xmlReader.Value);
+                                    stack.Peek().GetOrAdd(key, xmlReader.Value);
                                 }
                                 key = null;
                             }
@@ -310,7 +310,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                    // text.
                                    if (TypeUtils.TryParseInt32(xmlReader.Value, out intValue))
                                    {
-                                       ((IJsonAccessor)stack.Peek()).GetOrAdd(key, intValue); 
+                                       stack.Peek().GetOrAdd(key, intValue); 
                                    }
                                    else
                                    {
@@ -331,7 +331,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                     // exponent, so "-1.5e3" gives -1500.
                                     if (TypeUtils.TryParseDouble(xmlReader.Value, NumberStyles.Float, out doubleValue))
                                     {
-                                        ((IJsonAccessor)stack.Peek()).GetOrAdd(key, doubleValue);
+                                        stack.Peek().GetOrAdd(key, doubleValue);
                                     }
                                     else
                                     {
@@ -348,7 +348,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 {
                                     throw new FormatException(StringTable.Get(-1558474386));
                                 }
-                                ((IJsonAccessor)stack.Peek()).GetOrAdd(key, true);
+                                stack.Peek().GetOrAdd(key, true);
                                 key = null;
                             }
                             else if (xmlReader.Name == StringTable.Get(-1558474402))
@@ -357,7 +357,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 {
                                     throw new FormatException(StringTable.Get(-1558474386));
                                 }
-                                ((IJsonAccessor)stack.Peek()).GetOrAdd(key, false);
+                                stack.Peek().GetOrAdd(key, false);
                                 key = null;
                             }
                             else if (xmlReader.Name == StringTable.Get(-1558474334))
@@ -370,7 +370,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // device locale. Unparseable text throws FormatException.
                                 if (xmlReader.Read())
                                 {
-                                    ((IJsonAccessor)stack.Peek()).GetOrAdd(key, DateTime.Parse(xmlReader.Value, CultureInfo.InvariantCulture));
+                                    stack.Peek().GetOrAdd(key, DateTime.Parse(xmlReader.Value, CultureInfo.InvariantCulture));
                                 }
                                 key = null;
                             }
@@ -383,7 +383,7 @@ internal sealed partial class JsonDocument : IJsonAccessor
                                 // Invalid base64 throws FormatException.
                                 if (xmlReader.Read())
                                 {
-                                    ((IJsonAccessor)stack.Peek()).GetOrAdd(key, Convert.FromBase64String(xmlReader.Value));
+                                    stack.Peek().GetOrAdd(key, Convert.FromBase64String(xmlReader.Value));
                                 }
                                 key = null;
                             }

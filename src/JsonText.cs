@@ -177,7 +177,7 @@ internal static class JsonText
  
     /// <summary>
     /// Requires exactly four hex digits. Example: "00e9" appends the single character with value
-    /// 0xE9. The digit buffer is cleared only when forceProcessing is true.
+    /// 0xE9. The digit buffer is cleared only when clearDigits is true.
     /// </summary>
     private static ParseResult Unescape(StringBuilder output, StringBuilder hexDigits, bool clearDigits)
     {
@@ -208,7 +208,7 @@ internal static class JsonText
 
     /// <summary>
     /// Collects hex digits one at a time. The fourth digit decodes the sequence and sets
-    /// forceProcessing to false, which ends unicode mode for the caller. A non-hex character ends
+    /// moreDigits to false, which ends unicode mode for the caller. A non-hex character ends
     /// the sequence early and is not appended. With fewer than four digits that gives
     /// UnicodeSequenceTooShort.
     /// </summary>
@@ -316,7 +316,7 @@ internal static class JsonText
             {
                 if (next == '"')
                 {
-                    break; // while
+                    break; // for
                 }
                 builder.Append(next);
             }

@@ -242,7 +242,7 @@ internal abstract class JsonValueBase : IJsonValue
 	}
 
 	/// <summary>
-	/// The JSON text of this value; the style works as in ValueList.GetStringOrDefault.
+	/// The JSON text of this value; the style works as in ValueList.ToJsonString.
 	/// </summary>
 	public string ToJsonString(string style)
 	{
@@ -250,7 +250,7 @@ internal abstract class JsonValueBase : IJsonValue
 		using (DocumentWriter writer = new DocumentWriter(indent))
 		{
 			writer.SetAsciiOnly(style == StringTable.Get(-1558475193));
-			writer.WriteValue((object)this);
+			writer.WriteValue(this);
 			return writer.ToString();
 		}
 	}
@@ -273,7 +273,7 @@ internal abstract class JsonValueBase : IJsonValue
 
 	internal static IJsonValue Wrap(int value)
 	{
-		return new ValueBase((long)value);
+		return new ValueBase(value);
 	}
 
 	internal static IJsonValue Wrap(uint value)

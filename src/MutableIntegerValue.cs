@@ -43,11 +43,11 @@ internal sealed class MutableIntegerValue : ValueBase, IJsonValue, IMutableJsonV
 	}
 	void IMutableJsonValue.SetValue(int value)
 	{
-		this.SetLong((long)value);
+		this.SetLong(value);
 	}
 	void IMutableJsonValue.SetValue(uint value)
 	{
-		this.SetLong((long)value);
+		this.SetLong(value);
 	}
 	void IMutableJsonValue.SetValue(long value)
 	{
@@ -110,10 +110,10 @@ internal sealed class MutableIntegerValue : ValueBase, IJsonValue, IMutableJsonV
 		// Null is kept as 0 together with the "Nil" marker text, so it is not read back as a plain
 		// zero.
 		this.SetLong(0L);
-		this.SetOriginalString("Nil");
+		this.SetOriginalString(NilText);
 	}
 	/// <summary>
-	/// A scalar has no elements or paths, so every index and path operation below throws.
+	/// A scalar has no elements or members, so every index and name operation below throws.
 	/// </summary>
 	void IMutableJsonValue.SetValueAt(int index, string value)
 	{

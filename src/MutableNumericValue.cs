@@ -24,42 +24,42 @@ internal sealed class MutableNumericValue : NumericValue, IMutableJsonValueDefau
 
 	void IMutableJsonValue.SetValue(int value)
 	{
-		SetValue((double)value);
+		SetValue(value);
 	}
 
 	void IMutableJsonValue.SetValue(uint value)
 	{
-		SetValue((double)value);
+		SetValue(value);
 	}
 
 	void IMutableJsonValue.SetValue(long value)
 	{
-		SetValue((double)value);
+		SetValue(value);
 	}
 
 	void IMutableJsonValue.SetValue(ulong value)
 	{
-		SetValue((double)value);
+		SetValue(value);
 	}
 
 	void IMutableJsonValue.SetValue(float value)
 	{
-		SetValue((double)value);
+		SetValue(value);
 	}
 
 	void IMutableJsonValue.SetValue(double value)
 	{
-		SetValue((double)value);
+		SetValue(value);
 	}
 
 	void IMutableJsonValue.SetValue(DateTime value)
 	{
-		SetValue((double)value.ToUniversalTime().Ticks);
+		SetValue(value.ToUniversalTime().Ticks);
 	}
 
 	void IMutableJsonValue.SetValue(TimeSpan value)
 	{
-		SetValue((double)value.Ticks);
+		SetValue(value.Ticks);
 	}
 
 	void IMutableJsonValue.SetValue(bool value)

@@ -73,6 +73,6 @@ internal sealed class NullNode : JsonValueBase, IWritable
 
 	public void WriteTo(IJsonWriter writer)
 	{
-		((IPrimitiveWriter)writer).WriteValue();
+		writer.WriteValue();
 	}
 }

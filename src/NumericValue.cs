@@ -75,6 +75,6 @@ internal class NumericValue : NumericValueBase, IWritable
 	}
 	void IWritable.WriteTo(IJsonWriter writer)
 	{
-		((IPrimitiveWriter)writer).WriteValue(this._value);
+		writer.WriteValue(this._value);
 	}
 }

@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Base of the number-like JSON values (BooleanNode, NumericValue): a subclass supplies the value
-/// through CreateMutable/CreateImmutable/GetString/GetInt32/.../toSupported.
+/// through CreateMutable/CreateImmutable/GetString/GetInt32/.../GetObject.
 /// </summary>
 internal abstract class NumericValueBase : JsonValueBase
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// A property-list dictionary node: child nodes by key, in the order added. The keyed Get forms
-/// return the child already under the key, or add the given value (Get(key) a new dictionary,
-/// GetObject(key) a new array) when there is none; Set replaces the child. It has no scalar form
+/// A property-list dictionary node: child nodes by key, in the order added. The GetOrAdd forms
+/// return the child already under the key, or add the given value (GetOrAddDictionary(key) a new dictionary,
+/// GetOrAddArray(key) a new array) when there is none; Set replaces the child. It has no scalar form
 /// and no items, so those members throw.
 /// </summary>
 internal sealed class PropertyListContainer : IJsonAccessor, IJsonNode

@@ -43,57 +43,57 @@ sealed class RecordWriter : IDisposable, IValueWriter, IPrimitiveWriter
 	/// </summary>
 	public void WriteValue(DBNull value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(String value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(int value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(long value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(float value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(double value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(DateTime value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
     public void WriteValue(TimeSpan value)
     {
-        ((IPrimitiveWriter)mKernel).WriteValue(value);
+        mKernel.WriteValue(value);
     }
 
 	public void WriteValue(bool value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(Guid value)
 	{
-		((IPrimitiveWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue()
 	{
-		((IPrimitiveWriter)mKernel).WriteValue();
+		mKernel.WriteValue();
 	}
 
 	#endregion
@@ -105,52 +105,52 @@ sealed class RecordWriter : IDisposable, IValueWriter, IPrimitiveWriter
 	/// </summary>
 	public IObjectWriter WriteObject()
 	{
-		return ((IValueWriter)mKernel).WriteObject();
+		return mKernel.WriteObject();
 	}
 
 	public IObjectWriter WriteObject(String key)
 	{
-		return ((IValueWriter)mKernel).WriteObject(key);
+		return mKernel.WriteObject(key);
 	}
 
 	public IPrimitiveWriter WriteArray()
 	{
-		return ((IValueWriter)mKernel).WriteArray();
+		return mKernel.WriteArray();
 	}
 
 	public IPrimitiveWriter WriteArray(string key)
 	{
-		return ((IValueWriter)mKernel).WriteArray(key);
+		return mKernel.WriteArray(key);
 	}
 
 	public IDisposable BeginObject()
 	{
-		return ((IValueWriter)mKernel).BeginObject();
+		return mKernel.BeginObject();
 	}
 
 	public IDisposable BeginArray(string key)
 	{
-		return ((IValueWriter)mKernel).BeginArray(key);
+		return mKernel.BeginArray(key);
 	}
 
 	public void WriteValue(IEnumerable value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(IDictionary value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(IWritable value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	public void WriteValue(object value)
 	{
-		((IValueWriter)mKernel).WriteValue(value);
+		mKernel.WriteValue(value);
 	}
 
 	#endregion

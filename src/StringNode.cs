@@ -87,11 +87,11 @@ internal sealed class StringNode : JsonValueBase, IWritable, IMutableJsonValueDe
 	{
 		if (mText == null)
 		{
-			((IPrimitiveWriter)writer).WriteValue();
+			writer.WriteValue();
 		}
 		else
 		{
-			((IPrimitiveWriter)writer).WriteValue(mText);
+			writer.WriteValue(mText);
 		}
 	}
 

@@ -15,7 +15,7 @@ internal sealed class TextReaderCharSource : CharSource
 
     public TextReaderCharSource(TextReader input)
     {
-        if ((object)input == null)
+        if (input == null)
         {
             throw new ArgumentNullException(StringTable.Get(-1558472929));
         }

@@ -180,7 +180,7 @@ internal sealed class ValueDictionary : JsonValueBase, IWritable, IMutableJsonVa
 		foreach (string name in mNames)
 		{
 			writer.WritePropertyName(name);
-			((IValueWriter)writer).WriteValue((object)mMembers[name]);
+			writer.WriteValue(mMembers[name]);
 		}
 		writer.WriteEndObject();
 	}

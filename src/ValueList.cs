@@ -352,7 +352,7 @@ internal class ValueList : IWritable, IJsonValue
         using (DocumentWriter coder = new DocumentWriter(indentpart))
         {
             coder.SetAsciiOnly(style == StringTable.Get(-1558475193));
-            coder.WriteValue((IEnumerable)this.list);
+            coder.WriteValue(this.list);
             return coder.ToString();
         }
     }
@@ -371,7 +371,7 @@ internal class ValueList : IWritable, IJsonValue
 
     void IWritable.WriteTo(IJsonWriter writer)
     {
-        ((IValueWriter)writer).WriteValue((IEnumerable)this.list);
+        writer.WriteValue(this.list);
     }
 
     #endregion
