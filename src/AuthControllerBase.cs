@@ -8,7 +8,7 @@ using Pridavex.GarneMex.API.Model;
 /// Base of the request controllers. A controller starts its requests through StartRequest, which
 /// hands them to PridavexClient.RegisterDevice: the client puts the device registration and
 /// session authentication (with the licence prompt) ahead of them when the session is not
-/// authenticated yet, and queues them. When a request finishes, HandleRequestFailure receives
+/// authenticated yet, and queues them. When a request finishes, HandleRequestResult receives
 /// the request on success, or null and the error on failure or cancellation (null resets the
 /// controller's results); a failure or cancellation is then raised as RequestFailed or
 /// RequestCancelled. Events reach the game through the client's dispatcher.

@@ -62,7 +62,7 @@ internal class AwardListAction : RequestBase
 	/// </summary>
 	protected void RunFirst(RequestBase request)
 	{
-		AddSubtask((ICollectionNode)request);
+		AddSubtask(request);
 	}
 
 	protected override void Prepare()

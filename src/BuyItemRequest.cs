@@ -19,9 +19,9 @@ sealed class BuyItemRequest : PaymentRequest
 	protected override void WriteBody(IJsonWriter writer)
 	{
 		// Disposing the scope ends the object after the payment info is written under its key.
-		using (((IValueWriter)writer).WriteObject())
+		using (writer.WriteObject())
 		{
-			((IObjectWriter)writer).WritePropertyName(StringTable.Get(-1558467185));
+			writer.WritePropertyName(StringTable.Get(-1558467185));
 			GetPaymentInfo().SaveTo(writer);
 		}
 	}

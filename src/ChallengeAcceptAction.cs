@@ -50,7 +50,7 @@ internal sealed class ChallengeAcceptAction : RequestBase
 			if (GetChallenge().Contender != null && GetChallenge().Contender.OwnsCurrentSession)
 			{
 				Log.WriteInfo(StringTable.Get(-1558462227));
-				SetChallenge(new Challenge(GetChallenge(), GetUser(), (Score)null, (User)null, (Score)null));
+				SetChallenge(new Challenge(GetChallenge(), GetUser(), null, null, null));
 				return RequestStepResult.FinishWithSuccess;
 			}
 			Log.WriteInfo(StringTable.Get(-1558462198));

@@ -71,7 +71,7 @@ internal sealed class ChallengeController : AuthControllerBase, IChallengeContro
 			throw new ArgumentNullException("stake");
 		}
 
-		this.challenge = new Challenge((string) null, this.Client.Game, mode, level, this.Session.User, contestant, stake, (Score) null, (Context) null);
+		this.challenge = new Challenge(null, this.Client.Game, mode, level, this.Session.User, contestant, stake, null, null);
 		this.Session.SetChallenge(this.challenge, false);
 		return this.challenge;
 	}

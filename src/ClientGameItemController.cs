@@ -143,7 +143,7 @@ internal sealed class ClientGameItemController : AuthControllerBase, IGameItemCo
 		};
 		download.Failed += delegate(object sender, HttpRequestEventArgs e)
 		{
-			this.Fail(new PridavexError(e.StatusDescription, (StatusCode) (int) e.StatusCode));
+			this.Fail(new PridavexError(e.StatusDescription, (StatusCode) e.StatusCode));
 		};
 		download.Get();
 	}

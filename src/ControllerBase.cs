@@ -142,7 +142,7 @@ internal abstract class ControllerBase : AuthControllerBase, IRequestListControl
 	}
 
 	/// <summary>
-	/// The mode travels as the request's rank value; the score, when given, is placed at its
+	/// The mode is sent as the request's mode; the score, when given, is placed at its
 	/// rank among the loaded scores.
 	/// </summary>
 	private void LoadScores(ScoreSearchList searchList, int mode, Score score, Range range)

@@ -41,7 +41,7 @@ internal abstract partial class ControllerRequest : RequestBase
     private bool hasMoreItems;
     private SearchList searchList;
 
-    protected ControllerRequest(Game game, User user, IGameConnection connection) : this(game, user, (Device)null, connection)
+    protected ControllerRequest(Game game, User user, IGameConnection connection) : this(game, user, null, connection)
     {
     }
 

@@ -25,7 +25,7 @@ internal class DeviceRequest : RequestBase
 	/// requestDevice is the device whose data is sent; device is the one the reply is matched
 	/// against. The HTTP method is left to the subclass (none set means the default one).
 	/// </summary>
-	protected DeviceRequest(Game game, Device device, Device requestDevice, IGameConnection connection) : base((User)null, device, connection)
+	protected DeviceRequest(Game game, Device device, Device requestDevice, IGameConnection connection) : base(null, device, connection)
 	{
 		if (game == null)
 			throw new ArgumentNullException("game");

@@ -1,8 +1,8 @@
 #pragma warning disable 1591
 
 /// <summary>
-/// Keeps a device record and raises one event per request kind: fetch (requested), update
-/// (deviceLocked) and the plain device request (deviceFetched).
+/// Keeps a device record and raises one event per request kind: fetch (deviceFetched), update
+/// (deviceUpdated) and registration (deviceRegistered).
 /// </summary>
 internal sealed class DeviceRequestController : global::AuthControllerBase, global::IRequestTracker, global::Pridavex.GarneMex.API.IRequestController
 {
@@ -22,9 +22,8 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	}
 	
 	/// <summary>
-	/// Start/Stop add and remove handlers for the fetch event; Abort/Pause do so for the update
-	/// event; Resume/Retry for the device request event. Each pair changes one delegate under a
-	/// lock on this.
+	/// The Add/Remove handler pairs for the fetched, updated and registered events each change one
+	/// delegate under a lock on this.
 	/// </summary>
 	public void AddDeviceFetchedHandler(global::System.EventHandler<global::Pridavex.GarneMex.API.Model.RequestControllerEventArgs<global::IRequestTracker>> value)
 	{
@@ -144,7 +143,7 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 		else
 		{
 
-			// A request that is not a DeviceRequest leaves no device record.
+			// A failed or cancelled request clears the device record.
 			this.SetDevice(null);
 
 		}
@@ -174,12 +173,12 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 	}
 	
 	/// <summary>
-	/// Stop() updates the session's own device, because Start treats null as that device.
+	/// Updates the session's own device (UpdateDevice treats null as that device).
 	/// </summary>
 	public void UpdateDevice()
 	{
 
-		this.UpdateDevice((global::Pridavex.GarneMex.API.Model.Device) null);
+		this.UpdateDevice(null);
 
 	}
 	
@@ -215,7 +214,7 @@ internal sealed class DeviceRequestController : global::AuthControllerBase, glob
 
 		// The child DeviceRequest is attached to the update request here. Its handler is
 		// registered first so it sees the child's result.
-		updateRequest.AddSubtask((global::ICollectionNode) deviceRequest);
+		updateRequest.AddSubtask(deviceRequest);
 		updateRequest.AddCompletedHandler(new global::System.EventHandler<global::CollectionEventArgs>(this.OnUpdateRequestCompleted));
 
 		this.StartRequest(updateRequest);

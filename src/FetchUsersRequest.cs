@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Text;
 using Pridavex.GarneMex.API;
 using Pridavex.GarneMex.API.Model;
 using Range = Pridavex.GarneMex.API.Model.Range;
@@ -34,12 +33,12 @@ sealed class FetchUsersRequest : ControllerRequest
 	{
 		// The uploader is built from the session's current user id and credentials, so a session
 		// user must exist before Start.
-		IImageUploader uploader = GetConnection().GetSession().GetRequestEndpoint().CreateUploader(GetConnection().GetSession().User.ID, (Encoding)null, (string)null, GetConnection().GetSession().GetGame());
+		IImageUploader uploader = GetConnection().GetSession().GetRequestEndpoint().CreateUploader(GetConnection().GetSession().User.ID, null, null, GetConnection().GetSession().GetGame());
 		// Handlers are attached before the transfer begins so a fast reply is not missed.
 		uploader.AddCompletedHandler(new EventHandler<HttpResponse>(OnRequestCompleted));
 		uploader.AddFailedHandler(new EventHandler<HttpResponse>(OnRequestFailed));
 		// The HTTP method chooses between download and upload on the same address.
-		if (((RequestBase)this).UsesGetMethod())
+		if (UsesGetMethod())
 		{
 			uploader.SendAsync(StringTable.Get(-1558476183), BodyFormat.Default);
 			return;

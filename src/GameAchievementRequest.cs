@@ -5,7 +5,7 @@ internal sealed class GameAchievementRequest : PaymentRequest
     private ISearchOptions searchOptions;
 
     /// <summary>
-    /// Passes userSession to the base as the payment info and null as the callback;
+    /// Passes paymentInfo to the base as the payment info and null as the callback;
     /// BuildRequestUrl and WriteRequestBody both use GetPaymentInfo().
     /// </summary>
     public GameAchievementRequest(Game game, User user, IUserSession paymentInfo, ISearchOptions searchOptions, IGameConnection connection) : base(game, user, paymentInfo, null, connection)

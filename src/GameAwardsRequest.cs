@@ -64,7 +64,7 @@ internal sealed class GameAwardsRequest : ServerRequest
         // null entries rather than an error.
         if (serverError.GetStatusCode() == StatusCode.IncompatibleParameters && serverError.GetErrorCode() == ErrorCode.GameWithoutReleasedAchievementList)
         {
-            this.SetAwards(new AwardList(StringTable.Get(-1558461243), (List<Award>)null, (IList<AwardLocalization>)null));
+            this.SetAwards(new AwardList(StringTable.Get(-1558461243), null, null));
 
             return RequestStepResult.FinishWithSuccess;
         }

@@ -12,7 +12,7 @@ internal sealed class GameRequest : ControllerRequest
     #region Constructors
 
     public GameRequest(Game objGame, IGameConnection connection)
-        : base(objGame, (User)null, connection)
+        : base(objGame, null, connection)
     {
         if (objGame == null)
         {

@@ -63,7 +63,7 @@ internal sealed class NewsFeedController : AuthControllerBase, INewsFeedControll
 		request.Failed += delegate(object sender, HttpRequestEventArgs e)
 		{
 			this.newsFeed = null;
-			this.Fail(new PridavexError(e.StatusDescription, (StatusCode)(int)e.StatusCode));
+			this.Fail(new PridavexError(e.StatusDescription, (StatusCode)e.StatusCode));
 		};
 		this.SetError(null);
 		request.Get();

@@ -3,7 +3,7 @@ using Pridavex.GarneMex.API.Model;
 using Range = Pridavex.GarneMex.API.Model.Range;
 
 /// <summary>
-/// A request that loads the rank of a user for a given game.
+/// Loads the scores of a search list and mode within a range; a given score is placed at its rank.
 /// </summary>
 internal sealed partial class RangeScoreRequest : ControllerRequest
 {
@@ -13,7 +13,7 @@ internal sealed partial class RangeScoreRequest : ControllerRequest
     /// <summary>Creates a new instance for the specified game and user.</summary>
     /// <param name="game">The game. May not be null. Must be a valid game.</param>
     /// <param name="user">The user.</param>
-    /// <param name="connection">The request controller. May not be null.</param>
+    /// <param name="connection">The game connection. May not be null.</param>
     public RangeScoreRequest(Game game, User user, IGameConnection connection)
         : base(game, user, connection)
     {
@@ -64,7 +64,7 @@ internal sealed partial class RangeScoreRequest : ControllerRequest
         using (writer.BeginObject())
         {
             WriteRemainingRange(writer, GetItems());
-            // The rank is always sent, while the user is sent only when it has an identifier.
+            // The mode is always sent, while the user is sent only when it has an identifier.
             writer.WriteProperty(StringTable.Get(-1558464537), GetMode());
             if (GetUser() != null && GetUser().HasId())
             {

@@ -91,7 +91,6 @@ internal sealed class RankingController : AuthControllerBase, IRankingController
 			this.rank = rankRequest.GetTotal();
 			this.offset = rankRequest.GetOffset();
 			this.score = rankRequest.GetScore();
-			// The request keeps the mode in its rank field.
 			this.mode = rankRequest.GetMode();
 			this.RaiseEvent(this.rankingLoaded);
 			return;

@@ -71,7 +71,7 @@ internal sealed class ScoreController : AuthControllerBase, IScoreController, IS
 
 	public Score CreateScore(double result, double minorResult, int mode, int level, Context context)
 	{
-		return new Score((string) null, this.Session.User, 0ul, result, minorResult, mode, level, context);
+		return new Score(null, this.Session.User, 0ul, result, minorResult, mode, level, context);
 	}
 
 	public void Submit(Score score)

@@ -2,7 +2,7 @@ using System;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
-/// A request that loads highscore lists for a given game.
+/// Loads the rank (total and offset) of a user's best score in a mode, or of a given score, within a search list.
 /// </summary>
 internal sealed class ScoreListRequest : RequestBase
 {
@@ -18,7 +18,7 @@ internal sealed class ScoreListRequest : RequestBase
     /// <param name="user">The user. May not be null.</param>
     /// <param name="searchList">The search list representing the target list over which the highscore will be loaded. May not be null.</param>
     /// <param name="mode">The mode of the score.</param>
-    /// <param name="connection">The request controller. May not be null.</param>
+    /// <param name="connection">The game connection. May not be null.</param>
     /// <exception cref="System.ArgumentNullException">
     ///if there is a null argument that is not allowed.
     /// </exception>
@@ -46,7 +46,7 @@ internal sealed class ScoreListRequest : RequestBase
         }
         SetTotal(0ul);
         SetGame(game);
-        // The mode is stored in the rank field; int.MinValue means no mode is sent in the body.
+        // Constants.InvalidMode means no mode is sent in the body.
         SetMode(mode);
         SetSearchList(searchList);
     }
@@ -166,7 +166,7 @@ internal sealed class ScoreListRequest : RequestBase
             else
             {
                 writer.WriteProperty(StringTable.Get(-1558463463), GetUser().ID);
-                if (GetMode() != int.MinValue)
+                if (GetMode() != Pridavex.GarneMex.API.Constants.InvalidMode)
                 {
                     writer.WriteProperty(StringTable.Get(-1558464537), GetMode());
                 }

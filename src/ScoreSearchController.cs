@@ -24,9 +24,9 @@ internal sealed class ScoreSearchController : ControllerBase, IRequestController
     }
     else
     {
-      this.SetSearchList((ScoreSearchList) null);
-      this.SetScore((Score) null);
-      this.SetMode(int.MinValue);
+      this.SetSearchList(null);
+      this.SetScore(null);
+      this.SetMode(Constants.InvalidMode);
     }
   }
 }

@@ -15,7 +15,7 @@ internal sealed class ScoreSubmitRequest : RequestBase
     /// <param name="game">The game to post a score in. May not be null.</param>
     /// <param name="device">The device. May be null.</param>
     /// <param name="score">The score. May not be null.</param>
-    /// <param name="connection">The request controller. May not be null.</param>
+    /// <param name="connection">The game connection. May not be null.</param>
     public ScoreSubmitRequest(Game game, Device device, Score score, IGameConnection connection)
         : base(score.User, connection)
     {

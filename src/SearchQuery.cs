@@ -8,8 +8,8 @@ using Pridavex.GarneMex.API.Model;
 internal sealed class SearchQuery : SearchList
 {
     /// <summary>
-    /// _mode is the name filter text and _modeValue how it applies. _features holds single-valued
-    /// parameters, _league multi-valued ones, and _userFeature top-level extras. _current is the
+    /// _mode is the name filter text and _modeValue how it applies. _parameters holds single-valued
+    /// parameters, _parameterValues multi-valued ones, and _extras top-level extras. _limit is the
     /// limit.
     /// </summary>
     private string _mode;

@@ -112,9 +112,9 @@ sealed class SendMessageRequest : RequestBase
     {
         // Disposing the scope returned by WriteObject ends the object, so the message is written
         // inside the braces.
-        using (((IValueWriter)writer).WriteObject())
+        using (writer.WriteObject())
         {
-            ((IObjectWriter)writer).WritePropertyName("message");
+            writer.WritePropertyName("message");
             GetMessage().WriteMessage(writer);
         }
     }

@@ -48,8 +48,7 @@ internal sealed class UrlTemplateRequest : RequestBase
                 GetConnection().GetSession().Device.ID : string.Empty)
             .Replace(StringTable.Get(-1558448001), GetConnection().GetSession() != null && GetConnection().GetSession().Device != null ?
                 GetConnection().GetSession().Device.GetUniqueId() : string.Empty);
-        String url = builder.ToString();
-        GetConnection().SendRawRequest(this, url, CreateCompletionHandler());
+        GetConnection().SendRawRequest(this, builder.ToString(), CreateCompletionHandler());
     }
 
     /// <summary>

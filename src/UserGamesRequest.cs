@@ -19,7 +19,7 @@ internal sealed class UserGamesRequest : ControllerRequest
     #region Constructors
     
     public UserGamesRequest(User objUser, GamesList objGamesList, Range objRange, IGameConnection connection)
-        : base((Game)null, objUser, connection)
+        : base(null, objUser, connection)
     {
         this.SetGamesKind(objGamesList);
         
