@@ -53,19 +53,19 @@ internal sealed class ContextStore : IContextItem
 	/// <summary>Writes the store as one JSON object, nested stores as nested objects.</summary>
 	internal void SaveToData(IJsonWriter writer)
 	{
-		using (((IValueWriter)writer).BeginObject())
+		using (writer.BeginObject())
 		{
 			foreach (string name in _names)
 			{
 				object value = _values[name];
-				((IObjectWriter)writer).WritePropertyName(name);
+				writer.WritePropertyName(name);
 				if (value is ContextStore)
 				{
 					((ContextStore)value).SaveToData(writer);
 				}
 				else
 				{
-					((IValueWriter)writer).WriteValue(value);
+					writer.WriteValue(value);
 				}
 			}
 		}

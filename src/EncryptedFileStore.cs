@@ -167,7 +167,7 @@ internal static partial class EncryptedFileStore
    }
 
    // The files each Clear*Storage call of ConfigurationBuilder (and Session.ClearPersistedState)
-   // empties, named after the Save*Data method that clears them: the session with its
+   // empties, named after the data they hold: the session with its
    // credentials, the achievements, the game items, the payments, the stored record and the
    // failed scores.
    private static readonly object fileLock = new object();
@@ -179,7 +179,7 @@ internal static partial class EncryptedFileStore
    private static readonly string scoreListFile = StringTable.Get(-1558458150);
 
    /// <summary>
-   /// The credentials of a session (SaveUserData(Session)) are kept beside its file.
+   /// The credentials of a session (SaveCredentials) are kept beside its file.
    /// </summary>
    private const string CredentialsSuffix = ".credentials";
 

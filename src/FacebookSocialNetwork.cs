@@ -2,7 +2,7 @@
 
 /// <summary>
 /// Facebook network with version 1.0. Its icon source uses the same string that the base
-/// constructor receives as e.
+/// constructor receives as identifier.
 /// </summary>
 internal sealed class FacebookSocialNetwork : global::SocialNetworkBase
 {

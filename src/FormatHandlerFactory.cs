@@ -5,7 +5,7 @@ internal static partial class FormatHandlerFactory
 {
 	/// <summary>
 	/// Builds the formatter for a result time pattern (%h %m %s %q, each optionally as %0h ...), written
-	/// between the Prefix and Suffix texts. option asks for the verbose form (every part two digits).
+	/// between the Prefix and Suffix texts. verbose asks for the verbose form (every part two digits).
 	/// </summary>
 	internal static IScoreFormatter CreateTimeFormatter(string text, IScoreDefinitions definitions, bool verbose)
 	{

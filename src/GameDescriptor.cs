@@ -2,8 +2,7 @@ using System;
 using Pridavex.GarneMex.API.Model;
 
 /// <summary>
-/// This class stores all relevant information for currently running sessions, basically "Game" and "Version".
-/// It groups both values and offers a method to check if its been set.
+/// The configured game plus the client-side values kept with the session: secret, currency, locale, user metadata.
 /// </summary>
 internal sealed class GameDescriptor : Game
 {
@@ -22,10 +21,10 @@ internal sealed class GameDescriptor : Game
     }
 
     /// <summary>
-    /// Creates a new instance using the specified game identifier and auth key. No casts or checks will be performed.
+    /// Creates a new instance using the specified game identifier and currency. No casts or checks will be performed.
     /// </summary>
     /// <param name="gameIdentifier">The game identifier. May be null.</param>
-    /// <param name="currency">The auth key. May be null.</param>
+    /// <param name="currency">The currency. May be null.</param>
     internal GameDescriptor(string gameIdentifier, string currency)
         : base(gameIdentifier)
     {
@@ -38,8 +37,8 @@ internal sealed class GameDescriptor : Game
     /// <param name="name">The name.</param>
     /// <param name="version">The game version.</param>
     /// <param name="gameIdentifier">The game identifier. May not be null.</param>
-    /// <param name="secret">The token. May not be null.</param>
-    /// <param name="currency">The auth key. May be null.</param>
+    /// <param name="secret">The game secret. May not be null.</param>
+    /// <param name="currency">The currency. May be null.</param>
     /// <param name="cultureInfo">The culture info.</param>
     /// <param name="scoreFormatter">The score formatter. May be null.</param>
     /// <param name="publisher">The publisher.</param>
@@ -55,7 +54,7 @@ internal sealed class GameDescriptor : Game
         int modeCount, string imageURL, string downloadURL, GameIcon icon, object metadata)
         : base(name, version, gameIdentifier, publisher, description, modeCount, imageURL, downloadURL)
     {
-        // Only the identifier and the token are required here; every other argument may be null
+        // Only the identifier and the secret are required here; every other argument may be null
         // and is either stored as is or replaced by a default.
         if (gameIdentifier == null)
         {
@@ -78,7 +77,7 @@ internal sealed class GameDescriptor : Game
 
     /// <summary>
     /// This overload passes a null identifier and a mode count of zero to the base, and performs no
-    /// null checks on the token.
+    /// null checks on the secret.
     /// </summary>
     internal GameDescriptor(string name, Version version, string secret, string currency, System.Globalization.CultureInfo
         cultureInfo, string publisher, string description, string imageURL, string downloadURL, GameIcon icon, object metadata)
@@ -93,7 +92,7 @@ internal sealed class GameDescriptor : Game
     }
 
     /// <summary>
-    /// Chains to the checked constructor, so a null identifier or token still throws.
+    /// Chains to the checked constructor, so a null identifier or secret still throws.
     /// </summary>
     internal GameDescriptor(Version version, string gameIdentifier, string secret, string currency) : this(null, version, gameIdentifier,
         secret, currency, null, null, null, null, 0, null, null, null, null)
@@ -122,7 +121,7 @@ internal sealed class GameDescriptor : Game
             throw new System.ArgumentOutOfRangeException(StringTable.Get(-1558468354));
         }
 
-        // Session-only values (token, metadata, icon, auth key, locale) come from the stored
+        // Session-only values (secret, metadata, icon, currency, locale) come from the stored
         // descriptor, while the descriptive fields come from the freshly supplied game.
         SetSecret(storedSessionInformation.GetSecret());
         SetMetadata(storedSessionInformation.GetMetadata());
@@ -177,7 +176,7 @@ internal sealed class GameDescriptor : Game
     }
 
     /// <summary>
-    /// A token counts as present only when it is neither null nor empty.
+    /// A secret counts as present only when it is neither null nor empty.
     /// </summary>
     internal bool HasSecret()
     {
@@ -203,7 +202,7 @@ internal sealed class GameDescriptor : Game
         {
             if (Version != null)
             {
-                writer.WriteProperty(StringTable.Get(-1558471610), ((object)Version).ToString());
+                writer.WriteProperty(StringTable.Get(-1558471610), Version.ToString());
             }
             if (ID != null)
             {
@@ -230,7 +229,7 @@ internal sealed class GameDescriptor : Game
             writer.WriteProperty(StringTable.Get(-1558477351), GetCurrency());
             writer.WriteProperty(StringTable.Get(-1558467618), PublisherName);
             writer.WriteProperty(StringTable.Get(-1558464847), Description);
-            writer.WriteProperty(StringTable.Get(-1558471610), ((object)Version).ToString());
+            writer.WriteProperty(StringTable.Get(-1558471610), Version.ToString());
             // The formatter settings are written only when they serialize to a non-empty string.
             if (ScoreFormatter != null && !string.IsNullOrEmpty(ScoreFormatter.SerializeSettings()))
             {

@@ -36,15 +36,13 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 	/// </summary>
 	public ISocialNetwork GetSocialNetwork(SocialNetwork type)
 	{
-		ISocialNetwork result;
 		ISocialNetwork[] socialNetworks = this.SocialNetworks;
 		for (int i = 0; i < socialNetworks.Length; i++)
 		{
 			ISocialNetwork socialNetwork = socialNetworks[i];
 			if (type == socialNetwork.Type)
 			{
-				result = socialNetwork;
-				return result;
+				return socialNetwork;
 			}
 		}
 		throw new ArgumentOutOfRangeException("type");
@@ -54,34 +52,30 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 	/// </summary>
 	public NetworkRequest CreateRequest(SocialNetwork type)
 	{
-		NetworkRequest result;
 		SocialNetworkBase[] socialNetworks = this.GetSocialNetworks();
 		for (int i = 0; i < socialNetworks.Length; i++)
 		{
 			SocialNetworkBase socialNetworkBase = socialNetworks[i];
 			if (type == socialNetworkBase.Type)
 			{
-				result = socialNetworkBase.CreateRequest();
-				return result;
+				return socialNetworkBase.CreateRequest();
 			}
 		}
 		throw new ArgumentOutOfRangeException("type");
 	}
 	/// <summary>
-	/// Returns that network's GetApiSecret value. The same value is used as the JSON key for its
+	/// Returns that network's identifier. The same value is used as the JSON key for its
 	/// connection data.
 	/// </summary>
 	public string GetIdentifier(SocialNetwork type)
 	{
-		string result;
 		SocialNetworkBase[] socialNetworks = this.GetSocialNetworks();
 		for (int i = 0; i < socialNetworks.Length; i++)
 		{
 			SocialNetworkBase socialNetworkBase = socialNetworks[i];
 			if (type == socialNetworkBase.Type)
 			{
-				result = socialNetworkBase.GetIdentifier();
-				return result;
+				return socialNetworkBase.GetIdentifier();
 			}
 		}
 		throw new ArgumentOutOfRangeException("type");
@@ -174,7 +168,7 @@ internal sealed class ImageSourceConverter : ISocialNetworkProvider
 		}
 		// The value writer is opened before any entry is written. The finally block closes it even
 		// if an entry's Write throws.
-		IPrimitiveWriter array = ((IValueWriter)writer).WriteArray();
+		IPrimitiveWriter array = writer.WriteArray();
 		try
 		{
 			foreach (SocialNetworkConnection current in socialProviderDataList)

@@ -17,7 +17,7 @@ internal sealed class ImageSourceInfo
     #region Constructors and Destructors
 
     /// <summary>
-    /// The origin URL is required because it serves as the key, and null or empty throws. The
+    /// The key is required, and null or empty throws. The
     /// source may be null.
     /// </summary>
     public ImageSourceInfo(String key, UserImageSource source)

@@ -69,7 +69,7 @@ internal sealed partial class PaymentMethodFactory
       throw new ArgumentNullException(StringTable.Get(-1558450095));
     }
 
-    //Null check 3:
+    //The provider name is required:
     if (!paymentProviderElement.Contains(StringTable.Get(-1558470095)))
     {
       throw new InvalidOperationException(StringTable.Get(-1558450007));

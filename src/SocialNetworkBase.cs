@@ -25,8 +25,8 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	internal abstract global::NetworkRequest CreateRequest();
 
 	/// <summary>
-	/// Rejects a null session or version, and null or empty name, e or id. The enum values c and d
-	/// are not checked. The id argument is stored as URL.
+	/// Rejects a null session or version, and null or empty name, identifier or url. The enum values type and imageSource
+	/// are not checked. The url argument is stored as URL.
 	/// </summary>
 	protected SocialNetworkBase(string id, global::Pridavex.GarneMex.API.Model.Session session, global::Pridavex.GarneMex.API.Model.SocialNetwork type, global::Pridavex.GarneMex.API.Model.UserImageSource imageSource, string name, string identifier, global::System.Version version, string url) : base(id)
 	{
@@ -87,7 +87,7 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	}
 	
 	/// <summary>
-	/// Returns the value passed as e, which is the field named displayName.
+	/// The network's identifier: the key of its connection data.
 	/// </summary>
 	public string GetIdentifier()
 	{
@@ -133,7 +133,7 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	}
 	
 	/// <summary>
-	/// Connected only when the session holds a connection for this network type and HasId2() on it is
+	/// Connected only when the session holds a connection for this network type and IsConnected() on it is
 	/// true. If there is no connection it is false.
 	/// </summary>
 	public bool IsConnected
@@ -149,7 +149,7 @@ internal abstract class SocialNetworkBase : global::Pridavex.GarneMex.API.Model.
 	}
 	
 	/// <summary>
-	/// Despite its name, this returns the session's fallback HTTP configuration and creates
+	/// Returns the session's fallback HTTP configuration and creates
 	/// nothing.
 	/// </summary>
 	protected global::IHttpConfiguration GetFallbackEndpoint()
