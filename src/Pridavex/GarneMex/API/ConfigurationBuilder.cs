@@ -73,7 +73,7 @@ namespace Pridavex.GarneMex.API
         private int m_timeout;
         private bool m_persistenceEnabled;
 
-        // Storages
+        // Endpoints
         private IHttpConfiguration m_mainEndpoint;
         private IHttpConfiguration m_statsEndpoint;
         private IHttpConfiguration m_requestEndpoint;
@@ -133,7 +133,7 @@ namespace Pridavex.GarneMex.API
             SetDispatcherInternal(eventDispatcher);
             Timeout = timeout;
             SetPersistenceEnabled(true);
-            // An empty or null language ID falls back to the same default as the public
+            // An empty or null user agent falls back to the same default as the public
             // constructors.
             SetUserAgent(string.IsNullOrEmpty(userAgent) ? PridavexManager.DefaultUserAgent : userAgent);
             SetAutoSubmit(autoSubmit);
@@ -399,7 +399,7 @@ namespace Pridavex.GarneMex.API
                     throw new ArgumentNullException
                         (Dispatcher.GetMessage(DispatcherMessage.InvalidConfigurationValue), "value");
                 }
-                m_userMetadata = new GameIcon((object) gameOptions);
+                m_userMetadata = new GameIcon(gameOptions);
                 return this;
             }
             if (IsSameName(ConfigurationOptionName.DisableUserCreation, name))
@@ -441,7 +441,7 @@ namespace Pridavex.GarneMex.API
                 s_defaultBundleLocalizations = bundleLocalizations;
                 return this;
             }
-            if (IsSameName("UnityDisableImeiAndAndroidID", name))
+            if (IsSameName(UnityDisableImeiAndAndroidID, name))
             {
                 SetSandboxEnabled((bool) value);
                 return this;
@@ -472,7 +472,7 @@ namespace Pridavex.GarneMex.API
 
             if (IsSameName(ConfigurationOptionName.Metadata, name) && m_userMetadata != null)
             {
-                return (T) (object) m_userMetadata.ReleaseValue();
+                return (T) m_userMetadata.ReleaseValue();
             }
             if (IsSameName(ConfigurationOptionName.DisableUserCreation, name))
             {
@@ -781,7 +781,7 @@ namespace Pridavex.GarneMex.API
         {
             return SetAwardsBundle(
                 resourceBundlePath, Assembly.GetCallingAssembly(),
-                (string) null);
+                null);
         }
 
         public ConfigurationBuilder SetAwardsBundle(string resourceBundlePath, string defaultLocalizationLanguageID)
@@ -1168,7 +1168,7 @@ namespace Pridavex.GarneMex.API
         }
 
         /// <summary>
-        /// The default storage is created on first request and kept afterwards.
+        /// The fallback endpoint is created on first request and kept afterwards.
         /// </summary>
         internal IHttpConfiguration GetFallbackEndpoint()
         {

@@ -80,7 +80,7 @@ namespace Pridavex.GarneMex.API
         /// </summary>
         private IObservableSource requestQueue;
         /// <summary>
-        /// Holds the current IsProcessing value, not a "has changed" flag.
+        /// Holds the current IsProcessing value.
         /// </summary>
         private bool isProcessing;
         private object tag;
@@ -112,7 +112,7 @@ namespace Pridavex.GarneMex.API
         /// it should be just be set to \"USD\" (or it can be null).
         /// </param>
         public PridavexClient(Version version, string gameID, string secret, string currency)
-            : this(new ConfigurationBuilder((string) null, version, gameID, secret, currency))
+            : this(new ConfigurationBuilder(null, version, gameID, secret, currency))
         {
         }
 
@@ -189,8 +189,8 @@ namespace Pridavex.GarneMex.API
             // Session is created below.
             bool sessionRestored = true;
 
-            // A session storage from the configuration is used as is. Otherwise one is built from
-            // the language id and the auto-submit setting.
+            // A main endpoint from the configuration is used as is. Otherwise one is built from
+            // the user agent and the auto-submit setting.
             IHttpConfiguration mainEndpoint = configuration.GetMainEndpoint() ?? DateFormatter.CreateHttpConfiguration(configuration.GetUserAgent(), configuration.GetAutoSubmit());
 
             IHttpConfiguration fallbackEndpoint = configuration.GetFallbackEndpoint();
@@ -248,7 +248,7 @@ namespace Pridavex.GarneMex.API
             }
 
             // With sandbox enabled the connection gets a string from the table, otherwise null.
-            this.SetGameConnection((IGameConnection) new ReportingStep(this.Session, configuration.GetSandboxEnabled() ? StringTable.Get(-1558456215) : null));
+            this.SetGameConnection(new ReportingStep(this.Session, configuration.GetSandboxEnabled() ? StringTable.Get(-1558456215) : null));
 
             // Dispose detaches both handlers before disposing the connection.
             this.GameConnection.DataFailed += new EventHandler<ConnectionArgs>(OnConnectionDataFailed);
@@ -272,7 +272,7 @@ namespace Pridavex.GarneMex.API
 
             object[] @params = new Object[11];
             @params[0] = "Client Initialized (ClientVersion: ";
-            // "n/a" when no session storage was configured, since the version is read from it.
+            // "n/a" when no main endpoint was configured, since the version is read from it.
             @params[1] = (configuration.GetMainEndpoint() != null ? configuration.GetMainEndpoint().ResolveAppValue("version") : "n/a");
             @params[2] = "; APIVersion: ";
             @params[3] = ApiVersion;
@@ -299,7 +299,7 @@ namespace Pridavex.GarneMex.API
         /// <summary>
         /// Cancelled requests and requests that are not RequestBase are ignored. The request gets
         /// first chance through HandleFailure, and only an unhandled event sends a PridavexError
-        /// with its status code to the source's Unsubscribe.
+        /// with its status code to the source's CancelAll.
         /// </summary>
         private void OnRequestControllerRequestError(object sender, ProgressEventArgs eventArgs)
         {
@@ -318,7 +318,7 @@ namespace Pridavex.GarneMex.API
                     // error was not handled -- we need to handle it by firing the error 
                     if (!eventArgs.IsHandled())
                     {
-                        eventArgs.GetSource().CancelAll((object) new PridavexError(eventArgs.GetStatusCode()));
+                        eventArgs.GetSource().CancelAll(new PridavexError(eventArgs.GetStatusCode()));
                     }
                 }
             }
@@ -1074,11 +1074,11 @@ namespace Pridavex.GarneMex.API
                     }
 
                     DeviceRequest deviceRequest = new DeviceRequest(this.Game, this.Session.Device, this.GameConnection);
-                    deviceRequest.AddSubtask((ICollectionNode) connectRequest);
+                    deviceRequest.AddSubtask(connectRequest);
                     deviceRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
 
                     DeviceUpdateRequest updateRequest = new DeviceUpdateRequest(this.Game, this.Session.Device, this.Session.Device, this.GameConnection);
-                    updateRequest.AddSubtask((ICollectionNode) deviceRequest);
+                    updateRequest.AddSubtask(deviceRequest);
                     updateRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
                     updateRequest.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnDeviceUpdateStateChanged));
 
@@ -1086,7 +1086,7 @@ namespace Pridavex.GarneMex.API
                     if (authentication != null)
                     {
                         // Index 0 puts registration ahead of the parent's own work.
-                        authentication.Insert(0, (ICollectionNode) updateRequest); // insert at first position
+                        authentication.Insert(0, updateRequest); // insert at first position
                         authentication.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(OnAuthenticationCompleted));
                         authentication.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
                     }
@@ -1096,14 +1096,14 @@ namespace Pridavex.GarneMex.API
                         // AuthenticationData carrying the stack. That request is queued here,
                         // before the parent itself is queued at the end of this method.
                         authentication = new AuthenticationData(this.Game, this.Session, this.GameConnection);
-                        authentication.AddSubtask((ICollectionNode) updateRequest);
+                        authentication.AddSubtask(updateRequest);
                         authentication.AddStateChangedHandler(new EventHandler<CollectionEventArgs>(OnAuthenticationCompleted));
                         authentication.AddStateChangedHandler(new EventHandler<DeviceRequestEventArgs>(OnRegistrationStateChanged));
 
                         Log.WriteInfo("CreateDevice received another parent than IInitializeRequestController");
 
                         // queue the authentication request
-                        this.requestQueue.Enqueue((ICollectionNode) authentication);
+                        this.requestQueue.Enqueue(authentication);
                     }
 
                     // Set only after the stack is in place. From here until it succeeds or fails,
@@ -1114,7 +1114,7 @@ namespace Pridavex.GarneMex.API
             else
             {
                 // Already authenticating or authenticated, so no stack is built. On success,
-                // OnRequestControllerQueued renews the session expiration.
+                // OnRequestStateChanged renews the session expiration.
                 AuthenticationData authentication = parentController as AuthenticationData;
                 if (authentication != null)
                 {
@@ -1126,7 +1126,7 @@ namespace Pridavex.GarneMex.API
             Log.WriteInfo(String.Concat("Device Created for REST Controller : '", parentController.GetLogName()));
 
             // queue the request
-            this.requestQueue.Enqueue((ICollectionNode) parentController);
+            this.requestQueue.Enqueue(parentController);
         }
 
         private void OnRequestStateChanged(object sender, DeviceRequestEventArgs eventArgs)
@@ -1223,11 +1223,11 @@ namespace Pridavex.GarneMex.API
                     // error inside.
                     if (eventArgs.GetChangedRequest().GetLastError().Status == StatusCode.RequestCancelled)
                     {
-                        this.requestQueue.CancelAll((object) eventArgs.GetChangedRequest().GetLastError());
+                        this.requestQueue.CancelAll(eventArgs.GetChangedRequest().GetLastError());
                         return;
                     }
 
-                    this.requestQueue.CancelAll((object) new PridavexError(
+                    this.requestQueue.CancelAll(new PridavexError(
                         Constants.ClientRegistrationFailed, 
                         StatusCode.AuthenticationError, 
                         ErrorCode.RegistrationFailed, 
@@ -1317,7 +1317,7 @@ namespace Pridavex.GarneMex.API
 
             if (this.requestQueue != null)
             {
-                this.requestQueue.CancelAll((object) new PridavexError("Session expired", eventArgs.GetStatus()));
+                this.requestQueue.CancelAll(new PridavexError("Session expired", eventArgs.GetStatus()));
             }
         }
 
@@ -1339,7 +1339,7 @@ namespace Pridavex.GarneMex.API
 
             if (this.requestQueue != null)
             {
-                this.requestQueue.CancelAll((object) new PridavexError(Constants.ClientConnectionLost, StatusCode.AuthenticationError));
+                this.requestQueue.CancelAll(new PridavexError(Constants.ClientConnectionLost, StatusCode.AuthenticationError));
             }
         }
 
@@ -1448,7 +1448,7 @@ namespace Pridavex.GarneMex.API
                     this.requestQueue.RemoveTaskFailedHandler(new EventHandler<ProgressEventArgs>(OnRequestControllerRequestError));
 
                     // at this point, all queued requests must be cancelled
-                    this.requestQueue.CancelAll((object) new PridavexError(String.Empty, StatusCode.RequestCancelled));
+                    this.requestQueue.CancelAll(new PridavexError(String.Empty, StatusCode.RequestCancelled));
 
                     this.requestQueue.Stop(false);
 
@@ -1467,7 +1467,7 @@ namespace Pridavex.GarneMex.API
 
                     this.GameConnection.Dispose();
 
-                    this.SetGameConnection((IGameConnection) null);
+                    this.SetGameConnection(null);
                 }
 
                 Log.WriteInfo("PridavexClient " + this.Game + " disposed");
@@ -1677,7 +1677,7 @@ namespace Pridavex.GarneMex.API
             this.InvokeEventHandler<RequestControllerEventArgs<IRequestController>>(
                 this.ControllerCreated,
                 this,
-                new RequestControllerEventArgs<IRequestController>((IRequestController) controller));
+                new RequestControllerEventArgs<IRequestController>(controller));
 
             return controller;
         }

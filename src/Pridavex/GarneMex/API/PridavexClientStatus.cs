@@ -71,7 +71,7 @@ namespace Pridavex.GarneMex.API
         }
 
         /// <summary>
-        /// A missing connection counts as not linked, and a connection also needs HasId2 to count.
+        /// A missing connection counts as not linked, and a connection also needs IsConnected to count.
         /// The three network-specific properties apply the same rule.
         /// </summary>
         public bool IsConnected(SocialNetwork socialNetwork)
@@ -95,7 +95,7 @@ namespace Pridavex.GarneMex.API
 
         internal void UnsubscribeNetworkStatus()
         {
-            // Despite the name, this removes the handler. Delegates built from the same method and
+            // This removes the handler. Delegates built from the same method and
             // target compare equal, so this drops an earlier registration.
             this._networkMonitor.Unsubscribe(new EventHandler<NetworkStatusEventArgs>(this.OnNetworkStatusChanged));
         }
