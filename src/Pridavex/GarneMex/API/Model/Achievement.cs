@@ -246,28 +246,28 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				throw new ArgumentException(@"unreachable", @"user");
 			}
-			using (((IValueWriter)writer).BeginObject())
+			using (writer.BeginObject())
 			{
 				// The local ID and the submit flag are written only for local storage (SaveAll).
 				// The flag is stored under the "private" key, which LoadFrom reads back.
 				if (serializeIdentfier)
 				{
-					((IObjectWriter)writer).WriteProperty(@"id", ID);
-					((IObjectWriter)writer).WriteProperty(@"private", _needsSubmit);
+					writer.WriteProperty(@"id", ID);
+					writer.WriteProperty(@"private", _needsSubmit);
 				}
-				((IObjectWriter)writer).WriteProperty(@"achievement_id", Award.GetAwardList().ID);
-				((IObjectWriter)writer).WriteProperty(@"achieving_award_alias", Award.ID);
-				((IObjectWriter)writer).WriteProperty(@"counter_range", Award.GetAwardType());
-				((IObjectWriter)writer).WriteProperty(@"counter_value", (long)Value);
+				writer.WriteProperty(@"achievement_id", Award.GetAwardList().ID);
+				writer.WriteProperty(@"achieving_award_alias", Award.ID);
+				writer.WriteProperty(@"counter_range", Award.GetAwardType());
+				writer.WriteProperty(@"counter_value", (long)Value);
 				if (user != null)
 				{
-					((IObjectWriter)writer).WriteProperty(@"user_id", user.ID);
+					writer.WriteProperty(@"user_id", user.ID);
 				}
 				// MinValue and MaxValue both mean no date, so achieved_at is left out and LoadFrom
 				// falls back to MinValue.
 				if (AchievedDate != DateTime.MinValue && (AchievedDate != DateTime.MaxValue))
 				{
-					((IObjectWriter)writer).WriteProperty(@"achieved_at", DateFormatter.Format(AchievedDate));
+					writer.WriteProperty(@"achieved_at", DateFormatter.Format(AchievedDate));
 				}
 			}
 		}

@@ -185,7 +185,7 @@ namespace Pridavex.GarneMex.API.Model
 		/// <summary>
 		/// Replaces entries only for awards already in the list. It persists when something changed
 		/// or when the data came from the server, and only server data moves the sync date and
-		/// version.
+		/// update count.
 		/// </summary>
 		internal void Merge(GameDescriptor game, bool didUpdateUsingDownstream, Achievement[] adjustees)
 		{
@@ -209,7 +209,7 @@ namespace Pridavex.GarneMex.API.Model
 		}
 
 		/// <summary>
-		/// The result is a new array unless nothing matched (then before is returned) or shouldCopy
+		/// The result is a new array unless nothing matched (then before is returned) or inPlace
 		/// is true (then before is changed in place). Adjustees for unknown awards are ignored. A
 		/// null adjustee throws, even if some entries have already been replaced.
 		/// </summary>
@@ -245,7 +245,7 @@ namespace Pridavex.GarneMex.API.Model
 
 		private static Achievement[] _GetAdjustmentsAfterCopying(Achievement[] list, bool inPlace)
 		{
-			// shouldCopy set to true means the caller's array is reused and written into. Only
+			// inPlace set to true means the caller's array is reused and written into. Only
 			// false makes a copy.
 			if (inPlace)
 			{
@@ -277,11 +277,11 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				return;
 			}
-			using (((IValueWriter)writer).BeginObject())
+			using (writer.BeginObject())
 			{
-				((IObjectWriter)writer).WriteProperty(@"last_sync_date", LastSynchronizationDate);
-				((IObjectWriter)writer).WriteProperty(@"updates_since", GetUpdatesSinceLastSynchronization());
-				var achievementsBag = ((IValueWriter)writer).BeginArray(@"achievements");
+				writer.WriteProperty(@"last_sync_date", LastSynchronizationDate);
+				writer.WriteProperty(@"updates_since", GetUpdatesSinceLastSynchronization());
+				var achievementsBag = writer.BeginArray(@"achievements");
 				try
 				{
 					foreach (var achievement in _achievements)

@@ -296,15 +296,15 @@ namespace Pridavex.GarneMex.API.Model
 
 		internal override void SaveAll(IJsonWriter writer)
 		{
-			using (((IValueWriter)writer).BeginObject())
+			using (writer.BeginObject())
 			{
-				((IObjectWriter)writer).WriteProperty(@"message", Message);
-				((IObjectWriter)writer).WriteProperty(@"created_at", Date);
-				((IObjectWriter)writer).WriteProperty(@"achieving_score_alias", GetGameID());
-				((IObjectWriter)writer).WriteProperty(@"user_id", GetUserID());
-				((IObjectWriter)writer).WriteProperty(@"target_id", TargetID);
-				((IObjectWriter)writer).WriteProperty(@"time_ago", TimeAgo);
-				((IObjectWriter)writer).WriteProperty(@"target_type", TargetType.ToString());
+				writer.WriteProperty(@"message", Message);
+				writer.WriteProperty(@"created_at", Date);
+				writer.WriteProperty(@"achieving_score_alias", GetGameID());
+				writer.WriteProperty(@"user_id", GetUserID());
+				writer.WriteProperty(@"target_id", TargetID);
+				writer.WriteProperty(@"time_ago", TimeAgo);
+				writer.WriteProperty(@"target_type", TargetType.ToString());
 			}
 		}
 	}

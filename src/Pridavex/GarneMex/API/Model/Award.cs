@@ -47,10 +47,10 @@ namespace Pridavex.GarneMex.API.Model
 		}
 
 		/// <summary>
-		/// This reads the id through the accessor's Get. LoadFromResponse then fills all fields and
+		/// This reads the id through the accessor's GetOrAdd. LoadFromResponse then fills all fields and
 		/// throws if there is no reward.
 		/// </summary>
-		internal Award(IJsonNode subject, int importance, bool hasImageURLs) : base(((IJsonAccessor)subject).GetOrAdd(@"id", (string)null).StringValue)
+		internal Award(IJsonNode subject, int importance, bool hasImageURLs) : base(subject.GetOrAdd(@"id", (string)null).StringValue)
 		{
 			LoadFromResponse(subject);
 			_InitializeWithImportance(importance, hasImageURLs);
@@ -343,16 +343,16 @@ namespace Pridavex.GarneMex.API.Model
 		internal void LoadFromResponse(IJsonNode subject)
 		{
 			// The default "0:0" is passed to Range.Parse when no counter range is given.
-			_SetCounterRange(Range.Parse(((IJsonAccessor)subject).GetOrAdd(@"counter_range", @"0:0").StringValue));
+			_SetCounterRange(Range.Parse(subject.GetOrAdd(@"counter_range", @"0:0").StringValue));
 			// old "importance" is "position" now
-			_SetImportance(((IJsonAccessor)subject).GetOrAdd(@"position", 0).Int32Value);
+			_SetImportance(subject.GetOrAdd(@"position", 0).Int32Value);
 			_SetAchievedImageName(Award.GetAchievedImageName(ID));
-			_SetAchievedImageURL(((IJsonAccessor)subject).GetOrAdd(@"achieved_image_url", (string)null).StringValue);
+			_SetAchievedImageURL(subject.GetOrAdd(@"achieved_image_url", (string)null).StringValue);
 			_SetUnachievedImageName(Award.GetUnachievedImageName(ID));
-			_SetUnachievedImageURL(((IJsonAccessor)subject).GetOrAdd(@"unachieved_image_url", (string)null).StringValue);
-			if (((IJsonAccessor)subject).ContainsKey(@"reward"))
+			_SetUnachievedImageURL(subject.GetOrAdd(@"unachieved_image_url", (string)null).StringValue);
+			if (subject.ContainsKey(@"reward"))
 			{
-				_SetReward(new Money(((IJsonAccessor)subject).GetOrAddDictionary(@"reward")));
+				_SetReward(new Money(subject.GetOrAddDictionary(@"reward")));
 			}
 			else
 			{

@@ -21,7 +21,7 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         Dictionary<string, Award>   _availableAwards;
         /// <summary>
-        /// Keyed by GetNameOrCode() of each localization; a duplicate name or code throws
+        /// Keyed by GetLanguageId() of each localization; a duplicate name or code throws
         /// ArgumentException on Add.
         /// </summary>
         Dictionary<string, AwardLocalization> _availableLanguages;
@@ -408,7 +408,7 @@ namespace Pridavex.GarneMex.API.Model
                 languageList.Add(l);
             }
 
-            // The last argument is true here and false in CheckAvailableLanguage; it is the only
+            // The last argument is true here and false in MergeAvailableLanguage; it is the only
             // difference between the two merge paths.
             l.SetTexts(awardID, name, description, true);
         }

@@ -21,7 +21,7 @@ namespace Pridavex.GarneMex.API.Model
         DateTime _createdAt, _expiresAt, _completedAt, _updatedAt;
 
         /// <summary>
-        /// When limitToContender matches either participant by ID, that participant and its score
+        /// When localUser matches either participant by ID, that participant and its score
         /// are rebound to the given User object. An empty contender slot is always filled with it.
         /// </summary>
         internal Challenge(IJsonValue jdata, Game game, User localUser)
@@ -445,9 +445,9 @@ namespace Pridavex.GarneMex.API.Model
         {
             using (writer.BeginObject()) {
                 writer.WriteProperty(StringTable.Get(-1558464634), ChallengeStateToString(State));
-                // int.MinValue marks an unset mode (it is also the load default) and is left out
+                // Constants.InvalidMode marks an unset mode (it is also the load default) and is left out
                 // of the message.
-                if (Mode != int.MinValue) {
+                if (Mode != Constants.InvalidMode) {
                     writer.WriteProperty(StringTable.Get(-1558464537), Mode);
                 }
                 writer.WriteProperty(StringTable.Get(-1558464534), Level);
@@ -505,7 +505,7 @@ namespace Pridavex.GarneMex.API.Model
                     writer.WriteProperty("id", ID);
                 }
                 writer.WriteProperty(StringTable.Get(-1558464634), ChallengeStateToString(State));
-                if (Mode != int.MinValue) {
+                if (Mode != Constants.InvalidMode) {
                     writer.WriteProperty(StringTable.Get(-1558464537), Mode);
                 }
                 writer.WriteProperty(StringTable.Get(-1558464534), Level);
@@ -568,9 +568,9 @@ namespace Pridavex.GarneMex.API.Model
             }
 
             SetGameId(jdata[StringTable.Get(-1558463396)].StringValue);
-            // Missing mode becomes int.MinValue and missing level 0. Missing dates default to now
+            // Missing mode becomes Constants.InvalidMode and missing level 0. Missing dates default to now
             // (creation, update) or DateTime.MaxValue (expiry, completion).
-            Mode = jdata[StringTable.Get(-1558464537), int.MinValue].Int32Value;
+            Mode = jdata[StringTable.Get(-1558464537), Constants.InvalidMode].Int32Value;
             Level = jdata[StringTable.Get(-1558464534), 0].Int32Value;
             State = StringToChallengeState(jdata[StringTable.Get(-1558464634)].StringValue);
             CreationDate = jdata[StringTable.Get(-1558465359), DateTime.Now].DateTimeValue;

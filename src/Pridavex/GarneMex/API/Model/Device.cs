@@ -269,7 +269,7 @@ namespace Pridavex.GarneMex.API.Model
         }
 
         /// <summary>
-        /// When hasProperties is false only the descriptive fields are written; SaveAll passes true
+        /// When includeBackendAttributes is false only the descriptive fields are written; SaveAll passes true
         /// to add state, fingerprint, certificate and license flag.
         /// </summary>
         internal void SaveInternal(IJsonWriter entityStore, bool includeBackendAttributes)

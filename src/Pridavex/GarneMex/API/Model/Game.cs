@@ -176,9 +176,7 @@ namespace Pridavex.GarneMex.API.Model
                 {
                     // With no formatter text from the server, the text stored locally for this
                     // game id is used.
-                    string gameFormattedScore = EncryptedFileStore.LoadScoreFormatter(this.ID);
-                    
-                    this.scoreFormatter = new ScoreFormatter(gameFormattedScore, this.ModeCount);
+                    this.scoreFormatter = new ScoreFormatter(EncryptedFileStore.LoadScoreFormatter(this.ID), this.ModeCount);
                 }
 
                 return this.scoreFormatter;

@@ -14,7 +14,7 @@ namespace Pridavex.GarneMex.API.Model
         #region Initializers
 
         /// <summary>
-        /// Both arguments are required, so every data property below can read EventSource without a
+        /// Both arguments are required, so every data property below can read Response without a
         /// null check.
         /// </summary>
         internal HttpRequestEventArgs(HttpRequest request, HttpResponse eventSource)

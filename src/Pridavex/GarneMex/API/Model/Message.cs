@@ -399,7 +399,7 @@ namespace Pridavex.GarneMex.API.Model
         #region Internal
         
         /// <summary>
-        /// This looks through the receiver keys, not the target, despite what the name says.
+        /// This looks through the receiver keys, not the target.
         /// </summary>
         bool HasReceiverWithID(string toSearch)
         {
@@ -476,7 +476,7 @@ namespace Pridavex.GarneMex.API.Model
                 {
                     writer.WriteProperty(PersistentRequestObject.Keys.MessageText, Text);
                 }
-                // The receivers key is written first, and the target object written next becomes
+                // The target key is written first, and the target object written next becomes
                 // its value.
                 writer.WritePropertyName(PersistentRequestObject.Keys.MessageTarget);
                 SaveTargetTypeAndID(writer);

@@ -221,7 +221,7 @@ namespace Pridavex.GarneMex.API.Model
         /// <returns>True if the object is equal to itself, false otherwise.</returns>
         public override bool Equals(object obj)
         {
-            if (obj as Money != (Money)null)
+            if (obj as Money != null)
             {
                 return Equals((Money)obj);
             }
@@ -243,7 +243,7 @@ namespace Pridavex.GarneMex.API.Model
         /// <exception cref="ArgumentOutOfRangeException">If the currencies of the two money objects are not identical.</exception>
         public bool Equals(Money other)
         {
-            if (other == (Money)null)
+            if (other == null)
             {
                 return false;
             }
@@ -265,7 +265,7 @@ namespace Pridavex.GarneMex.API.Model
         /// <returns>0 if the two objects are equal, -1 if the Money object of the sender is smaller, 1 if it is larger.</returns>
         public int CompareTo(Money other)
         {
-            if (other == (Money)null)
+            if (other == null)
             {
                 return 1;
             }
@@ -332,7 +332,7 @@ namespace Pridavex.GarneMex.API.Model
         {
             // A null Money is never equal to any double. Because != is the negation, null != d is
             // always true.
-            return a != (Money)null && a.Equals(b);
+            return a != null && a.Equals(b);
         }
 
         /// <summary>
@@ -387,7 +387,7 @@ namespace Pridavex.GarneMex.API.Model
         /// <returns>True if the <see cref="Money"/> object is larger, false otherwise.</returns>
         public static bool operator >(Money a, double b)
         {
-            return a != (Money)null && a.CompareTo(b) > 0;
+            return a != null && a.CompareTo(b) > 0;
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Pridavex.GarneMex.API.Model
         public static bool operator <(Money a, double b)
         {
             // A null Money counts as smaller than any double.
-            return a == (Money)null || a.CompareTo(b) < 0;
+            return a == null || a.CompareTo(b) < 0;
         }
 
         /// <summary>

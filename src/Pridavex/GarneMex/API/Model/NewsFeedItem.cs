@@ -112,17 +112,17 @@ namespace Pridavex.GarneMex.API.Model
         /// </summary>
         internal override void SaveTo(IJsonWriter writer)
         {
-            using (((IValueWriter)writer).BeginObject())
+            using (writer.BeginObject())
             {
-                ((IObjectWriter)writer).WriteProperty("id", ID);
-                ((IObjectWriter)writer).WriteProperty("title", Title);
-                ((IObjectWriter)writer).WriteProperty("description", Description);
-                ((IObjectWriter)writer).WriteProperty("image_url", ImageURL);
-                ((IObjectWriter)writer).WriteProperty("image_mime_type", ImageMimeType);
-                ((IObjectWriter)writer).WriteProperty("link_url", LinkURL);
-                ((IObjectWriter)writer).WriteProperty("date", Date);
-                ((IObjectWriter)writer).WriteProperty("is_sticky", IsSticky);
-                ((IObjectWriter)writer).WriteProperty("is_read", IsRead);
+                writer.WriteProperty("id", ID);
+                writer.WriteProperty("title", Title);
+                writer.WriteProperty("description", Description);
+                writer.WriteProperty("image_url", ImageURL);
+                writer.WriteProperty("image_mime_type", ImageMimeType);
+                writer.WriteProperty("link_url", LinkURL);
+                writer.WriteProperty("date", Date);
+                writer.WriteProperty("is_sticky", IsSticky);
+                writer.WriteProperty("is_read", IsRead);
             }
         }
 

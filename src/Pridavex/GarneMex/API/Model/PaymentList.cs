@@ -93,13 +93,13 @@ private void SetGame(GameDescriptor game)
 this._game = game;
 }
 
-/// <summary>PaymentList.GetSession</summary>
+/// <summary>PaymentList.GetPaymentMethodFactory</summary>
 internal PaymentMethodFactory GetPaymentMethodFactory()
 {
 return this._paymentMethodFactory;
 }
 
-/// <summary>PaymentList.SetSession</summary>
+/// <summary>PaymentList.SetPaymentMethodFactory</summary>
 /// <param name="session">A PaymentMethodFactory value</param>
 private void SetPaymentMethodFactory(PaymentMethodFactory session)
 {
@@ -207,13 +207,13 @@ void IJsonSerializable.Serialize(IJsonWriter writer)
 // never one that a concurrent change is halfway through.
 lock (this._lock)
 {
-using (((IValueWriter)writer).BeginObject())
+using (writer.BeginObject())
 {
 // Empty lists are left out of the output entirely; loading treats a missing key the same as an
 // empty array.
 if (this.HasPendingPayments)
 {
-using (((IValueWriter)writer).BeginArray("payments"))
+using (writer.BeginArray("payments"))
 {
 foreach (IUserSession pendingPayment in this.GetPendingPayments())
 {
@@ -224,7 +224,7 @@ pendingPayment.SaveAll(writer);
 
 if (this.HasFailedPayments)
 {
-using (((IValueWriter)writer).BeginArray("failed_payments"))
+using (writer.BeginArray("failed_payments"))
 {
 foreach (IUserSession failedPayment in this.GetFailedPayments())
 {

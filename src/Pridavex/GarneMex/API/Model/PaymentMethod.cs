@@ -69,11 +69,11 @@ for (int i = 0; i < prices.Length; i++)
 loadedPrices[i] = new Price(prices[i]["amount"]);
 }
 
-this.SetPrices((Money[])loadedPrices);
+this.SetPrices(loadedPrices);
 }
 else
 {
-this.SetPrices((Money[])new Price[0]);
+this.SetPrices(new Price[0]);
 }
 }
 
@@ -89,17 +89,17 @@ this.PaymentProvider.SaveTo(writer);
 /// <param name="writer">An object implementing IJsonWriter</param>
 internal override void SaveAll(IJsonWriter writer)
 {
-using (((IValueWriter)writer).BeginObject())
+using (writer.BeginObject())
 {
 // Provider fields are written inside this method's object, next to prices, not as a nested object.
 this.PaymentProvider.SaveAll(writer);
-using (((IValueWriter)writer).BeginArray("prices"))
+using (writer.BeginArray("prices"))
 {
 foreach (Money price in this.Prices)
 {
-using (((IValueWriter)writer).BeginObject())
+using (writer.BeginObject())
 {
-((IObjectWriter)writer).WritePropertyName("amount");
+writer.WritePropertyName("amount");
 price.WriteTo(writer);
 }
 }

@@ -138,10 +138,10 @@ internal virtual void ConfigureFrom(PaymentProviderFactory factory)
 internal override void SaveTo(IJsonWriter writer)
 {
 // A reference to the provider: its id and the provider name.
-using (((IValueWriter)writer).BeginObject())
+using (writer.BeginObject())
 {
-((IObjectWriter)writer).WriteProperty("id", this.ID);
-((IObjectWriter)writer).WriteProperty(StringTable.Get(-1558470095), this.GetProviderName());
+writer.WriteProperty("id", this.ID);
+writer.WriteProperty(StringTable.Get(-1558470095), this.GetProviderName());
 }
 }
 
@@ -151,17 +151,17 @@ internal override void SaveAll(IJsonWriter writer)
 {
 // The id and the provider name are written too, so PaymentMethodFactory can rebuild the provider
 // from the stored record.
-((IObjectWriter)writer).WriteProperty("id", this.ID);
-((IObjectWriter)writer).WriteProperty(StringTable.Get(-1558470095), this.GetProviderName());
-((IObjectWriter)writer).WriteProperty("kind", this.Kind);
-((IObjectWriter)writer).WriteProperty("name", this.Name);
-((IObjectWriter)writer).WriteProperty("image_url", this.ImageURL);
+writer.WriteProperty("id", this.ID);
+writer.WriteProperty(StringTable.Get(-1558470095), this.GetProviderName());
+writer.WriteProperty("kind", this.Kind);
+writer.WriteProperty("name", this.Name);
+writer.WriteProperty("image_url", this.ImageURL);
 // attached_data is written only when it was loaded, which keeps a round trip from adding an empty
 // object.
 if (this.AttachedData != null)
 {
-((IObjectWriter)writer).WritePropertyName("attached_data");
-((IValueWriter)writer).WriteValue((IDictionary)this.AttachedData);
+writer.WritePropertyName("attached_data");
+writer.WriteValue(this.AttachedData);
 }
 }
 }

@@ -103,7 +103,7 @@ foreach (IJsonValue item in prices.ArrayItems)
 minimumPrices[i++] = new Price(item["amount"]);
 }
 
-this.SetMinimumPrices((Money[])minimumPrices);
+this.SetMinimumPrices(minimumPrices);
 }
 else
 {

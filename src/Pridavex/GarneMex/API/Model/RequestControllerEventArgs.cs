@@ -45,8 +45,7 @@ get
 {
 if (this.Controller != null)
 {
-TController controller = this.Controller;
-return controller.Error;
+return this.Controller.Error;
 }
 
 return null;

@@ -37,7 +37,7 @@ internal Score(IJsonValue data) : base(data)
 internal Score(IJsonValue data, User user, ulong rank) : base(data)
 {
 // A rank already loaded from the data wins; the given rank is used only when that is zero.
-if (this.Rank == 0ul)
+if (this.Rank == Constants.InvalidRank)
 {
 this.SetRank(rank);
 }
@@ -67,7 +67,7 @@ throw new ArgumentNullException("aScore");
 this.SetUser(score.User);
 this.SetRank(score.Rank);
 // A rank of zero keeps the copied score's rank; any other value replaces it.
-if (rank != 0ul)
+if (rank != Constants.InvalidRank)
 {
 this.SetRank(rank);
 }
@@ -120,7 +120,7 @@ this.Context = context;
 /// <param name="minorResult">A System.Double value</param>
 /// <param name="mode">A System.Int32 value</param>
 /// <param name="level">A System.Int32 value</param>
-internal Score(ulong rank, double result, double minorResult, int mode, int level) : this((string)null, new User(), rank, result, minorResult, mode, level, (Context)null)
+internal Score(ulong rank, double result, double minorResult, int mode, int level) : this(null, new User(), rank, result, minorResult, mode, level, null)
 {
 }
 
@@ -129,7 +129,7 @@ internal Score(ulong rank, double result, double minorResult, int mode, int leve
 /// <param name="minorResult">A System.Double value</param>
 /// <param name="mode">A System.Int32 value</param>
 /// <param name="level">A System.Int32 value</param>
-internal Score(double result, double minorResult, int mode, int level) : this((string)null, new User(), 0ul, result, minorResult, mode, level, (Context)null)
+internal Score(double result, double minorResult, int mode, int level) : this(null, new User(), Constants.InvalidRank, result, minorResult, mode, level, null)
 {
 }
 
@@ -138,7 +138,7 @@ internal Score(double result, double minorResult, int mode, int level) : this((s
 /// <param name="minorResult">A System.Double value</param>
 /// <param name="mode">A System.Int32 value</param>
 /// <param name="level">A System.Int32 value</param>
-internal Score(TimeSpan result, double minorResult, int mode, int level) : this((string)null, new User(), 0ul, result.TotalSeconds, minorResult, mode, level, (Context)null)
+internal Score(TimeSpan result, double minorResult, int mode, int level) : this(null, new User(), Constants.InvalidRank, result.TotalSeconds, minorResult, mode, level, null)
 {
 }
 
@@ -147,7 +147,7 @@ internal Score(TimeSpan result, double minorResult, int mode, int level) : this(
 /// <param name="minorResult">A System.TimeSpan value</param>
 /// <param name="mode">A System.Int32 value</param>
 /// <param name="level">A System.Int32 value</param>
-internal Score(double result, TimeSpan minorResult, int mode, int level) : this((string)null, new User(), 0ul, result, minorResult.TotalSeconds, mode, level, (Context)null)
+internal Score(double result, TimeSpan minorResult, int mode, int level) : this(null, new User(), Constants.InvalidRank, result, minorResult.TotalSeconds, mode, level, null)
 {
 }
 
@@ -174,7 +174,7 @@ get
 {
 // Seconds are turned back into 100-nanosecond ticks, so 90.0 gives 900,000,000 ticks; fractions
 // below one tick are lost.
-return new TimeSpan((long)(this.Result * 1e+07));
+return new TimeSpan((long)(this.Result * TimeSpan.TicksPerSecond));
 }
 }
 
@@ -199,7 +199,7 @@ public TimeSpan MinorResultAsTimeSpan
 {
 get
 {
-return new TimeSpan((long)(this.MinorResult * 1e+07));
+return new TimeSpan((long)(this.MinorResult * TimeSpan.TicksPerSecond));
 }
 }
 
@@ -281,27 +281,27 @@ this.WriteDetails(writer, this.User, null);
 /// <param name="device">A Pridavex.GarneMex.API.Model.Device value</param>
 internal void WriteDetails(IJsonWriter writer, User user, Device device)
 {
-using (((IValueWriter)writer).BeginObject())
+using (writer.BeginObject())
 {
-((IObjectWriter)writer).WriteProperty("result", this.Result);
-((IObjectWriter)writer).WriteProperty("minor_result", this.MinorResult);
-((IObjectWriter)writer).WriteProperty("level", this.Level);
-((IObjectWriter)writer).WriteProperty("mode", this.Mode);
+writer.WriteProperty("result", this.Result);
+writer.WriteProperty("minor_result", this.MinorResult);
+writer.WriteProperty("level", this.Level);
+writer.WriteProperty("mode", this.Mode);
 // user_id and device_id are written only for objects that already have an ID.
 if (user != null && user.HasId())
 {
-((IObjectWriter)writer).WriteProperty("user_id", user.ID);
+writer.WriteProperty("user_id", user.ID);
 }
 
 if (device != null && device.HasId())
 {
-((IObjectWriter)writer).WriteProperty("device_id", device.ID);
+writer.WriteProperty("device_id", device.ID);
 }
 
 // An empty context is left out of the output.
 if (this.Context != null && this.Context.Count > 0)
 {
-((IObjectWriter)writer).WritePropertyName("context");
+writer.WritePropertyName("context");
 this.Context.SaveTo(writer);
 }
 }
@@ -317,7 +317,7 @@ this.SetMode(data["mode"].Int32Value);
 this.SetLevel(data["level"].Int32Value);
 // Rank is not stored in the data, so loading resets it to zero; the constructors that take a rank
 // set it afterward.
-this.SetRank(0ul);
+this.SetRank(Constants.InvalidRank);
 if (data.Contains("user"))
 {
 // A missing user key clears any earlier user rather than keeping it.
@@ -325,7 +325,7 @@ this.SetUser(new User(data["user"], false));
 }
 else
 {
-this.SetUser((User)null);
+this.SetUser(null);
 }
 
 IJsonValue context = data["context", (IJsonValue)null];

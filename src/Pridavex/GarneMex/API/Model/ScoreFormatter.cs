@@ -105,8 +105,7 @@ namespace Pridavex.GarneMex.API.Model
 			if (!string.IsNullOrEmpty(content))
 			{
 				// An empty or null string leaves only the defaults in place.
-				FormatSettings settings = FormatSettings.Parse(content);
-				MergeSettings(settings);
+				MergeSettings(FormatSettings.Parse(content));
 			}
 		}
 
@@ -121,8 +120,7 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				using (TextReader reader = new StreamReader(stream))
 				{
-					FormatSettings modes = FormatSettings.Parse(reader);
-					MergeSettings(modes);
+					MergeSettings(FormatSettings.Parse(reader));
 				}
 			}
 		}

@@ -66,7 +66,7 @@ namespace Pridavex.GarneMex.API.Model
 		/// </summary>
 		internal bool IsDefaultScope()
 		{
-			if (TimeScope == 0 && SocialScope == 0)
+			if (TimeScope == ScoreSearchListTimeScope.None && SocialScope == ScoreSearchListSocialScope.None)
 			{
 				if (CountryScope == ScoreSearchListCountryScope.None)
 				{
@@ -90,19 +90,19 @@ namespace Pridavex.GarneMex.API.Model
 			{
 				throw new ArgumentNullException(StringTable.Get(-1558468273));
 			}
-			using (((IValueWriter)target).BeginObject())
+			using (target.BeginObject())
 			{
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558473998), Name);
-				((IObjectWriter)target).WritePropertyName(StringTable.Get(-1558465332));
+				target.WriteProperty(StringTable.Get(-1558473998), Name);
+				target.WritePropertyName(StringTable.Get(-1558465332));
 				// The nested contexts must be opened in this order so that the scope entries are
 				// written at the innermost level of the request.
-				using (((IValueWriter)target).BeginObject())
+				using (target.BeginObject())
 				{
-					((IObjectWriter)target).WritePropertyName(StringTable.Get(-1558470425));
-					using (((IValueWriter)target).BeginObject())
+					target.WritePropertyName(StringTable.Get(-1558470425));
+					using (target.BeginObject())
 					{
-						((IObjectWriter)target).WritePropertyName(StringTable.Get(-1558470424));
-						using (((IValueWriter)target).BeginObject())
+						target.WritePropertyName(StringTable.Get(-1558470424));
+						using (target.BeginObject())
 						{
 							WriteScopes(target, session);
 						}
@@ -116,16 +116,16 @@ namespace Pridavex.GarneMex.API.Model
 			switch (TimeScope)
 			{
 			case ScoreSearchListTimeScope.Days7:
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470443));
+				target.WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470443));
 				break;
 			case ScoreSearchListTimeScope.Days30:
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470363));
+				target.WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470363));
 				break;
 			case ScoreSearchListTimeScope.Hours24:
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470350));
+				target.WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470350));
 				break;
 			case ScoreSearchListTimeScope.Global:
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470388));
+				target.WriteProperty(StringTable.Get(-1558470407), StringTable.Get(-1558470388));
 				break;
 			case ScoreSearchListTimeScope.None:
 				break;
@@ -137,7 +137,7 @@ namespace Pridavex.GarneMex.API.Model
 			switch (SocialScope)
 			{
 			case ScoreSearchListSocialScope.Friends:
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470336), session.User.ID);
+				target.WriteProperty(StringTable.Get(-1558470336), session.User.ID);
 				break;
 			case ScoreSearchListSocialScope.None:
 				break;
@@ -147,15 +147,15 @@ namespace Pridavex.GarneMex.API.Model
 			switch (CountryScope)
 			{
 			case ScoreSearchListCountryScope.Region:
-				using (((IJsonWriter)target).BeginObject(StringTable.Get(-1558470260)))
+				using (target.BeginObject(StringTable.Get(-1558470260)))
 				{
-					((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470253), StringTable.Get(-1558470171));
+					target.WriteProperty(StringTable.Get(-1558470253), StringTable.Get(-1558470171));
 				}
 				break;
 			case ScoreSearchListCountryScope.Nationality:
-				using (((IJsonWriter)target).BeginObject(StringTable.Get(-1558470260)))
+				using (target.BeginObject(StringTable.Get(-1558470260)))
 				{
-					((IObjectWriter)target).WriteProperty(StringTable.Get(-1558470253), session.User.Nationality);
+					target.WriteProperty(StringTable.Get(-1558470253), session.User.Nationality);
 				}
 				break;
 			case ScoreSearchListCountryScope.None:

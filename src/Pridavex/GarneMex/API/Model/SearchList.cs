@@ -50,9 +50,9 @@ namespace Pridavex.GarneMex.API.Model
 
 		internal override void SaveTo(IJsonWriter target)
 		{
-			using (((IValueWriter)target).BeginObject())
+			using (target.BeginObject())
 			{
-				((IObjectWriter)target).WriteProperty(StringTable.Get(-1558472257), base.ID);
+				target.WriteProperty(StringTable.Get(-1558472257), base.ID);
 			}
 		}
 

@@ -622,29 +622,29 @@ namespace Pridavex.GarneMex.API.Model {
     }
 
     void IJsonSerializable.Serialize(IJsonWriter writer) {
-      using (((IValueWriter)writer).BeginObject()) {
-        ((IObjectWriter)writer).WriteProperty("time", DateTime.Now);
-        ((IObjectWriter)writer).WriteProperty("elapsed", GetExpirationPeriod());
-        ((IObjectWriter)writer).WriteProperty("expires", _expires);
-        ((IObjectWriter)writer).WriteProperty("status", Status.ToString().ToLowerInvariant());
+      using (writer.BeginObject()) {
+        writer.WriteProperty("time", DateTime.Now);
+        writer.WriteProperty("elapsed", GetExpirationPeriod());
+        writer.WriteProperty("expires", _expires);
+        writer.WriteProperty("status", Status.ToString().ToLowerInvariant());
         ((IObjectWriter)writer).WriteProperty("licenseAccepted", IsLicenseAccepted);
-        ((IObjectWriter)writer).WriteProperty("imagesSupportedUpTo", IsSerializable());
-        ((IObjectWriter)writer).WritePropertyName("balance");
+        writer.WriteProperty("imagesSupportedUpTo", IsSerializable());
+        writer.WritePropertyName("balance");
         // Balance, game, device and user are written without null checks, so all must be set
         // before serializing.
         Balance.WriteTo(writer);
-        ((IObjectWriter)writer).WritePropertyName("game");
+        writer.WritePropertyName("game");
         GetGame().SaveAll(writer);
-        ((IObjectWriter)writer).WritePropertyName("device");
+        writer.WritePropertyName("device");
         this.Device.SaveAll(writer);
-        ((IObjectWriter)writer).WritePropertyName("user");
+        writer.WritePropertyName("user");
         this.User.SaveAll(writer);
         if (this.Challenge != null) {
-          ((IObjectWriter)writer).WritePropertyName("challenge");
+          writer.WritePropertyName("challenge");
           this.Challenge.SaveAll(writer);
         }
         if (GetSocialNetworkConnections() != null) {
-          ((IObjectWriter)writer).WritePropertyName("socialProvidersInfo");
+          writer.WritePropertyName("socialProvidersInfo");
           GetSocialNetworkRegistry().Serialize(writer, GetSocialNetworkConnections());
         }
       }

@@ -357,11 +357,11 @@ namespace Pridavex.GarneMex.API.Model
         {
             if (HasId())
             {
-                ((IPrimitiveWriter)aCoder).WriteValue(ID);
+                aCoder.WriteValue(ID);
             }
             else if (HasEmail())
             {
-                ((IPrimitiveWriter)aCoder).WriteValue(Email);
+                aCoder.WriteValue(Email);
             }
         }
 
