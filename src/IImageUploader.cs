@@ -37,9 +37,9 @@ internal interface IImageUploader {
 	/// counterparts.
 	/// </summary>
 	string GetContentType();
-	void SetMessageName(string caption);
+	void SetMessageName(string messageName);
 	string GetMessageName();
-	void SetRequestId(string location);
+	void SetRequestId(string requestId);
 	int Timeout { get; set; }
 	object Tag { get; set; }
 	NetworkCredential NetworkCredential { get; set; }

@@ -66,5 +66,5 @@ internal interface IJsonValue : IJsonLookup {
 	IMutableJsonValue AsMutable { get; }
 	IMutableJsonValue CreateMutableClone();
 	IJsonValue CreateImmutableClone();
-	string ToJsonString(string name);
+	string ToJsonString(string style);
 }

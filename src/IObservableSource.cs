@@ -22,8 +22,8 @@ internal interface IObservableSource {
 	void Enqueue(object item);
 	void Enqueue(ICollectionNode node, object item);
 	void CancelAll(object item);
-	void Stop(bool flag);
-	void Stop(bool flag, object item);
+	void Stop(bool drain);
+	void Stop(bool drain, object by);
 	void Start();
 	ICollectionNode GetActiveRequest();
 }

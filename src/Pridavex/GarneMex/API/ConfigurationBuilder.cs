@@ -287,11 +287,11 @@ namespace Pridavex.GarneMex.API
             // For example, assembly "MyGame, Version=..." and path "Images/a.png" give
             // "/MyGame;component/Images/a.png". A path that already starts with '/' is not given a
             // second slash.
-            return new Uri("/" + GetAssebmlyName(assembly) + ";component" +
+            return new Uri("/" + GetAssemblyName(assembly) + ";component" +
                 (('/' != resourcePath[0]) ? "/" : string.Empty) + resourcePath, UriKind.RelativeOrAbsolute);
         }
 
-        private static string GetAssebmlyName(Assembly assembly)
+        private static string GetAssemblyName(Assembly assembly)
         {
             string fullName = assembly.FullName;
             // The short name is everything before the first comma of the full name. If there is no

@@ -1672,7 +1672,7 @@ namespace Pridavex.GarneMex.API
         /// before the caller does. A throwing subscriber is caught in InvokeEventHandler and does
         /// not stop creation.
         /// </summary>
-        private TComtroller RaiseControllerCreated<TComtroller>(TComtroller controller) where TComtroller : class, IRequestController
+        private TController RaiseControllerCreated<TController>(TController controller) where TController : class, IRequestController
         {
             this.InvokeEventHandler<RequestControllerEventArgs<IRequestController>>(
                 this.ControllerCreated,

@@ -100,10 +100,10 @@ return this._paymentMethodFactory;
 }
 
 /// <summary>PaymentList.SetPaymentMethodFactory</summary>
-/// <param name="session">A PaymentMethodFactory value</param>
-private void SetPaymentMethodFactory(PaymentMethodFactory session)
+/// <param name="paymentMethodFactory">A PaymentMethodFactory value</param>
+private void SetPaymentMethodFactory(PaymentMethodFactory paymentMethodFactory)
 {
-this._paymentMethodFactory = session;
+this._paymentMethodFactory = paymentMethodFactory;
 }
 
 /// <summary>PaymentList.AddPayment</summary>
